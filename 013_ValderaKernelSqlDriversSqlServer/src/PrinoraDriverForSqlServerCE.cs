@@ -1,0 +1,54 @@
+using System.Data;
+using Valdera.Kernel.Sql.Drivers.Interface;
+
+namespace Valdera.Kernel.Sql.Drivers.SqlServerCE {
+    [PrinoraDriver(typeof (IPrinoraDriverForSqlServerCE))]
+    public class PrinoraDriverForSqlServerCE : IPrinoraDriverForSqlServerCE, IPrinoraDriver {
+        public IDbConnection CreateConnection(string connectionString) {
+            return new System.Data.SqlServerCe.SqlCeConnection(connectionString);
+        }
+
+        public void CreateDataBase(string connectionString) {
+            var engine = new System.Data.SqlServerCe.SqlCeEngine(connectionString);
+            engine.CreateDatabase();
+        }
+
+        /// <summary>
+        /// Recovers every row it can instead of deleting corrupted rows.
+        /// </summary>
+        public void RepairDataBase(string connectionString) {
+            using (var engine = new System.Data.SqlServerCe.SqlCeEngine(connectionString))
+                engine.Repair(null, System.Data.SqlServerCe.RepairOption.RecoverAllPossibleRows);
+        }
+
+        /// <summary>
+        /// Returns 0 when the connection opens and closes cleanly, otherwise the engine's native
+        /// error code. Only SqlCeException is caught, so any other failure propagates to the
+        /// caller.
+        /// </summary>
+        public int CheckConnection(string connectionString) {
+            try {
+                // The connection is obtained through the shared driver manager rather than this
+                // instance.
+                using (var connection = PrinoraSqlDriversManager.Instance.SqlServerCE.CreateConnection(connectionString)) {
+                    connection.Open();
+                    connection.Close();
+                }
+
+                return 0;
+            } catch (System.Data.SqlServerCe.SqlCeException ex) {
+                return ex.NativeError;
+            }
+        }
+
+        public string Name {
+            get {
+                return "SqlServerCE";
+            }
+        }
+
+        public bool HasSqlSupport {
+            get { return true; }
+        }
+    }
+}

@@ -1,0 +1,46 @@
+namespace AlteTra.CalculsDADSU.Cahier
+{
+	using System;
+	using System.Collections.Generic;
+	using System.Xml;
+	using Donnees;
+	using SxxBase;
+	using Main;
+
+	[Serializable]
+	public class S40_G10_05_011_003: SxxDonnee
+	{
+		#region Constructeurs
+		
+		public S40_G10_05_011_003(SxxGroupe parent, XmlElement element)
+			: base(parent, element)
+		{
+		}
+		
+		#endregion
+		#region Implémentation des conditionnels et obligatoires
+		
+		/// <summary>
+		/// The field belongs only to the MSA message and is mandatory there; both overrides share
+		/// that single test.
+		/// </summary>
+		protected override bool EstDansMessageConditionnelBis(RubriqueBase rubrique, MessageDADSU_Cahier message, List<RubriqueBase> rubriquesFiltrees, Action action, bool pourEclatement)
+		{
+			if (message == MessageDADSU_Cahier.MSA)
+				return true;
+			return false;
+		}
+
+		/// <summary>
+		/// Mandatory exactly when it is present, so in MSA an empty value is reported.
+		/// </summary>
+		protected override bool EstObligatoireConditionnelBis(RubriqueBase rubrique, MessageDADSU_Cahier message, List<RubriqueBase> rubriquesFiltrees, Action action, bool pourEclatement)
+		{
+			if (message == MessageDADSU_Cahier.MSA)
+				return true;
+			return false;
+		}
+		
+		#endregion
+	}
+}

@@ -1,0 +1,20 @@
+using AlteTra.CalculsDADSU.Donnees;
+using System;
+using System.Xml;
+
+namespace AlteTra.CalculsDADSU.Cahier
+{
+	/// <summary>
+	/// Numéro de sécurité sociale en France
+	/// </summary>
+	[Serializable]
+	public class S40_G10_02_001 : SxxDonnee
+	{
+		/// <summary>
+		/// This item carries no checks of its own.
+		/// </summary>
+		public S40_G10_02_001(SxxGroupe parent, XmlElement element) : base(parent, element)
+		{
+		}
+	}
+}

@@ -1,0 +1,21 @@
+using System;
+using System.Xml;
+using AlteTra.CalculsDADSU.Utilitaire;
+using AlteTra.CalculsDADSU.Structure;
+using AlteTra.CalculsDADSU.Donnees;
+using AlteTra.CalculsDADSU.Services;
+using AlteTra.CalculsDADSU.Main;
+
+namespace AlteTra.CalculsDADSU.Cahier
+{
+    /// <summary>
+    /// Data item for field S40.G10.10.013.003. It registers no controls.
+    /// </summary>
+    [Serializable]
+    public class S40_G10_10_013_003 : SxxDonnee
+    {
+        public S40_G10_10_013_003(SxxGroupe parent, XmlElement element) : base(parent, element)
+        {
+        }
+    }
+}

@@ -1,0 +1,25 @@
+using System;
+using System.Xml;
+
+using AlteTra.CalculsDADSU.Constantes;
+using AlteTra.CalculsDADSU.Donnees;
+using AlteTra.CalculsDADSU.Main;
+using AlteTra.CalculsDADSU.Main.Rendus;
+
+using AlteTra.CalculsDADSU.Cahier;
+
+namespace AlteTra.CalculsDADSU.Cahier
+{
+    [Serializable()]
+    public class S44_G10_10_002_001 : SxxDonnee
+    {
+        #region Constructeurs
+
+        public S44_G10_10_002_001(SxxGroupe parent, XmlElement element)
+            : base(parent, element)
+        {
+        }
+
+        #endregion
+    }
+}

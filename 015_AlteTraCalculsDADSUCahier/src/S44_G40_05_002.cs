@@ -1,0 +1,29 @@
+using System;
+using System.Xml;
+
+using AlteTra.CalculsDADSU.Constantes;
+using AlteTra.CalculsDADSU.Donnees;
+using AlteTra.CalculsDADSU.Main;
+using AlteTra.CalculsDADSU.Main.Rendus;
+
+using AlteTra.CalculsDADSU.Cahier;
+using AlteTra.CalculsDADSU.Fiches;
+
+namespace AlteTra.CalculsDADSU.Cahier
+{
+    [Serializable()]
+    public class S44_G40_05_002 : SxxDonnee
+    {
+        #region Constructeurs
+
+        /// <summary>
+        /// Field S44.G40.05.002; carries no controls of its own.
+        /// </summary>
+        public S44_G40_05_002(SxxGroupe parent, XmlElement element)
+            : base(parent, element)
+        {
+        }
+
+        #endregion
+    }
+}

@@ -1,0 +1,26 @@
+using System;
+using System.Xml;
+
+using AlteTra.CalculsDADSU.Constantes;
+using AlteTra.CalculsDADSU.Donnees;
+using AlteTra.CalculsDADSU.Main;
+using AlteTra.CalculsDADSU.Main.Rendus;
+
+using AlteTra.CalculsDADSU.Cahier;
+using AlteTra.CalculsDADSU.Fiches;
+
+namespace AlteTra.CalculsDADSU.Cahier
+{
+    [Serializable()]
+    public class S44_G40_05_003_001 : SxxDonnee
+    {
+        #region Constructeurs
+
+        public S44_G40_05_003_001(SxxGroupe parent, XmlElement element)
+            : base(parent, element)
+        {
+        }
+
+        #endregion
+    }
+}

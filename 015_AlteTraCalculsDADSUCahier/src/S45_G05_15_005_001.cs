@@ -1,0 +1,13 @@
+namespace AlteTra.CalculsDADSU.Cahier
+{
+    /// <summary>
+    /// Data item with no checks of its own; the base class handles loading from the element.
+    /// </summary>
+    [System.Serializable]
+    public class S45_G05_15_005_001 : SxxDonnee
+    {
+        public S45_G05_15_005_001(CalculsDADSU.Cahier.SxxGroupe parent, System.Xml.XmlElement element) : base(parent, element)
+        {
+        }
+    }
+}

@@ -1,0 +1,15 @@
+using System;
+
+namespace AlteTra.CalculsDADSU.Cahier
+{
+    /// <summary>
+    /// Data item with no checks of its own; the base class handles loading from the element.
+    /// </summary>
+    [System.Serializable]
+    public class S45_G10_00_006 : SxxDonnee
+    {
+        public S45_G10_00_006(CalculsDADSU.Cahier.SxxGroupe parent, System.Xml.XmlElement element) : base(parent, element)
+        {
+        }
+    }
+}

@@ -1,0 +1,21 @@
+namespace AlteTra.CalculsDADSU.Cahier
+{
+    using System;
+    using System.Xml;
+
+    /// <summary>
+    /// </summary>
+    [Serializable()]
+    public class S47_G20_10_004 : SxxDonnee
+    {
+        /// <summary>
+        /// </summary>
+        /// <param name="parent"></param>
+        /// <param name="element"></param>
+        public S47_G20_10_004(SxxGroupe parent, XmlElement element)
+            : base(parent, element)
+        {
+        }
+
+    }
+}

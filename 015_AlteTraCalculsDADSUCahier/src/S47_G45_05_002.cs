@@ -1,0 +1,20 @@
+namespace AlteTra.CalculsDADSU.Cahier
+{
+    using System;
+    using System.Xml;
+
+    /// <summary>
+    /// </summary>
+    [Serializable()]
+    public class S47_G45_05_002 : SxxDonnee
+    {
+        /// <summary>
+        /// </summary>
+        /// <param name="parent"></param>
+        /// <param name="element"></param>
+        public S47_G45_05_002(SxxGroupe parent, XmlElement element)
+            : base(parent, element)
+        {
+        }
+    }
+}

@@ -1,0 +1,18 @@
+using System;
+using System.Xml;
+
+namespace AlteTra.CalculsDADSU.Cahier
+{
+  /// <summary>
+  /// Field with no control attached, so any value is accepted.
+  /// </summary>
+  [Serializable]
+  public class S60_G05_43_003_001 : SxxDonnee
+  {
+    public S60_G05_43_003_001(SxxGroupe parent, XmlElement element)
+      : base(parent, element)
+    {
+      // pas de controle sur cette rubrique
+    }
+  }
+}

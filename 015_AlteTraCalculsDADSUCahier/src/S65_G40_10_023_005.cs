@@ -1,0 +1,110 @@
+using System;
+using System.Xml;
+using AlteTra.CalculsDADSU.Donnees;
+using AlteTra.CalculsDADSU.Main;
+using AlteTra.CalculsDADSU.Parametres;
+
+namespace AlteTra.CalculsDADSU.Cahier
+{
+	/// <summary>
+	/// Declares a CCH11 check like item 003's, but the constructor never adds it to Controles.
+	/// </summary>
+	[Serializable]
+	public class S65_G40_10_023_005 : SxxDonnee
+	{
+
+		public S65_G40_10_023_005(SxxGroupe parent, XmlElement element)
+			: base(parent, element)
+		{
+		}
+
+		[Serializable]
+		class CCH11 : SxxControleDonnee
+		{
+			internal CCH11(SxxDonnee rubrique)
+				: base(rubrique)
+			{
+			}
+
+			internal override ControleGenerique TypeControle
+			{
+				get
+				{
+					return ControleGenerique.CCH;
+				}
+			}
+
+			internal override int Gravite
+			{
+				get
+				{
+					return 1;
+				}
+			}
+
+			protected override int Indice
+			{
+				get
+				{
+					return 1;
+				}
+			}
+
+			/// <summary>
+			/// Same start and end code rule as item 003.
+			/// </summary>
+			protected override bool Validation(string valeur, ref RubriqueErreur rubriqueErreur, RubriqueBase rubrique, MessageDADSU_Cahier message, Action action, bool pourEclatement)
+			{
+				string debut = rubrique.FindValeurDonneeSoeur_AsString("S65.G40.10.023.001", message, null, action);
+				string finCP = rubrique.FindValeurDonneeSoeur_AsString("S65.G40.10.023.002", message, null, action);
+				string finGA = valeur;
+
+				if (!(string.IsNullOrEmpty(debut) == string.IsNullOrEmpty(finCP)) &&
+					!(string.IsNullOrEmpty(debut) == string.IsNullOrEmpty(finGA)))
+				{
+					rubriqueErreur = CreateRubriqueErreur(rubrique);
+					return false;
+				}
+
+				if (debut == "01")
+				{
+					if ((finCP == "98") && (finGA == "98"))
+					{
+						// Du 01/MM/AAAA au 98/98/0000
+						return true;
+					}
+
+					rubriqueErreur = CreateRubriqueErreur(rubrique);
+					return false;
+				}
+
+				if (debut == "99")
+				{
+					// Ordinal compare gives a two-character month range from "01" to "12".
+					if ((finCP.CompareTo("01") >= 0) && (finCP.CompareTo("12") <= 0) && (finGA == "98"))
+					{
+						// Du 99/MM/AAAA au 98/MM/AAAA (01<=MM<=12)
+						return true;
+					}
+
+					if ((finCP == "99") && (finGA.CompareTo("01") >= 0) && (finGA.CompareTo("12") <= 0))
+					{
+						// Du 99/MM/AAAA au 99/99/MMAA (01<=MM<=12)
+						return true;
+					}
+
+					if ((finCP == "99") && (finGA == "99"))
+					{
+						// Du 99/MM/AAAA au 99/99/9999
+						return true;
+					}
+
+					rubriqueErreur = CreateRubriqueErreur(rubrique);
+					return false;
+				}
+
+				return true;
+			}
+		}
+	}
+}

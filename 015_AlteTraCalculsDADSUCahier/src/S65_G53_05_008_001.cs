@@ -1,0 +1,16 @@
+using System;
+using System.Xml;
+namespace AlteTra.CalculsDADSU.Cahier
+{
+	/// <summary>
+	/// Plain field; inherits every rule from SxxDonnee.
+	/// </summary>
+	[Serializable]
+	public class S65_G53_05_008_001 : SxxDonnee
+	{
+		public S65_G53_05_008_001(SxxGroupe parent, XmlElement element)
+			: base(parent, element)
+		{
+		}
+	}
+}

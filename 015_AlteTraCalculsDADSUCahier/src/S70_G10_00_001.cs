@@ -1,0 +1,21 @@
+using System;
+using System.Xml;
+using AlteTra.CalculsDADSU.Donnees;
+using AlteTra.CalculsDADSU.Fiches;
+using AlteTra.CalculsDADSU.Main;
+
+namespace AlteTra.CalculsDADSU.Cahier
+{
+  /// <summary>
+  /// Field with no control attached, so any value is accepted.
+  /// </summary>
+  [Serializable]
+  public class S70_G10_00_001 : SxxDonnee
+  {
+    public S70_G10_00_001(SxxGroupe parent, XmlElement element)
+      : base(parent, element)
+    {
+      // pas de controle sur cette rubrique
+    }
+  }
+}

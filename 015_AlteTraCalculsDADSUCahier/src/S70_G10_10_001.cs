@@ -1,0 +1,20 @@
+using System;
+using System.Xml;
+using AlteTra.CalculsDADSU.Donnees;
+using AlteTra.CalculsDADSU.Fiches;
+using AlteTra.CalculsDADSU.Main;
+
+namespace AlteTra.CalculsDADSU.Cahier
+{
+  /// <summary>
+  /// Fee field with no control or condition of its own.
+  /// </summary>
+  [Serializable]
+  public class S70_G10_10_001 : SxxDonnee
+  {
+    public S70_G10_10_001(SxxGroupe parent, XmlElement element)
+      : base(parent, element)
+    {
+    }
+  }
+}

@@ -1,0 +1,42 @@
+using Eai.Services.BankEbics.PluginViewer;
+using System.Drawing;
+
+namespace PluginViewer.DIVERS
+{
+    /// <summary>
+    /// Public entry points for other text files: PDF, spreadsheet or direct printing.
+    /// </summary>
+    public static class EditionDiversHelper
+    {
+        private static byte[] GetEditionPdf(string currentApplicationFolder, string banque, string service, string fileData, string typeMDP, string title, string imageBandeau, string imageFiller, string imageLogo, Color Titre, Color sousTitre, Color fondBandeau)
+        {
+			EditionFichierDivers	edition = new EditionFichierDivers(currentApplicationFolder, banque, service, fileData, typeMDP, title, imageBandeau, imageFiller, imageLogo, Titre, sousTitre, fondBandeau);
+            return edition.PrintToPdf();
+        }
+
+        /// <summary>
+        /// With a null path, File.ReadAllText throws before any export.
+        /// </summary>
+        private static byte[] GetEditionExcel(string currentApplicationFolder)
+        {
+			EditionFichierDivers edition = new EditionFichierDivers(currentApplicationFolder, null, null, null, null, null, null, null, null, Color.Transparent, Color.Transparent, Color.Transparent);
+            return edition.PrintToExcel();
+        }
+
+        public static byte[] Edition(string currentApplicationFolder, string banque, string service, string fileData, string typeMDP, string title, string imageBandeau, string imageFiller, string imageLogo, Color Titre, Color sousTitre, Color fondBandeau)
+        {
+            return GetEditionPdf(currentApplicationFolder, banque, service, fileData, typeMDP, title, imageBandeau, imageFiller, imageLogo, Titre, sousTitre, fondBandeau);
+        }
+
+        public static byte[] EditionExcel(string currentApplicationFolder)
+        {
+            return GetEditionExcel(currentApplicationFolder);
+        }
+
+        public static void Print(string currentApplicationFolder, string banque, string service, string fileData, string typeMDP, string title, string imageBandeau, string imageFiller, string imageLogo, Color Titre, Color sousTitre, Color fondBandeau)
+        {
+			EditionFichierDivers edition = new EditionFichierDivers(currentApplicationFolder, banque, service, fileData, typeMDP, title, imageBandeau, imageFiller, imageLogo, Titre, sousTitre, fondBandeau);
+            edition.Print();
+        }
+    }
+}

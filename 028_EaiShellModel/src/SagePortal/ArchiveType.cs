@@ -1,0 +1,29 @@
+namespace Eai.Shell.Model.SagePortal {
+    /// <remarks/>
+    [System.CodeDom.Compiler.GeneratedCodeAttribute("System.Xml", "4.0.30319.18408")]
+    [System.SerializableAttribute()]
+    [System.Xml.Serialization.XmlTypeAttribute(Namespace="http://vendor.example/Portal/V3.0/")]
+    public enum ArchiveType {
+        
+        /// <remarks/>
+        ArchCpt,
+        
+        /// <remarks/>
+        ArchEcf,
+        
+        /// <remarks/>
+        ArchGescom,
+        
+        /// <remarks/>
+        ArchImmo,
+        
+        /// <remarks/>
+        ArchMdp,
+        
+        /// <remarks/>
+        ArchPaie,
+        
+        /// <remarks/>
+        GenericArch,
+    }
+}

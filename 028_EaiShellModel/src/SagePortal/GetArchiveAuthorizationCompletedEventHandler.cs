@@ -1,0 +1,5 @@
+namespace Eai.Shell.Model.SagePortal {
+    /// <remarks/>
+    [System.CodeDom.Compiler.GeneratedCodeAttribute("System.Web.Services", "4.0.30319.18408")]
+    public delegate void GetArchiveAuthorizationCompletedEventHandler(object sender, GetArchiveAuthorizationCompletedEventArgs e);
+}

@@ -1,0 +1,6 @@
+namespace Eai.Shell.Model.SagePortal {
+    /// <remarks/>
+    [System.CodeDom.Compiler.GeneratedCodeAttribute("System.Web.Services", "4.0.30319.18408")]
+    public delegate void GetEbicsBankingRightCompletedEventHandler(object sender, GetEbicsBankingRightCompletedEventArgs e);
+
+}

@@ -1,0 +1,12 @@
+using System;
+using Sage.Ssdp.Security.Client.Bean;
+namespace Valdera.Kernel.Meta
+{
+	public interface IVallaraInstanceIdHolder
+	{
+		/// <summary>
+		/// InstanceId is a Guid, so ids can be made without coordination between processes.
+		/// </summary>
+		Guid InstanceId { get; }
+	}	
+}

@@ -1,0 +1,80 @@
+using Sage.Common.Tools.Configuration;
+using Sage.Common.Tools.Log;
+using Sage.Common.Tools.Services;
+
+using Valdera.Kernel.Core;
+using Valdera.Kernel.Core.MonitorService;
+using Valdera.Kernel.Diagnostics;
+using Valdera.Kernel.Diagnostics.MonitorService;
+using Valdera.Kernel.Meta.AppFabric.MonitorService;
+using Valdera.Kernel.Proxy;
+using Valdera.Kernel.Services;
+using Valdera.Kernel.Sql.MonitorService;
+using Valdera.Kernel.VFile;
+
+namespace Valdera.Kernel.Meta
+{
+    /// <summary>
+    /// Holds the framework's own service container, which is created once and shared through the
+    /// static Instance property.
+    /// </summary>
+    public abstract class PrinoraServiceContainer
+    {
+        protected PrinoraServiceContainer() { }
+
+        /// <summary>
+        /// Initialize the container components for PRINORA
+        /// </summary>
+        public static void InitPrinoraServiceContainer()
+        {
+            // A second call returns here so the container is not rebuilt and its registrations are
+            // not lost.
+            if (_serviceContainer != null)
+                return;
+
+            // Only one framework may own the configuration service. If the shared container
+            // already has one, starting up here is refused.
+            if (SctServiceContainer.Instance.HasService<ISctConfigurationService>())
+            {
+                ISctConfigurationService oldConfigurationService = SctServiceContainer.Instance.GetService<ISctConfigurationService>();
+                // Only IFC or PRINORA can initialize the it's own container
+                if (oldConfigurationService != null)
+                    throw new VallaraException("SERVICE_CONTAINER : A configuration service was already declared (type = " + oldConfigurationService.GetType().FullName+ ")");
+            }
+
+            // Each registration supplies a factory delegate. The service object is built by the
+            // container, not here.
+            _serviceContainer = new SctServiceContainer("CacheContainer");
+            _serviceContainer.RegisterWellKnownService<IPrinoraVFileManagerService>(() => new PrinoraVFileManager());
+            _serviceContainer.RegisterWellKnownService<ISctConfigurationService>(() => new VallaraConfiguration());
+            _serviceContainer.RegisterWellKnownService<ISctLogService>(() => new PrinoraLogService());
+            _serviceContainer.RegisterWellKnownService<IPrinoraRelayProviderService>(() => new PrinoraCacheContainer.RelayProviderService());
+            _serviceContainer.RegisterWellKnownService<IPrinoraMainManagerProviderService>(() => new PrinoraCacheContainer.MainManagerProviderService());
+
+            // Register de monitor services
+            _serviceContainer.RegisterWellKnownService<PrinoraSqlMonitorService>(() => new PrinoraSqlMonitorService());
+            _serviceContainer.RegisterWellKnownService<PrinoraCacheMonitorService>(() => new PrinoraCacheMonitorService());
+            // The AppFabric monitor is registered under its interface, unlike the other monitors,
+            // so callers must ask for IPrinoraAppFabricMonitorService.
+            _serviceContainer.RegisterWellKnownService<IPrinoraAppFabricMonitorService>(() => new PrinoraAppFabricMonitorService());
+            _serviceContainer.RegisterWellKnownService<PrinoraLockerMonitorService>(() => new PrinoraLockerMonitorService());
+            _serviceContainer.RegisterWellKnownService<PrinoraUserMonitorService>(() => new PrinoraUserMonitorService());
+        }
+
+        private static ISctServiceContainer _serviceContainer;
+        public static ISctServiceContainer Instance
+        {
+            get
+            {
+                // The first access initializes the container. This check-then-create is not
+                // guarded by a lock.
+                if (_serviceContainer == null)
+                {
+                    InitPrinoraServiceContainer();
+                }
+
+                return _serviceContainer;
+            }
+        }
+    }
+}

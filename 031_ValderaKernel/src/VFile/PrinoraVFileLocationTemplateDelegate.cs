@@ -1,0 +1,7 @@
+namespace Valdera.Kernel.VFile
+{
+	/// <summary>
+	/// Builds a file location string from template arguments.
+	/// </summary>
+	public delegate string PrinoraVFileLocationTemplateDelegate(PrinoraVFileLocationTemplateArgs e);
+}
