@@ -1,7 +1,6 @@
 using System.Collections;
 
 using Eai.Shell.Plugins;
-using Eai.Services.Facturage.PluginInvoicesAnalyze;
 
 namespace Eai.Services.Facturage.AnalyseInvoiceAll
 {

@@ -6,7 +6,6 @@ using System.Windows.Forms;
 
 using Eai.Services.Facturage.AnalyseInvoiceAll.Rdlc;
 
-using Eai.Services.Facturage.PluginInvoicesAnalyze;
 using Eai.Shell.Plugins;
 using Eai.Services.Facturage.AnalyseInvoiceAll;
 

@@ -4,7 +4,6 @@ using System.Xml;
 using System.Collections;
 using System.Xml.Serialization;
 using Eai.Shell.Plugins;
-using Eai.Services.Facturage.PluginInvoicesAnalyze;
 
 namespace Eai.Services.Facturage.AnalyseInvoiceAll
 {

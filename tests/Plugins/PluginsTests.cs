@@ -1,0 +1,70 @@
+using System;
+using System.IO;
+using System.Text;
+using System.Xml;
+using Eai.Shell.Plugins;
+using Xunit;
+
+namespace Backend.Tests.Plugins
+{
+    public class PluginsTests
+    {
+        internal static readonly string InstallFolder = Path.GetDirectoryName(new Uri(typeof(PluginsTests).Assembly.CodeBase).LocalPath);
+
+        private static string _ducsFile(string body)
+        {
+            string path = Path.Combine(Path.GetTempPath(), Guid.NewGuid() + ".xml");
+            File.WriteAllText(path, "<?xml version=\"1.0\" encoding=\"ISO-8859-1\"?>\n<DUCS>\n  <Urssaf>\n    <EN4Unite>\n" + body + "    </EN4Unite>\n  </Urssaf>\n</DUCS>\n", Encoding.GetEncoding("ISO-8859-1"));
+            return path;
+        }
+
+        [Fact]
+        public void DucsPlugInFromTheInstallFolderTurnsADucsFileIntoFixedWidthCoplatRecords()
+        {
+            EaiPluginsLoader loader = new EaiPluginsLoader(InstallFolder);
+            IDUCSPlugIn plugIn = loader.DUCSPlugIn;
+            Assert.Same(loader, ((EaiPluginsExtension)plugIn).Loader);
+
+            string result;
+            using (StreamReader reader = plugIn.CreateReader(_ducsFile("      <Quantite1>12</Quantite1>\n      <Quantite2>3</Quantite2>\n")))
+            {
+                result = plugIn.Eclater(reader);
+            }
+            string[] lines = result.Replace("\r", "").Split(new[] { '\n' }, StringSplitOptions.RemoveEmptyEntries);
+            Assert.Equal("<DUCS_URSSAF>", lines[0]);
+            Assert.Equal("</DUCS_URSSAF>", lines[lines.Length - 1]);
+            Assert.Equal(255, lines[1].Length);
+            Assert.StartsWith("EN4", lines[1]);
+            Assert.Equal("000000000000012", lines[1].Substring(3, 15));
+        }
+
+        [Fact]
+        public void DucsPlugInReportsTheMalformedLine()
+        {
+            IDUCSPlugIn plugIn = new EaiPluginsLoader(InstallFolder).DUCSPlugIn;
+            using (StreamReader reader = plugIn.CreateReader(_ducsFile("      <Quantite1>12</Quantite1>\n      <Quantite2>3</Quantite 2>\n")))
+            {
+                XmlException e = Assert.Throws<XmlException>(() => plugIn.Eclater(reader));
+                Assert.Equal(6, e.LineNumber);
+            }
+        }
+
+        [Fact]
+        public void InvoiceCheckPlugInReportsAMissingCurrency()
+        {
+            EaiPluginsLoader loader = new EaiPluginsLoader(InstallFolder);
+            IPlugInInvoiceAnalyze analyze = (IPlugInInvoiceAnalyze)loader.GetPlugin(typeof(IPlugInInvoiceAnalyze));
+            XmlDocument doc = new XmlDocument();
+            doc.Load(Path.Combine(InstallFolder, "TestData", "invoice-errors.xml"));
+            XmlNamespaceManager m = new XmlNamespaceManager(doc.NameTable);
+            m.AddNamespace("cac", "urn:oasis:names:specification:ubl:schema:xsd:CommonAggregateComponents-2");
+            m.AddNamespace("cbc", "urn:oasis:names:specification:ubl:schema:xsd:CommonBasicComponents-2");
+
+            IPluginInvoiceResult result = analyze.AnalyzeInvoiceMandatory(doc, m, "Facture ");
+            Assert.Contains(result.LogEnumError.ToArray(), e => e.ToString().Contains("DocumentCurrencyCode"));
+
+            byte[] report = (byte[])((IPlugInInvoiceBuildRdlc)loader.GetPlugin(typeof(IPlugInInvoiceBuildRdlc))).BuildRapport(doc, true, "Facture.rdlc", Path.Combine(InstallFolder, "rdlc"));
+            Assert.Equal("%PDF", Encoding.ASCII.GetString(report, 0, 4));
+        }
+    }
+}
