@@ -1499,7 +1499,7 @@ namespace AlteTra.CalculsDADSU.Cahier
         /// CSL-11 Contrôle chaîne de caractére
         /// </summary>
         [Serializable]
-        class CSL11 : SxxDonnee.SxxControleDonnee
+        class CSL11 : SxxControleDonnee
         {
             #region Propriétés
 

@@ -4,7 +4,6 @@ namespace AlteTra.CalculsDADSU.Cahier
 	using System.Collections.Generic;
 	using System.Xml;
 	using Donnees;
-	using SxxBase;
 	using Main;
 
 	[Serializable]

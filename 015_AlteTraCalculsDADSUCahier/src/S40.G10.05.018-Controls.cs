@@ -5,7 +5,6 @@ namespace AlteTra.CalculsDADSU.Cahier
 	using System.Xml;
 	using Donnees;
 	using Main;
-	using SxxBase;
 	using Fiches;
 
 	/// <summary>

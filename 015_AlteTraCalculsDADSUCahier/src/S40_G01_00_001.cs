@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Xml;
 using AlteTra.CalculsDADSU.Donnees;
 using AlteTra.CalculsDADSU.Main;
-using SxxBase;
 
 namespace AlteTra.CalculsDADSU.Cahier
 {
@@ -61,7 +60,7 @@ namespace AlteTra.CalculsDADSU.Cahier
             /// For contract natures other than 03 and 04, the start date must fall within the pay
             /// period. If it does not, it must at least fall within the employment period.
             /// </summary>
-            protected override bool Validation(string valeur, out RubriqueErreur rubriqueErreur,
+            protected override bool Validation(string valeur, ref RubriqueErreur rubriqueErreur,
                                                RubriqueBase rubrique, MessageDADSU_Cahier message, Action action, bool pourEclatement)
             {
                 if (!string.IsNullOrEmpty(valeur))
@@ -130,7 +129,7 @@ namespace AlteTra.CalculsDADSU.Cahier
             /// For natures 03 and 04, the start date may be up to one month before the period
             /// start. Anything earlier is an error.
             /// </summary>
-            protected override bool Validation(string valeur, out RubriqueErreur rubriqueErreur,
+            protected override bool Validation(string valeur, ref RubriqueErreur rubriqueErreur,
                                                RubriqueBase rubrique, MessageDADSU_Cahier message, Action action, bool pourEclatement)
             {
                 if (!string.IsNullOrEmpty(valeur))
@@ -212,7 +211,7 @@ namespace AlteTra.CalculsDADSU.Cahier
             /// An end date is an error when more than one activity of the same pay slip covers the
             /// span it defines, with the listed exceptions.
             /// </summary>
-            protected override bool Validation(string valeur, out RubriqueErreur rubriqueErreur,
+            protected override bool Validation(string valeur, ref RubriqueErreur rubriqueErreur,
                                                RubriqueBase rubrique, MessageDADSU_Cahier message, Action action, bool pourEclatement)
             {
                 //Si fin_du_contrat est renseignée

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Xml;
 using AlteTra.CalculsDADSU.Donnees;
 using AlteTra.CalculsDADSU.Main;
-using SxxBase;
 
 namespace AlteTra.CalculsDADSU.Cahier
 {
@@ -52,7 +51,7 @@ namespace AlteTra.CalculsDADSU.Cahier
                 get { return 1; }
             }
 
-            protected override bool Validation(string valeur, out RubriqueErreur rubriqueErreur,
+            protected override bool Validation(string valeur, ref RubriqueErreur rubriqueErreur,
                                                RubriqueBase rubrique, MessageDADSU_Cahier message, Action action, bool pourEclatement)
             {
                 //Si la raison = 97
@@ -129,7 +128,7 @@ namespace AlteTra.CalculsDADSU.Cahier
             /// Reasons 111 and 113 are refused when the activity's S40.G10.00.005 code starts with
             /// '4'.
             /// </summary>
-            protected override bool Validation(string valeur, out RubriqueErreur rubriqueErreur,
+            protected override bool Validation(string valeur, ref RubriqueErreur rubriqueErreur,
                                                RubriqueBase rubrique, MessageDADSU_Cahier message, Action action, bool pourEclatement)
             {
                 //Si la raison = 111 ou 113

@@ -2,7 +2,6 @@ using System;
 using System.Xml;
 using AlteTra.CalculsDADSU.Donnees;
 using AlteTra.CalculsDADSU.Main;
-using SxxBase;
 
 namespace AlteTra.CalculsDADSU.Cahier
 {
@@ -56,7 +55,7 @@ namespace AlteTra.CalculsDADSU.Cahier
             /// This is the same pay-period and employment-period test as the start date check. The
             /// end date gets an error only when it lies outside both ranges.
             /// </summary>
-            protected override bool Validation(string valeur, out RubriqueErreur rubriqueErreur,
+            protected override bool Validation(string valeur, ref RubriqueErreur rubriqueErreur,
                                                RubriqueBase rubrique, MessageDADSU_Cahier message, Action action, bool pourEclatement)
             {
                 //Si fin_du_contrat est renseignée
@@ -120,7 +119,7 @@ namespace AlteTra.CalculsDADSU.Cahier
             /// The end date must not be earlier than the start date of the same group. Equal dates
             /// pass.
             /// </summary>
-            protected override bool Validation(string valeur, out RubriqueErreur rubriqueErreur,
+            protected override bool Validation(string valeur, ref RubriqueErreur rubriqueErreur,
                                                RubriqueBase rubrique, MessageDADSU_Cahier message, Action action, bool pourEclatement)
             {
                 if (!string.IsNullOrEmpty(valeur))
@@ -161,7 +160,7 @@ namespace AlteTra.CalculsDADSU.Cahier
                 get { return 3; }
             }
 
-            protected override bool Validation(string valeur, out RubriqueErreur rubriqueErreur,
+            protected override bool Validation(string valeur, ref RubriqueErreur rubriqueErreur,
                                                RubriqueBase rubrique, MessageDADSU_Cahier message, Action action, bool pourEclatement)
             {
                 if (string.IsNullOrEmpty(valeur) && message == MessageDADSU_Cahier.AttestationEmployeur)

@@ -2,7 +2,6 @@ using System;
 using System.Xml;
 using AlteTra.CalculsDADSU.Donnees;
 using AlteTra.CalculsDADSU.Main;
-using SxxBase;
 
 namespace AlteTra.CalculsDADSU.Cahier
 {
@@ -54,7 +53,7 @@ namespace AlteTra.CalculsDADSU.Cahier
             /// Motives 112 and 114 are refused when the activity's S40.G10.00.005 code starts with
             /// '4'. This is the counterpart of the start-reason rule.
             /// </summary>
-            protected override bool Validation(string valeur, out RubriqueErreur rubriqueErreur,
+            protected override bool Validation(string valeur, ref RubriqueErreur rubriqueErreur,
                                                RubriqueBase rubrique, MessageDADSU_Cahier message, Action action, bool pourEclatement)
             {
                 //Si le motif = 112 ou 114

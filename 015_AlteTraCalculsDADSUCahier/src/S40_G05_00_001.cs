@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Xml;
 using AlteTra.CalculsDADSU.Donnees;
 using AlteTra.CalculsDADSU.Main;
-using SxxBase;
 
 namespace AlteTra.CalculsDADSU.Cahier
 {
@@ -49,7 +48,7 @@ namespace AlteTra.CalculsDADSU.Cahier
             /// When no S40.G05.00.070 is given, the identifier must not be the same as the
             /// activity's own establishment identifier.
             /// </summary>
-            protected override bool Validation(string valeur, out RubriqueErreur rubriqueErreur,
+            protected override bool Validation(string valeur, ref RubriqueErreur rubriqueErreur,
                                                RubriqueBase rubrique, MessageDADSU_Cahier message, Action action, bool pourEclatement)
             {
                 if (!string.IsNullOrEmpty(valeur))

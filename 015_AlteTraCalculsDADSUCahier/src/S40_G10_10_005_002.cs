@@ -1,9 +1,6 @@
 using System;
 using System.Xml;
-using AlteTra.CalculsDADSU.Utilitaire;
-using AlteTra.CalculsDADSU.Structure;
 using AlteTra.CalculsDADSU.Donnees;
-using AlteTra.CalculsDADSU.Services;
 using AlteTra.CalculsDADSU.Main;
 
 namespace AlteTra.CalculsDADSU.Cahier

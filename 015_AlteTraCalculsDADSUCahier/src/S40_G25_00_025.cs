@@ -5,7 +5,6 @@ namespace AlteTra.CalculsDADSU.Cahier
 
     using AlteTra.CalculsDADSU.Donnees;
     using AlteTra.CalculsDADSU.Main;
-    using AlteTra.CalculsDADSU.Properties;
 
     #region Donnees
     /// <summary>

@@ -4,7 +4,6 @@ namespace AlteTra.CalculsDADSU.Cahier
     using System.Xml;
     using AlteTra.CalculsDADSU.Donnees;
     using AlteTra.CalculsDADSU.Main;
-    using AlteTra.CalculsDADSU.Properties;
     using AlteTra.CalculsDADSU.Tools;
     
     #region Donnees

@@ -6,7 +6,6 @@ namespace AlteTra.CalculsDADSU.Cahier
 
     using AlteTra.CalculsDADSU.Donnees;
     using AlteTra.CalculsDADSU.Main;
-    using AlteTra.CalculsDADSU.Paie;
 
     #region Donnees
     /// <summary>

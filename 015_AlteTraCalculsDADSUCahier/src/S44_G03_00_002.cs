@@ -2,10 +2,8 @@ using System;
 using System.Xml;
 using System.Collections.Generic;
 
-using AlteTra.CalculsDADSU.Constantes;
 using AlteTra.CalculsDADSU.Donnees;
 using AlteTra.CalculsDADSU.Main;
-using AlteTra.CalculsDADSU.Main.Rendus;
 
 using AlteTra.CalculsDADSU.Cahier;
 using AlteTra.CalculsDADSU.Fiches;

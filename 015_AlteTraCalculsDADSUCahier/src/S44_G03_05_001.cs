@@ -1,12 +1,10 @@
 using System;
 using System.Xml;
-using System.Collections.Specialized;
+using System.Collections.Generic;
 using System.Text.RegularExpressions;
 
-using AlteTra.CalculsDADSU.Constantes;
 using AlteTra.CalculsDADSU.Donnees;
 using AlteTra.CalculsDADSU.Main;
-using AlteTra.CalculsDADSU.Main.Rendus;
 
 using AlteTra.CalculsDADSU.Cahier;
 using AlteTra.CalculsDADSU.Fiches;
@@ -191,7 +189,7 @@ namespace AlteTra.CalculsDADSU.Cahier
                     {
                         // Search covers the whole S40.G01.00 ancestor, not just the parent group,
                         // for groups holding the same value.
-                        ListDictionary groupes = lignePopulationAncetre.FindGroupesDescendantsContenantValeur("S44.G03.05", rubrique.Numero, valeur, message, null, action);
+                        List<RubriqueGroupe> groupes = lignePopulationAncetre.FindGroupesDescendantsContenantValeur("S44.G03.05", rubrique.Numero, valeur, message, null, action);
 
                         // On doit trouver la rubrique sur elle-même
                         // Il doit y avoir un seul exemplaire de celle-ci dans le parent.

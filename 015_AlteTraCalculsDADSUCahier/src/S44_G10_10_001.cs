@@ -1,11 +1,9 @@
 using System;
 using System.Xml;
-using System.Collections.Specialized;
+using System.Collections.Generic;
 
-using AlteTra.CalculsDADSU.Constantes;
 using AlteTra.CalculsDADSU.Donnees;
 using AlteTra.CalculsDADSU.Main;
-using AlteTra.CalculsDADSU.Main.Rendus;
 
 using AlteTra.CalculsDADSU.Cahier;
 
@@ -89,7 +87,7 @@ namespace AlteTra.CalculsDADSU.Cahier
                     {
                         // Collects every S44.G10.10 group under S40.G01.00 whose same-numbered
                         // field holds this value.
-                        ListDictionary controlesTemp = lignePopulationAncetre.FindGroupesDescendantsContenantValeur("S44.G10.10", rubrique.Numero, valeur, message, null, action);
+                        List<RubriqueGroupe> controlesTemp = lignePopulationAncetre.FindGroupesDescendantsContenantValeur("S44.G10.10", rubrique.Numero, valeur, message, null, action);
 
                         // On doit trouver la rubrique sur elle-même
                         // Il doit y avoir un seul exemplaire de celle-ci dans le parent.

@@ -1,10 +1,8 @@
 using System;
 using System.Xml;
 
-using AlteTra.CalculsDADSU.Constantes;
 using AlteTra.CalculsDADSU.Donnees;
 using AlteTra.CalculsDADSU.Main;
-using AlteTra.CalculsDADSU.Main.Rendus;
 
 using AlteTra.CalculsDADSU.Cahier;
 using AlteTra.CalculsDADSU.Fiches;

@@ -1,5 +1,6 @@
 using System;
 using AlteTra.CalculsDADSU.Donnees;
+using AlteTra.CalculsDADSU.Main;
 using System.Xml;
 
 namespace AlteTra.CalculsDADSU.Cahier

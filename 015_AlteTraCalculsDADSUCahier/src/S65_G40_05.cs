@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Xml;
 using AlteTra.CalculsDADSU.Donnees;
 using AlteTra.CalculsDADSU.Main;
-using AlteTra.CalculsDADSU.Parametres;
 
 namespace AlteTra.CalculsDADSU.Cahier
 {
@@ -26,7 +25,7 @@ namespace AlteTra.CalculsDADSU.Cahier
 			{
 				// Dans colonne "[M] Périodicité" le CDC indique TDS
 
-				if (rubrique.Dadsu.Periodicite == PeriodicitéDADS.TDS)
+				if (rubrique.Dadsu.Periodicite == PeriodiciteDADSU_Cahier.Annuelle)
 				{
 					DateTime? dernierVendredi = null;
 					RubriqueGroupe groupeSalarie = rubrique.FindAncetre("S20.G01.00");
@@ -103,7 +102,7 @@ namespace AlteTra.CalculsDADSU.Cahier
 			{
 				// Dans colonne "[M] Périodicité" le CDC indique TDS
 
-				if (rubrique.Dadsu.Periodicite == PeriodicitéDADS.TDS)
+				if (rubrique.Dadsu.Periodicite == PeriodiciteDADSU_Cahier.Annuelle)
 				{
 					RubriqueGroupe activiteDernierVendredi = FindActiviteDernierVendredi(rubrique, message, rubriquesFiltrees, action);
 					if (activiteDernierVendredi != null)

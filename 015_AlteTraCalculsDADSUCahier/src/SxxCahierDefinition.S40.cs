@@ -783,7 +783,7 @@ namespace AlteTra.CalculsDADSU.Cahier
                         RubriqueGroupe rubriqueG01 = rubrique.FindAncetre("S40.G01.00");
                         if (rubriqueG01 != null)
                         {
-                            RubriqueGroupeCollection contratsSoustrats;
+                            List<RubriqueGroupe> contratsSoustrats;
                             // The collection holds every S49.G61.10 group whose code is "40" or
                             // "41". The Count test below counts groups, not distinct codes.
                             contratsSoustrats = rubriqueG01.FindGroupesDescendantsContenantValeurs("S49.G61.10", "S49.G61.10.001", new String[] { "40", "41" }, message, null, action);

@@ -1,6 +1,5 @@
 using System;
 using System.Text.RegularExpressions;
-using SxxBase;
 using AlteTra.CalculsDADSU.Donnees;
 using AlteTra.CalculsDADSU.Main;
 
@@ -17,7 +16,7 @@ namespace AlteTra.CalculsDADSU.Cahier
 
         internal SxxControleChaineAZero(SxxDonnee rubrique) : base(rubrique) { }
 
-        protected override bool Validation(string valeur, out RubriqueErreur rubriqueErreur, RubriqueBase rubrique, MessageDADSU_Cahier message, Action action, bool pourEclatement)
+        protected override bool Validation(string valeur, ref RubriqueErreur rubriqueErreur, RubriqueBase rubrique, MessageDADSU_Cahier message, SxxBase.Action action, bool pourEclatement)
         {
             // A null or empty value is not checked here and passes. Presence is left to other
             // checks.

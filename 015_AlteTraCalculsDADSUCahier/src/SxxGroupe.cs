@@ -715,7 +715,7 @@ namespace AlteTra.CalculsDADSU.Cahier
 
         internal SxxControleNir(SxxDonnee rubrique) : base(rubrique) { }
 
-        protected override bool Validation(string valeur, ref Donnees.RubriqueErreur rubriqueErreur, Donnees.RubriqueBase rubrique, Main.MessageDADSU_Cahier message, Action action, bool pourEclatement)
+        protected override bool Validation(string valeur, ref Donnees.RubriqueErreur rubriqueErreur, Donnees.RubriqueBase rubrique, Main.MessageDADSU_Cahier message, SxxBase.Action action, bool pourEclatement)
         {
             // An empty number passes here. Whether the field is required is left to other checks.
             if (!string.IsNullOrEmpty(valeur) && !Valdera.Kernel.Core.Helper.VallaraString.VerifyFrenchNIR(valeur))

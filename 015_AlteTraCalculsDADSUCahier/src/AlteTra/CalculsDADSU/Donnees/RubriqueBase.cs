@@ -851,7 +851,7 @@ namespace AlteTra.CalculsDADSU.Donnees
             }
             // The target group is the parent of the entry in the specification. The key entry must
             // hold exactly the given value, and only descendants of this entry are searched.
-            ListeRubriquesGroupes groupesCompatibles = FindGroupesDescendantsContenantValeur( rubrique2update.Parent.Numero, numeroRubriqueDonneeCleEnum, valeurRubriqueDonneeCleEnum, Dadsu.MessageEnCoursEvaluation, null, SxxBase.Action.AffichageOuLecture );
+            List<RubriqueGroupe> groupesCompatibles = FindGroupesDescendantsContenantValeur( rubrique2update.Parent.Numero, numeroRubriqueDonneeCleEnum, valeurRubriqueDonneeCleEnum, Dadsu.MessageEnCoursEvaluation, null, SxxBase.Action.AffichageOuLecture );
             // Only when exactly one group matches is it updated. No match, or several matches,
             // leave the data unchanged and return false.
             if ( groupesCompatibles.Count == 1 )

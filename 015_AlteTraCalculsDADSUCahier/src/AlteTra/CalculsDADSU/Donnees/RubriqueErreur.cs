@@ -69,8 +69,9 @@ namespace AlteTra.CalculsDADSU.Donnees
         }
 
         /// <summary>
-        /// Placeholders {0} and {1} are reserved for the record number and name, and the caller's
-        /// args start at {2}. Example: args {"X"} gives _args {Numero, Nom, "X"}.
+        /// Placeholders {0}, {1} and {2} are reserved for the value, the record number and name (as
+        /// the DADSUMessages texts use them), and the caller's args start at {3}. Example: args
+        /// {"X"} gives _args {Valeur, Numero, Nom, "X"}.
         /// </summary>
         private void _RubriqueErreur(RubriqueBase rubrique, string codeControle, string codeErreur, string messageErreur, params object[] args)
         {
@@ -86,8 +87,10 @@ namespace AlteTra.CalculsDADSU.Donnees
             }
             else
             {
-                object[] _args = new object[2 + (args != null ? args.Length : 0)]; ;
+                object[] _args = new object[3 + (args != null ? args.Length : 0)]; ;
                 int ind = 0;
+                RubriqueDonnee donnee = rubrique as RubriqueDonnee;
+                _args[ind++] = (donnee != null) ? donnee.Valeur : null;
                 _args[ind++] = rubrique.Numero;
                 _args[ind++] = rubrique.Nom;
                 if (args != null)

@@ -1,6 +1,5 @@
 using System;
 
-using AlteTra.CalculsDADSU.Constantes;
 using AlteTra.CalculsDADSU.Donnees;
 using AlteTra.CalculsDADSU.Main;
 

@@ -1403,6 +1403,10 @@ namespace AlteTra.CalculsDADSU.Main
                     {
                         rubrique.Parent = null;
                     }
+                    // The walk above cached values worked out on the unfiltered tree (the totals
+                    // of S90 count the removed rubriques), so the caches start again.
+                    EndRecherche();
+                    BeginRecherche();
                 }
 
                 // 2ème étape : Génération du fichier.

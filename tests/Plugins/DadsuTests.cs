@@ -1,0 +1,135 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Text;
+using AlteTra.CalculsDADSU.Cahier;
+using AlteTra.CalculsDADSU.Donnees;
+using AlteTra.CalculsDADSU.Main;
+using Eai.Shell.Plugins;
+using Xunit;
+
+namespace Backend.Tests.Plugins
+{
+    public class DadsuTests
+    {
+        private static readonly Encoding Iso = Encoding.GetEncoding("ISO-8859-1");
+
+        private static string _data(string name)
+        {
+            return Path.Combine(PluginsTests.InstallFolder, "TestData", name);
+        }
+
+        private static string _split(string file)
+        {
+            IDADSUPlugIn plugIn = new EaiPluginsLoader(PluginsTests.InstallFolder).DADSUPlugIn;
+            using (StreamReader reader = plugIn.CreateReader(file))
+            {
+                return plugIn.Eclater(reader);
+            }
+        }
+
+        private static string _block(string text, string tag)
+        {
+            int begin = text.IndexOf("<" + tag + ">", StringComparison.Ordinal);
+            int end = text.IndexOf("</" + tag + ">", StringComparison.Ordinal);
+            Assert.True(begin >= 0 && end > begin, tag + " missing");
+            return text.Substring(begin, end - begin);
+        }
+
+        [Fact]
+        public void CompleteDeclarationIsSplitIntoItsTdsIrcAndIpMessages()
+        {
+            string result = _split(_data("dadsu-01.txt"));
+            string tds = _block(result, "DADSU_TDS"), irc = _block(result, "DADSU_IRC"), ip = _block(result, "DADSU_IP");
+
+            Assert.Contains("S20.G01.00.004.001,'02'", tds);
+            Assert.Contains("S20.G01.00.004.001,'07'", irc);
+            Assert.Contains("S20.G01.00.004.001,'08'", ip);
+            Assert.DoesNotContain("S10.G01.00.008,", result);
+            Assert.Contains("S44.G03.00.001", irc);
+            Assert.DoesNotContain("S44.G03.00.001", ip);
+            Assert.Contains("S45.G01.00.001.001", ip);
+            Assert.DoesNotContain("S45.G01.00.001.001", irc);
+            Assert.Contains("S90.G01.00.001,'37'", tds);
+        }
+
+        [Fact]
+        public void MessageOfAnotherTypeIsReturnedAsRead()
+        {
+            string read = File.ReadAllText(_data("dadsu-02.txt"), Iso).Replace("\r", "").Trim();
+            string result = _split(_data("dadsu-02.txt")).Replace("\r", "");
+            Assert.Equal(read, _block(result, "DADSU_TDS").Substring("<DADSU_TDS>".Length).Trim());
+            Assert.DoesNotContain("DADSU_IRC", result);
+        }
+
+        private class Field : RubriqueDonnee
+        {
+            public Field(RubriqueGroupe parent, SxxBase rule) : base(parent, rule) { }
+        }
+
+        /// <summary>A declaration made of every field of the rules, valued from a DADS-U file.</summary>
+        private class Declaration : DADSUBase
+        {
+            private readonly Dictionary<string, string> _values;
+
+            public Declaration(Dictionary<string, string> values)
+            {
+                _values = values;
+                Version = VersionDADSU_Cahier.V01X06;
+            }
+
+            public override DateTime DebutPeriode { get { return new DateTime(2026, 1, 1); } }
+            public override DateTime FinPeriode { get { return new DateTime(2026, 12, 31); } }
+            public override PeriodiciteDADSU_Cahier Periodicite { get { return PeriodiciteDADSU_Cahier.Annuelle; } }
+            public override TypeDeclarationDADSU_Cahier TypeDeclaration { get { return TypeDeclarationDADSU_Cahier.Normale; } }
+            public override MessageDADSU_Cahier MessageInitial { get { return MessageDADSU_Cahier.Complete; } }
+
+            private void _add(SxxGroupe group, RubriqueGroupe parent)
+            {
+                RubriqueGroupe node = new RubriqueGroupe(this, parent, group, DebutPeriode, FinPeriode);
+                if (parent == null) ListeRubriquesGenerees_Arbre.Add(node);
+                foreach (SxxBase child in group.Enfants)
+                {
+                    if (child is SxxDonnee) new Field(node, child); else _add((SxxGroupe)child, node);
+                }
+            }
+
+            protected override void GenereNoeudsDADSU(SxxGroupe noeud) { _add(noeud, null); }
+
+            protected override void ChargerDonnees(MessageDADSU_Cahier message)
+            {
+                foreach (RubriqueDonnee field in ListeDonnees_PourMessageEtLecture_APlat(message))
+                {
+                    string value;
+                    if (_values.TryGetValue(field.Numero, out value)) field.Valeur = value;
+                }
+            }
+
+            public override void SauvegarderDonnees(MessageDADSU_Cahier message) { }
+        }
+
+        [Fact]
+        public void ChecksReportAMandatoryFieldThatIsAbsent()
+        {
+            Dictionary<string, string> values = new Dictionary<string, string>();
+            foreach (string line in File.ReadAllLines(_data("dadsu-01.txt"), Iso))
+            {
+                string[] parts = line.Split(new[] { ',' }, 2);
+                values[parts[0]] = parts[1].Substring(1, parts[1].Length - 2);
+            }
+            values.Remove("S30.G01.00.002");
+
+            Declaration declaration = new Declaration(values);
+            declaration.Charger(null, MessageDADSU_Cahier.Complete);
+            Assert.Equal(1, declaration.Valider(null, null, MessageDADSU_Cahier.Complete));
+
+            List<string> inError = new List<string>();
+            foreach (RubriqueBase field in DADSUBaseHelper.GetListeRubriques_PourAffichage_APlat(declaration, MessageDADSU_Cahier.Complete, true))
+            {
+                if (field is RubriqueDonnee && field.NbErreurs > 0) inError.Add(field.Numero + " " + field.MessageErreur);
+            }
+            Assert.Single(inError);
+            Assert.StartsWith("S30.G01.00.002 La rubrique [Nom de famille:S30.G01.00.002] est obligatoire", inError[0]);
+        }
+    }
+}
