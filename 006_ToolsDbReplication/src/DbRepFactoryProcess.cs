@@ -63,7 +63,7 @@ namespace Tools.DbReplication {
 		/// aligned. Reordering any one of them writes values into the wrong columns.
 		/// </summary>
 		private void _prepareCommand(IDbCommand prepareStatemement, VallaraProperty[] properties) {
-			VallaraSqlDialect dialect = TargetCnxInfo.Dialect;
+			PrinoraSqlDialect dialect = TargetCnxInfo.Dialect;
 			StringBuilder s = new StringBuilder();
 			s.Append("INSERT INTO ");
 			s.Append(dialect.BracketName(Factory.TableName));
@@ -71,9 +71,9 @@ namespace Tools.DbReplication {
 			List<string> valNames = new List<string>();
 			for(int i = 0; i < properties.Length; i++) {
 				colNames.Add(dialect.BracketName(properties[i].ColumnName));
-				valNames.Add(dialect.GetParameterString(i, properties[i].RawDomain.SqlDomain, VallaraSqlConnection.ParameterUsageEnum.Update));
+				valNames.Add(dialect.GetParameterString(i, properties[i].RawDomain.SqlDomain, VallaraSqlConnection.ParameterUsageEnum.Set));
 				IDbDataParameter param = prepareStatemement.CreateParameter();
-				param.ParameterName = dialect.GetParameterString(i, properties[i].RawDomain.SqlDomain, VallaraSqlConnection.ParameterUsageEnum.ParameterName);
+				param.ParameterName = dialect.GetParameterString(i, properties[i].RawDomain.SqlDomain, VallaraSqlConnection.ParameterUsageEnum.Define);
 				param.SourceColumn = properties[i].ColumnName;
 				properties[i].RawDomain.FillDbParameter(dialect, param);
 				prepareStatemement.Parameters.Add(param);
@@ -104,7 +104,7 @@ namespace Tools.DbReplication {
 						throw new VallaraException("The table '" + _factory.TableName + "' already exists");
 					}
 					// Créer la nouvelle table
-					targetCnx.CreateTable(null, _factory);
+					PrinoraSqlSchemaUpgrader.CreateTable(targetCnx, null, _factory);
 				}
 				// Recherche de propriétés à traiter (skip system cols...)
 				List<VallaraProperty> properties = new List<VallaraProperty>();

@@ -41,10 +41,28 @@ namespace Valdera.Kernel.Sql.Drivers.SqlServerCE {
             }
         }
 
-        public string Name {
+        /// <summary>
+        /// The connection string of a "SqlCompact:Data Source=..." URL: the part after the driver
+        /// prefix, with the password.
+        /// </summary>
+        public string GetConnectionString(PrinoraSqlConnectionInfo connectionInfo) {
+            string body = connectionInfo.Url.Trim();
+            int separatorIndex = body.IndexOf(':');
+            if (separatorIndex >= 0 && body.Substring(0, separatorIndex).Equals("SqlCompact", System.StringComparison.InvariantCultureIgnoreCase))
+                body = body.Substring(separatorIndex + 1);
+            if (!body.EndsWith(";")) body += ";";
+            if (!string.IsNullOrEmpty(connectionInfo.Password)) body += " password='" + connectionInfo.Password + "';";
+            return body;
+        }
+
+        public string PluginName {
             get {
                 return "SqlServerCE";
             }
+        }
+
+        public bool Initialize() {
+            return true;
         }
 
         public bool HasSqlSupport {

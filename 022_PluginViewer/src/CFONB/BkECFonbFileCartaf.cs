@@ -348,7 +348,7 @@ namespace PluginViewer.CFONB
 		{
 			// A primary line always closes the current block and opens a new one, so a primary
 			// line is never attached to a previous block.
-			if (defLine.TypeLigne == BkECFonbLineType.Primary)
+			if (defLine.TypeLigne == BkECFonbLigneType.Primary)
 			{
 				// Before the first primary line there is no open block to store.
 				if (_currentBlock != null)

@@ -185,11 +185,11 @@ namespace PluginViewer.SEPA
             {
                 object o = p.Items[i];
 
-                if (o is Xsd.pain00100102.PersonIdentification3)
+                if (o is Xsd.pain00800101.PersonIdentification3)
                 {
-                    Xsd.pain00100102.PersonIdentification3 pi = (Xsd.pain00100102.PersonIdentification3)o;
+                    Xsd.pain00800101.PersonIdentification3 pi = (Xsd.pain00800101.PersonIdentification3)o;
 
-                    if (pi.ItemElementName == Xsd.pain00100102.ItemChoiceType.CstmrNb)
+                    if (pi.ItemElementName == Xsd.pain00800101.ItemChoiceType.CstmrNb)
                     {
                         return pi.Item.ToString();
                     }

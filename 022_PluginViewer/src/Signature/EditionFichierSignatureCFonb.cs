@@ -37,7 +37,7 @@ namespace PluginViewer.Signature
 
             // The summary class is chosen by typeMDP and fills rapport through the out parameter.
             ResumeSignature resumeSignature = ResumeSignature.GetResumeByType(typeMDP);
-            resumeSignature.AnalyseFileCFonb(fichier, fichierRecu, out rapport);
+            resumeSignature.AnalyseFileCFonb(fichier, fichierRecu, ref rapport);
 
             Report.DataSources.Add(new Microsoft.Reporting.WinForms.ReportDataSource("PluginViewer_Signature_BkESignatureRens", rapport));
             Report.EnableExternalImages = true;

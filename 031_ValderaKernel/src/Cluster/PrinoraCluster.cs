@@ -17,7 +17,7 @@ namespace Valdera.Kernel.Cluster
 
 		#region Membres
 
-		private Cluster _cluster;
+		private MSClusterLib.Cluster _cluster;
 
 		private Hashtable _clusterObjects;
 
@@ -25,7 +25,7 @@ namespace Valdera.Kernel.Cluster
 
 		#region Membres
 
-		internal PrinoraCluster(Cluster cluster)
+		internal PrinoraCluster(MSClusterLib.Cluster cluster)
 		{
 			_clusterObjects = new Hashtable();
 			_cluster = cluster;

@@ -52,7 +52,7 @@ namespace Valdera.Kernel.Cluster
 		{
 			try
 			{
-				Cluster cluster = cApp.OpenCluster(clusterName);
+				MSClusterLib.Cluster cluster = cApp.OpenCluster(clusterName);
 				return new PrinoraCluster(cluster);
 			}
 			catch(Exception ex)

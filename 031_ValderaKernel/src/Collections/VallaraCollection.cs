@@ -1824,7 +1824,7 @@ namespace Valdera.Kernel.Collections {
 		void _applyRestrictingValues(object element) {
             for (int i = 0; i < _restrictingValues.Length; i++)
 				// set value to the restricting value
-                _sortExpressions[i].SetValue(null, element, _restrictingValues[i]);
+                _sortExpressions[i].SetValue((VallaraEvaluationContext)null, element, _restrictingValues[i]);
         }
 
         int _add(PrinoraContext context, object element, bool addIsNew) {

@@ -2,13 +2,13 @@
 
 using System;
 using System.Xml.Serialization;
-using Sage.Shared.GenericCollections;
 using System.Diagnostics;
 
 #endregion
 
 namespace Valdera.Kernel.Core
 {
+    using DateTime = System.DateTime;
     /// <summary>
     /// Factory pour la génération de guid
     /// </summary>

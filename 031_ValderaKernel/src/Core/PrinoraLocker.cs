@@ -228,7 +228,7 @@ namespace Valdera.Kernel.Core
     /// </summary>
     [System.Diagnostics.DebuggerDisplay("userlock:{_id}")] 
     class UserAppFabricLockable
-    : IPrinoraAppFabricUserLockable
+    : IPrinoraAppFabricLockable
     {
       private string _id;
       private VallaraCache _cache;
@@ -238,7 +238,7 @@ namespace Valdera.Kernel.Core
         // Without a main manager there is no cache, and LockCacheName and DistributedRegionName
         // then work on a null cache.
         if (mainManager == null) _cache = null;
-        else _cache = mainManager.Cache;
+        else _cache = ((VallaraBaseObject)mainManager).Cache;
         _id = id;
       }
 

@@ -3,7 +3,6 @@ namespace Valdera.Kernel.Core
     using System;
     using System.Collections.Generic;
     using Valdera.Kernel.DateTime;
-    using Valdera.Kernel.Platform;
 
     /// <summary>
     /// Named log source that Manager can silence when it logs more often than the configured

@@ -10,6 +10,7 @@ using Valdera.Kernel.Meta;
 
 namespace Valdera.Kernel.Core
 {
+	using DateTime = System.DateTime;
 	public class VallaraConfiguration : SctConfiguration, ISctConfigurationService, ISctService
 	{
 		#region Init

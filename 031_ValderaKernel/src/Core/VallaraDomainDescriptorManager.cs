@@ -122,7 +122,7 @@ namespace Valdera.Kernel.Core
             }
             else {
                 // Resolved by primary key on every call, with no caching at this layer.
-                return (IVallaraDomainDescriptor) this.GetInstanceFromPK(_getFactory().DomainDescriptorFactory, domainId);
+                return (IVallaraDomainDescriptor) this.GetInstanceFromPK(_getFactory().DomainDescriptorFactory, new object[] { domainId });
             }
         }
         //:------------------------------------------------------------------------------
@@ -144,7 +144,7 @@ namespace Valdera.Kernel.Core
             else {
                 // Resolves through the descriptor factory's ByNameIndex instead of the local
                 // cache.
-                return (IVallaraDomainDescriptor) this.GetInstanceFromIndex(_getFactory().DomainDescriptorFactory.ByNameIndex, domainName);
+                return (IVallaraDomainDescriptor) this.GetInstanceFromIndex(_getFactory().DomainDescriptorFactory.ByNameIndex, new object[] { domainName });
             }
         }
         //:------------------------------------------------------------------------------

@@ -363,7 +363,7 @@ namespace Valdera.Kernel.Core
                 double x = Unbox(val);
                 switch (op.Code)
                 {
-                    case VallaraOperator.AMinus: return Box(-x);
+                    case VallaraOperator.Minus: return Box(-x);
                 }
                 throw VallaraCore.InternalError("Invalid op: " + op);
             }
@@ -380,10 +380,10 @@ namespace Valdera.Kernel.Core
 				switch (op.Code) 
 				{
 					// Arithmetic operators.
-					case VallaraOperator.APlus: return Box(x + y);
-					case VallaraOperator.AMinus: return Box(x - y);
-					case VallaraOperator.AMultiply: return Box(x * y);
-					case VallaraOperator.ADivide: return Box(x / y);
+					case VallaraOperator.Plus: return Box(x + y);
+					case VallaraOperator.Minus: return Box(x - y);
+					case VallaraOperator.Multiply: return Box(x * y);
+					case VallaraOperator.Divide: return Box(x / y);
 				}
 
 				throw VallaraCore.InternalError("Invalid op: " + op);

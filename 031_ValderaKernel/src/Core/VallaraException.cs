@@ -4,6 +4,7 @@ using Valdera.Kernel.Meta;
 
 namespace Valdera.Kernel.Core
 {
+    using DateTime = System.DateTime;
     /// <summary>Base class for all VALLARA exceptions.</summary>
     //-----------------------------------------------------------------------------
     [Serializable]

@@ -3,7 +3,6 @@ namespace Valdera.Kernel.Core
 	using System;
 	using System.Text;
 
-	using Valdera.Kernel.Logging;
 	using Valdera.Kernel.Meta;
 	using Valdera.Kernel.Sql;
 

@@ -5,9 +5,7 @@ namespace Valdera.Kernel.Core
     using System.Text;
 
     using Valdera.Kernel.Cryptography;
-    using Valdera.Kernel.Logging;
     using Valdera.Kernel.Meta;
-    using Valdera.Kernel.Portability;
     
     public static class VallaraPassword
     {

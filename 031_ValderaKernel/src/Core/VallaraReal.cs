@@ -63,7 +63,7 @@ namespace Valdera.Kernel.Core
     public abstract new class Domain : VallaraDomain
     {
       protected internal Domain(System.Type type, string key, bool isNullable)
-        : base(DomainType.Single, type, key, isNullable)
+        : base(VallaraTypeCode.Single, type, key, isNullable)
       {
       }
 
@@ -122,7 +122,7 @@ namespace Valdera.Kernel.Core
         if (this == SingleDomain)
           str = VallaraSingle.Format(VallaraSingle.Unbox(val), 6);
         else
-          str = VallaraDouble.Format(VallaraDouble.Unbox(val), 6);
+          str = VallaraDouble.Format(VallaraDouble.Unbox(val), 6, null);
         int length = str.Length;
         // Strips trailing zeros, then a dangling separator left behind, so "2.500000" becomes
         // "2.5" and "3.000000" becomes "3". If the string has no separator, the zeros of an

@@ -413,7 +413,7 @@ namespace Valdera.Kernel.Core
             private VallaraProperty _domainProperty;
 
             private Domain(VallaraClass type, VallaraProperty valueProperty, VallaraProperty domainProperty, string key)
-                : base(TypeCodeEnum.Variant, typeof (VallaraVariant), key, true)
+                : base(VallaraTypeCode.Variant, typeof (VallaraVariant), key, true)
             {
                 _valueProperty = valueProperty;
                 _domainProperty = domainProperty;

@@ -5,7 +5,6 @@ namespace Valdera.Kernel.Cryptography
 	using System.Security.Cryptography;
 
 	using Valdera.Kernel.Core;
-	using Valdera.Kernel.Logging;
 
 	/// <summary>
 	/// This class offers an MD5-style hash implementation independent from the framework, using its own initial state.

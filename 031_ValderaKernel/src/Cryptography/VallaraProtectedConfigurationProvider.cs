@@ -10,7 +10,6 @@ namespace Valdera.Kernel.Cryptography
     using System.Text;
 
 	using Valdera.Kernel.Core;
-	using Valdera.Kernel.Logging;
 
 	/// <summary>
 	/// This class offers basic methods for encrypting/decrypting a configuration file or subsection of a configuration file.

@@ -8,7 +8,6 @@ using System.Web.UI;
 using System.Web.UI.Design;
 
 using Valdera.Kernel.Meta;
-using Valdera.Kernel.Msg;
 using Valdera.Kernel.Core;
 
 

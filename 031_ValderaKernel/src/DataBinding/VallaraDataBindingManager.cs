@@ -5,7 +5,6 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
-using Valdera.Kernel.Core.Messaging;
 
 namespace Valdera.Kernel.DataBinding
 {

@@ -10,7 +10,6 @@ using Valdera.Kernel.Core;
 using Valdera.Kernel.Expressions;
 using Valdera.Kernel.Meta;
 using Valdera.Kernel.Domains;
-using Valdera.Kernel.Msg;
 using Valdera.Kernel.Util;
 
 namespace Valdera.Kernel.DataBinding

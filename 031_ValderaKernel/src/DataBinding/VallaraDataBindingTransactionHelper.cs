@@ -1,7 +1,6 @@
 using Valdera.Kernel.Meta;
 using Valdera.Kernel.Core;
 using Valdera.Kernel.Domains;
-using Valdera.Kernel.SystemInterop;
 using Valdera.Kernel.Expressions;
 
 namespace Valdera.Kernel.DataBinding

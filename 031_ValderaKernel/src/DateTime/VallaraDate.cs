@@ -478,7 +478,7 @@ namespace Valdera.Kernel.DateTime {
             private const string _sdataFormat = "yyyy'-'MM'-'dd";
             private const string _soapFormat = "yyyy-MM-ddTHH:mm:ss.fffffffzzz";
 
-            internal Domain() : base (SqlDbType.NText, typeof (VallaraDate), typeof(VallaraDate).FullName, true) {
+            internal Domain() : base (VallaraTypeCode.Date, typeof (VallaraDate), typeof(VallaraDate).FullName, true) {
             }
 
             public override int CompareValues(object val1, object val2) {

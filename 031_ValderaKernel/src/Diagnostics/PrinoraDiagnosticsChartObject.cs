@@ -3,8 +3,6 @@ using Valdera.Kernel.Collections;
 using Valdera.Kernel.Core;
 using Valdera.Kernel.Expressions;
 using Valdera.Kernel.Meta;
-using Valdera.Kernel.Domains.Literal.Type;
-using Valdera.Kernel.Serialization.Xml;
 
 namespace Valdera.Kernel.Diagnostics
 {

@@ -3,7 +3,6 @@ using Valdera.Kernel.Collections;
 using Valdera.Kernel.Core;
 using Valdera.Kernel.Expressions;
 using Valdera.Kernel.Meta;
-using Valdera.Kernel.Domains.Literal.Type;
 
 namespace Valdera.Kernel.Diagnostics
 {

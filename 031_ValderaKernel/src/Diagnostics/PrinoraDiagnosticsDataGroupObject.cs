@@ -231,7 +231,7 @@ namespace Valdera.Kernel.Diagnostics
 
 				return (VallaraList<PrinoraDiagnosticsChartObject>)
 
-					GetIndirectCollection(_getFactory().LinksToPrinoraChartProperty);
+					GetIndirectCollection(_getFactory().LinksToPrinoraChartProperty, false, null, null, null);
 
 			}
 

@@ -1,13 +1,9 @@
 using System;
 
-using Valdera.Kernel.Apis;
 using Valdera.Kernel.Collections;
 using Valdera.Kernel.Core;
 using Valdera.Kernel.Diagnostics.MonitorService;
-using Valdera.Kernel.Images;
 using Valdera.Kernel.Meta;
-using Valdera.Kernel.Server;
-using Valdera.Kernel.SSMS;
 using Valdera.Kernel.Sql;
 using Valdera.Kernel.DateTime;
 

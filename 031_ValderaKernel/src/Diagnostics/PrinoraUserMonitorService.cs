@@ -1,4 +1,3 @@
-using Valdera.Kernel.Apis;
 using Valdera.Kernel.Core;
 using Valdera.Kernel.Diagnostics.MonitorService;
 using Valdera.Kernel.Meta;

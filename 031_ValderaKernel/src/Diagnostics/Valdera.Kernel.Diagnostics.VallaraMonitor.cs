@@ -6,6 +6,7 @@ using Valdera.Kernel.Util;
 
 namespace Valdera.Kernel.Diagnostics
 {
+	using DateTime = System.DateTime;
 	/// <summary>
 	/// Diagnostics monitor.
 	/// This class allow to monitor the execution time for a given section or task.

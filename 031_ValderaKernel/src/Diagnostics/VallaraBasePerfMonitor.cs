@@ -9,6 +9,7 @@ using Microsoft.Win32;
 
 namespace Valdera.Kernel.Diagnostics
 {
+	using DateTime = System.DateTime;
 	/// <summary>
 	/// One instance per performance counter category. Every instance is added to a static registry
 	/// that a single background thread walks to roll up the 1, 5, 60 and 1440 minute aggregates.

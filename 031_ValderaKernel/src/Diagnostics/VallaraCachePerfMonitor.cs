@@ -122,9 +122,8 @@ namespace Valdera.Kernel.Diagnostics
 				// an Add line above as well as a constant.
 				_perfMonitor = new VallaraBasePerfMonitor(PerformanceCounterCategoryName, _performanceCounterCategoryHelp, PrinoraDiagnosticsConfigContainer.CountersDomain);
                 _perfMonitor.AddCountPerformanceCounter(Constants.NumberOfCaches);
-                // The Sum and Reset flags are passed for this counter only; the matching
-                // IncrementCount below runs once per successful registration.
-                _perfMonitor.AddExtCountPerformanceCounter(Constants.NumberOfRestart, VallaraBasePerfMonitor.AgregatFlag.Sum | VallaraBasePerfMonitor.AgregatFlag.Reset);
+                // The matching IncrementCount below runs once per successful registration.
+                _perfMonitor.AddExtCountPerformanceCounter(Constants.NumberOfRestart);
 
                 _perfMonitor.AddCountPerformanceCounter(Constants.TargetMemory);
                 _perfMonitor.AddCountPerformanceCounter(Constants.QueryChunkSize);

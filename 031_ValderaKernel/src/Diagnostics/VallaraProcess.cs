@@ -6,6 +6,7 @@ using Valdera.Kernel.Core;
 
 namespace Valdera.Kernel.Diagnostics
 {
+    using DateTime = System.DateTime;
     /// <summary>
     /// Wraps a Process so that standard output and error are read line by line on dedicated threads
     /// and start and finish are raised as events.

@@ -3,8 +3,6 @@ using System.Collections;
 using System.Collections.Generic;
 using Valdera.Kernel.Core;
 using Valdera.Kernel.Collections;
-using Valdera.Kernel.Logs;
-using Valdera.Kernel.Exceptions;
 
 namespace Valdera.Kernel.Domains {
     /// <summary>

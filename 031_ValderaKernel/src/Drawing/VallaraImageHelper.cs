@@ -7,6 +7,7 @@ using Valdera.Kernel.Core;
 
 namespace Valdera.Kernel.Drawing
 {
+    using DateTime = System.DateTime;
     /// <summary>
     /// Summary description for VallaraImageHelper.
     /// </summary>

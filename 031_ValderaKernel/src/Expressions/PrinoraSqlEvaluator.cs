@@ -41,7 +41,7 @@ namespace Valdera.Kernel.Expressions
 
 		internal string GetSqlName(VallaraProperty prop)
 		{
-			return GetSqlName(prop, prop.DeclaringClass);
+			return GetSqlName(prop, (VallaraBaseObject.Factory)prop.DeclaringClass);
 		}
 
 		internal string GetSqlName(VallaraProperty prop, VallaraBaseObject.Factory factory)
@@ -55,7 +55,7 @@ namespace Valdera.Kernel.Expressions
 				{
 					if (Alias.ContainsKey(ff))
 						return Alias[ff] + "." + prop.ColumnName;
-					ff = ff.ParentClass;
+					ff = (VallaraBaseObject.Factory)ff.ParentClass;
 				}
 				while (ff != null);
 			}

@@ -67,8 +67,8 @@ namespace Valdera.Kernel.Expressions
 
     private VallaraDomain _calcDomain()
     {
-      VallaraTypeCode typeCode1 = _arg1.Domain.TypeCode, typeCode2 = _arg2.Domain.TypeCode;
-      switch (_op.Code)
+      byte typeCode1 = _arg1.Domain.TypeCode, typeCode2 = _arg2.Domain.TypeCode;
+      switch ((OperatorCode)_op.Code)
       {
         case OperatorCode.Equal:
         case OperatorCode.NotEqual:
@@ -115,7 +115,7 @@ namespace Valdera.Kernel.Expressions
 
     private static void _checkEqualityComparable(VallaraExpression exp1, VallaraExpression exp2)
     {
-      VallaraTypeCode typeCode1 = exp1.Domain.TypeCode, typeCode2 = exp2.Domain.TypeCode;
+      byte typeCode1 = exp1.Domain.TypeCode, typeCode2 = exp2.Domain.TypeCode;
       if (typeCode1 == typeCode2)
         return;
 
@@ -147,7 +147,7 @@ namespace Valdera.Kernel.Expressions
 
     private static void _checkOrderComparable(VallaraExpression exp1, VallaraExpression exp2)
     {
-      VallaraTypeCode typeCode1 = exp1.Domain.TypeCode, typeCode2 = exp2.Domain.TypeCode;
+      byte typeCode1 = exp1.Domain.TypeCode, typeCode2 = exp2.Domain.TypeCode;
       // Ordering operators demand identical type codes. Unlike equality, there is no allowance for
       // null constants.
       if (typeCode1 != typeCode2)
@@ -156,7 +156,7 @@ namespace Valdera.Kernel.Expressions
 
     private static VallaraDomain _getNumericDomain(VallaraExpression exp1, VallaraExpression exp2)
     {
-      VallaraTypeCode typeCode1 = exp1.Domain.TypeCode, typeCode2 = exp2.Domain.TypeCode;
+      byte typeCode1 = exp1.Domain.TypeCode, typeCode2 = exp2.Domain.TypeCode;
       VallaraExpression.CheckNumeric(exp1, typeCode1);
       VallaraExpression.CheckNumeric(exp2, typeCode2);
       // Arithmetic is allowed only between identical numeric type codes, and the result takes
@@ -211,7 +211,7 @@ namespace Valdera.Kernel.Expressions
     /// </summary>
     internal protected override object GetValue(PrinoraContext context, object thisObj)
     {
-      OperatorCode code = _op.Code;
+      OperatorCode code = (OperatorCode)_op.Code;
       object val1 = _arg1.GetValue(context, thisObj);
       switch (code)
       {
@@ -293,7 +293,7 @@ namespace Valdera.Kernel.Expressions
           isRightNull = true;
         }
       }
-      switch (_op.Code)
+      switch ((OperatorCode)_op.Code)
       {
         case OperatorCode.Equal:
           // SQL "= NULL" is never true, so equality with null must be written as IS NULL.

@@ -179,7 +179,7 @@ namespace Valdera.Kernel.Expressions
 			// reads as a space in comparisons.
 			if(_prop.Domain is VallaraEnum.Domain
 				&& !_prop.BelongsToPrimaryKey
-				&& sqlEvaluator.CnxInfo.Dialect is PrinoraOracleDialect
+				&& sqlEvaluator.CnxInfo.Dialect is VallaraOracleDialect
 				)//hack due to bug PRINORA 6.0
 				return "NVL("+sqlEvaluator.GetSqlName(_prop)+",' ')";
 			// Volatile properties have no column, so they cannot be queried.

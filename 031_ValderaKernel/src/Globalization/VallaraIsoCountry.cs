@@ -13,6 +13,7 @@ using Valdera.Kernel.IO;
 
 namespace Valdera.Kernel.Globalization
 {
+	using DateTime = System.DateTime;
 	/// <summary><c>VallaraIsoCountry</c> defines an iso3 Country. The country list is kept in a local xml file, seeded from an embedded resource.
 	/// <para>Note: use only iso3 letter identifier. Converter are provided</para>
 	/// </summary>

@@ -4,7 +4,6 @@ using System.Globalization;
 using Valdera.Kernel.Collections;
 using Valdera.Kernel.Core;
 using Valdera.Kernel.Meta;
-using Valdera.Kernel.StringValidation;
 using Valdera.Kernel.Security;
 
 namespace Valdera.Kernel.Globalization

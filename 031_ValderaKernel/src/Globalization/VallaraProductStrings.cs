@@ -5,7 +5,6 @@ using System.Resources;
 using Valdera.Kernel.Collections;
 using Valdera.Kernel.Core;
 using Valdera.Kernel.Meta;
-using Valdera.Kernel.StringValidation;
 
 namespace Valdera.Kernel.Globalization
 {

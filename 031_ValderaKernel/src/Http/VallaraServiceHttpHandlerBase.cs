@@ -6,8 +6,6 @@ using Valdera.Kernel.Globalization;
 using Valdera.Kernel.Service;
 using Valdera.Kernel.Meta;
 using Valdera.Kernel.Security;
-using Valdera.Kernel.Persistence;
-using Valdera.Kernel.InterApp;
 
 namespace Valdera.Kernel.Http
 {

@@ -257,7 +257,7 @@ namespace Valdera.Kernel.IO
 
 		public static bool IsReadOnly(FileSystemInfo sysInfo)
 		{
-			return (VallaraJSharp.FlagsContain (sysInfo.Attributes, FileAttributes.ReadOnly));
+			return ((sysInfo.Attributes & FileAttributes.ReadOnly) == FileAttributes.ReadOnly);
 		}
 
 		public static void SaveText(string fileName, string text)

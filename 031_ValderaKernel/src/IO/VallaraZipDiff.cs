@@ -468,7 +468,7 @@ static class VallaraZipDiff {
     internal static void InitializeEncoding() {
         // Sets the code page that SharpZipLib uses for entry names and comments; it must be set
         // before any archive is opened.
-        ZipConstants.DefaultCodePage = 850;
+        ZipStrings.CodePage = 850;
     }
 }
 }

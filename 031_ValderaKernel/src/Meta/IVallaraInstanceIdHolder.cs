@@ -1,5 +1,4 @@
 using System;
-using Sage.Ssdp.Security.Client.Bean;
 namespace Valdera.Kernel.Meta
 {
 	public interface IVallaraInstanceIdHolder

@@ -4,8 +4,6 @@ using System.Collections.Generic;
 using Valdera.Kernel;
 using Valdera.Kernel.Collections;
 using Valdera.Kernel.Core;
-using Valdera.Kernel.Data;
-using Valdera.Kernel.Mail;
 using Valdera.Kernel.Services;
 using Valdera.Kernel.Sql;
 using Valdera.Kernel.Threading;

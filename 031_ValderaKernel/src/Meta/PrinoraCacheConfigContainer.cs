@@ -2,8 +2,7 @@ using System;
 using System.Runtime;
 using Sage.Common.Tools.Configuration;
 using Valdera.Kernel.Core;
-using Valdera.Kernel.Core.VallaraConfiguration;
-using Valdera.Kernel.Data;
+using static Valdera.Kernel.Core.VallaraConfiguration;
 using Valdera.Kernel.Diagnostics;
 using Valdera.Kernel.Quantities;
 

@@ -218,14 +218,14 @@ namespace Valdera.Kernel.Meta
           // that yields a main manager does initialization stop here with MultiServer set;
           // otherwise it falls through to the configured layer below and this process serves
           // locally.
-          if ((_serverMode & PrinoraServerModeEnum.MonoServer) == 0)
+          if ((_serverMode & PrinoraServerModeEnum.MonoInstance) == 0)
           {
             try
             {
               this.InitProxyDataLayer(mainManagerProviderService);
               if (_mainManager != null)
               {
-                _serverMode |= PrinoraServerModeEnum.MultiServer;
+                _serverMode |= PrinoraServerModeEnum.MultiInstance;
 
                 // Raised with the relay's client id when a remote server was reached, and with
                 // Guid.Empty after local initialization below, so handlers can tell the two apart.
@@ -261,15 +261,15 @@ namespace Valdera.Kernel.Meta
         {
           case VallaraBaseObject.LayerEnum.Bizlog:
             this.InitBizlogDataLayer(PrinoraServiceContainer.Instance.GetService<IPrinoraMainManagerProviderService>());
-            _serverMode |= PrinoraServerModeEnum.MonoServer;
+            _serverMode |= PrinoraServerModeEnum.MonoInstance;
             break;
           case VallaraBaseObject.LayerEnum.Proxy:
             this.InitProxyDataLayer(PrinoraServiceContainer.Instance.GetService<IPrinoraMainManagerProviderService>());
-            _serverMode |= PrinoraServerModeEnum.MultiServer;
+            _serverMode |= PrinoraServerModeEnum.MultiInstance;
             break;
           case VallaraBaseObject.LayerEnum.Azure:
             this.InitAzureDataLayer(PrinoraServiceContainer.Instance.GetService<IPrinoraMainManagerProviderService>());
-            _serverMode |= PrinoraServerModeEnum.MonoServer;
+            _serverMode |= PrinoraServerModeEnum.MonoInstance;
             break;
           default:  //Not supported
             throw new PrinoraFatalException(null, "Could not initialize : invalid data layer '" + act + "'");

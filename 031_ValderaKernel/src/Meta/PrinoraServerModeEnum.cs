@@ -24,6 +24,8 @@ namespace Valdera.Kernel.Meta
 		[EnumMemberPosition(2)]Server = 0x4, //S--
 		[EnumMemberPosition(3)]Client = 0x8, //-C-
 		[EnumMemberPosition(4)]AppContainer = 0x10, //--AC
+		[EnumMemberPosition(5)]MonoServerConfigured = 0x20,
+		[EnumMemberPosition(6)]MultiServerConfigured = 0x40,
 		//For an application container, we have a choice
 		//AS : --M-
 		//WINDOWS : --AC

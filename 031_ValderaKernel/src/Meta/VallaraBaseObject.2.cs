@@ -1,5 +1,4 @@
 using System;
-using Sage.Ssdp.Security.Client;
 using Valdera.Kernel.Collections;
 using Valdera.Kernel.Core;
 using Valdera.Kernel.DateTime;

@@ -303,7 +303,13 @@ namespace Valdera.Kernel.Meta
             #region Internal Methods
             internal abstract VallaraCollection CollectionPropertyValue(PrinoraContext context, VallaraProperty collectionProperty);
             internal abstract VallaraCollection CollectionPropertyValue(PrinoraContext context, VallaraProperty collectionProperty, String suchThat, String distinctOn, String sortedBy);
-            internal abstract VallaraCollection CollectionPropertyValue(PrinoraContext context, VallaraProperty collectionProperty, String suchThat, String distinctOn, String sortedBy, int maximumRows, int startRowIndex);
+            // Only the bizlog and Azure layers page their collections; the others take the whole one.
+            internal virtual VallaraCollection CollectionPropertyValue(PrinoraContext context, VallaraProperty collectionProperty, String suchThat, String distinctOn, String sortedBy, int maximumRows, int startRowIndex)
+            {
+                if (maximumRows >= 0 || startRowIndex >= 0)
+                    throw new VallaraException("Paging is not supported on layer " + Instance.Layer);
+                return CollectionPropertyValue(context, collectionProperty, suchThat, distinctOn, sortedBy);
+            }
 
             internal virtual void InvalidateLoadOnDemandProperties()
             {

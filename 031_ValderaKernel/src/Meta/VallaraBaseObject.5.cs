@@ -4,11 +4,7 @@ using System.Collections.Generic;
 using System.Runtime.CompilerServices;
 using System.Runtime.InteropServices;
 
-using Sage.Common.Tools.Collections;
 using Sage.Common.Tools.Configuration;
-using Sage.Common.Tools.Util;
-using Sage.Common.Tools.AOP;
-using Sage.Ssdp.Security.Client;
 
 using Valdera.Kernel.Collections;
 using Valdera.Kernel.Core;
@@ -16,7 +12,6 @@ using Valdera.Kernel.DateTime;
 using Valdera.Kernel.Expressions;
 using Valdera.Kernel.Meta;
 using Valdera.Kernel.Security;
-using Valdera.Kernel.Serialization;
 using Valdera.Kernel.Sql;
 
 namespace Valdera.Kernel.Meta

@@ -10,22 +10,13 @@ using Valdera.Kernel.Collections;
 using Valdera.Kernel.Core;
 using Valdera.Kernel.DateTime;
 using Valdera.Kernel.Expressions;
-using Valdera.Kernel.Math;
 using Valdera.Kernel.Meta;
-using Valdera.Kernel.Meta.Computed;
 using Valdera.Kernel.Meta.Marker;
-using Valdera.Kernel.Meta.Queries;
-using Valdera.Kernel.Query;
 using Valdera.Kernel.Remoting;
 using Valdera.Kernel.Security;
 using Valdera.Kernel.Sql;
-using Valdera.Kernel.Transactions;
-using Valdera.Kernel.Types;
 using Valdera.Kernel.Xml;
 using Valdera.Proxy.Main;
-using Valdera.Proxyless.Meta.Queries;
-using Valdera.Storage.Meta;
-using Valdera.Storage.Meta.Queries;
 
 namespace Valdera.Kernel.Meta
 {
@@ -632,17 +623,17 @@ namespace Valdera.Kernel.Meta
                 }
                 else
                 {
-                    foreach (VallaraClassMap.DistributedVersionInfo info in infos)
+                    foreach (VallaraClassMap.DistributedVersionInfo versionInfo in infos)
                     {
                         if (mustRefresh) break;
                         // If an entry's items cannot be loaded, the changes to this record are
                         // unknown, so it is refreshed anyway.
-                        if (!info.LoadItems())
+                        if (!versionInfo.LoadItems())
                         {
                             mustRefresh = true;
                             break;
                         }
-                        foreach (VallaraClassMap.DistributedVersionInfo.InfoItem item in info.Items)
+                        foreach (VallaraClassMap.DistributedVersionInfo.InfoItem item in versionInfo.Items)
                         {
                             if (Factory.PrimaryKey.CompareKeys(item.GetKeysForIndex(Factory.PrimaryKey), keys) != 0)
                                 continue;
@@ -651,7 +642,7 @@ namespace Valdera.Kernel.Meta
                             {
                                 case VallaraClassMap.DistributedVersionInfo.InfoItem.ModificationTypeEnum.Deletion:
                                     TransactionState = StateEnum.Deleted;
-                                    TransactionTick = info.ToTick;
+                                    TransactionTick = versionInfo.ToTick;
                                     break;
                                 case VallaraClassMap.DistributedVersionInfo.InfoItem.ModificationTypeEnum.Creation:
                                     // A creation entry carrying this record's key means another

@@ -2,16 +2,12 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
-using Sage.Ssdp.Security.Client;
 
-using Sage.Shared.Core.Server;
 using Sage.Shared.Core;
 
-using Valdera.Utility;
 using Valdera.Kernel.Core;
 using Valdera.Kernel.Reflection;
 using Valdera.Kernel.Collections;
-using Valdera.Kernel.Remoting.Procedural;
 using Valdera.Kernel.Sql;
 using Valdera.Kernel.Expressions;
 using Valdera.Kernel.Xml;
@@ -21,7 +17,6 @@ using System.Xml;
 
 using Valdera.Proxy.Main;
 using Valdera.Kernel.Meta;
-using Sage.Diagnostics.LoggingBlocks;
 
 namespace Valdera.Kernel.Meta {
 public abstract partial class VallaraBaseObject:VallaraKernelObject,

@@ -10,7 +10,6 @@ using System.Collections.Generic;
 using Valdera.Kernel.Collections;
 using Valdera.Kernel.Core;
 using Valdera.Kernel.Expressions;
-using Valdera.Kernel.Meta.Action;
 using Valdera.Kernel.Meta.Information;
 using Valdera.Kernel.Security;
 using Valdera.Kernel.Services;
@@ -18,7 +17,6 @@ using Valdera.Kernel.Sql;
 using Valdera.Kernel.Xml;
 using Valdera.Kernel.Meta.Marker;
 using Valdera.Kernel.Remoting;
-using Valdera.Kernel.Meta.Events;
 
 #endregion
 
@@ -54,7 +52,7 @@ namespace Valdera.Kernel.Meta
 				return _primaryKey;
 
 			}
-			protected VallaraIndex MakePrimaryKey(string name, VallaraProperty[] props)
+			protected VallaraIndex MakePrimaryKey(string name, params VallaraProperty[] props)
 			{
 				return MakePrimaryKey(name, props, "");
 			}
@@ -974,6 +972,12 @@ namespace Valdera.Kernel.Meta
 			public override VallaraBaseObject NewInstance(VallaraMainManager mainManager)
 			{
 				throw new NotImplementedException();
+			}
+
+			// A factory read from the database schema takes the table's primary key.
+			internal VallaraIndex MakePrimaryKey(VallaraProperty[] props)
+			{
+				return MakePrimaryKey("IdxPrimaryKey", props);
 			}
 		}
 

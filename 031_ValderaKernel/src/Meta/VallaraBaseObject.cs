@@ -1213,7 +1213,7 @@ namespace Valdera.Kernel.Meta
 
         public string ToXmlString()
         {
-            return ToXmlDocument().OuterXml;
+            return GetFactory().ToXmlDocument(this).OuterXml;
         }
 
         /// <summary>

@@ -1577,7 +1577,7 @@ namespace Valdera.Kernel.Meta
             // error.
             if (!BizlogSupportsHistorization)
             {
-                result.AddError(null, null, World.ErrorMessageProvider.HistorizationIsDisabled);
+                result.AddError(null, (string)null, World.ErrorMessageProvider.HistorizationIsDisabled);
                 return result;
             }
 
@@ -2697,7 +2697,7 @@ namespace Valdera.Kernel.Meta
 		/// lets the world configure and initialize its tables. The sequence setup reads table
 		/// maxima, so it runs after the tables exist.
 		/// </summary>
-		private void _updateSchemaAndStartCache(VallaraSqlConnection connection, IDictionary<VallaraBaseObject.Factory, List<VallaraProperty>> preCreatedColumnsByFactory, PrinoraSqlSchemaUpgrader.CommandsLauncherDelegate offLineCommandsLauncher, PrinoraSqlSchemaUpgrader.CommandsLauncherDelegate onLineCommandsLauncher)
+		private void _updateSchemaAndStartCache(VallaraSqlConnection connection, Dictionary<VallaraBaseObject.Factory, List<VallaraProperty>> preCreatedColumnsByFactory, PrinoraSqlSchemaUpgrader.CommandsLauncherDelegate offLineCommandsLauncher, PrinoraSqlSchemaUpgrader.CommandsLauncherDelegate onLineCommandsLauncher)
 		{
 			try
 			{

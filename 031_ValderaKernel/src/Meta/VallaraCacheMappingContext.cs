@@ -9,14 +9,10 @@ using Valdera.Kernel.DateTime;
 using Valdera.Kernel.Diagnostics;
 using Valdera.Kernel.Diagnostics.MonitorService;
 using Valdera.Kernel.Expressions;
-using Valdera.Kernel.Io;
 using Valdera.Kernel.Meta.Marker;
 using Valdera.Kernel.Security;
 using Valdera.Kernel.Sql;
-using Valdera.Kernel.Sql.Dialect;
-using Valdera.Kernel.Sql.Expression;
 using Valdera.Kernel.Sql.MonitorService;
-using Valdera.Kernel.Stat;
 
 namespace Valdera.Kernel.Meta {
   [DebuggerDisplay("CacheMappingContext #{_id}, {ModifiedObjectsCount} modifications")]
@@ -295,7 +291,7 @@ namespace Valdera.Kernel.Meta {
         while (currentVersionTick > lastCheckedTick) {
           versionInfo = classMap.ReadDistributedVersionInfo(currentVersionTick);
           if (versionInfo == null) {
-            errors.AddError(null, null, "Not all the versions are available in the distributed cache (at least version " + classMap.Factory.Name + "." + currentVersionTick + " is missing)");
+            errors.AddError(null, (string)null, "Not all the versions are available in the distributed cache (at least version " + classMap.Factory.Name + "." + currentVersionTick + " is missing)");
             return;
           }
           versionInfos[currentVersionTick] = versionInfo;
@@ -306,7 +302,7 @@ namespace Valdera.Kernel.Meta {
         foreach (VallaraClassMap.DistributedVersionInfo distantInfo in versionInfos.Values) {
           versionInfo = distantInfo;
           if (!versionInfo.LoadItems()) {
-            errors.AddError(null, null, "Could not synchronize version '" + classMap.Factory.Name + "." + versionInfo + "' with the distributed cache ... infos are missing");
+            errors.AddError(null, (string)null, "Could not synchronize version '" + classMap.Factory.Name + "." + versionInfo + "' with the distributed cache ... infos are missing");
             return;
           }
         }
@@ -344,7 +340,7 @@ namespace Valdera.Kernel.Meta {
               continue;
             if (item.ModificationType == VallaraClassMap.DistributedVersionInfo.InfoItem.ModificationTypeEnum.Creation) {
               if (instance.BizlogContext.TransactionState == VallaraBaseObject.StateEnum.Created || instance.BizlogContext.TransactionState == VallaraBaseObject.StateEnum.Inserted) {
-                errors.AddError(instance, null, "An instance with the same PK has already been created by another server");
+                errors.AddError(instance, (string)null, "An instance with the same PK has already been created by another server");
               } else {
                 //we are updating the instance ... we don't care if it has been modified on another server
               }
@@ -364,7 +360,7 @@ namespace Valdera.Kernel.Meta {
                 }
               }
             } else if (item.ModificationType == VallaraClassMap.DistributedVersionInfo.InfoItem.ModificationTypeEnum.Deletion) {
-              errors.AddError(instance, null, "This instance has been deleted by another server");
+              errors.AddError(instance, (string)null, "This instance has been deleted by another server");
             }
           }
 
@@ -401,7 +397,7 @@ namespace Valdera.Kernel.Meta {
               collection = queryContext.Query();
             }
             if (collection.Count == 0) {
-              errors.AddError(instance, null, "The instance has been updated on another server but could not be refreshed from the database");
+              errors.AddError(instance, (string)null, "The instance has been updated on another server but could not be refreshed from the database");
             } else {
               VallaraBaseObject dbInstance = (VallaraBaseObject)collection[0];
               foreach (VallaraProperty property in modifiedPropertiesThatNeedToBeChecked) {

@@ -1,5 +1,4 @@
 using System;
-using Valdera.Kernel.Utilities;
 
 namespace Valdera.Kernel.Meta
 {

@@ -9,9 +9,7 @@ using System.Web.UI.Design;
 using Valdera.Kernel.Collections;
 using Valdera.Kernel.Core;
 using Valdera.Kernel.Domains;
-using Valdera.Kernel.Errors;
 using Valdera.Kernel.Expressions;
-using Valdera.Kernel.Expressions.Bindings;
 using Valdera.Kernel.Globalization;
 using Valdera.Kernel.Reflection;
 
@@ -63,7 +61,7 @@ namespace Valdera.Kernel.Meta
 		/// <param name="tp"></param>
 		/// <param name="name"></param>
 		protected internal VallaraClass(VallaraBaseWorld world, System.Type tp, string name)
-			: base(DomainKindEnum.Class, tp, null, true)
+			: base(VallaraTypeCode.Object, tp, null, true)
 		{
 			_world=world;
 			_name=name;
@@ -98,7 +96,7 @@ namespace Valdera.Kernel.Meta
 
 
 		internal VallaraClass(string name, System.Type type)
-			: base(DomainKindEnum.Class, type, null, true)
+			: base(VallaraTypeCode.Object, type, null, true)
 		{
 			_name=name;
 			_statisticsItemName="VallaraClass("+_name+")";

@@ -5,7 +5,6 @@ using System.Security.Permissions;
 using System.Collections;
 using System.Collections.Generic;
 using Valdera.Kernel.Core;
-using Valdera.Kernel.Cfg;
 using Valdera.Kernel;
 using Valdera.Kernel.Collections;
 using Valdera.Kernel.Meta; 
@@ -15,6 +14,7 @@ using Valdera.Kernel.Diagnostics;
 
 namespace Valdera.Kernel.Meta
 {
+	using DateTime = System.DateTime;
 	///<summary>Contain all the <see cref="VallaraObject">VallaraObjects</see> from the same <see cref="VallaraClass">VallaraClass</see></summary>
 	[DebuggerDisplay("{_labelForDebug}")]
 	public sealed partial class VallaraClassMap : 
@@ -519,7 +519,7 @@ namespace Valdera.Kernel.Meta
 				VallaraIndexMap o = (VallaraIndexMap)_indexMaps[uniqueIndex];
 				if (o == null && bforceCreate) {
 					if (Cache.UseDistributedCache) {
-						using (PrinoraLocker distLocker = syncLocker.CreateDistributedLocker(false)) {
+						using (System.IDisposable distLocker = syncLocker.CreateDistributedLocker(false)) {
 							// Checked again under the distributed lock because another thread may
 							// have created the map while the lock was being acquired.
 							o = (VallaraIndexMap)_indexMaps[uniqueIndex];

@@ -1,7 +1,7 @@
 using System;
 using System.Collections.Generic;
 using Valdera.Kernel.Core;
-using Valdera.Kernel.Domains.VallaraCSharpEnum;
+using static Valdera.Kernel.Domains.VallaraCSharpEnum;
 using Valdera.Kernel.Reflection;
 using Valdera.Kernel.Collections;
 using Sage.Shared.Core;
@@ -290,7 +290,7 @@ namespace Valdera.Kernel.Meta
                 SetLongPropertyValue(_getFactory().IdProperty, value);
                 // Id and Name changes reset the manager cache, which is presumably looked up by
                 // those values; DomainType and Options changes do not.
-                MainManager.DomainDescriptorManager.ResetCache();
+                (MainManager.DomainDescriptorManager as VallaraDomainDescriptorManager)?.ResetCache();
             }
         }
 
@@ -319,7 +319,7 @@ namespace Valdera.Kernel.Meta
             set
             {
                 SetStringPropertyValue(_getFactory().NameProperty, value);
-                MainManager.DomainDescriptorManager.ResetCache();
+                (MainManager.DomainDescriptorManager as VallaraDomainDescriptorManager)?.ResetCache();
             }
         }
 
@@ -356,7 +356,7 @@ namespace Valdera.Kernel.Meta
         {
             base.AfterCommit(transactionState);
 
-            this.MainManager.DomainDescriptorManager.ResetCache();
+            (this.MainManager.DomainDescriptorManager as VallaraDomainDescriptorManager)?.ResetCache();
         }
 
         /// <summary>

@@ -19,7 +19,7 @@ namespace Valdera.Kernel.Meta
     }
 
     public VallaraDomainThunk(VallaraBaseWorld world, string name)
-      : base(VallaraDomain.Types.Thunk, typeof(VallaraDomainThunk), typeof(VallaraDomainThunk).FullName + "/" + name, true)
+      : base(VallaraTypeCode.None, typeof(VallaraDomainThunk), typeof(VallaraDomainThunk).FullName + "/" + name, true)
     {
       _world = world;
       _name = name;

@@ -2,6 +2,8 @@ using System;
 using System.Xml;
 using System.Xml.Serialization;
 using Valdera.Kernel.Core;
+using Valdera.Kernel.Collections;
+using Valdera.Kernel.Sql;
 using Valdera.Kernel.Expressions;
 using Valdera.Kernel.Meta.Information;
 using System.IO;

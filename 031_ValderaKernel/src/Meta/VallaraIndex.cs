@@ -15,7 +15,6 @@ using Valdera.Kernel.Sql;
 using Valdera.Kernel.Sql.MonitorService;
 using Valdera.Proxy.Main;
 using Valdera.Kernel.Diagnostics.MonitorService;
-using Valdera.Kernel.Meta.Load.SqlLoad;
 #endregion
 
 namespace Valdera.Kernel.Meta
@@ -767,7 +766,7 @@ namespace Valdera.Kernel.Meta
             return null; // index cannot be resolved by a classMap directly
         }
 
-		public VallaraBaseObject EvalObject(VallaraBaseObject fromInstance, object[] vals)
+		public VallaraBaseObject EvalObject(VallaraBaseObject fromInstance, params object[] vals)
 		{
 			using (PrinoraContext context = PrinoraContext.FromMainManager(fromInstance.MainManager))
             {

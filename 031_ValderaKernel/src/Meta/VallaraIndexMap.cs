@@ -1005,11 +1005,11 @@ namespace Valdera.Kernel.Meta {
 				} finally {
 					if (PrinoraCacheConfigContainer.MonitorCacheRequestsExtended && returnMarkers) {
 						if (this.OriginalIndex != null) {
-							PrinoraCacheMonitorService.Instance.EndMonitorSection(ck, this.OriginalIndex.StatisticsItemNameDb);
+							PrinoraCacheMonitorService.Instance.EndMonitorSection(ck, this.OriginalIndex.StatisticsItemNameDb, 1);
 						} else {
-							PrinoraCacheMonitorService.Instance.EndMonitorSection(ck, Index.StatisticsItemNameDb);
+							PrinoraCacheMonitorService.Instance.EndMonitorSection(ck, Index.StatisticsItemNameDb, 1);
 						}
-						PrinoraCacheMonitorService.Instance.EndMonitorSection(ck, PrinoraCacheMonitorService.Instance.IndexDbResolution);
+						PrinoraCacheMonitorService.Instance.EndMonitorSection(ck, PrinoraCacheMonitorService.Instance.IndexDbResolution, 1);
 					}
 				}
 		}

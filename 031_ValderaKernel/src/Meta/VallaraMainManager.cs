@@ -1,7 +1,6 @@
 using Valdera.Kernel.Core;
 using Valdera.Kernel.Collections;
 using Valdera.Kernel.Remoting;
-using Valdera.Kernel.DataStore;
 using Valdera.Kernel.Diagnostics;
 using Valdera.Kernel.Threading;
 using Sage.Common.Tools.Services;

@@ -562,7 +562,7 @@ namespace Valdera.Kernel.Meta
 
 
 
-    protected VallaraBaseObject GetInstanceFromPK(VallaraBaseObject.Factory factory, object[] pkValues)
+    protected VallaraBaseObject GetInstanceFromPK(VallaraBaseObject.Factory factory, params object[] pkValues)
 
     {
 
@@ -583,7 +583,7 @@ namespace Valdera.Kernel.Meta
 
         VallaraCore.Assert(indexValues != null && indexValues.Length > 0);
 
-        return uniqueIndex.EvalObject(MainManager, indexValues);
+        return uniqueIndex.EvalObject((VallaraBaseObject)MainManager, indexValues);
 
     }
 
@@ -593,7 +593,7 @@ namespace Valdera.Kernel.Meta
 
     {
 
-        return !(index.GetFirstThat(MainManager, values) == null);
+        return !(index.GetFirstThat((VallaraBaseObject)MainManager, values) == null);
 
     }
 
@@ -605,7 +605,7 @@ namespace Valdera.Kernel.Meta
 
         using (PrinoraContext prinoraContext = PrinoraContext.FromMainManager(MainManager))
 
-            return GetInstancesFromIndex(prinoraContext.QueryContext.SetRootInstance(MainManager).SetIndexToQuery(nonUniqueIndex).SetValuesForIndex(indexValues));
+            return GetInstancesFromIndex(prinoraContext.QueryContext.SetRootInstance((VallaraBaseObject)MainManager).SetIndexToQuery(nonUniqueIndex).SetValuesForIndex(indexValues));
 
     }
 
@@ -631,7 +631,7 @@ namespace Valdera.Kernel.Meta
 
         VallaraCore.Assert(index != null);
 
-        return index.EvalCollection(MainManager, VallaraArray.Empty);
+        return index.EvalCollection((VallaraBaseObject)MainManager, VallaraArray.Empty);
 
     }
 
@@ -643,7 +643,7 @@ namespace Valdera.Kernel.Meta
 
         VallaraCore.Assert(queryContext.IndexToQuery != null);
 
-        return queryContext.IndexToQuery.EvalCollection(queryContext.SetRootInstance(MainManager).SetValuesForIndex(VallaraArray.Empty).Context);
+        return queryContext.IndexToQuery.EvalCollection(queryContext.SetRootInstance((VallaraBaseObject)MainManager).SetValuesForIndex(VallaraArray.Empty).Context);
 
     }
 

@@ -1,8 +1,7 @@
 using System;
 using ubc = Valdera.Kernel.Core;
 using ubk = Valdera.Kernel;
-using ubm = Valdera.Kernel.Main;
-using ubt = Valdera.Kernel.Types;
+using ubt = Valdera.Kernel;
 using ubp = Valdera.Proxy.Main;
 
 namespace Valdera.Kernel.Meta
@@ -216,7 +215,7 @@ namespace Valdera.Kernel.Meta
     /// <summary>
     /// The default does nothing. Subclasses may override it to lock objects as they are touched.
     /// </summary>
-    protected internal virtual void AutoLock(ubk.Types.Meta.VallaraTransactable obj)
+    protected internal virtual void AutoLock(ubk.Meta.VallaraTransactable obj)
     {
     }
     #endregion
@@ -294,7 +293,7 @@ namespace Valdera.Kernel.Meta
     /// Delete an object
     /// </summary>
     /// <param name="transactable">the object to delete</param>
-    public void Delete(ubk.Types.Meta.VallaraTransactable transactable)
+    public void Delete(ubk.Meta.VallaraTransactable transactable)
     {
       // A context is opened only for this one call, and history management is left on.
       using (var context = PrinoraContext.FromLazyScopeEvaluator()) {
@@ -307,17 +306,17 @@ namespace Valdera.Kernel.Meta
       Delete(context, transactable, false);
     }
 
-    internal virtual void Delete(PrinoraContext context, ubk.Types.Meta.VallaraTransactable transactable, ubk.Types.Meta.VallaraTransactable nextTransactable, bool skipHistoryManagement)
+    internal virtual void Delete(PrinoraContext context, ubk.Meta.VallaraTransactable transactable, ubk.Meta.VallaraTransactable nextTransactable, bool skipHistoryManagement)
     {
       _mappingContext.Delete(context, transactable, nextTransactable, skipHistoryManagement);
     }
 
-    internal virtual void Delete(PrinoraContext context, ubk.Types.Meta.VallaraTransactable transactable, bool skipHistoryManagement)
+    internal virtual void Delete(PrinoraContext context, ubk.Meta.VallaraTransactable transactable, bool skipHistoryManagement)
     {
       Delete(context, transactable, null, skipHistoryManagement);
     }
 
-    public ubk.Types.Meta.VallaraTransactable PrimaryObject
+    public ubk.Meta.VallaraTransactable PrimaryObject
     {
       get { return _mappingContext.PrimaryObject; }
     }
@@ -343,7 +342,7 @@ namespace Valdera.Kernel.Meta
     /// <param name="errorContainer">The error container.</param>
     /// <param name="acceptWarnings">if set to <c>true</c> [accept warnings].</param>
     /// <returns></returns>
-    public ubk.Types.Meta.VallaraTransactable Submit(ubc.VallaraErrorContainer errorContainer, bool acceptWarnings)
+    public ubk.Meta.VallaraTransactable Submit(ubc.VallaraErrorContainer errorContainer, bool acceptWarnings)
     {
       return _mappingContext.Submit(errorContainer, acceptWarnings);
     }

@@ -1,8 +1,6 @@
 using System;
 using ubc = Valdera.Kernel.Core;
 using ubk = Valdera.Kernel;
-using ubm = Valdera.Kernel.Main;
-using ubt = Valdera.Kernel.Types;
 
 namespace Valdera.Kernel.Meta
 {

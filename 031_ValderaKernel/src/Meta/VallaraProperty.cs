@@ -1088,7 +1088,7 @@ namespace Valdera.Kernel.Meta
                 sbuf.Append(dialect.BracketName(sqlName));
                 sbuf.Append(" = ");
                 if (bizlogInstance == null)
-                    sbuf.Append(_getSqlParameterString(dialect, forTest ? VallaraSqlConnection.ParameterUsageEnum.Test : VallaraSqlConnection.ParameterUsageEnum.Set));
+                    sbuf.Append(_getSqlParameterString(dialect, forTest ? VallaraSqlConnection.ParameterUsageEnum.Compare : VallaraSqlConnection.ParameterUsageEnum.Set));
                 else
                     sbuf.Append(FormatSqlValue(dialect, bizlogInstance.GetPropertyValue(queryContext.Context, this)));
             }
@@ -1411,7 +1411,7 @@ namespace Valdera.Kernel.Meta
             InitMethods(baseObj);
 
             if (_builderSetMethod != null)
-                VallaraReflect.EvalMethod(baseObj, _builderSetMethod, val);
+                VallaraReflect.EvalMethod(baseObj, _builderSetMethod, new object[] { val });
             else if (_builderSetField != null)
                 VallaraReflect.AssignField(baseObj, _builderSetField, val);
             else
@@ -1427,7 +1427,7 @@ namespace Valdera.Kernel.Meta
             InitMethods(instance);
             if (_objectSetMethod != null)
             {
-                VallaraReflect.EvalMethod(instance, _objectSetMethod, Domain.ConvertToNativeType(val));
+                VallaraReflect.EvalMethod(instance, _objectSetMethod, new object[] { Domain.ConvertToNativeType(val) });
             }
 
             else if (_objectSetField != null)

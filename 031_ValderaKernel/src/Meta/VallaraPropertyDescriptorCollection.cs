@@ -41,7 +41,7 @@ namespace Valdera.Kernel.Meta
 				// Classes that are not factories get null.
 				VallaraBaseObject.Factory factory = cls as VallaraBaseObject.Factory;
 				if (factory != null)
-				    src = factory.NewInstance(null);
+				    src = factory.NewInstance((VallaraMainManager)null);
 			    PropertyDescriptorCollection clsDescs = cls.GetProperties(src);
 				PropertyDescriptor subDesc = clsDescs.Find(name, ignoreCase);
 				return new VallaraChildDescriptor(subDesc, desc);

@@ -135,7 +135,7 @@ public sealed class VallaraTransaction : VallaraObjectBuilder,VallaraLockOwner {
  internal VallaraTransaction (VallaraMainManager rootObj) 
   : base (rootObj, true) {
 
-  VallaraBaseObject obj = rootObj;
+  VallaraBaseObject obj = (VallaraBaseObject)rootObj;
   obj.AssertBizlogLayer();  
   _cache     = obj.BizlogContext.Cache;
   _lockOwner = this;
@@ -1103,25 +1103,25 @@ switch (state) {
   int comp = index.ComparePartialKeys( index.GetObjectKeyValues(context, trObj),
                                        keyValues);
   switch(position.Operator) {
-   case VallaraBaseObject.Filter.Comparator.LessThanOrEqualTo:  
+   case Valdera.Kernel.DB.FactoryLookupOperation.LessOrEqual:  
     // For "at or before the key", a transaction object further from the key than the current
     // candidate, or past the key, leaves the candidate in place.
     result = (comp>=0 ||
        (obj !=null && index.CompareObjects(trObj,obj)<=0)) 
        ? obj : trObj; break;
-   case VallaraBaseObject.Filter.Comparator.LessThan:           
+   case Valdera.Kernel.DB.FactoryLookupOperation.Less:           
     result = (comp>0 ||
        (obj !=null && index.CompareObjects(trObj,obj)<=0)) 
        ? obj : trObj; break;
-   case VallaraBaseObject.Filter.Comparator.GreaterThanOrEqualTo:  
+   case Valdera.Kernel.DB.FactoryLookupOperation.GreaterOrEqual:  
     result = (comp<=0 ||
        (obj !=null && index.CompareObjects(trObj,obj)>=0)) 
        ? obj : trObj; break;
-   case VallaraBaseObject.Filter.Comparator.GreaterThan:           
+   case Valdera.Kernel.DB.FactoryLookupOperation.Greater:           
     result = (comp<0 ||
        (obj !=null && index.CompareObjects(trObj,obj)>=0)) 
        ? obj : trObj; break;
-   case VallaraBaseObject.Filter.Comparator.Equal_to:          
+   case Valdera.Kernel.DB.FactoryLookupOperation.First:          
     result = comp == 0 ? trObj : obj; break;
    default: throw new VallaraException("bad position: " + position);
   }
@@ -1153,7 +1153,7 @@ switch (state) {
      return null;
  
     // An exact match found through the transaction's own clone ends the search.
-    if (obj != null && position.Operator == VallaraBaseObject.Filter.Comparator.Equal_to) return obj;
+    if (obj != null && position.Operator == Valdera.Kernel.DB.FactoryLookupOperation.First) return obj;
   }
 
   {
@@ -1163,7 +1163,7 @@ switch (state) {
     if (_mayFilter(trObj)) {
      obj = _filter(context, index, position, keyValues, trObj, obj);
      if (obj != null && 
-      position.Operator == VallaraBaseObject.Filter.Comparator.Equal_to) return obj ;
+      position.Operator == Valdera.Kernel.DB.FactoryLookupOperation.First) return obj ;
     }
    }
   }

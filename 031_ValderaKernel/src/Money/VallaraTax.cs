@@ -3,9 +3,6 @@ namespace Valdera.Kernel.Money
   using System;
   using Valdera.Kernel.Core;
 
-  using SctXmlReader  = Sage.Common.Tools.Serialization.SctXmlReader;
-  using SctXmlWriter  = Sage.Common.Tools.Serialization.SctXmlWriter;
-  using SctGenAliases = Sage.Common.Tools.Serialization.SctGenAliases;
 
 
   using System.Collections.ObjectModel ;

@@ -21,7 +21,6 @@ using Valdera.Proxy.Main;
 using Valdera.Kernel.Security;
 using Valdera.Kernel.Expressions;
 using Valdera.Kernel.Proxy.Observers;
-using Valdera.Kernel.Meta.Events;
 using Valdera.Kernel.Threading;
 
 namespace Valdera.Kernel.Remoting
@@ -130,7 +129,7 @@ namespace Valdera.Kernel.Remoting
 
                 obj[prop.ValueOffset] = objValue;
               }
-              result[i] = new VallaraRemoteData(domain.Name, remoteKeys[i], obj, theInstance.BizlogContext.TransactionTick, BizlogState.None);
+              result[i] = new VallaraRemoteData(domain.Name, remoteKeys[i], obj, theInstance.BizlogContext.TransactionTick, 0);
             }
           }
         }
@@ -864,7 +863,7 @@ namespace Valdera.Kernel.Remoting
         PrinoraContext context = PrinoraContext.FromScope(scope);
         try
         {
-          obj = (VallaraBaseObject)scope.Builder.MappingContext.Clone(context, obj, false);
+          obj = (VallaraBaseObject)((VallaraCacheMappingContext)scope.Builder.MappingContext).Clone(context, obj, false);
         }
         finally
         {

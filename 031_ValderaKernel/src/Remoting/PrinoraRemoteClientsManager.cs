@@ -5,7 +5,6 @@ using System.Collections.Generic;
 
 using Valdera.Kernel.Meta;
 using Valdera.Kernel.Core;
-using Valdera.Kernel.Criteria;
 using Valdera.Kernel.Proxy.Observers;
 using Valdera.Kernel.DateTime;
 

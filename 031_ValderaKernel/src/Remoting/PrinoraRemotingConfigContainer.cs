@@ -1,6 +1,6 @@
 using Sage.Common.Tools.Configuration;
 using Valdera.Kernel.Core;
-using Valdera.Kernel.Core.VallaraConfiguration;
+using static Valdera.Kernel.Core.VallaraConfiguration;
 
 namespace Valdera.Kernel.Remoting
 {

@@ -11,6 +11,8 @@ namespace Valdera.Kernel.Remoting
 {
     public class PrinoraRemotingHelper
     {
+        internal static string LOGGING_EVT = "REMOTING";
+
         public static int CallBackPort
         {
             get { return _callBackPort; }

@@ -46,7 +46,7 @@ namespace Valdera.Kernel.Security
 			get
 			{
 				if (_object != null)
-					return (_operation == VallaraPermissionOperation.IndexType ? _object.ToString() : _operation + " " + _object);
+					return (_operation == VallaraPermissionOperation.Unknown ? _object.ToString() : _operation + " " + _object);
 				else
 					return _bits.ToString();
 			}

@@ -7,7 +7,7 @@ using System.Diagnostics;
 using System.Text;
 using Valdera.Kernel.Collections;
 using Valdera.Kernel.Core;
-using Valdera.Kernel.Core.VallaraConfiguration;
+using static Valdera.Kernel.Core.VallaraConfiguration;
 using Valdera.Kernel.DateTime;
 using Valdera.Kernel.Meta;
 using Valdera.Kernel.Sql.Drivers;
@@ -421,49 +421,49 @@ namespace Valdera.Kernel.Sql
                         if(dataType == 72) //GUID
                         {
                             col.DataType = typeof(Guid);
-                            col.SetDomain(VallaraDomain.DT_UUID);
+                            col.SetDomain(DomainKind.Identifier);
                         }
                         else if(dataType == 2) //SmallInt
                         {
                             col.DataType = typeof(short);
-                            col.SetDomain(VallaraDomain.DT_Integer);
+                            col.SetDomain(DomainKind.Integer);
                         }
                         else if(dataType == 3) //Integer
                         {
                             col.DataType = typeof(int);
-                            col.SetDomain(VallaraDomain.DT_Integer);
+                            col.SetDomain(DomainKind.Integer);
                         }
                         else if(dataType == 4) //float
                         {
                             col.DataType = typeof(float);
                             col.DecimalPrecision = (int)row["NUMERIC_PRECISION"];
-                            col.SetDomain(VallaraDomain.DT_Float);
+                            col.SetDomain(DomainKind.Number);
                         }
                         else if(dataType == 5) //Double
                         {
                             col.DataType = typeof(double);
                             col.DecimalPrecision = (int)row["NUMERIC_PRECISION"];
-                            col.SetDomain(VallaraDomain.DT_Float);
+                            col.SetDomain(DomainKind.Number);
                         }
                         else if(dataType == 7) //Date
                         {
                             col.DataType = typeof(System.DateTime);
-                            col.SetDomain(VallaraDomain.DT_Timestamp);
+                            col.SetDomain(DomainKind.Timestamp);
                         }
                         else if(dataType == 11) //Boolean
                         {
                             col.DataType = typeof(bool);
-                            col.SetDomain(VallaraDomain.DT_Boolean);
+                            col.SetDomain(DomainKind.Boolean);
                         }
                         else if(dataType == 17) //UnsignedTinyInt
                         {
                             col.DataType = typeof(byte);
-                            col.SetDomain(VallaraDomain.DT_Integer);
+                            col.SetDomain(DomainKind.Integer);
                         }
                         else if(dataType == 128) //LongVarBinary
                         {
                             col.DataType = typeof(byte[]);
-                            col.SetDomain(VallaraDomain.DT_ByteStream);
+                            col.SetDomain(DomainKind.Bytes);
                         }
                         else if(dataType == (int)130) //WChar
                         {
@@ -471,7 +471,7 @@ namespace Valdera.Kernel.Sql
                             // The length arrives boxed as long, so it is unboxed to long before
                             // narrowing to int.
                             col.MaxLength = (int)(long)row["CHARACTER_MAXIMUM_LENGTH"];
-                            col.SetDomain(VallaraDomain.DT_String);
+                            col.SetDomain(DomainKind.Name);
 
                         }
                         else if(dataType == 131) //Decimal
@@ -480,7 +480,7 @@ namespace Valdera.Kernel.Sql
                             col.DecimalPrecision = (int)row["NUMERIC_PRECISION"];
                             // The scale arrives boxed as short and must be unboxed as short first.
                             col.DecimalScale = (int)(short)row["NUMERIC_SCALE"];
-                            col.SetDomain(VallaraDomain.DT_Float);
+                            col.SetDomain(DomainKind.Number);
                         }
                         else
                         {

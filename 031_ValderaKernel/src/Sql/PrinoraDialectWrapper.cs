@@ -56,14 +56,14 @@ namespace Valdera.Kernel.Sql
 			}
 			else if (dialectStr.Equals("oracle", StringComparison.InvariantCultureIgnoreCase))
 			{
-				dialect = new PrinoraOracleDialect(dialectName);
+				dialect = new VallaraOracleDialect(dialectName);
 			}
 			else if (dialectStr.Equals("azure", StringComparison.InvariantCultureIgnoreCase))
 			{
 				// Unlike the other branches, the Azure dialect comes from the shared
 				// PrinoraSqlDriversManager instance, and dialectName is not passed to it. The inner
 				// dialect's own name can therefore differ from the wrapper's name.
-				dialect = PrinoraSqlDriversManager.Instance.Azure.GetDialect();
+				dialect = (PrinoraSqlDialect)PrinoraSqlDriversManager.Instance.Azure.GetDialect();
 			}
 			else
 			{

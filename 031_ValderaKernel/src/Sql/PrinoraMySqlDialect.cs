@@ -183,14 +183,14 @@ namespace Valdera.Kernel.Sql
             return base.FormatString(val);
         }
         /// <summary>
-        /// Set the client string content into the parameter usable by command
+        /// Set the client string content into the parameter usable by command; the driver escapes
+        /// parameter values itself, so backslashes are not doubled here (only in FormatString's
+        /// literals).
         /// </summary>
         /// <param name="val">the string</param>
         /// <param name="parameter">the variable containing the parameter</param>
         public override void PutString(string val, IDbDataParameter parameter)
         {
-            if (!System.String.IsNullOrEmpty(val))
-                val = val.Replace("\\", "\\\\");
             base.PutString(val, parameter);
         }
         /// <summary>

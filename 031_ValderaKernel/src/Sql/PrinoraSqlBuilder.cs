@@ -432,7 +432,7 @@ namespace Valdera.Kernel.Sql
 								}
 								if (infos.SortAfter)
 								{
-										collection = collection.SortedBy(infos.Query.OrderByExpression);
+										collection = (VallaraCollection)collection.SortedBy(infos.Query.OrderByExpression);
 								}
 								// In-memory paging. Worked example: start 25, max 10 and 30 rows
 								// shrink max to 5, and rows 25 to 29 are returned. When max is -1
@@ -2271,7 +2271,7 @@ namespace Valdera.Kernel.Sql
 				/// A null side is dropped. Otherwise both sides are parenthesised, so an OR inside
 				/// either side cannot bind across the AND.
 				/// </summary>
-				private static string _sqlCombineConditions(string cond1, string cond2)
+				internal static string _sqlCombineConditions(string cond1, string cond2)
 				{
 						if (cond1 == null) return cond2;
 						if (cond2 == null) return cond1;
@@ -2279,7 +2279,7 @@ namespace Valdera.Kernel.Sql
 						return _surrondCondition(cond1) + " AND " + _surrondCondition(cond2);
 				}
 
-				private static string _sqlGetCacheConditions(VallaraBaseObject.Factory factory, VallaraCache cache)
+				internal static string _sqlGetCacheConditions(VallaraBaseObject.Factory factory, VallaraCache cache)
 				{
 						if (factory.CacheParameterProperties.Length == 0)
 								return null;
@@ -2328,7 +2328,7 @@ namespace Valdera.Kernel.Sql
 						return _sqlGetQueryString(query, fromClause, false, tableAlias, null);
 				}
 
-				private static string _sqlGetQueryString(PrinoraQueryContext query, string fromClause, bool prefixByTable, string tableAlias)
+				internal static string _sqlGetQueryString(PrinoraQueryContext query, string fromClause, bool prefixByTable, string tableAlias)
 				{
 						return _sqlGetQueryString(query, fromClause, prefixByTable, tableAlias, null);
 				}
@@ -2500,7 +2500,7 @@ namespace Valdera.Kernel.Sql
 										// With this dialect an empty string literal is rewritten
 										// to NULL, so the null handling below takes over for that
 										// column.
-										if (sqlvals[i].Equals("''") && dialect is PrinoraOracleDialect)
+										if (sqlvals[i].Equals("''") && dialect is VallaraOracleDialect)
 										{
 												sqlvals[i] = "NULL";
 										}

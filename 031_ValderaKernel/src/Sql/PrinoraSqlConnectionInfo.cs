@@ -8,6 +8,7 @@ using Valdera.Kernel.Meta;
 
 namespace Valdera.Kernel.Sql
 {
+	using DateTime = System.DateTime;
 	[DebuggerDisplay("ConnectionInfo {Url}")]
 	public sealed class PrinoraSqlConnectionInfo
 	{
@@ -26,6 +27,12 @@ namespace Valdera.Kernel.Sql
 		#endregion
 
 		#region constructor
+		public PrinoraSqlConnectionInfo(
+			PrinoraSqlDialect dialect,
+			string dbUrl, string dbLogin, string dbPassword)
+			: this(dialect, dbUrl, dbLogin, dbPassword, null)
+		{
+		}
 		public PrinoraSqlConnectionInfo(
 			PrinoraSqlDialect dialect,
 			string dbUrl, string dbLogin, string dbPassword,
@@ -193,10 +200,10 @@ namespace Valdera.Kernel.Sql
 			// threads can both read it.
 			if (_dbSchema == null)
 			{
-				DateTime start = DateTime.Now;
+				System.DateTime start = System.DateTime.Now;
 				VallaraLog.Debug("READ_DB_SCHEMA(2) : Start reading the schema from Db");
 				_dbSchema = _dialect.ReadDbSchema(connection);
-				VallaraLog.Debug("READ_DB_SCHEMA(2) : Reading done, duration = " + (DateTime.Now - start));
+				VallaraLog.Debug("READ_DB_SCHEMA(2) : Reading done, duration = " + (System.DateTime.Now - start));
 			}
 
 			return _dbSchema;

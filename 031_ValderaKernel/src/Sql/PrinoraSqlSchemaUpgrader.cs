@@ -4,7 +4,6 @@ using System.Collections.Generic;
 using Valdera.Kernel.Core;
 using Valdera.Kernel.Meta;
 using Valdera.Kernel.Meta.Information;
-using Valdera.Kernel.Meta.Errors;
 
 namespace Valdera.Kernel.Sql
 {

@@ -525,63 +525,63 @@ namespace Valdera.Kernel.Sql
                             // GetInt on column 4 assumes the length is not null, which holds for
                             // nvarchar.
                             col.MaxLength = srs.GetInt(4);
-                            col.SetDomain(VallaraType.UnicodeString);
+                            col.SetDomain(DomainKind.Name);
                         }
                         else if (dataType == "tinyint")
                         {
                             col.DataType = typeof(byte);
-                            col.SetDomain(VallaraType.SmallInteger);
+                            col.SetDomain(DomainKind.Integer);
                         }
                         else if (dataType == "smallint")
                         {
                             col.DataType = typeof(short);
-                            col.SetDomain(VallaraType.SmallInteger);
+                            col.SetDomain(DomainKind.Integer);
                         }
                         else if (dataType == "int")
                         {
                             col.DataType = typeof(int);
                             // int, tinyint, smallint and bigint all use the SmallInteger domain;
                             // the CLR type is what tells them apart.
-                            col.SetDomain(VallaraType.SmallInteger);
+                            col.SetDomain(DomainKind.Integer);
                         }
                         else if (dataType == "bigint")
                         {
                             col.DataType = typeof(long);
-                            col.SetDomain(VallaraType.SmallInteger);
+                            col.SetDomain(DomainKind.Integer);
                         }
                         else if (dataType == "ntext")
                         {
                             col.DataType = typeof(string);
-                            col.SetDomain(VallaraType.Memo);
+                            col.SetDomain(DomainKind.Memo);
                         }
                         else if (dataType == "numeric")
                         {
                             col.DataType = typeof(decimal);
                             col.DecimalPrecision = srs.GetInt(5);
                             col.DecimalScale = srs.GetInt(6);
-                            col.SetDomain(VallaraType.Decimal);
+                            col.SetDomain(DomainKind.Decimal);
                         }
                         else if (dataType == "float")
                         {
                             col.DataType = typeof(double);
                             col.DecimalPrecision = srs.GetInt(5);
                             col.DecimalScale = srs.GetInt(6);
-                            col.SetDomain(VallaraType.Decimal);
+                            col.SetDomain(DomainKind.Decimal);
                         }
                         else if (dataType == "uniqueidentifier")
                         {
                             col.DataType = typeof(System.Guid);
-                            col.SetDomain(VallaraType.Id);
+                            col.SetDomain(DomainKind.Identifier);
                         }
                         else if (dataType == "datetime")
                         {
                             col.DataType = typeof(System.DateTime);
-                            col.SetDomain(VallaraType.DateTime);
+                            col.SetDomain(DomainKind.Timestamp);
                         }
                         else if (dataType == "image")
                         {
                             col.DataType = typeof(byte[]);
-                            col.SetDomain(VallaraType.Binary);
+                            col.SetDomain(DomainKind.Bytes);
                         }
                         else
                         {

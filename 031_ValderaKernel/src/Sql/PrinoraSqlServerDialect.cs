@@ -585,43 +585,43 @@ SELECT sysobjects.name
                         if (typeId == 34)  //Binary
                         {
                             column.DataType = typeof(byte[]);
-                            column.SetDomain(VallaraDomain.Kind.Bytes);
+                            column.SetDomain(DomainKind.Bytes);
                         }
                         else
                             if (typeId == 35) //Text
                             {
                                 column.DataType = typeof(string);
-                                column.SetDomain(VallaraDomain.Kind.Memo);
+                                column.SetDomain(DomainKind.Memo);
                             }
                             else
                                 if (typeId == 36)  //UniqueidentifierN
                                 {
                                     column.DataType = typeof(Guid);
-                                    column.SetDomain(VallaraDomain.Kind.Identifier);
+                                    column.SetDomain(DomainKind.Identifier);
                                 }
                                 else
                                     if (typeId == 48)  //Tinyint
                                     {
                                         column.DataType = typeof(byte);
-                                        column.SetDomain(VallaraDomain.Kind.Byte);
+                                        column.SetDomain(DomainKind.Byte);
                                     }
                                     else
                                         if (typeId == 52)  //Smallint
                                         {
                                             column.DataType = typeof(short);
-                                            column.SetDomain(VallaraDomain.Kind.Byte);
+                                            column.SetDomain(DomainKind.Byte);
                                         }
                                         else
                                             if (typeId == 56)  //Int
                                             {
                                                 column.DataType = typeof(int);
-                                                column.SetDomain(VallaraDomain.Kind.Byte);
+                                                column.SetDomain(DomainKind.Byte);
                                             }
                                             else
                                                 if (typeId == 61)  //Datetime
                                                 {
                                                     column.DataType = typeof(System.DateTime);
-                                                    column.SetDomain(VallaraDomain.Kind.Timestamp);
+                                                    column.SetDomain(DomainKind.Timestamp);
                                                 }
                                                 else
                                                     if (typeId == 62)  //Float
@@ -629,13 +629,13 @@ SELECT sysobjects.name
                                                         column.DataType = typeof(double);
                                                         column.DecimalPrecision = r.GetInt(6);
                                                         column.DecimalScale = r.GetInt(7);
-                                                        column.SetDomain(VallaraDomain.Kind.Number);
+                                                        column.SetDomain(DomainKind.Number);
                                                     }
                                                     else
                                                         if (typeId == 104) //Bit
                                                         {
                                                             column.DataType = typeof(bool);
-                                                            column.SetDomain(VallaraDomain.Kind.Boolean);
+                                                            column.SetDomain(DomainKind.Boolean);
                                                         }
                                                         else
                                                             if ((typeId == 106) ||  //Decimal
@@ -644,33 +644,33 @@ SELECT sysobjects.name
                                                                 column.DataType = typeof(decimal);
                                                                 column.DecimalPrecision = r.GetInt(6);
                                                                 column.DecimalScale = r.GetInt(7);
-                                                                column.SetDomain(VallaraDomain.Kind.Number);
+                                                                column.SetDomain(DomainKind.Number);
                                                             }
                                                             else
                                                                 if (typeId == 127) //Bigint
                                                                 {
                                                                     column.DataType = typeof(long);
-                                                                    column.SetDomain(VallaraDomain.Kind.Byte);
+                                                                    column.SetDomain(DomainKind.Byte);
                                                                 }
                                                                 else
                                                                     if (typeId == 165) //VarBinary
                                                                     {
                                                                         column.DataType = typeof(byte[]);
-                                                                        column.SetDomain(VallaraDomain.Kind.Bytes);
+                                                                        column.SetDomain(DomainKind.Bytes);
                                                                     }
                                                                     else
                                                                         if (typeId == 167) //VarChar
                                                                         {
                                                                             column.DataType = typeof(string);
                                                                             column.MaxLength = r.GetInt(5);
-                                                                            column.SetDomain(VallaraDomain.Kind.Name);
+                                                                            column.SetDomain(DomainKind.Name);
                                                                         }
                                                                         else
                                                                             if (typeId == 175) //Char
                                                                             {
                                                                                 column.DataType = typeof(string);
                                                                                 column.MaxLength = r.GetInt(5);
-                                                                                column.SetDomain(VallaraDomain.Kind.Name);
+                                                                                column.SetDomain(DomainKind.Name);
                                                                             }
                                                                             else
                                                                                 if (typeId == 231)  //NVarChar
@@ -681,11 +681,11 @@ SELECT sysobjects.name
                                                                                     // -1 so VerifyColumnType treats it as unbounded.
                                                                                     if ((column.MaxLength == -1))
                                                                                     {
-                                                                                        column.SetDomain(VallaraDomain.Kind.Name);
+                                                                                        column.SetDomain(DomainKind.Name);
                                                                                     }
                                                                                     else
                                                                                     {
-                                                                                        column.SetDomain(VallaraDomain.Kind.UrlPath);
+                                                                                        column.SetDomain(DomainKind.UrlPath);
                                                                                         // - la longueur char est la moitié de la longueur nvarchar
                                                                                         column.MaxLength /= 2;
                                                                                     }
@@ -695,7 +695,7 @@ SELECT sysobjects.name
                                                                                     {
                                                                                         column.DataType = typeof(string);
                                                                                         column.MaxLength = -1;
-                                                                                        column.SetDomain(VallaraDomain.Kind.Xml);
+                                                                                        column.SetDomain(DomainKind.Xml);
                                                                                     }
                                                                                     else
                                                                                     {

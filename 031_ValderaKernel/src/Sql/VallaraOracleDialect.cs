@@ -12,9 +12,10 @@ using Prinora = Valdera;
 
 namespace Valdera.Kernel.Sql
 {
+    using DateTime = System.DateTime;
     /// <summary>Oracle dialect.
     /// <para>The meta type precision is lost because it is not known.</para></summary>  
-    public class VallaraOracleDialect : VallaraSqlDialect
+    public class VallaraOracleDialect : PrinoraSqlDialect
     {
         #region FIELDS
         private bool _isSource;
@@ -58,7 +59,7 @@ namespace Valdera.Kernel.Sql
         #endregion
 
         #region CONNECTION AND DATA BASE, INCLUDING CREATION
-        protected override string GetPrefixForUrl()
+        internal override string GetPrefixForUrl()
         {
             return "OracleClient";
         }
@@ -388,7 +389,7 @@ namespace Valdera.Kernel.Sql
         /// Takes the first "server" or "data source" key, case-insensitive, and drops any prefix
         /// before ':'. E.g. "OracleClient:server=ORCL;x=1" sets DbName to "ORCL".
         /// </summary>
-        protected internal override void ParseDatabaseUrl(string databaseUrl, PrinoraSqlConnectionInfo connectionInfo)
+        public override void ParseDatabaseUrl(string databaseUrl, PrinoraSqlConnectionInfo connectionInfo)
         {
             string work = databaseUrl;
 
@@ -426,7 +427,7 @@ namespace Valdera.Kernel.Sql
             return TestConnection(connection, "SELECT TABLE_NAME FROM USER_TABLES WHERE ROWNUM <= 10");
         }
 
-        protected override string SingleLineCommentMark { get { return "// "; } }
+        internal override string SingleLineCommentMark { get { return "// "; } }
 
         /// <summary>
         /// Double quotes make Oracle treat the name as case-sensitive, so names must match the
@@ -609,7 +610,7 @@ namespace Valdera.Kernel.Sql
             //sort order
             cnx.ExecuteSpecial("alter session set nls_sort = binary");
             // SQL trace is switched on only when native SQL tracing is enabled in VallaraCache.
-            if (VallaraCache.TraceNativeSql)
+            if (PrinoraCacheConfigContainer.TraceNativeSql)
             {
                 cnx.ExecuteSpecial("alter session set timed_statistics = true");
                 cnx.ExecuteSpecial("alter session set sql_trace = true");
@@ -647,7 +648,7 @@ namespace Valdera.Kernel.Sql
             /// filter is not used. The four reads must keep their order: columns, indices and index
             /// columns all look up the tables and indices read in the earlier steps.
             /// </summary>
-            internal override void InitFromDb(VallaraSqlConnection cnx, string filter)
+            internal override void InitFromDb(VallaraSqlConnection cnx, string schemaName, string filter)
             //filter => in sql-server, this is used for multi-schema in DB (see ws) 
             {
                 //tables
@@ -731,7 +732,7 @@ namespace Valdera.Kernel.Sql
                             col.DecimalPrecision = rs.GetInt(4);
                             col.DecimalScale = rs.GetInt(5);
                         }
-                        else if (dataType == "DATE") col.DataType = typeof(DateTime);
+                        else if (dataType == "DATE") col.DataType = typeof(System.DateTime);
                         else if (dataType == "LONG") col.DataType = typeof(string);
                         else if (dataType == "BLOB") col.DataType = typeof(byte[]);
 

@@ -9,15 +9,11 @@ using Valdera.Kernel.Core;
 using Valdera.Kernel.DateTime;
 using Valdera.Kernel.Diagnostics;
 using Valdera.Kernel.Diagnostics.MonitorService;
-using Valdera.Kernel.Drivers.Oracle;
 using Valdera.Kernel.Meta;
 using Valdera.Kernel.Meta.Marker;
-using Valdera.Kernel.Meta.Updating;
-using Valdera.Kernel.Sql.Aspects;
 using Valdera.Kernel.Sql.Drivers;
 using Valdera.Kernel.Sql.Drivers.Interface;
 using Valdera.Kernel.Sql.MonitorService;
-using Valdera.Kernel.Sql.Updating;
 using OleDbConnection = System.Data.OleDb.OleDbConnection;
 
 namespace Valdera.Kernel.Sql

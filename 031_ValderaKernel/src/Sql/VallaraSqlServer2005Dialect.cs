@@ -8,7 +8,7 @@ using Valdera.Kernel.Sql;
 
 namespace Valdera.Kernel.Sql
 {
-    public class VallaraSqlServer2005Dialect : VallaraSqlServerDialect
+    public class VallaraSqlServer2005Dialect : PrinoraSqlServerDialect
     {
         #region OBJECT LIFE CYCLE
         protected internal VallaraSqlServer2005Dialect(string name, bool isSource)

@@ -5,6 +5,7 @@ using System.Security.Principal;
 
 namespace Valdera.Kernel.Threading
 {
+  using DateTime = System.DateTime;
   /// <summary>
   /// Objet Task d'un PrinoraThreadPool.
   /// Ce type d'objet permet de gérer les tâches du PrinoraThreadPool

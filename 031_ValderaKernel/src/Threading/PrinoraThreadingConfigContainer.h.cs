@@ -1,6 +1,5 @@
 using Valdera.Kernel.Core;
 using Valdera.Kernel.Util;
-using Valdera.Kernel.Exceptions;
 
 using Sage.Common.Tools.Configuration;
 

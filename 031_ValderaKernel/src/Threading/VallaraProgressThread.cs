@@ -4,9 +4,9 @@ using System.Reflection;
 using System.Threading;
 
 using Valdera.Kernel.Core;
-using Valdera.PrinoraThreads;
 
 namespace Valdera.Kernel.Threading {
+  using DateTime = System.DateTime;
 
   /// <summary>
   /// Wraps one background job. The job is either an existing VallaraThread or a method queued on the

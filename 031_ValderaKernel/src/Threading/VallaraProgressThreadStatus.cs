@@ -2,6 +2,7 @@ using System;
 using System.ComponentModel;
 
 namespace Valdera.Kernel.Threading {
+  using DateTime = System.DateTime;
   /// <summary>
   /// Mutable state of one job. Instances are shared through the registry and read and written by
   /// several threads without locking.

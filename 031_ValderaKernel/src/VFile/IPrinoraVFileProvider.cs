@@ -11,5 +11,7 @@ namespace Valdera.Kernel.VFile
 		string				    ProviderName { get; }
 
 		IPrinoraVFileStorage		CreateStorage(PrinoraVFileStorageProperties storageInfos);
+
+		void Initialize();
 	}
 }

@@ -233,7 +233,7 @@ namespace Valdera.Kernel.VFile
 
             protected Domain(string pathTemplate, string fileGroupName
                 , string colDateName, string colPathName, VallaraDuration ttl)
-				: base(VallaraCoreTypeCode.CUSTOM, typeof(PrinoraVFile), null, false)
+				: base(VallaraTypeCode.Custom, typeof(PrinoraVFile), null, false)
 			{
 				_pathTemplate = pathTemplate;
 				_fileGroupName = fileGroupName;

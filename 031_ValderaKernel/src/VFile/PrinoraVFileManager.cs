@@ -10,7 +10,6 @@ using Valdera.Kernel.DateTime;
 using Valdera.Kernel.Remoting;
 using Sage.Common.Tools.Services;
 using Sage.Common.Tools.Plugins;
-using Sage.Common.Tools.Files;
 
 namespace Valdera.Kernel.VFile
 {

@@ -9,6 +9,5 @@ namespace Valdera.Kernel.Web
 	{
 		bool		OnPost(NameValueCollection getVar, NameValueCollection postVar);
 		bool		OnGet(NameValueCollection getVar);
-		bool		OnPut(NameValueCollection getPut, string putStr);
 	}
 }

@@ -5,7 +5,7 @@ namespace Valdera.Kernel.Web
 	using log4net;
 
 	using Valdera.Kernel.Core;
-	using Valdera.Kernel.Core.VallaraConfiguration;
+	using static Valdera.Kernel.Core.VallaraConfiguration;
 
 	#region PrinoraWebConfigContainer
 	/// <summary>

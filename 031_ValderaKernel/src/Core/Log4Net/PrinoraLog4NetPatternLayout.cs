@@ -129,21 +129,21 @@ namespace Valdera.Kernel.Core.Log4Net
 
         /// <summary>
         /// Registering after the base parser replaces any built-in converter of the same name,
-        /// including "thread".
+        /// including "thread". The parser's registry holds ConverterInfo entries.
         /// </summary>
         protected override PatternParser CreatePatternParser(string pattern)
         {
             var parser =  base.CreatePatternParser(pattern);
-            parser.PatternConverters[Pattern_Section] = typeof(SectionPatternConverter);
-            parser.PatternConverters[Pattern_DateTime] = typeof(DateTimePatternConverter);
-            parser.PatternConverters[Pattern_ThreadId] = typeof(CurrentThreadIdPatternConverter);
-            parser.PatternConverters[Pattern_ThreadName] = typeof (CurrentThreadNamePatternConverter);
-            parser.PatternConverters[Pattern_EventType] = typeof(EventTypePatternConverter);
-            parser.PatternConverters[Pattern_ServerId] = typeof(ServerIdPatternConverter);
-            parser.PatternConverters[Pattern_EventId] = typeof(EventIdPatternConverter);
-            parser.PatternConverters[Pattern_Tab] = typeof(TabPatternConverter);
-            parser.PatternConverters[Pattern_ExceptionFullStackTrace] = typeof(ExceptionFullStackTracePatternConverter);
-            parser.PatternConverters[Pattern_ExceptionErrorTrace] = typeof(ExceptionErrorTracePatternConverter);
+            parser.PatternConverters[Pattern_Section] = new ConverterInfo { Name = Pattern_Section, Type = typeof(SectionPatternConverter) };
+            parser.PatternConverters[Pattern_DateTime] = new ConverterInfo { Name = Pattern_DateTime, Type = typeof(DateTimePatternConverter) };
+            parser.PatternConverters[Pattern_ThreadId] = new ConverterInfo { Name = Pattern_ThreadId, Type = typeof(CurrentThreadIdPatternConverter) };
+            parser.PatternConverters[Pattern_ThreadName] = new ConverterInfo { Name = Pattern_ThreadName, Type = typeof(CurrentThreadNamePatternConverter) };
+            parser.PatternConverters[Pattern_EventType] = new ConverterInfo { Name = Pattern_EventType, Type = typeof(EventTypePatternConverter) };
+            parser.PatternConverters[Pattern_ServerId] = new ConverterInfo { Name = Pattern_ServerId, Type = typeof(ServerIdPatternConverter) };
+            parser.PatternConverters[Pattern_EventId] = new ConverterInfo { Name = Pattern_EventId, Type = typeof(EventIdPatternConverter) };
+            parser.PatternConverters[Pattern_Tab] = new ConverterInfo { Name = Pattern_Tab, Type = typeof(TabPatternConverter) };
+            parser.PatternConverters[Pattern_ExceptionFullStackTrace] = new ConverterInfo { Name = Pattern_ExceptionFullStackTrace, Type = typeof(ExceptionFullStackTracePatternConverter) };
+            parser.PatternConverters[Pattern_ExceptionErrorTrace] = new ConverterInfo { Name = Pattern_ExceptionErrorTrace, Type = typeof(ExceptionErrorTracePatternConverter) };
             return parser;
         }
 

@@ -4,6 +4,7 @@ using Sage.Common.Tools.Services;
 
 namespace Valdera.Kernel.Diagnostics.MonitorService
 {
+    using DateTime = System.DateTime;
     /// <summary>
     /// Base for monitors: collects named statistics items and times sections only while IsEnabled
     /// is true.

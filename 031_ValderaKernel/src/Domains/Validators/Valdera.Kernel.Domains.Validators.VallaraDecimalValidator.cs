@@ -1,5 +1,4 @@
 using Valdera.Kernel.Core;
-using Valdera.Kernel.Configuration;
 
 namespace Valdera.Kernel.Domains.Validators
 {

@@ -1,6 +1,4 @@
 using System.Data.Common;
-using Sage.Ssdp.Security.Client.Exceptions;
-using Sage.Ssdp.Security.Client;
 using Valdera.Kernel.Core;
 using Valdera.Kernel.DateTime;
 using Valdera.Kernel.Diagnostics;

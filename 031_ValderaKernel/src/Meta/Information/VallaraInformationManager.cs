@@ -77,7 +77,7 @@ namespace Valdera.Kernel.Meta.Information
                 // Errors are collected in the container rather than thrown by Commit. A commit
                 // that is not accepted is turned into an exception here.
                 txn.Commit(ec);
-                if (!ec.IsAccepted())
+                if (!ec.IsAccepted(true))
                     throw ec.ToException();
             }
 
@@ -139,7 +139,7 @@ namespace Valdera.Kernel.Meta.Information
                 // The errors from Commit are checked here, the same way as in Initialize.
                 var ec = new VallaraErrorContainer();
                 txn.Commit(ec);
-                if (!ec.IsAccepted())
+                if (!ec.IsAccepted(true))
                     throw ec.ToException();
             }
         }

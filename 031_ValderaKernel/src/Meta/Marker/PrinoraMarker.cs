@@ -170,7 +170,7 @@ namespace Valdera.Kernel.Meta.Marker
 
 		internal VallaraRemoteKey GetRemoteKey()
 		{
-			var ret = new VallaraRemoteKey(Factory.Name, VallaraInterface.FormatPropertyValues(PrimaryKeyValues, Factory.PrimaryKey.Properties));
+			var ret = new VallaraRemoteKey(Factory.Name, VallaraInterface.FormatPropertyValues(PrimaryKeyValues, Factory.PrimaryKey.Properties), 0);
 			// Records that PrimaryKeyValues are formatted against the primary key's properties, so
 			// the remote side looks up that index.
 			ret.UniqueIndexName = Factory.PrimaryKey.Name;

@@ -16,6 +16,7 @@ using MailPriority = System.Net.Mail.MailPriority;
 
 namespace Valdera.Kernel.Web.Mail
 {
+	using DateTime = System.DateTime;
 	/// <summary>
 	/// Express a mail message structure 
 	/// </summary>

@@ -279,12 +279,12 @@ namespace Valdera.Kernel.Web.Mail
 							info = info + "Bcc = '" + mailMessage.Bcc + "' ";
 						info = info + "Subject='" + mailMessage.Subject + "'";
 
-						if (result.Status == SendMessageStatus.Ok || result.Status == SendMessageStatus.PartiallyDelivered)
+						if (result.Status == SendMessageStatus.Success || result.Status == SendMessageStatus.PartialSuccess)
 						{
 							// log if needed
 							if (PrinoraWebConfigContainer.LogMailSent)
 								_logMailSentOnFileSystem(message);
-							if (result.Status == SendMessageStatus.PartiallyDelivered)
+							if (result.Status == SendMessageStatus.PartialSuccess)
 							{
 								VallaraLog.Warning("Email", "EMAIL_PARTIAL_SENT", info);
 								LogResult(message, result);

@@ -22,6 +22,7 @@ namespace Valdera.Proxy.Main {
     using Valdera.Kernel.Threading;
     using Net= System.Net;
     using Sage.Common.Tools.Services;    
+    using PrinoraServiceContainer = Valdera.Kernel.Meta.PrinoraServiceContainer;
 
     /// <summary>
     /// The client-side main object.

@@ -1,7 +1,5 @@
 using Valdera.Kernel.Meta;
-using Valdera.Kernel.Exceptions;
 using Valdera.Kernel.Remoting;
-using Valdera.Kernel.Messages;
 using Valdera.Kernel.Collections;
 using Valdera.Kernel.Cryptography;
 using Valdera.Kernel.Proxy;

@@ -3,11 +3,8 @@ using System.Linq;
 using System.Web;
 
 using Valdera.Kernel.Meta;
-using Valdera.Kernel.Common;
 using Valdera.Kernel.Collections;
-using Valdera.Kernel.Exceptions;
 using Valdera.Kernel.Remoting;
-using Valdera.Kernel.Messages;
 
 namespace Valdera.Proxy.Main
 {

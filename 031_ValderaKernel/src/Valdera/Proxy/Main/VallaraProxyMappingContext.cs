@@ -304,13 +304,13 @@ namespace Valdera.Proxy.Main
 			}
 			catch ( VallaraException exc )
 			{
-				errorContainer.AddError(exc.ExtraData as VallaraBaseObject ?? PrimaryObject, null, VallaraException.GetFullMessage(exc));
+				errorContainer.AddError(exc.ExtraData as VallaraBaseObject ?? PrimaryObject, (string)null, VallaraException.GetFullMessage(exc));
 				return null;
 			}
 #pragma warning disable 618
 			catch ( Exception exc )
 			{
-				errorContainer.AddError(PrimaryObject, null, VallaraException.GetFullMessage(exc));
+				errorContainer.AddError(PrimaryObject, (string)null, VallaraException.GetFullMessage(exc));
 				return null;
 			}
 #pragma warning restore 618
