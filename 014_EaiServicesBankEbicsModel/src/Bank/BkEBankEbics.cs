@@ -12,22 +12,14 @@ namespace Eai.Services.BankEbics.Model.Bank
 
 	using Valdera.Kernel;
 	using Valdera.Kernel.DateTime;
-	using Valdera.Kernel.Exceptions;
 	using Valdera.Kernel.Expressions;
 	using Valdera.Kernel.Collections;
 	using Valdera.Kernel.Meta;
 	using Valdera.Kernel.Core;
 
     using Eai.Shell.Model;
-    using Eai.Shell.Model.HostBinding;
-    using Eai.Shell.Model.ShellLocations;
 
-	using Eai.Services.BankEbics.Model.Accounting;
-	using Eai.Services.BankEbics.Model.Util;
-	using Valdera.Kernel.UserConstraint;
-	using Valdera.Kernel.LoggerManagement;
 
-    using CecApi = Sage.X509.Interface.SageClassesX509;
 
 	/// <summary>
 	/// file read-only

@@ -3,15 +3,11 @@ namespace Eai.Services.BankEbics.Model.Bank
 	using System.Xml.Serialization;
 
 	using Valdera.Kernel.Collections;
-	using Valdera.Kernel.Exceptions;
-	using Valdera.Kernel.LoggerManagement;
-	using Valdera.Kernel.Misc;
     using Valdera.Kernel.DateTime;
 
 	using Eai.Services.BankEbics.Model.Main;
 
     using Eai.Shell.Model;
-    using Eai.Shell.Model.ShellLocations;
     using Eai.Shell.Model.Services;
     using Eai.Shell.Model.SagePortal;
 

@@ -2,14 +2,10 @@ using System;
 using Valdera.Kernel;
 using Valdera.Kernel.Meta;
 using Valdera.Kernel.Core;
-using Valdera.Kernel.Serial;
-using Valdera.Kernel.WebServer;
 using Valdera.Kernel.Domains;
 using Valdera.Kernel.Collections;
 using Valdera.Kernel.Expressions;
 using Valdera.Kernel.DateTime;
-using Valdera.Kernel.PersistenceEngines;
-using Valdera.Kernel.ServiceInterfaces;
 
 namespace Eai.Services.BankEbics.Model.Bank
 {
@@ -79,20 +75,20 @@ namespace Eai.Services.BankEbics.Model.Bank
 		{
 			// Nom is mandatory, has a maximum of 250 characters and sorts case-insensitively. It
 			// is the only column of the BankName index.
-			NomProperty = new VallaraProperty(this, "Nom", VallaraString.Domain.Make(250, VallaraString.Domain.CmpEnum.SortCI, VallaraString.Domain.CharConstraintEnum.None), VallaraProperty.Flags.IsMandatory);
+			NomProperty = new VallaraProperty(this, "Nom", VallaraString.Domain.Make(250, VallaraString.Domain.CmpEnum.SortCI, VallaraString.Domain.CharConstraintEnum.None), VallaraProperty.Flags.Mandatory);
 			// CodeBank is compared case-sensitively, unlike Nom and most other strings here. Codes
 			// differing only in case count as distinct.
-			CodeBankProperty = new VallaraProperty(this, "CodeBank", VallaraString.Domain.Make(100, VallaraString.Domain.CmpEnum.SortCS, VallaraString.Domain.CharConstraintEnum.None), VallaraProperty.Flags.IsMandatory);
+			CodeBankProperty = new VallaraProperty(this, "CodeBank", VallaraString.Domain.Make(100, VallaraString.Domain.CmpEnum.SortCS, VallaraString.Domain.CharConstraintEnum.None), VallaraProperty.Flags.Mandatory);
 			ContactBankProperty = new VallaraProperty(this, "ContactBank", VallaraString.Domain.Make(255, VallaraString.Domain.CmpEnum.SortCI, VallaraString.Domain.CharConstraintEnum.None, false, true));
 			// Status values are limited to BkEBankState members. The domain is built from that
 			// enum type, so renaming or removing members affects stored values.
-			StatusBankProperty = new VallaraProperty(this, "StatusBank", VallaraCSharpEnum.Domain.MakeDomain(typeof(BkEBankState), false), VallaraProperty.Flags.IsMandatory);
-			UrlBankProperty = new VallaraProperty(this, "UrlBank", VallaraString.Domain.Make(255, VallaraString.Domain.CmpEnum.SortCI, VallaraString.Domain.CharConstraintEnum.None), VallaraProperty.Flags.IsMandatory);
+			StatusBankProperty = new VallaraProperty(this, "StatusBank", VallaraCSharpEnum.Domain.MakeDomain(typeof(BkEBankState), false), VallaraProperty.Flags.Mandatory);
+			UrlBankProperty = new VallaraProperty(this, "UrlBank", VallaraString.Domain.Make(255, VallaraString.Domain.CmpEnum.SortCI, VallaraString.Domain.CharConstraintEnum.None), VallaraProperty.Flags.Mandatory);
 			// HostID allows 35 characters, while UserID and PartnerID below allow 36. All three
 			// are mandatory.
-			HostIDProperty = new VallaraProperty(this, "HostID", VallaraString.Domain.Make(35, VallaraString.Domain.CmpEnum.SortCI, VallaraString.Domain.CharConstraintEnum.None), VallaraProperty.Flags.IsMandatory);
-			UserIDProperty = new VallaraProperty(this, "UserID", VallaraString.Domain.Make(36, VallaraString.Domain.CmpEnum.SortCI, VallaraString.Domain.CharConstraintEnum.None), VallaraProperty.Flags.IsMandatory);
-			PartnerIDProperty = new VallaraProperty(this, "PartnerID", VallaraString.Domain.Make(36, VallaraString.Domain.CmpEnum.SortCI, VallaraString.Domain.CharConstraintEnum.None), VallaraProperty.Flags.IsMandatory);
+			HostIDProperty = new VallaraProperty(this, "HostID", VallaraString.Domain.Make(35, VallaraString.Domain.CmpEnum.SortCI, VallaraString.Domain.CharConstraintEnum.None), VallaraProperty.Flags.Mandatory);
+			UserIDProperty = new VallaraProperty(this, "UserID", VallaraString.Domain.Make(36, VallaraString.Domain.CmpEnum.SortCI, VallaraString.Domain.CharConstraintEnum.None), VallaraProperty.Flags.Mandatory);
+			PartnerIDProperty = new VallaraProperty(this, "PartnerID", VallaraString.Domain.Make(36, VallaraString.Domain.CmpEnum.SortCI, VallaraString.Domain.CharConstraintEnum.None), VallaraProperty.Flags.Mandatory);
 			CertifE002Property = new VallaraProperty(this, "CertifE002", VallaraGuid.NullableDomain);
 			CertifX002Property = new VallaraProperty(this, "CertifX002", VallaraGuid.NullableDomain);
 			CertifBankE002Property = new VallaraProperty(this, "CertifBankE002", VallaraGuid.NullableDomain);
@@ -108,7 +104,7 @@ namespace Eai.Services.BankEbics.Model.Bank
 			DateHIAProperty = new VallaraProperty(this, "DateHIA", VallaraTimestamp.DefaultDomain);
 			// StatusLabelBank is flagged as a computed result and not as user input. SetIsResult
 			// on the next line marks it again after construction.
-			StatusLabelBankProperty = new VallaraProperty(this, "StatusLabelBank", VallaraString.Domain.Make(100, VallaraString.Domain.CmpEnum.SortCI, VallaraString.Domain.CharConstraintEnum.None), VallaraProperty.Flags.IsMandatory | VallaraProperty.Flags.IsResult | VallaraProperty.Flags.IsImplemented);
+			StatusLabelBankProperty = new VallaraProperty(this, "StatusLabelBank", VallaraString.Domain.Make(100, VallaraString.Domain.CmpEnum.SortCI, VallaraString.Domain.CharConstraintEnum.None), VallaraProperty.Flags.Mandatory);
 			StatusLabelBankProperty.SetIsResult();
 			CertifBankX002Property = new VallaraProperty(this, "CertifBankX002", VallaraGuid.NullableDomain);
 			OrderIDProperty = new VallaraProperty(this, "OrderID", VallaraString.Domain.Make(4, VallaraString.Domain.CmpEnum.SortCI, VallaraString.Domain.CharConstraintEnum.None, false, true));
@@ -116,8 +112,8 @@ namespace Eai.Services.BankEbics.Model.Bank
 			LibelleInitialisationProperty = new VallaraProperty(this, "LibelleInitialisation", VallaraString.Domain.Make(200, VallaraString.Domain.CmpEnum.SortCI, VallaraString.Domain.CharConstraintEnum.None, false, true));
 			// RsaKey, UseSSL3 and SignatureExterne are mandatory booleans, so each row must hold
 			// an explicit value.
-			RsaKeyProperty = new VallaraProperty(this, "RsaKey", VallaraBoolean.DefaultDomain, VallaraProperty.Flags.IsMandatory);
-			PSRProperty = new VallaraProperty(this, "PSR", VallaraString.Domain.Make(40, VallaraString.Domain.CmpEnum.SortCI, VallaraString.Domain.CharConstraintEnum.None), VallaraProperty.Flags.IsMandatory);
+			RsaKeyProperty = new VallaraProperty(this, "RsaKey", VallaraBoolean.DefaultDomain, VallaraProperty.Flags.Mandatory);
+			PSRProperty = new VallaraProperty(this, "PSR", VallaraString.Domain.Make(40, VallaraString.Domain.CmpEnum.SortCI, VallaraString.Domain.CharConstraintEnum.None), VallaraProperty.Flags.Mandatory);
 			// When no value is given, PSR takes this default. It must fit the 40-character limit
 			// declared just above.
 			PSRProperty.DefaultValue = "pain.002.001.02";
@@ -125,31 +121,31 @@ namespace Eai.Services.BankEbics.Model.Bank
 			// not fit the domain.
 			LastErrorProperty = new VallaraProperty(this, "LastError", VallaraString.Domain.Make(255, VallaraString.Domain.CmpEnum.SortCS, VallaraString.Domain.CharConstraintEnum.None, false, true));
 			CountryCodeProperty = new VallaraProperty(this, "CountryCode", VallaraString.Domain.Make(5, VallaraString.Domain.CmpEnum.SortCI, VallaraString.Domain.CharConstraintEnum.None, false, true));
-			UseSSL3Property = new VallaraProperty(this, "UseSSL3", VallaraBoolean.DefaultDomain, VallaraProperty.Flags.IsMandatory);
+			UseSSL3Property = new VallaraProperty(this, "UseSSL3", VallaraBoolean.DefaultDomain, VallaraProperty.Flags.Mandatory);
 			CertificatA005FileProperty = new VallaraProperty(this, "CertificatA005File", VallaraString.Domain.Make(255, VallaraString.Domain.CmpEnum.SortCI, VallaraString.Domain.CharConstraintEnum.None, false, true));
-			SignatureExterneProperty = new VallaraProperty(this, "SignatureExterne", VallaraBoolean.DefaultDomain, VallaraProperty.Flags.IsMandatory);
+			SignatureExterneProperty = new VallaraProperty(this, "SignatureExterne", VallaraBoolean.DefaultDomain, VallaraProperty.Flags.Mandatory);
 			// This works like StatusLabelBank: a mandatory boolean computed as a result, re-marked
 			// by SetIsResult.
-			IsBankDataOkForInitialisationProperty = new VallaraProperty(this, "IsBankDataOkForInitialisation", VallaraBoolean.DefaultDomain, VallaraProperty.Flags.IsMandatory | VallaraProperty.Flags.IsResult | VallaraProperty.Flags.IsImplemented);
+			IsBankDataOkForInitialisationProperty = new VallaraProperty(this, "IsBankDataOkForInitialisation", VallaraBoolean.DefaultDomain, VallaraProperty.Flags.Mandatory);
 			IsBankDataOkForInitialisationProperty.SetIsResult();
 			// The navigation property is resolved from the CertifE002 column through the
 			// BkECertificatX509 primary key. The type is named as a string thunk, so the string
 			// and the column name must stay in step with that class. The same pattern repeats for
 			// X002, bank E002, A005, bank X002 and bank SSL.
-			CertificatX509_E002Property = new VallaraProperty(this, "CertificatX509_E002", new VallaraDomainThunk("Eai.Services.BankEbics.Model.Bank.BkECertificatX509"), "BkECertificatX509.IdxPrimaryKey(CertifE002)", VallaraProperty.Flags.IsOneToMany | VallaraProperty.Flags.IsImplemented);
-			CertificatX509_X002Property = new VallaraProperty(this, "CertificatX509_X002", new VallaraDomainThunk("Eai.Services.BankEbics.Model.Bank.BkECertificatX509"), "BkECertificatX509.IdxPrimaryKey(CertifX002)", VallaraProperty.Flags.IsOneToMany | VallaraProperty.Flags.IsImplemented);
+			CertificatX509_E002Property = new VallaraProperty(this, "CertificatX509_E002", new VallaraDomainThunk("Eai.Services.BankEbics.Model.Bank.BkECertificatX509"), "BkECertificatX509.IdxPrimaryKey(CertifE002)", VallaraProperty.Flags.None);
+			CertificatX509_X002Property = new VallaraProperty(this, "CertificatX509_X002", new VallaraDomainThunk("Eai.Services.BankEbics.Model.Bank.BkECertificatX509"), "BkECertificatX509.IdxPrimaryKey(CertifX002)", VallaraProperty.Flags.None);
 			// This is the reverse side of a relation. ServiceBank rows point back to this bank
 			// through their LienBanque index on InstanceId, so nothing is stored in this table for
 			// it.
-			ServiceBankProperty = new VallaraProperty(this, "ServiceBank", VallaraCollection.DefaultDomain, "BkEServiceBank.LienBanque(InstanceId)", VallaraProperty.Flags.IsOneToMany);
-			CertificatX509BankE002Property = new VallaraProperty(this, "CertificatX509BankE002", new VallaraDomainThunk("Eai.Services.BankEbics.Model.Bank.BkECertificatX509"), "BkECertificatX509.IdxPrimaryKey(CertifBankE002)", VallaraProperty.Flags.IsOneToMany | VallaraProperty.Flags.IsImplemented);
-			CertificatX509_A005Property = new VallaraProperty(this, "CertificatX509_A005", new VallaraDomainThunk("Eai.Services.BankEbics.Model.Bank.BkECertificatX509"), "BkECertificatX509.IdxPrimaryKey(CertifA005)", VallaraProperty.Flags.IsOneToMany | VallaraProperty.Flags.IsImplemented);
-			CertificatX509BankX002Property = new VallaraProperty(this, "CertificatX509BankX002", new VallaraDomainThunk("Eai.Services.BankEbics.Model.Bank.BkECertificatX509"), "BkECertificatX509.IdxPrimaryKey(CertifBankX002)", VallaraProperty.Flags.IsOneToMany | VallaraProperty.Flags.IsImplemented);
-			CertificatX509_BankSSLProperty = new VallaraProperty(this, "CertificatX509_BankSSL", new VallaraDomainThunk("Eai.Services.BankEbics.Model.Bank.BkECertificatX509"), "BkECertificatX509.IdxPrimaryKey(CertifBankSsl)", VallaraProperty.Flags.IsOneToMany | VallaraProperty.Flags.IsImplemented);
-			ParamOptionH003Property = new VallaraProperty(this, "ParamOptionH003", VallaraCollection.DefaultDomain, "BkEParamOptionH003.ParamH003VersBank(InstanceId)", VallaraProperty.Flags.IsOneToMany);
+			ServiceBankProperty = new VallaraProperty(this, "ServiceBank", VallaraCollection.DefaultDomain, "BkEServiceBank.LienBanque(InstanceId)", VallaraProperty.Flags.None);
+			CertificatX509BankE002Property = new VallaraProperty(this, "CertificatX509BankE002", new VallaraDomainThunk("Eai.Services.BankEbics.Model.Bank.BkECertificatX509"), "BkECertificatX509.IdxPrimaryKey(CertifBankE002)", VallaraProperty.Flags.None);
+			CertificatX509_A005Property = new VallaraProperty(this, "CertificatX509_A005", new VallaraDomainThunk("Eai.Services.BankEbics.Model.Bank.BkECertificatX509"), "BkECertificatX509.IdxPrimaryKey(CertifA005)", VallaraProperty.Flags.None);
+			CertificatX509BankX002Property = new VallaraProperty(this, "CertificatX509BankX002", new VallaraDomainThunk("Eai.Services.BankEbics.Model.Bank.BkECertificatX509"), "BkECertificatX509.IdxPrimaryKey(CertifBankX002)", VallaraProperty.Flags.None);
+			CertificatX509_BankSSLProperty = new VallaraProperty(this, "CertificatX509_BankSSL", new VallaraDomainThunk("Eai.Services.BankEbics.Model.Bank.BkECertificatX509"), "BkECertificatX509.IdxPrimaryKey(CertifBankSsl)", VallaraProperty.Flags.None);
+			ParamOptionH003Property = new VallaraProperty(this, "ParamOptionH003", VallaraCollection.DefaultDomain, "BkEParamOptionH003.ParamH003VersBank(InstanceId)", VallaraProperty.Flags.None);
 			// This matches link rows on the first key part only, with "*" taking any second part.
 			// It yields every signatory linked to this bank.
-			LinksProperty = new VallaraProperty(this, "Links", VallaraCollection.DefaultDomain, "BkEBankEbicsToSignataireLink.IdxSecondaryKey(InstanceId,*)", VallaraProperty.Flags.IsOneToMany);
+			LinksProperty = new VallaraProperty(this, "Links", VallaraCollection.DefaultDomain, "BkEBankEbicsToSignataireLink.IdxSecondaryKey(InstanceId,*)", VallaraProperty.Flags.None);
 			{
 				var nameIdx = new VallaraProperty[1];
 				nameIdx[0] = NomProperty;

@@ -6,7 +6,6 @@ using Valdera.Kernel.Collections;
 using Valdera.Kernel.DateTime;
 using Valdera.Kernel.Domains;
 using Valdera.Kernel.Expressions;
-using Valdera.Kernel.Functions;
 
 namespace Eai.Services.BankEbics.Model.Bank
 {
@@ -31,18 +30,18 @@ namespace Eai.Services.BankEbics.Model.Bank
 		protected BkECertificatX509Model(VallaraBaseWorld world, Type type, string name) : 
 				base(world, type, name, "CertificatX509")
 		{
-			StoreProperty = new VallaraProperty(this, "Store", VallaraString.Domain.Make(255, VallaraString.Domain.CmpEnum.CaseBlindCompare, VallaraString.Domain.CharConstraintEnum.NoPunct), VallaraProperty.Flags.Required);
-			IssuerProperty = new VallaraProperty(this, "Issuer", VallaraString.Domain.Make(100, VallaraString.Domain.CmpEnum.CaseBlindCompare, VallaraString.Domain.CharConstraintEnum.NoPunct), VallaraProperty.Flags.Required);
+			StoreProperty = new VallaraProperty(this, "Store", VallaraString.Domain.Make(255, VallaraString.Domain.CmpEnum.CaseBlindCompare, VallaraString.Domain.CharConstraintEnum.NoPunct), VallaraProperty.Flags.Mandatory);
+			IssuerProperty = new VallaraProperty(this, "Issuer", VallaraString.Domain.Make(100, VallaraString.Domain.CmpEnum.CaseBlindCompare, VallaraString.Domain.CharConstraintEnum.NoPunct), VallaraProperty.Flags.Mandatory);
 			// Validity window is kept as two required dates; nothing here checks that
 			// NotBeforeDate precedes ExpireDate.
-			ExpireDateProperty = new VallaraProperty(this, "ExpireDate", VallaraDate.DefaultDomain, VallaraProperty.Flags.Required);
-			NotBeforeDateProperty = new VallaraProperty(this, "NotBeforeDate", VallaraDate.DefaultDomain, VallaraProperty.Flags.Required);
+			ExpireDateProperty = new VallaraProperty(this, "ExpireDate", VallaraDate.DefaultDomain, VallaraProperty.Flags.Mandatory);
+			NotBeforeDateProperty = new VallaraProperty(this, "NotBeforeDate", VallaraDate.DefaultDomain, VallaraProperty.Flags.Mandatory);
 			// Identifier limited to 20 characters, case-insensitive, no punctuation.
-			IdProperty = new VallaraProperty(this, "Id", VallaraString.Domain.Make(20, VallaraString.Domain.CmpEnum.CaseBlindCompare, VallaraString.Domain.CharConstraintEnum.NoPunct), VallaraProperty.Flags.Required);
-			RoleProperty = new VallaraProperty(this, "Role", VallaraCSharpEnum.Domain.MakeDomain(typeof(BkETypeCertificat), false), VallaraProperty.Flags.Required);
-			IdBankProperty = new VallaraProperty(this, "IdBank", VallaraGuid.DefaultDomain, VallaraProperty.Flags.Required);
-			SerialNumberProperty = new VallaraProperty(this, "SerialNumber", VallaraString.Domain.Make(100, VallaraString.Domain.CmpEnum.CaseBlindCompare, VallaraString.Domain.CharConstraintEnum.NoPunct), VallaraProperty.Flags.Required);
-			IsAccesPrivateKeyProperty = new VallaraProperty(this, "IsAccesPrivateKey", VallaraBoolean.DefaultDomain, VallaraProperty.Flags.Required);
+			IdProperty = new VallaraProperty(this, "Id", VallaraString.Domain.Make(20, VallaraString.Domain.CmpEnum.CaseBlindCompare, VallaraString.Domain.CharConstraintEnum.NoPunct), VallaraProperty.Flags.Mandatory);
+			RoleProperty = new VallaraProperty(this, "Role", VallaraCSharpEnum.Domain.MakeDomain(typeof(BkETypeCertificat), false), VallaraProperty.Flags.Mandatory);
+			IdBankProperty = new VallaraProperty(this, "IdBank", VallaraGuid.DefaultDomain, VallaraProperty.Flags.Mandatory);
+			SerialNumberProperty = new VallaraProperty(this, "SerialNumber", VallaraString.Domain.Make(100, VallaraString.Domain.CmpEnum.CaseBlindCompare, VallaraString.Domain.CharConstraintEnum.NoPunct), VallaraProperty.Flags.Mandatory);
+			IsAccesPrivateKeyProperty = new VallaraProperty(this, "IsAccesPrivateKey", VallaraBoolean.DefaultDomain, VallaraProperty.Flags.Mandatory);
 			// Composite index on InstanceId plus IdBank; it differs from the service indexes in
 			// its first flag.
 			RelationBankIndex = new VallaraIndex(this, "RelationBank", new VallaraProperty[] {InstanceIdProperty, IdBankProperty}, true, true, "", true);

@@ -1,4 +1,3 @@
-using common.services;
 using Eai.Services.BankEbics.Model.Main;
 using Valdera.Kernel;
 using Valdera.Kernel.Collections;
@@ -7,8 +6,6 @@ using Valdera.Kernel.DateTime;
 using Valdera.Kernel.Domains;
 using Valdera.Kernel.Expressions;
 using Valdera.Kernel.Meta;
-using Valdera.Kernel.Resource;
-using Valdera.Kernel.Serialisation;
 
 namespace Eai.Services.BankEbics.Model.Bank 
 {
@@ -33,25 +30,25 @@ namespace Eai.Services.BankEbics.Model.Bank
             // Each property is registered on this model by the name string passed here, so
             // renaming a string without renaming the matching accessor and column breaks the
             // mapping between them.
-            this.InstanceIdServiceProperty = new VallaraProperty(this, "InstanceIdService", VallaraGuid.DefaultDomain, VallaraProperty.Flags.Constrained);
+            this.InstanceIdServiceProperty = new VallaraProperty(this, "InstanceIdService", VallaraGuid.DefaultDomain, VallaraProperty.Flags.Mandatory);
 
-            this.EtatTransfertProperty = new VallaraProperty(this, "EtatTransfert", VallaraCSharpEnum.Domain.MakeDomain(typeof(BkEEtatTransfert), false), VallaraProperty.Flags.Constrained);
+            this.EtatTransfertProperty = new VallaraProperty(this, "EtatTransfert", VallaraCSharpEnum.Domain.MakeDomain(typeof(BkEEtatTransfert), false), VallaraProperty.Flags.Mandatory);
 
             // InstanceSession is nullable, so a history record can exist without being tied to any
             // session.
             this.InstanceSessionProperty = new VallaraProperty(this, "InstanceSession", VallaraGuid.NullableDomain);
 
-            this.LibelleErreurProperty = new VallaraProperty(this, "LibelleErreur", VallaraString.Domain.Make(255, VallaraString.Domain.CmpEnum.Strict, VallaraString.Domain.CharConstraintEnum.None), VallaraProperty.Flags.Constrained);
+            this.LibelleErreurProperty = new VallaraProperty(this, "LibelleErreur", VallaraString.Domain.Make(255, VallaraString.Domain.CmpEnum.Strict, VallaraString.Domain.CharConstraintEnum.None), VallaraProperty.Flags.Mandatory);
 
             // This stamp must not be null and backs the TimeStamp index, so every saved record
             // needs a value for it.
-            this.LastModificationStampProperty = new VallaraProperty(this, "LastModificationStamp", VallaraTimestamp.NotNullableDomain, VallaraProperty.Flags.Constrained);
+            this.LastModificationStampProperty = new VallaraProperty(this, "LastModificationStamp", VallaraTimestamp.NotNullableDomain, VallaraProperty.Flags.Mandatory);
 
-            this.LibelleConnexionProperty = new VallaraProperty(this, "LibelleConnexion", VallaraString.Domain.Make(100, VallaraString.Domain.CmpEnum.Strict, VallaraString.Domain.CharConstraintEnum.None), VallaraProperty.Flags.Constrained);
+            this.LibelleConnexionProperty = new VallaraProperty(this, "LibelleConnexion", VallaraString.Domain.Make(100, VallaraString.Domain.CmpEnum.Strict, VallaraString.Domain.CharConstraintEnum.None), VallaraProperty.Flags.Mandatory);
 
-            this.NomServiceProperty = new VallaraProperty(this, "NomService", VallaraString.Domain.Make(100, VallaraString.Domain.CmpEnum.Strict, VallaraString.Domain.CharConstraintEnum.None), VallaraProperty.Flags.Constrained);
+            this.NomServiceProperty = new VallaraProperty(this, "NomService", VallaraString.Domain.Make(100, VallaraString.Domain.CmpEnum.Strict, VallaraString.Domain.CharConstraintEnum.None), VallaraProperty.Flags.Mandatory);
 
-            this.NomBanqueProperty = new VallaraProperty(this, "NomBanque", VallaraString.Domain.Make(100, VallaraString.Domain.CmpEnum.Strict, VallaraString.Domain.CharConstraintEnum.None), VallaraProperty.Flags.Constrained);
+            this.NomBanqueProperty = new VallaraProperty(this, "NomBanque", VallaraString.Domain.Make(100, VallaraString.Domain.CmpEnum.Strict, VallaraString.Domain.CharConstraintEnum.None), VallaraProperty.Flags.Mandatory);
 
             // Unlike the constrained fields, NomSession uses the longer Make overload with two
             // extra flags, the same form used for other optional text such as FileName and
@@ -66,7 +63,7 @@ namespace Eai.Services.BankEbics.Model.Bank
             // check instead of being cut short.
             this.OrderIdProperty = new VallaraProperty(this, "OrderId", VallaraString.Domain.Make(4, VallaraString.Domain.CmpEnum.Strict, VallaraString.Domain.CharConstraintEnum.None, false, true));
 
-            this.TestProperty = new VallaraProperty(this, "Test", VallaraBoolean.DefaultDomain, VallaraProperty.Flags.Constrained);
+            this.TestProperty = new VallaraProperty(this, "Test", VallaraBoolean.DefaultDomain, VallaraProperty.Flags.Mandatory);
 
             this.FromDateProperty = new VallaraProperty(this, "FromDate", VallaraTimestamp.DefaultDomain);
 
@@ -76,15 +73,15 @@ namespace Eai.Services.BankEbics.Model.Bank
 
             // Mode is read-only and transient and is marked as a result right after. The model
             // computes it, so nothing should write it and it never reaches the table.
-            this.ModeProperty = new VallaraProperty(this, "Mode", VallaraString.Domain.Make(255, VallaraString.Domain.CmpEnum.Strict, VallaraString.Domain.CharConstraintEnum.None), VallaraProperty.Flags.Constrained | VallaraProperty.Flags.ReadOnly | VallaraProperty.Flags.Transient);
+            this.ModeProperty = new VallaraProperty(this, "Mode", VallaraString.Domain.Make(255, VallaraString.Domain.CmpEnum.Strict, VallaraString.Domain.CharConstraintEnum.None), VallaraProperty.Flags.Mandatory | VallaraProperty.Flags.ReadOnly);
             
             // This has to follow the creation of ModeProperty, since it changes that property
             // instance.
             this.ModeProperty.SetIsResult();
 
-            this.CreationStampProperty = new VallaraProperty(this, "CreationStamp", VallaraTimestamp.NotNullableDomain, VallaraProperty.Flags.Constrained);
+            this.CreationStampProperty = new VallaraProperty(this, "CreationStamp", VallaraTimestamp.NotNullableDomain, VallaraProperty.Flags.Mandatory);
 
-            this.ModificationStampProperty = new VallaraProperty(this, "ModificationStamp", VallaraTimestamp.NotNullableDomain, VallaraProperty.Flags.Constrained);
+            this.ModificationStampProperty = new VallaraProperty(this, "ModificationStamp", VallaraTimestamp.NotNullableDomain, VallaraProperty.Flags.Mandatory);
 
             this.IdCmdProperty = new VallaraProperty(this, "IdCmd", VallaraString.Domain.Make(40, VallaraString.Domain.CmpEnum.Strict, VallaraString.Domain.CharConstraintEnum.None, false, true));
 
@@ -95,24 +92,24 @@ namespace Eai.Services.BankEbics.Model.Bank
 
             this.HostIDProperty = new VallaraProperty(this, "HostID", VallaraString.Domain.Make(36, VallaraString.Domain.CmpEnum.Strict, VallaraString.Domain.CharConstraintEnum.None, false, true));
 
-            this.TypeFichierProperty = new VallaraProperty(this, "TypeFichier", VallaraString.Domain.Make(255, VallaraString.Domain.CmpEnum.Strict, VallaraString.Domain.CharConstraintEnum.None), VallaraProperty.Flags.Constrained);
+            this.TypeFichierProperty = new VallaraProperty(this, "TypeFichier", VallaraString.Domain.Make(255, VallaraString.Domain.CmpEnum.Strict, VallaraString.Domain.CharConstraintEnum.None), VallaraProperty.Flags.Mandatory);
 
             this.NonceProperty = new VallaraProperty(this, "Nonce", VallaraString.Domain.Make(255, VallaraString.Domain.CmpEnum.Strict, VallaraString.Domain.CharConstraintEnum.None, false, true));
 
             this.DateProtocoleProperty = new VallaraProperty(this, "DateProtocole", VallaraTimestamp.DefaultDomain);
 
-            this.FileTempProperty = new VallaraProperty(this, "FileTemp", VallaraString.Domain.Make(255, VallaraString.Domain.CmpEnum.Strict, VallaraString.Domain.CharConstraintEnum.None), VallaraProperty.Flags.Constrained);
+            this.FileTempProperty = new VallaraProperty(this, "FileTemp", VallaraString.Domain.Make(255, VallaraString.Domain.CmpEnum.Strict, VallaraString.Domain.CharConstraintEnum.None), VallaraProperty.Flags.Mandatory);
 
-            this.FileTempNameProperty = new VallaraProperty(this, "FileTempName", VallaraString.Domain.Make(255, VallaraString.Domain.CmpEnum.Strict, VallaraString.Domain.CharConstraintEnum.None), VallaraProperty.Flags.Constrained);
+            this.FileTempNameProperty = new VallaraProperty(this, "FileTempName", VallaraString.Domain.Make(255, VallaraString.Domain.CmpEnum.Strict, VallaraString.Domain.CharConstraintEnum.None), VallaraProperty.Flags.Mandatory);
 
             // Signatures are a collection loaded through BkESignature.SignatureTransfert using
             // this record's InstanceId, so the record keeps no column for them.
             this.SignatureProperty = new VallaraProperty(this, "Signature", VallaraCollection.DefaultDomain, "BkESignature.SignatureTransfert(InstanceId)");
 
-            // This Sauvegarde is marked Transient, so it is resolved through the BkESauvegarde
+            // This Sauvegarde is an expression property: it is resolved through the BkESauvegarde
             // primary key from InstanceIdHistorique and is not stored. It is empty when
             // InstanceIdHistorique is null, which its nullable domain allows.
-            this.SauvegardeProperty = new VallaraProperty(this, "Sauvegarde", new VallaraDomainThunk("Eai.Services.BankEbics.Model.Bank.BkESauvegarde"), "BkESauvegarde.IdxPrimaryKey(InstanceIdHistorique)", VallaraProperty.Flags.Transient);
+            this.SauvegardeProperty = new VallaraProperty(this, "Sauvegarde", new VallaraDomainThunk("Eai.Services.BankEbics.Model.Bank.BkESauvegarde"), "BkESauvegarde.IdxPrimaryKey(InstanceIdHistorique)", VallaraProperty.Flags.None);
 
             // Lookup on LastModificationStamp, built with the same argument pattern as the other
             // two indexes. Keep the three consistent if one is changed.

@@ -3,7 +3,7 @@ namespace Eai.Services.BankEbics.Model.Bank {
   using Valdera.Kernel.Meta;
   using Valdera.Kernel.Collections;
   using Valdera.Kernel.Core;
-  using Valdera.Kernel.Domains.VallaraCSharpEnum;
+  using static Valdera.Kernel.Domains.VallaraCSharpEnum;
   using Valdera.Kernel.Expressions;
   using System;
   using System.Resources;
@@ -17,17 +17,17 @@ namespace Eai.Services.BankEbics.Model.Bank {
         : base(world, type, name, "ParamOptionH003") {
       // Nom is required and holds at most 255 characters; Valeur has the same maximum length but
       // no NotNull flag, so it may be empty.
-      NomProperty = new VallaraProperty(this, "Nom", VallaraString.Domain.Make(255, VallaraString.Domain.CmpEnum.Default, VallaraString.Domain.CharConstraintDefault), VallaraProperty.Flags.NotNull);
+      NomProperty = new VallaraProperty(this, "Nom", VallaraString.Domain.Make(255, VallaraString.Domain.CmpEnum.Default, VallaraString.Domain.CharConstraintDefault), VallaraProperty.Flags.Mandatory);
       ValeurProperty = new VallaraProperty(this, "Valeur", VallaraString.Domain.Make(255, VallaraString.Domain.CmpEnum.Default, VallaraString.Domain.CharConstraintDefault, false, true));
       // Ordre is a required 32-bit integer.
-      OrdreProperty = new VallaraProperty(this, "Ordre", VallaraInteger.Int32Domain, VallaraProperty.Flags.NotNull);
+      OrdreProperty = new VallaraProperty(this, "Ordre", VallaraInteger.Int32Domain, VallaraProperty.Flags.Mandatory);
       // The three enumerated columns are required and use the domains registered by the world.
-      TypeDonneeProperty = new VallaraProperty(this, "TypeDonnee", Domain.MakeDomain(typeof(BkETypeParamOptionH003Valeur), false), VallaraProperty.Flags.NotNull);
+      TypeDonneeProperty = new VallaraProperty(this, "TypeDonnee", Domain.MakeDomain(typeof(BkETypeParamOptionH003Valeur), false), VallaraProperty.Flags.Mandatory);
       // The bank and service foreign keys are nullable, so a parameter may be attached to a bank,
       // to a service, to both or to neither.
       InstanceIdExternBankProperty = new VallaraProperty(this, "InstanceIdExternBank", VallaraGuid.NullableDomain);
-      TypeInstanceExternProperty = new VallaraProperty(this, "TypeInstanceExtern", Domain.MakeDomain(typeof(BkETypeParamOptionH003Relation), false), VallaraProperty.Flags.NotNull);
-      StockageDonneeProperty = new VallaraProperty(this, "StockageDonnee", Domain.MakeDomain(typeof(BkETypeParamOptionH003Reference), false), VallaraProperty.Flags.NotNull);
+      TypeInstanceExternProperty = new VallaraProperty(this, "TypeInstanceExtern", Domain.MakeDomain(typeof(BkETypeParamOptionH003Relation), false), VallaraProperty.Flags.Mandatory);
+      StockageDonneeProperty = new VallaraProperty(this, "StockageDonnee", Domain.MakeDomain(typeof(BkETypeParamOptionH003Reference), false), VallaraProperty.Flags.Mandatory);
       InstanceIdExternServiceProperty = new VallaraProperty(this, "InstanceIdExternService", VallaraGuid.NullableDomain);
       // Bank and ServiceBank are resolved through the target primary-key index, using the Guid
       // stored in the matching foreign-key column.

@@ -41,8 +41,8 @@ public abstract class BkERegleDeSignatureModel:
 	{
 		// IdService and IdSignataire1 together form the primary key, so a service can hold only
 		// one rule per first signer.
-		IdServiceProperty=new Valdera.Kernel.Meta.VallaraProperty(this,"IdService",Valdera.Kernel.Core.VallaraGuid.DefaultDomain,Valdera.Kernel.Meta.VallaraProperty.Flags.PrimaryKeyPart);
-		IdSignataire1Property=new Valdera.Kernel.Meta.VallaraProperty(this,"IdSignataire1",Valdera.Kernel.Core.VallaraGuid.DefaultDomain,Valdera.Kernel.Meta.VallaraProperty.Flags.PrimaryKeyPart);
+		IdServiceProperty=new Valdera.Kernel.Meta.VallaraProperty(this,"IdService",Valdera.Kernel.Core.VallaraGuid.DefaultDomain,Valdera.Kernel.Meta.VallaraProperty.Flags.Mandatory);
+		IdSignataire1Property=new Valdera.Kernel.Meta.VallaraProperty(this,"IdSignataire1",Valdera.Kernel.Core.VallaraGuid.DefaultDomain,Valdera.Kernel.Meta.VallaraProperty.Flags.Mandatory);
 		// Montant is held as a string of at most 20 characters with binary comparison, so amounts
 		// sort and compare as text, not as numbers: "900" sorts after "1000".
 		MontantProperty=new Valdera.Kernel.Meta.VallaraProperty(this,"Montant",Valdera.Kernel.Core.VallaraString.Domain.Make((int)(20),Valdera.Kernel.Core.VallaraString.Domain.CmpEnum.Binary,Valdera.Kernel.Core.VallaraString.Domain.CharConstraintEnum.AcceptsNoChars,false,true)	);
@@ -50,11 +50,11 @@ public abstract class BkERegleDeSignatureModel:
 		IdSignataire2Property=new Valdera.Kernel.Meta.VallaraProperty(this,"IdSignataire2",Valdera.Kernel.Core.VallaraGuid.NullableDomain);
 		// Signataire1 is resolved through the signer primary-key index from IdSignataire1; it
 		// shares the key flag because it stands on the same column.
-		Signataire1Property=new Valdera.Kernel.Meta.VallaraProperty(this,"Signataire1", new Valdera.Kernel.Meta.VallaraDomainThunk("Eai.Services.BankEbics.Model.Bank.BkESignataire"),"BkESignataire.IdxPrimaryKey(IdSignataire1)",Valdera.Kernel.Meta.VallaraProperty.Flags.Indirect | Valdera.Kernel.Meta.VallaraProperty.Flags.PrimaryKeyPart);
-		ServiceBankProperty=new Valdera.Kernel.Meta.VallaraProperty(this,"ServiceBank", new Valdera.Kernel.Meta.VallaraDomainThunk("Eai.Services.BankEbics.Model.Bank.BkEServiceBank"),"BkEServiceBank.IdxPrimaryKey(IdService)",Valdera.Kernel.Meta.VallaraProperty.Flags.Indirect | Valdera.Kernel.Meta.VallaraProperty.Flags.PrimaryKeyPart);
+		Signataire1Property=new Valdera.Kernel.Meta.VallaraProperty(this,"Signataire1", new Valdera.Kernel.Meta.VallaraDomainThunk("Eai.Services.BankEbics.Model.Bank.BkESignataire"),"BkESignataire.IdxPrimaryKey(IdSignataire1)",Valdera.Kernel.Meta.VallaraProperty.Flags.Mandatory);
+		ServiceBankProperty=new Valdera.Kernel.Meta.VallaraProperty(this,"ServiceBank", new Valdera.Kernel.Meta.VallaraDomainThunk("Eai.Services.BankEbics.Model.Bank.BkEServiceBank"),"BkEServiceBank.IdxPrimaryKey(IdService)",Valdera.Kernel.Meta.VallaraProperty.Flags.Mandatory);
 		// Signataire2 is indirect but not a key part, so it may be absent when IdSignataire2 is
 		// null.
-		Signataire2Property=new Valdera.Kernel.Meta.VallaraProperty(this,"Signataire2", new Valdera.Kernel.Meta.VallaraDomainThunk("Eai.Services.BankEbics.Model.Bank.BkESignataire"),"BkESignataire.IdxPrimaryKey(IdSignataire2)",Valdera.Kernel.Meta.VallaraProperty.Flags.Indirect);
+		Signataire2Property=new Valdera.Kernel.Meta.VallaraProperty(this,"Signataire2", new Valdera.Kernel.Meta.VallaraDomainThunk("Eai.Services.BankEbics.Model.Bank.BkESignataire"),"BkESignataire.IdxPrimaryKey(IdSignataire2)",Valdera.Kernel.Meta.VallaraProperty.Flags.None);
 		// BySignataire orders by IdSignataire1 first, then IdService, so lookups by signer do not
 		// need the service.
 		BySignataireIndex=new Valdera.Kernel.Meta.VallaraIndex(this,"BySignataire",

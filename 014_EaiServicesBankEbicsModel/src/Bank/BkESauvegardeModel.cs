@@ -2,21 +2,13 @@ namespace Eai.Services.BankEbics.Model.Bank {
     using System;
     using Valdera.Kernel.Core;
     using Valdera.Kernel.DateTime;
-    using Valdera.Kernel.Csv;
     using Valdera.Kernel.Domains;
-    using Valdera.Kernel.Literals;
-    using Valdera.Kernel.Init;
-    using Valdera.Kernel.Strings;
     using Valdera.Kernel.Sql;
     using Valdera.Kernel.Meta;
     using Valdera.Kernel.Collections;
     using Valdera.Kernel.Expressions;
     using Valdera.Kernel.Reflection;
-    using Valdera.Kernel.Debug;
-    using Valdera.Kernel.ExceptionsManaging;
-    using Valdera.Kernel.XmlSerialization;
     using System.Resources;
-    using Valdera.Kernel.Translations;
     /// <summary>
     /// Abstract metadata class for archived exchanged files: file name, time of capture, bank and
     /// service, up to two signatures with their certificate issuer, serial number and user, and the

@@ -1,11 +1,8 @@
 using System;
 using System.ComponentModel;
 
-using Sage.Common.Syracuse.Serialization;
-using Sage.Common.Syracuse.Meta;
 using Valdera.Kernel.Core;
 using Valdera.Kernel.Meta;
-using Sage.Common.Syracuse.StandardBusinessObjects;
 using Valdera.Kernel.Collections;
 using Eai.Services.BankEbics.Model.Main;
 

@@ -6,7 +6,6 @@ using Valdera.Kernel.Collections;
 using Valdera.Kernel.DateTime;
 using Valdera.Kernel.Domains;
 using Valdera.Kernel.Expressions;
-using Valdera.Kernel.Functions;
 
 namespace Eai.Services.BankEbics.Model.Bank
 {
@@ -50,40 +49,40 @@ namespace Eai.Services.BankEbics.Model.Bank
 		{
 			// Names are capped at 255 characters, compared case-insensitively, with punctuation
 			// rejected.
-			NomServiceProperty = new VallaraProperty(this, "NomService", VallaraString.Domain.Make(255, VallaraString.Domain.CmpEnum.CaseBlindCompare, VallaraString.Domain.CharConstraintEnum.NoPunct), VallaraProperty.Flags.Required);
-			CheminFichierProperty = new VallaraProperty(this, "CheminFichier", VallaraString.Domain.Make(255, VallaraString.Domain.CmpEnum.CaseBlindCompare, VallaraString.Domain.CharConstraintEnum.NoPunct), VallaraProperty.Flags.Required);
-			ModeProperty = new VallaraProperty(this, "Mode", VallaraCSharpEnum.Domain.MakeDomain(typeof(BkETypeSens), false), VallaraProperty.Flags.Required);
+			NomServiceProperty = new VallaraProperty(this, "NomService", VallaraString.Domain.Make(255, VallaraString.Domain.CmpEnum.CaseBlindCompare, VallaraString.Domain.CharConstraintEnum.NoPunct), VallaraProperty.Flags.Mandatory);
+			CheminFichierProperty = new VallaraProperty(this, "CheminFichier", VallaraString.Domain.Make(255, VallaraString.Domain.CmpEnum.CaseBlindCompare, VallaraString.Domain.CharConstraintEnum.NoPunct), VallaraProperty.Flags.Mandatory);
+			ModeProperty = new VallaraProperty(this, "Mode", VallaraCSharpEnum.Domain.MakeDomain(typeof(BkETypeSens), false), VallaraProperty.Flags.Mandatory);
 			// Not required, unlike most strings here; the trailing flags on this domain differ
 			// from the required ones.
 			TypeServiceProperty = new VallaraProperty(this, "TypeService", VallaraString.Domain.Make(100, VallaraString.Domain.CmpEnum.CaseBlindCompare, VallaraString.Domain.CharConstraintEnum.NoPunct, false, true));
-			IdentifiantBanqueProperty = new VallaraProperty(this, "IdentifiantBanque", VallaraGuid.DefaultDomain, VallaraProperty.Flags.Required);
-			TypeEbicsProperty = new VallaraProperty(this, "TypeEbics", VallaraString.Domain.Make(50, VallaraString.Domain.CmpEnum.CmpNone, VallaraString.Domain.CharConstraintEnum.NoPunct), VallaraProperty.Flags.Required);
-			TestProperty = new VallaraProperty(this, "Test", VallaraBoolean.DefaultDomain, VallaraProperty.Flags.Required);
+			IdentifiantBanqueProperty = new VallaraProperty(this, "IdentifiantBanque", VallaraGuid.DefaultDomain, VallaraProperty.Flags.Mandatory);
+			TypeEbicsProperty = new VallaraProperty(this, "TypeEbics", VallaraString.Domain.Make(50, VallaraString.Domain.CmpEnum.CmpNone, VallaraString.Domain.CharConstraintEnum.NoPunct), VallaraProperty.Flags.Mandatory);
+			TestProperty = new VallaraProperty(this, "Test", VallaraBoolean.DefaultDomain, VallaraProperty.Flags.Mandatory);
 			NomMdpProperty = new VallaraProperty(this, "NomMdp", VallaraString.Domain.Make(20, VallaraString.Domain.CmpEnum.CaseBlindCompare, VallaraString.Domain.CharConstraintEnum.NoPunct, false, true));
-			PrintAfterTransmisProperty = new VallaraProperty(this, "PrintAfterTransmis", VallaraBoolean.DefaultDomain, VallaraProperty.Flags.Required);
+			PrintAfterTransmisProperty = new VallaraProperty(this, "PrintAfterTransmis", VallaraBoolean.DefaultDomain, VallaraProperty.Flags.Mandatory);
 			InstanceIdTypeFichierProperty = new VallaraProperty(this, "InstanceIdTypeFichier", VallaraGuid.NullableDomain);	
-			IsSupCRLFProperty = new VallaraProperty(this, "IsSupCRLF", VallaraBoolean.DefaultDomain, VallaraProperty.Flags.Required);
-			ParamOptionH003EnableProperty = new VallaraProperty(this, "ParamOptionH003Enable", VallaraBoolean.DefaultDomain, VallaraProperty.Flags.Required);
+			IsSupCRLFProperty = new VallaraProperty(this, "IsSupCRLF", VallaraBoolean.DefaultDomain, VallaraProperty.Flags.Mandatory);
+			ParamOptionH003EnableProperty = new VallaraProperty(this, "ParamOptionH003Enable", VallaraBoolean.DefaultDomain, VallaraProperty.Flags.Mandatory);
 			// Computed results are marked with SetIsResult right after construction so they are
 			// treated as outputs, not stored fields.
-			IsEmptyFileProperty = new VallaraProperty(this, "IsEmptyFile", VallaraBoolean.DefaultDomain, VallaraProperty.Flags.Computed | VallaraProperty.Flags.Access);
+			IsEmptyFileProperty = new VallaraProperty(this, "IsEmptyFile", VallaraBoolean.DefaultDomain, VallaraProperty.Flags.None);
 			IsEmptyFileProperty.SetIsResult();
-			IsFileExistProperty = new VallaraProperty(this, "IsFileExist", VallaraBoolean.DefaultDomain, VallaraProperty.Flags.Computed | VallaraProperty.Flags.Access);
+			IsFileExistProperty = new VallaraProperty(this, "IsFileExist", VallaraBoolean.DefaultDomain, VallaraProperty.Flags.None);
 			IsFileExistProperty.SetIsResult();
-			NbSignaturesReelProperty = new VallaraProperty(this, "NbSignaturesReel", VallaraInteger.Int32Domain, VallaraProperty.Flags.Computed | VallaraProperty.Flags.Access);
+			NbSignaturesReelProperty = new VallaraProperty(this, "NbSignaturesReel", VallaraInteger.Int32Domain, VallaraProperty.Flags.None);
 			NbSignaturesReelProperty.SetIsResult();
-			AddCrLFProperty = new VallaraProperty(this, "AddCrLF", VallaraBoolean.DefaultDomain, VallaraProperty.Flags.Required);
-			AddCrLfCFonbProperty = new VallaraProperty(this, "AddCrLfCFonb", VallaraBoolean.DefaultDomain, VallaraProperty.Flags.Required);
+			AddCrLFProperty = new VallaraProperty(this, "AddCrLF", VallaraBoolean.DefaultDomain, VallaraProperty.Flags.Mandatory);
+			AddCrLfCFonbProperty = new VallaraProperty(this, "AddCrLfCFonb", VallaraBoolean.DefaultDomain, VallaraProperty.Flags.Mandatory);
 			// Closed collection resolved through the session-service index keyed on this service's
 			// InstanceId.
-			SessionServiceProperty = new VallaraProperty(this, "SessionService", VallaraCollection.DefaultDomain, "BkESessionService.GetByIndexSessionServiceService(InstanceId)", VallaraProperty.Flags.Closed);
+			SessionServiceProperty = new VallaraProperty(this, "SessionService", VallaraCollection.DefaultDomain, "BkESessionService.GetByIndexSessionServiceService(InstanceId)", VallaraProperty.Flags.None);
 			// Many-to-one link resolved from InstanceIdTypeFichier, which is nullable, so a
 			// service may have no file type.
-			TypeFichierProperty = new VallaraProperty(this, "TypeFichier", new VallaraDomainThunk("Eai.Services.BankEbics.Model.Bank.BkETypeFichier"), "BkETypeFichier.IdxPrimaryKey(InstanceIdTypeFichier)", VallaraProperty.Flags.M2OCalculated);
-			ParamOptionH003Property = new VallaraProperty(this, "ParamOptionH003", VallaraCollection.DefaultDomain, "BkEParamOptionH003.ParamH003VersService(InstanceId)", VallaraProperty.Flags.Closed);
-			ReglesDeSignatureProperty = new VallaraProperty(this, "ReglesDeSignature", VallaraCollection.DefaultDomain, "BkERegleDeSignature.IdxSecondaryKey(InstanceId,*,*)", VallaraProperty.Flags.Closed);
+			TypeFichierProperty = new VallaraProperty(this, "TypeFichier", new VallaraDomainThunk("Eai.Services.BankEbics.Model.Bank.BkETypeFichier"), "BkETypeFichier.IdxPrimaryKey(InstanceIdTypeFichier)", VallaraProperty.Flags.None);
+			ParamOptionH003Property = new VallaraProperty(this, "ParamOptionH003", VallaraCollection.DefaultDomain, "BkEParamOptionH003.ParamH003VersService(InstanceId)", VallaraProperty.Flags.None);
+			ReglesDeSignatureProperty = new VallaraProperty(this, "ReglesDeSignature", VallaraCollection.DefaultDomain, "BkERegleDeSignature.IdxSecondaryKey(InstanceId,*,*)", VallaraProperty.Flags.None);
 			// The owning bank is looked up by IdentifiantBanque; both are required.
-			BankEbicsProperty = new VallaraProperty(this, "BankEbics", VallaraBaseObject.DefaultDomain, "BkEBankEbics.IdxPrimaryKey(IdentifiantBanque)", VallaraProperty.Flags.Required);
+			BankEbicsProperty = new VallaraProperty(this, "BankEbics", VallaraBaseObject.DefaultDomain, "BkEBankEbics.IdxPrimaryKey(IdentifiantBanque)", VallaraProperty.Flags.Mandatory);
 			// LienBanque, ServiceByType and ServiceByFile share the same flag pattern;
 			// IdxTypeFichier differs in its second flag.
 			LienBanqueIndex = new VallaraIndex(this, "LienBanque", new VallaraProperty[] {IdentifiantBanqueProperty}, false, true, "", true);

@@ -1,4 +1,3 @@
-using common.services;
 using Eai.Services.BankEbics.Model.Main;
 using Valdera.Kernel;
 using Valdera.Kernel.Collections;
@@ -7,7 +6,6 @@ using Valdera.Kernel.DateTime;
 using Valdera.Kernel.Domains;
 using Valdera.Kernel.Expressions;
 using Valdera.Kernel.Meta;
-using Valdera.Kernel.Resource;
 
 namespace Eai.Services.BankEbics.Model.Bank 
 {
@@ -31,23 +29,23 @@ namespace Eai.Services.BankEbics.Model.Bank
         {
             // NomSession is constrained and holds at most 100 characters, the same length as
             // NomSession in the history records.
-            this.NomSessionProperty = new VallaraProperty(this, "NomSession", VallaraString.Domain.Make(100, VallaraString.Domain.CmpEnum.Strict, VallaraString.Domain.CharConstraintEnum.None), VallaraProperty.Flags.Constrained);
+            this.NomSessionProperty = new VallaraProperty(this, "NomSession", VallaraString.Domain.Make(100, VallaraString.Domain.CmpEnum.Strict, VallaraString.Domain.CharConstraintEnum.None), VallaraProperty.Flags.Mandatory);
 
             // NbTentative is an Int32 and constrained. This domain sets no range, so checking for
             // zero or negative counts is left to the caller.
-            this.NbTentativeProperty = new VallaraProperty(this, "NbTentative", VallaraInteger.Int32Domain, VallaraProperty.Flags.Constrained);
+            this.NbTentativeProperty = new VallaraProperty(this, "NbTentative", VallaraInteger.Int32Domain, VallaraProperty.Flags.Mandatory);
 
             // HeureDeb and HeureFin are time-of-day values with no date part. Nothing here checks
             // that the start comes before the end, so a window that crosses midnight is not
             // rejected at this level.
-            this.HeureDebProperty = new VallaraProperty(this, "HeureDeb", VallaraTime.DefaultDomain, VallaraProperty.Flags.Constrained);
+            this.HeureDebProperty = new VallaraProperty(this, "HeureDeb", VallaraTime.DefaultDomain, VallaraProperty.Flags.Mandatory);
 
-            this.HeureFinProperty = new VallaraProperty(this, "HeureFin", VallaraTime.DefaultDomain, VallaraProperty.Flags.Constrained);
+            this.HeureFinProperty = new VallaraProperty(this, "HeureFin", VallaraTime.DefaultDomain, VallaraProperty.Flags.Mandatory);
 
             // The service links for a session are loaded through the
             // GetByIndexSessionServiceSession index on BkESessionService. Renaming that index
             // there breaks this lookup string.
-            this.SessionServiceProperty = new VallaraProperty(this, "SessionService", VallaraCollection.DefaultDomain, "BkESessionService.GetByIndexSessionServiceSession(InstanceId)", VallaraProperty.Flags.IsR1);
+            this.SessionServiceProperty = new VallaraProperty(this, "SessionService", VallaraCollection.DefaultDomain, "BkESessionService.GetByIndexSessionServiceSession(InstanceId)", VallaraProperty.Flags.None);
 
             // Table name and registration key must both stay aligned with the concrete BkESession
             // entity.

@@ -1,4 +1,3 @@
-using common.services;
 using Eai.Services.BankEbics.Model.Main;
 using Valdera.Kernel;
 using Valdera.Kernel.Collections;
@@ -6,7 +5,6 @@ using Valdera.Kernel.Core;
 using Valdera.Kernel.Domains;
 using Valdera.Kernel.Expressions;
 using Valdera.Kernel.Meta;
-using Valdera.Kernel.Resource;
 
 namespace Eai.Services.BankEbics.Model.Bank 
 {
@@ -30,19 +28,19 @@ namespace Eai.Services.BankEbics.Model.Bank
         {
             // InstanceService and InstanceSession are both required GUIDs. A link row needs both
             // ends, unlike the nullable InstanceSession on history records.
-            this.InstanceServiceProperty = new VallaraProperty(this, "InstanceService", VallaraGuid.DefaultDomain, VallaraProperty.Flags.Constrained);
+            this.InstanceServiceProperty = new VallaraProperty(this, "InstanceService", VallaraGuid.DefaultDomain, VallaraProperty.Flags.Mandatory);
 
-            this.InstanceSessionProperty = new VallaraProperty(this, "InstanceSession", VallaraGuid.DefaultDomain, VallaraProperty.Flags.Constrained);
+            this.InstanceSessionProperty = new VallaraProperty(this, "InstanceSession", VallaraGuid.DefaultDomain, VallaraProperty.Flags.Mandatory);
 
             // Indice is the position of the service within its session. Nothing here enforces that
             // positions are unique or contiguous, so two links may share the same value.
-            this.IndiceProperty = new VallaraProperty(this, "Indice", VallaraInteger.Int32Domain, VallaraProperty.Flags.Constrained);
+            this.IndiceProperty = new VallaraProperty(this, "Indice", VallaraInteger.Int32Domain, VallaraProperty.Flags.Mandatory);
 
             // ServiceBank and Session resolve the two GUIDs through each target's primary key, and
             // they are the object counterparts of InstanceService and InstanceSession.
-            this.ServiceBankProperty = new VallaraProperty(this, "ServiceBank", VallaraBaseObject.DefaultDomain, "BkEServiceBank.IdxPrimaryKey(InstanceService)", VallaraProperty.Flags.Constrained);
+            this.ServiceBankProperty = new VallaraProperty(this, "ServiceBank", VallaraBaseObject.DefaultDomain, "BkEServiceBank.IdxPrimaryKey(InstanceService)", VallaraProperty.Flags.Mandatory);
 
-            this.SessionProperty = new VallaraProperty(this, "Session", VallaraBaseObject.DefaultDomain, "BkESession.IdxPrimaryKey(InstanceSession)", VallaraProperty.Flags.Constrained);
+            this.SessionProperty = new VallaraProperty(this, "Session", VallaraBaseObject.DefaultDomain, "BkESession.IdxPrimaryKey(InstanceSession)", VallaraProperty.Flags.Mandatory);
 
             // This lookup finds every session that uses a given service.
             this.GetByIndexSessionServiceServiceIndex = new VallaraIndex(this, "GetByIndexSessionServiceService", new VallaraProperty[] { this.InstanceServiceProperty }, false, true, "", true);

@@ -1,13 +1,8 @@
 using System;
 
-using Sage.Common.Syracuse.Meta;
-using Sage.Common.Syracuse.Serialization;
-using Sage.Common.Syracuse.StandardBusinessObjects;
 using Valdera.Kernel.Collections;
 using Valdera.Kernel.Core;
 using Valdera.Kernel.Meta;
-using Sage.Common.Mikado.Core;
-using Sage.Common.Syracuse.Core;
 using System.ComponentModel;
 using Eai.Services.BankEbics.Model.Main;
 

@@ -31,24 +31,24 @@ namespace Eai.Services.BankEbics.Model.Bank
         protected BkESignatureModel(VallaraBaseWorld world, System.Type type, string name) : base(world, type, name, "Signature")
         {
             this.IdentifiantTransfertProperty = new VallaraProperty(this, "IdentifiantTransfert", VallaraGuid.NullableDomain);
-            this.FileSignatureProperty = new VallaraProperty(this, "FileSignature", VallaraString.Domain.Make(255, VallaraString.Domain.CmpEnum.Sensitive, VallaraString.Domain.CharConstraintEnum.None), VallaraProperty.Flags.AllowNulls);
-            this.TypeProperty = new VallaraProperty(this, "Type", VallaraString.Domain.Make(10, VallaraString.Domain.CmpEnum.Sensitive, VallaraString.Domain.CharConstraintEnum.None), VallaraProperty.Flags.AllowNulls);
-            this.UserIDProperty = new VallaraProperty(this, "UserID", VallaraString.Domain.Make(40, VallaraString.Domain.CmpEnum.Sensitive, VallaraString.Domain.CharConstraintEnum.None), VallaraProperty.Flags.AllowNulls);
-            this.SerialNumberProperty = new VallaraProperty(this, "SerialNumber", VallaraString.Domain.Make(255, VallaraString.Domain.CmpEnum.Sensitive, VallaraString.Domain.CharConstraintEnum.None), VallaraProperty.Flags.AllowNulls);
-            this.IssuerProperty = new VallaraProperty(this, "Issuer", VallaraString.Domain.Make(255, VallaraString.Domain.CmpEnum.Sensitive, VallaraString.Domain.CharConstraintEnum.None), VallaraProperty.Flags.AllowNulls);
-            this.IsSignWithRealCertificatProperty = new VallaraProperty(this, "IsSignWithRealCertificat", VallaraBoolean.DefaultDomain, VallaraProperty.Flags.AllowNulls);
-            // Checksum is the only text field here without AllowNulls, and it also takes the two
+            this.FileSignatureProperty = new VallaraProperty(this, "FileSignature", VallaraString.Domain.Make(255, VallaraString.Domain.CmpEnum.Sensitive, VallaraString.Domain.CharConstraintEnum.None), VallaraProperty.Flags.None);
+            this.TypeProperty = new VallaraProperty(this, "Type", VallaraString.Domain.Make(10, VallaraString.Domain.CmpEnum.Sensitive, VallaraString.Domain.CharConstraintEnum.None), VallaraProperty.Flags.None);
+            this.UserIDProperty = new VallaraProperty(this, "UserID", VallaraString.Domain.Make(40, VallaraString.Domain.CmpEnum.Sensitive, VallaraString.Domain.CharConstraintEnum.None), VallaraProperty.Flags.None);
+            this.SerialNumberProperty = new VallaraProperty(this, "SerialNumber", VallaraString.Domain.Make(255, VallaraString.Domain.CmpEnum.Sensitive, VallaraString.Domain.CharConstraintEnum.None), VallaraProperty.Flags.None);
+            this.IssuerProperty = new VallaraProperty(this, "Issuer", VallaraString.Domain.Make(255, VallaraString.Domain.CmpEnum.Sensitive, VallaraString.Domain.CharConstraintEnum.None), VallaraProperty.Flags.None);
+            this.IsSignWithRealCertificatProperty = new VallaraProperty(this, "IsSignWithRealCertificat", VallaraBoolean.DefaultDomain, VallaraProperty.Flags.None);
+            // Checksum is the only text field here declared without flags, and it also takes the two
             // extra domain arguments. Every stored signature is expected to carry one, at most 255
             // characters.
             this.ChecksumProperty = new VallaraProperty(this, "Checksum", VallaraString.Domain.Make(255, VallaraString.Domain.CmpEnum.Sensitive, VallaraString.Domain.CharConstraintEnum.None, false, true));
             this.IdSignataireProperty = new VallaraProperty(this, "IdSignataire", VallaraGuid.NullableDomain);
             // The signer is resolved through BkESignataire's primary key using IdSignataire, and
             // the link is held by this object rather than looked up by index.
-            this.SignataireProperty = new VallaraProperty(this, "Signataire", new VallaraDomainThunk("Eai.Services.BankEbics.Model.Bank.BkESignataire"), "BkESignataire.IdxPrimaryKey(IdSignataire)", VallaraProperty.Flags.IndirectionContaining);
+            this.SignataireProperty = new VallaraProperty(this, "Signataire", new VallaraDomainThunk("Eai.Services.BankEbics.Model.Bank.BkESignataire"), "BkESignataire.IdxPrimaryKey(IdSignataire)", VallaraProperty.Flags.None);
             // HistoriqueConnexion is reached through BkEHistoriqueConnexion's primary key with
             // IdentifiantTransfert. Transfer id and connection history therefore share one key
             // value, and a null transfer id leaves this property empty.
-            this.HistoriqueConnexionProperty = new VallaraProperty(this, "HistoriqueConnexion", VallaraBaseObject.DefaultDomain, "BkEHistoriqueConnexion.IdxPrimaryKey(IdentifiantTransfert)", VallaraProperty.Flags.AllowNulls);
+            this.HistoriqueConnexionProperty = new VallaraProperty(this, "HistoriqueConnexion", VallaraBaseObject.DefaultDomain, "BkEHistoriqueConnexion.IdxPrimaryKey(IdentifiantTransfert)", VallaraProperty.Flags.None);
             // SignatureTransfert covers only IdentifiantTransfert, so several signatures can be
             // found for one transfer.
             this.SignatureTransfertIndex = new VallaraIndex(this, "SignatureTransfert", new VallaraProperty[] {this.IdentifiantTransfertProperty}, false, true, "", true);
@@ -133,20 +133,20 @@ namespace Eai.Services.BankEbics.Model.Bank
         /// </summary>
         protected BkESignataireModel(VallaraBaseWorld world, System.Type type, string name) : base(world, type, name, "Signataire")
         {
-            this.LabelProperty = new VallaraProperty(this, "Label", VallaraString.Domain.Make(255, VallaraString.Domain.CmpEnum.Sensitive, VallaraString.Domain.CharConstraintEnum.None), VallaraProperty.Flags.AllowNulls);
-            this.SerialNumberCertProperty = new VallaraProperty(this, "SerialNumberCert", VallaraString.Domain.Make(255, VallaraString.Domain.CmpEnum.Sensitive, VallaraString.Domain.CharConstraintEnum.None), VallaraProperty.Flags.AllowNulls);
-            this.IsRealCertificatProperty = new VallaraProperty(this, "IsRealCertificat", VallaraBoolean.DefaultDomain, VallaraProperty.Flags.AllowNulls);
-            this.UtilisateurProperty = new VallaraProperty(this, "Utilisateur", VallaraString.Domain.Make(255, VallaraString.Domain.CmpEnum.Sensitive, VallaraString.Domain.CharConstraintEnum.None), VallaraProperty.Flags.AllowNulls);
-            // DateExpiration is the only field of a signer without AllowNulls, so every stored
+            this.LabelProperty = new VallaraProperty(this, "Label", VallaraString.Domain.Make(255, VallaraString.Domain.CmpEnum.Sensitive, VallaraString.Domain.CharConstraintEnum.None), VallaraProperty.Flags.None);
+            this.SerialNumberCertProperty = new VallaraProperty(this, "SerialNumberCert", VallaraString.Domain.Make(255, VallaraString.Domain.CmpEnum.Sensitive, VallaraString.Domain.CharConstraintEnum.None), VallaraProperty.Flags.None);
+            this.IsRealCertificatProperty = new VallaraProperty(this, "IsRealCertificat", VallaraBoolean.DefaultDomain, VallaraProperty.Flags.None);
+            this.UtilisateurProperty = new VallaraProperty(this, "Utilisateur", VallaraString.Domain.Make(255, VallaraString.Domain.CmpEnum.Sensitive, VallaraString.Domain.CharConstraintEnum.None), VallaraProperty.Flags.None);
+            // DateExpiration is the only field of a signer declared without flags, so every stored
             // signer must carry an expiration timestamp.
             this.DateExpirationProperty = new VallaraProperty(this, "DateExpiration", VallaraTimestamp.DefaultDomain);
-            this.OrganismeCertificateurProperty = new VallaraProperty(this, "OrganismeCertificateur", VallaraString.Domain.Make(255, VallaraString.Domain.CmpEnum.Sensitive, VallaraString.Domain.CharConstraintEnum.None), VallaraProperty.Flags.AllowNulls);
-            this.CertificatA005FileProperty = new VallaraProperty(this, "CertificatA005File", VallaraString.Domain.Make(255, VallaraString.Domain.CmpEnum.Sensitive, VallaraString.Domain.CharConstraintEnum.None), VallaraProperty.Flags.AllowNulls);
+            this.OrganismeCertificateurProperty = new VallaraProperty(this, "OrganismeCertificateur", VallaraString.Domain.Make(255, VallaraString.Domain.CmpEnum.Sensitive, VallaraString.Domain.CharConstraintEnum.None), VallaraProperty.Flags.None);
+            this.CertificatA005FileProperty = new VallaraProperty(this, "CertificatA005File", VallaraString.Domain.Make(255, VallaraString.Domain.CmpEnum.Sensitive, VallaraString.Domain.CharConstraintEnum.None), VallaraProperty.Flags.None);
             // LinkBanks and ReglesDeSignature are filled through indexed lookups keyed by this
             // signer's InstanceId. The "*" leaves the remaining index columns open, so renaming
             // the BySignataire index in either target type breaks these strings.
-            this.LinkBanksProperty = new VallaraProperty(this, "LinkBanks", VallaraCollection.DefaultDomain, "BkEBankEbicsToSignataireLink.BySignataire(InstanceId,*)", VallaraProperty.Flags.IndirectionIndexed);
-            this.ReglesDeSignatureProperty = new VallaraProperty(this, "ReglesDeSignature", VallaraCollection.DefaultDomain, "BkERegleDeSignature.BySignataire(InstanceId,*)", VallaraProperty.Flags.IndirectionIndexed);
+            this.LinkBanksProperty = new VallaraProperty(this, "LinkBanks", VallaraCollection.DefaultDomain, "BkEBankEbicsToSignataireLink.BySignataire(InstanceId,*)", VallaraProperty.Flags.None);
+            this.ReglesDeSignatureProperty = new VallaraProperty(this, "ReglesDeSignature", VallaraCollection.DefaultDomain, "BkERegleDeSignature.BySignataire(InstanceId,*)", VallaraProperty.Flags.None);
             // Both indexes are declared with the same flags over nullable columns, so
             // SerialNumberCert and Utilisateur are each looked up through their own index.
             // Changing either column's length or comparison mode also changes what the index
@@ -204,29 +204,29 @@ namespace Eai.Services.BankEbics.Model.Bank
         /// </summary>
         protected BkEBankEbicsToSignataireLinkModel(VallaraBaseWorld world, System.Type type, string name) : base(world, type, name, "BankEbicsToSignataireLink")
         {
-            this.SourceBankEbicsInstanceIdProperty = new VallaraProperty(this, "SourceBankEbicsInstanceId", VallaraGuid.DefaultDomain, VallaraProperty.Flags.AllowNulls);
-            this.TargetSignataireInstanceIdProperty = new VallaraProperty(this, "TargetSignataireInstanceId", VallaraGuid.DefaultDomain, VallaraProperty.Flags.AllowNulls);
-            this.UserIDProperty = new VallaraProperty(this, "UserID", VallaraString.Domain.Make(255, VallaraString.Domain.CmpEnum.Sensitive, VallaraString.Domain.CharConstraintEnum.None), VallaraProperty.Flags.AllowNulls);
+            this.SourceBankEbicsInstanceIdProperty = new VallaraProperty(this, "SourceBankEbicsInstanceId", VallaraGuid.DefaultDomain, VallaraProperty.Flags.None);
+            this.TargetSignataireInstanceIdProperty = new VallaraProperty(this, "TargetSignataireInstanceId", VallaraGuid.DefaultDomain, VallaraProperty.Flags.None);
+            this.UserIDProperty = new VallaraProperty(this, "UserID", VallaraString.Domain.Make(255, VallaraString.Domain.CmpEnum.Sensitive, VallaraString.Domain.CharConstraintEnum.None), VallaraProperty.Flags.None);
             // Status reuses the bank state enum, stored by the kernel's C# enum domain.
-            this.StatusSignataireProperty = new VallaraProperty(this, "StatusSignataire", Valdera.Kernel.Domains.VallaraCSharpEnum.Domain.MakeDomain(typeof(BkEBankState), false), VallaraProperty.Flags.AllowNulls);
+            this.StatusSignataireProperty = new VallaraProperty(this, "StatusSignataire", Valdera.Kernel.Domains.VallaraCSharpEnum.Domain.MakeDomain(typeof(BkEBankState), false), VallaraProperty.Flags.None);
             // The order codes are limited to four characters.
-            this.OrderINIProperty = new VallaraProperty(this, "OrderINI", VallaraString.Domain.Make(4, VallaraString.Domain.CmpEnum.Sensitive, VallaraString.Domain.CharConstraintEnum.None), VallaraProperty.Flags.AllowNulls);
-            this.OrderHIAProperty = new VallaraProperty(this, "OrderHIA", VallaraString.Domain.Make(4, VallaraString.Domain.CmpEnum.Sensitive, VallaraString.Domain.CharConstraintEnum.None), VallaraProperty.Flags.AllowNulls);
-            this.OrderHPBProperty = new VallaraProperty(this, "OrderHPB", VallaraString.Domain.Make(4, VallaraString.Domain.CmpEnum.Sensitive, VallaraString.Domain.CharConstraintEnum.None), VallaraProperty.Flags.AllowNulls);
-            this.OrderTransfertProperty = new VallaraProperty(this, "OrderTransfert", VallaraString.Domain.Make(4, VallaraString.Domain.CmpEnum.Sensitive, VallaraString.Domain.CharConstraintEnum.None), VallaraProperty.Flags.AllowNulls);
+            this.OrderINIProperty = new VallaraProperty(this, "OrderINI", VallaraString.Domain.Make(4, VallaraString.Domain.CmpEnum.Sensitive, VallaraString.Domain.CharConstraintEnum.None), VallaraProperty.Flags.None);
+            this.OrderHIAProperty = new VallaraProperty(this, "OrderHIA", VallaraString.Domain.Make(4, VallaraString.Domain.CmpEnum.Sensitive, VallaraString.Domain.CharConstraintEnum.None), VallaraProperty.Flags.None);
+            this.OrderHPBProperty = new VallaraProperty(this, "OrderHPB", VallaraString.Domain.Make(4, VallaraString.Domain.CmpEnum.Sensitive, VallaraString.Domain.CharConstraintEnum.None), VallaraProperty.Flags.None);
+            this.OrderTransfertProperty = new VallaraProperty(this, "OrderTransfert", VallaraString.Domain.Make(4, VallaraString.Domain.CmpEnum.Sensitive, VallaraString.Domain.CharConstraintEnum.None), VallaraProperty.Flags.None);
             // ClefPrimaire, NomBanque and CodeBanque are marked as results and forbidden from
             // persistence, so they have no column in BkEBankEbicsToSignataireLink and are only
             // filled when read through an indirection.
-            this.ClefPrimaireProperty = new VallaraProperty(this, "ClefPrimaire", VallaraGuid.DefaultDomain, VallaraProperty.Flags.AllowNulls | VallaraProperty.Flags.PersistencyForbidden | VallaraProperty.Flags.IndirectionContaining);
+            this.ClefPrimaireProperty = new VallaraProperty(this, "ClefPrimaire", VallaraGuid.DefaultDomain, VallaraProperty.Flags.None);
             this.ClefPrimaireProperty.SetIsResult();
-            this.NomBanqueProperty = new VallaraProperty(this, "NomBanque", VallaraString.Domain.Make(250, VallaraString.Domain.CmpEnum.Sensitive, VallaraString.Domain.CharConstraintEnum.None), VallaraProperty.Flags.AllowNulls | VallaraProperty.Flags.PersistencyForbidden | VallaraProperty.Flags.IndirectionContaining);
+            this.NomBanqueProperty = new VallaraProperty(this, "NomBanque", VallaraString.Domain.Make(250, VallaraString.Domain.CmpEnum.Sensitive, VallaraString.Domain.CharConstraintEnum.None), VallaraProperty.Flags.None);
             this.NomBanqueProperty.SetIsResult();
-            this.CodeBanqueProperty = new VallaraProperty(this, "CodeBanque", VallaraString.Domain.Make(100, VallaraString.Domain.CmpEnum.Sensitive, VallaraString.Domain.CharConstraintEnum.None), VallaraProperty.Flags.AllowNulls | VallaraProperty.Flags.PersistencyForbidden | VallaraProperty.Flags.IndirectionContaining);
+            this.CodeBanqueProperty = new VallaraProperty(this, "CodeBanque", VallaraString.Domain.Make(100, VallaraString.Domain.CmpEnum.Sensitive, VallaraString.Domain.CharConstraintEnum.None), VallaraProperty.Flags.None);
             this.CodeBanqueProperty.SetIsResult();
             // Both navigation properties allow nulls, matching their nullable id columns, so a
             // link row can exist before either end is set.
-            this.LinkToSignataireProperty = new VallaraProperty(this, "LinkToSignataire", new VallaraDomainThunk("Eai.Services.BankEbics.Model.Bank.BkESignataire"), "BkESignataire.IdxPrimaryKey(TargetSignataireInstanceId)", VallaraProperty.Flags.AllowNulls | VallaraProperty.Flags.IndirectionContaining);
-            this.LinkToBankEbicsProperty = new VallaraProperty(this, "LinkToBankEbics", new VallaraDomainThunk("Eai.Services.BankEbics.Model.Bank.BkEBankEbics"), "BkEBankEbics.IdxPrimaryKey(SourceBankEbicsInstanceId)", VallaraProperty.Flags.AllowNulls | VallaraProperty.Flags.IndirectionContaining);
+            this.LinkToSignataireProperty = new VallaraProperty(this, "LinkToSignataire", new VallaraDomainThunk("Eai.Services.BankEbics.Model.Bank.BkESignataire"), "BkESignataire.IdxPrimaryKey(TargetSignataireInstanceId)", VallaraProperty.Flags.None);
+            this.LinkToBankEbicsProperty = new VallaraProperty(this, "LinkToBankEbics", new VallaraDomainThunk("Eai.Services.BankEbics.Model.Bank.BkEBankEbics"), "BkEBankEbics.IdxPrimaryKey(SourceBankEbicsInstanceId)", VallaraProperty.Flags.None);
             // The order here is signer then bank, so the signer's LinkBanks lookup
             // "BySignataire(InstanceId,*)" can fix the first column and scan every bank for it.
             // Reordering the columns breaks that lookup.

@@ -1,8 +1,5 @@
-using Sage.Common.Syracuse.Serialization;
-using Sage.Common.Syracuse.Meta;
 using Valdera.Kernel.Core;
 using Valdera.Kernel.Meta;
-using Sage.Common.Syracuse.StandardBusinessObjects;
 using Eai.Services.BankEbics.Model.Main;
 
 using BaseStrings = Eai.Services.BankEbics.Model.Bank.BkEBankBaseStrings;

@@ -1,11 +1,6 @@
 using System;
-using Sage.Common.Syracuse.Serialization;
-using Sage.Common.Syracuse.Meta;
 using Valdera.Kernel.Core;
-using Sage.Common.Syracuse.StandardBusinessObjects;
 using System.Security.Cryptography;
-using Sage.Common.Mikado.Core;
-using Sage.Common.Syracuse.Core;
 using Valdera.Kernel.Collections;
 using Sage.Shared.Core;
 

@@ -2,13 +2,9 @@ using System;
 using Valdera.Kernel;
 using Valdera.Kernel.Meta;
 using Valdera.Kernel.Core;
-using Valdera.Kernel.Serial;
-using Valdera.Kernel.WebServer;
 using Valdera.Kernel.Domains;
 using Valdera.Kernel.Collections;
 using Valdera.Kernel.Expressions;
-using Valdera.Kernel.PersistenceEngines;
-using Valdera.Kernel.ServiceInterfaces;
 
 namespace Eai.Services.BankEbics.Model.Main
 {
@@ -37,7 +33,7 @@ namespace Eai.Services.BankEbics.Model.Main
 			ExternalName = externalName;
 			// InstanceId is mandatory and GUID-typed. Every transactable table inherits it as its
 			// identity column, so subclasses must not declare their own key property.
-			InstanceIdProperty = new VallaraProperty(this, "InstanceId", VallaraGuid.DefaultDomain, VallaraProperty.Flags.IsMandatory | VallaraProperty.Flags.IsImplemented);
+			InstanceIdProperty = new VallaraProperty(this, "InstanceId", VallaraGuid.DefaultDomain, VallaraProperty.Flags.Mandatory);
 			{
 				var instIdIdx = new VallaraProperty[1];
 				instIdIdx[0] = InstanceIdProperty;

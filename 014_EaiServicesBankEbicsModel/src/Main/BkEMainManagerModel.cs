@@ -3,20 +3,11 @@ namespace Eai.Services.BankEbics.Model.Main {
     using Valdera.Kernel.Core;
     using Valdera.Kernel.Domains;
     using Valdera.Kernel.DateTime;
-    using Valdera.Kernel.Strings;
     using Valdera.Kernel.Meta;
     using Valdera.Kernel.Collections;
     using Valdera.Kernel.Expressions;
-    using Valdera.Kernel.MachineStates;
     using Valdera.Kernel.Reflection;
-    using Valdera.Kernel.AccessRights;
-    using Valdera.Kernel.Timers;
     using Valdera.Kernel.Sql;
-    using Valdera.Kernel.Csv;
-    using Valdera.Kernel.XmlSerialization;
-    using Valdera.Kernel.ExceptionsManaging;
-    using Valdera.Kernel.Debug;
-    using Valdera.Kernel.Init;
     /// <summary>
     /// Abstract factory model for the main manager; it adds nothing to the base factory and only
     /// passes world, type and name through.

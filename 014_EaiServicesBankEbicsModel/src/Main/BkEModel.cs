@@ -4,8 +4,7 @@ namespace Eai.Services.BankEbics.Model.Main {
   using Valdera.Kernel.Core;
   using Valdera.Kernel.Expressions;
   using Valdera.Kernel.Collections;
-  using Valdera.Kernel.Domains.VallaraCSharpEnum;
-  using Valdera.Kernel.Domains.VallaraMemo;
+  using static Valdera.Kernel.Domains.VallaraCSharpEnum;
   using Eai.Shell.Model.Main;
   
   /// <summary>Model generated from UML model.</summary>

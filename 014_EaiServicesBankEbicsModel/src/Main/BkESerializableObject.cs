@@ -1,13 +1,7 @@
 using System;
 using System.Resources;
-using Valdera.Kernel.MetaDescription;
-using Valdera.Kernel.XmlDescription;
-using Valdera.Kernel.LogStateDescription;
 using Valdera.Kernel.Meta;
 using Valdera.Kernel.Collections;
-using Valdera.Kernel.Errors;
-using Valdera.Kernel.Workflow;
-using Valdera.Kernel.Exceptions;
 
 namespace Eai.Services.BankEbics.Model.Main
 {

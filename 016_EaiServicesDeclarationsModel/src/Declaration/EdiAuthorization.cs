@@ -1,9 +1,6 @@
 using Valdera.Kernel;
 using Valdera.Kernel.Meta;
 using Valdera.Kernel.Core;
-using Valdera.Kernel.Codecs;
-using Valdera.Kernel.Errors;
-using Valdera.Kernel.Strings;
 using Valdera.Kernel.Collections;
 using Valdera.Kernel.DateTime;
 

@@ -40,18 +40,18 @@ namespace Eai.Services.Declarations.Model.Declaration {
 			// every unset record as the same value.
 			SBMIdProperty = new VallaraProperty(this, "SBMId", VallaraString.Domain.Make(64, VallaraString.Domain.CmpEnum.CaseInsensitive, VallaraString.Domain.CharConstraintEnum.None, false, true)) { DefaultValue = (Guid.Empty).ToString() } ; // END new VallaraProperty;
 			DeclarationStampProperty = new VallaraProperty(this, "DeclarationStamp", VallaraTimestamp.DefaultDomain) ; // END new VallaraProperty;
-			// Several properties carry IsPrimaryKey besides the inherited InstanceId; the declared
-			// primary key index still lists only InstanceId.
-			PortalLoginProperty = new VallaraProperty(this, "PortalLogin", VallaraString.Domain.Make(80), VallaraProperty.IsPrimaryKey) ; // END new VallaraProperty;
+			// Several properties are mandatory besides the inherited InstanceId; the declared
+			// primary key index lists only InstanceId.
+			PortalLoginProperty = new VallaraProperty(this, "PortalLogin", VallaraString.Domain.Make(80), VallaraProperty.Flags.Mandatory) ; // END new VallaraProperty;
 			PortalNameProperty = new VallaraProperty(this, "PortalName", VallaraString.Domain.Make(100, VallaraString.Domain.CmpEnum.CaseInsensitive, VallaraString.Domain.CharConstraintEnum.None, false, true)) ; // END new VallaraProperty;
-			MD5KeyProperty = new VallaraProperty(this, "MD5Key", VallaraString.Domain.Make(150), VallaraProperty.IsPrimaryKey) ; // END new VallaraProperty;
-			AuthenticationMethodProperty = new VallaraProperty(this, "AuthenticationMethod", VallaraDomain.ForType(typeof(Eai.Services.Declarations.Protocol.AuthenticationMethod)), VallaraProperty.IsPrimaryKey) ; // END new VallaraProperty;
-			OperationKeyProperty = new VallaraProperty(this, "OperationKey", VallaraString.Domain.Make(80), VallaraProperty.IsPrimaryKey) ; // END new VallaraProperty;
-			SeedProperty = new VallaraProperty(this, "Seed", VallaraString.Domain.Make(150), VallaraProperty.IsPrimaryKey) ; // END new VallaraProperty;
-			DeclarationUrlProperty = new VallaraProperty(this, "DeclarationUrl", VallaraString.Domain.Make(250), VallaraProperty.IsPrimaryKey) ; // END new VallaraProperty;
+			MD5KeyProperty = new VallaraProperty(this, "MD5Key", VallaraString.Domain.Make(150), VallaraProperty.Flags.Mandatory) ; // END new VallaraProperty;
+			AuthenticationMethodProperty = new VallaraProperty(this, "AuthenticationMethod", VallaraDomain.ForType(typeof(Eai.Services.Declarations.Protocol.AuthenticationMethod)), VallaraProperty.Flags.Mandatory) ; // END new VallaraProperty;
+			OperationKeyProperty = new VallaraProperty(this, "OperationKey", VallaraString.Domain.Make(80), VallaraProperty.Flags.Mandatory) ; // END new VallaraProperty;
+			SeedProperty = new VallaraProperty(this, "Seed", VallaraString.Domain.Make(150), VallaraProperty.Flags.Mandatory) ; // END new VallaraProperty;
+			DeclarationUrlProperty = new VallaraProperty(this, "DeclarationUrl", VallaraString.Domain.Make(250), VallaraProperty.Flags.Mandatory) ; // END new VallaraProperty;
 			TrackingUrlProperty = new VallaraProperty(this, "TrackingUrl", VallaraString.Domain.Make(250, VallaraString.Domain.CmpEnum.CaseInsensitive, VallaraString.Domain.CharConstraintEnum.None, false, true)) ; // END new VallaraProperty;
 			// Holds the linked declaration's SBMId, so its 64-character limit matches SBMId above.
-			DeclarationSBMIdProperty = new VallaraProperty(this, "DeclarationSBMId", VallaraString.Domain.Make(64), VallaraProperty.IsPrimaryKey) ; // END new VallaraProperty;
+			DeclarationSBMIdProperty = new VallaraProperty(this, "DeclarationSBMId", VallaraString.Domain.Make(64), VallaraProperty.Flags.Mandatory) ; // END new VallaraProperty;
 			CustomerCodeProperty = new VallaraProperty(this, "CustomerCode", VallaraString.Domain.Make(50, VallaraString.Domain.CmpEnum.CaseInsensitive, VallaraString.Domain.CharConstraintEnum.None, false, true)) ; // END new VallaraProperty;
 			PseudoProperty = new VallaraProperty(this, "Pseudo", VallaraString.Domain.Make(50, VallaraString.Domain.CmpEnum.CaseInsensitive, VallaraString.Domain.CharConstraintEnum.None, false, true)) ; // END new VallaraProperty;
 

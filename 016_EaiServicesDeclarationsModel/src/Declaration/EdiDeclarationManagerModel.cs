@@ -3,8 +3,6 @@ using System;
 using Valdera.Kernel;
 using Valdera.Kernel.Core;
 using Valdera.Kernel.Meta;
-using Valdera.Kernel.Errors;
-using Valdera.Kernel.Strings;
 using Valdera.Kernel.Collections;
 
 using Eai.Services.Declarations.Model.Main;

@@ -147,43 +147,42 @@ namespace Eai.Services.Declarations.Model.Declaration {
 			SaveFolderProperty = new VallaraProperty(this, "SaveFolder", "SaveFolder", VallaraString.Domain.Make(255, ((VallaraString.Domain.CmpEnum)(VallaraString.Domain.CmpEnum.CaseInsensitive)), ((VallaraString.Domain.CharConstraintEnum)(VallaraString.Domain.CharConstraintEnum.NoConstraint)), false, true));
 			IsFromImportProperty = new VallaraProperty(this, "IsFromImport", VallaraBoolean.DefaultDomain, ((VallaraProperty.Flags)(VallaraProperty.Flags.Mandatory)));
 			IsTestProperty = new VallaraProperty(this, "IsTest", "IsTest", VallaraBoolean.DefaultDomain, ((VallaraProperty.Flags)(VallaraProperty.Flags.Mandatory)));
-			// Each flag marked IsResult both in its constructor flags and by SetIsResult. Keep the
-			// two in agreement when adding or changing such a flag, here and for the other derived
-			// status flags.
-			IsErrorStatusProperty = new VallaraProperty(this, "IsErrorStatus", VallaraBoolean.DefaultDomain, ((VallaraProperty.Flags)(VallaraProperty.Flags.IsResult | VallaraProperty.Flags.Mandatory)));
+			// Each flag is marked as a result by SetIsResult right after it is built. Do the same
+			// when adding or changing such a flag, here and for the other derived status flags.
+			IsErrorStatusProperty = new VallaraProperty(this, "IsErrorStatus", VallaraBoolean.DefaultDomain, ((VallaraProperty.Flags)(VallaraProperty.Flags.Mandatory)));
 			IsErrorStatusProperty.SetIsResult();
 			ChecksumDeclarationProperty = new VallaraProperty(this, "ChecksumDeclaration", "ChecksumDeclaration", VallaraString.Domain.Make(64, ((VallaraString.Domain.CmpEnum)(VallaraString.Domain.CmpEnum.CaseInsensitive)), ((VallaraString.Domain.CharConstraintEnum)(VallaraString.Domain.CharConstraintEnum.NoConstraint)), false, true));
 			RefDossierProperty = new VallaraProperty(this, "RefDossier", VallaraString.Domain.Make(50, ((VallaraString.Domain.CmpEnum)(VallaraString.Domain.CmpEnum.CaseInsensitive)), ((VallaraString.Domain.CharConstraintEnum)(VallaraString.Domain.CharConstraintEnum.NoConstraint)), false, true));
 			IsSendBackProperty = new VallaraProperty(this, "IsSendBack", VallaraBoolean.DefaultDomain, ((VallaraProperty.Flags)(VallaraProperty.Flags.Mandatory)));
 			IsCSVProperty = new VallaraProperty(this, "IsCSV", VallaraBoolean.DefaultDomain, ((VallaraProperty.Flags)(VallaraProperty.Flags.Mandatory)));
-			IsDeletableProperty = new VallaraProperty(this, "IsDeletable", VallaraBoolean.DefaultDomain, ((VallaraProperty.Flags)(VallaraProperty.Flags.IsResult | VallaraProperty.Flags.Mandatory)));
+			IsDeletableProperty = new VallaraProperty(this, "IsDeletable", VallaraBoolean.DefaultDomain, ((VallaraProperty.Flags)(VallaraProperty.Flags.Mandatory)));
 			IsDeletableProperty.SetIsResult();
-			IsClientStatusProperty = new VallaraProperty(this, "IsClientStatus", VallaraBoolean.DefaultDomain, ((VallaraProperty.Flags)(VallaraProperty.Flags.IsResult | VallaraProperty.Flags.Mandatory)));
+			IsClientStatusProperty = new VallaraProperty(this, "IsClientStatus", VallaraBoolean.DefaultDomain, ((VallaraProperty.Flags)(VallaraProperty.Flags.Mandatory)));
 			IsClientStatusProperty.SetIsResult();
-			IsCompositeStatusProperty = new VallaraProperty(this, "IsCompositeStatus", VallaraBoolean.DefaultDomain, ((VallaraProperty.Flags)(VallaraProperty.Flags.IsResult | VallaraProperty.Flags.Mandatory)));
+			IsCompositeStatusProperty = new VallaraProperty(this, "IsCompositeStatus", VallaraBoolean.DefaultDomain, ((VallaraProperty.Flags)(VallaraProperty.Flags.Mandatory)));
 			IsCompositeStatusProperty.SetIsResult();
-			IsSendErrorStatusProperty = new VallaraProperty(this, "IsSendErrorStatus", VallaraBoolean.DefaultDomain, ((VallaraProperty.Flags)(VallaraProperty.Flags.IsResult | VallaraProperty.Flags.Mandatory)));
+			IsSendErrorStatusProperty = new VallaraProperty(this, "IsSendErrorStatus", VallaraBoolean.DefaultDomain, ((VallaraProperty.Flags)(VallaraProperty.Flags.Mandatory)));
 			IsSendErrorStatusProperty.SetIsResult();
-			IsDestinationStatusProperty = new VallaraProperty(this, "IsDestinationStatus", VallaraBoolean.DefaultDomain, ((VallaraProperty.Flags)(VallaraProperty.Flags.IsResult | VallaraProperty.Flags.Mandatory)));
+			IsDestinationStatusProperty = new VallaraProperty(this, "IsDestinationStatus", VallaraBoolean.DefaultDomain, ((VallaraProperty.Flags)(VallaraProperty.Flags.Mandatory)));
 			IsDestinationStatusProperty.SetIsResult();
-			IsRescueStatusProperty = new VallaraProperty(this, "IsRescueStatus", VallaraBoolean.DefaultDomain, ((VallaraProperty.Flags)(VallaraProperty.Flags.IsResult | VallaraProperty.Flags.Mandatory)));
+			IsRescueStatusProperty = new VallaraProperty(this, "IsRescueStatus", VallaraBoolean.DefaultDomain, ((VallaraProperty.Flags)(VallaraProperty.Flags.Mandatory)));
 			IsRescueStatusProperty.SetIsResult();
-			IsRedirectTransfertStatusProperty = new VallaraProperty(this, "IsRedirectTransfertStatus", VallaraBoolean.DefaultDomain, ((VallaraProperty.Flags)(VallaraProperty.Flags.IsResult | VallaraProperty.Flags.Mandatory)));
+			IsRedirectTransfertStatusProperty = new VallaraProperty(this, "IsRedirectTransfertStatus", VallaraBoolean.DefaultDomain, ((VallaraProperty.Flags)(VallaraProperty.Flags.Mandatory)));
 			IsRedirectTransfertStatusProperty.SetIsResult();
-			IsSagePortalStatusProperty = new VallaraProperty(this, "IsSagePortalStatus", VallaraBoolean.DefaultDomain, ((VallaraProperty.Flags)(VallaraProperty.Flags.IsResult | VallaraProperty.Flags.Mandatory)));
+			IsSagePortalStatusProperty = new VallaraProperty(this, "IsSagePortalStatus", VallaraBoolean.DefaultDomain, ((VallaraProperty.Flags)(VallaraProperty.Flags.Mandatory)));
 			IsSagePortalStatusProperty.SetIsResult();
-			IsEdiPortalStatusProperty = new VallaraProperty(this, "IsEdiPortalStatus", VallaraBoolean.DefaultDomain, ((VallaraProperty.Flags)(VallaraProperty.Flags.IsResult | VallaraProperty.Flags.Mandatory)));
+			IsEdiPortalStatusProperty = new VallaraProperty(this, "IsEdiPortalStatus", VallaraBoolean.DefaultDomain, ((VallaraProperty.Flags)(VallaraProperty.Flags.Mandatory)));
 			IsEdiPortalStatusProperty.SetIsResult();
-			IsGoodStatusForArchiveSavePurgeProperty = new VallaraProperty(this, "IsGoodStatusForArchiveSavePurge", VallaraBoolean.DefaultDomain, ((VallaraProperty.Flags)(VallaraProperty.Flags.IsResult | VallaraProperty.Flags.Mandatory)));
+			IsGoodStatusForArchiveSavePurgeProperty = new VallaraProperty(this, "IsGoodStatusForArchiveSavePurge", VallaraBoolean.DefaultDomain, ((VallaraProperty.Flags)(VallaraProperty.Flags.Mandatory)));
 			IsGoodStatusForArchiveSavePurgeProperty.SetIsResult();
-			IsFinalStatusOtherProperty = new VallaraProperty(this, "IsFinalStatusOther", VallaraBoolean.DefaultDomain, ((VallaraProperty.Flags)(VallaraProperty.Flags.IsResult | VallaraProperty.Flags.Mandatory)));
+			IsFinalStatusOtherProperty = new VallaraProperty(this, "IsFinalStatusOther", VallaraBoolean.DefaultDomain, ((VallaraProperty.Flags)(VallaraProperty.Flags.Mandatory)));
 			IsFinalStatusOtherProperty.SetIsResult();
-			IsStatusTimerProperty = new VallaraProperty(this, "IsStatusTimer", VallaraBoolean.DefaultDomain, ((VallaraProperty.Flags)(VallaraProperty.Flags.IsResult | VallaraProperty.Flags.Mandatory)));
+			IsStatusTimerProperty = new VallaraProperty(this, "IsStatusTimer", VallaraBoolean.DefaultDomain, ((VallaraProperty.Flags)(VallaraProperty.Flags.Mandatory)));
 			IsStatusTimerProperty.SetIsResult();
 			// PreviousStatus shares the enum domain of Status, so both hold values of
 			// DeclarationBizlogStatusEnum. Like the Is...Status flags, it is marked as a result
 			// field rather than plain input.
-			PreviousStatusProperty = new VallaraProperty(this, "PreviousStatus", VallaraDomain.ForType(typeof(DeclarationBizlogStatusEnum)), ((VallaraProperty.Flags)(VallaraProperty.Flags.IsResult | VallaraProperty.Flags.Mandatory)));
+			PreviousStatusProperty = new VallaraProperty(this, "PreviousStatus", VallaraDomain.ForType(typeof(DeclarationBizlogStatusEnum)), ((VallaraProperty.Flags)(VallaraProperty.Flags.Mandatory)));
 			PreviousStatusProperty.SetIsResult();
 			NatureProperty = new VallaraProperty(this, "Nature", "Nature", VallaraCSharpEnum.Domain.MakeDomain(typeof(EdiDeclarationNatureEnum), false), ((VallaraProperty.Flags)(VallaraProperty.Flags.Mandatory)));
 			EstablishmentProperty = new VallaraProperty(this, "Establishment", VallaraString.Domain.Make(150, ((VallaraString.Domain.CmpEnum)(VallaraString.Domain.CmpEnum.CaseInsensitive)), ((VallaraString.Domain.CharConstraintEnum)(VallaraString.Domain.CharConstraintEnum.NoConstraint)), false, true));
@@ -191,7 +190,7 @@ namespace Eai.Services.Declarations.Model.Declaration {
 			// The loader expression names EdiStatusDetail.ByDeclaration and passes this record's
 			// SBMId as its first argument. Renaming SBMId or that lookup breaks the link to status
 			// details. Nothing here checks it at compile time, because it is plain text.
-			StatusDetailsProperty = new VallaraProperty(this, "StatusDetails", VallaraCollection.DefaultDomain, "EdiStatusDetail.ByDeclaration(SBMId,*,*,*,*,*,*,*)", ((VallaraProperty.Flags)(VallaraProperty.Flags.Optimistic)));
+			StatusDetailsProperty = new VallaraProperty(this, "StatusDetails", VallaraCollection.DefaultDomain, "EdiStatusDetail.ByDeclaration(SBMId,*,*,*,*,*,*,*)", ((VallaraProperty.Flags)(VallaraProperty.Flags.None)));
 
 			IdxTypeIndex = new VallaraIndex(this, "IdxType", new VallaraProperty[] {
 						TypeProperty}, false, true);

@@ -4,8 +4,6 @@ using System.Resources;
 using Valdera.Kernel;
 using Valdera.Kernel.Meta;
 using Valdera.Kernel.Core;
-using Valdera.Kernel.Codecs;
-using Valdera.Kernel.Errors;
 using Valdera.Kernel.Collections;
 using Valdera.Kernel.Expressions;
 using Valdera.Kernel.DateTime;
@@ -40,7 +38,7 @@ namespace Eai.Services.Declarations.Model.Declaration
 		{
 			// Properties
 
-			this.SBMidProperty = new VallaraProperty(this, "SBMid", "SBMId", VallaraString.Domain.Make(64, VallaraString.Domain.CmpEnum.Length, VallaraString.Domain.CharConstraintEnum.None), VallaraProperty.Flags.IsNecessary);
+			this.SBMidProperty = new VallaraProperty(this, "SBMid", "SBMId", VallaraString.Domain.Make(64, VallaraString.Domain.CmpEnum.Length, VallaraString.Domain.CharConstraintEnum.None), VallaraProperty.Flags.Mandatory);
 
 			// Uses the nullable boolean domain, so null stays distinct from false when stored.
 			this.IsExpandedProperty = new VallaraProperty(this, "IsExpanded", "IsExpanded", VallaraBoolean.NullableDomain);

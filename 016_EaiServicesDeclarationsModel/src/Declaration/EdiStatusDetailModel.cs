@@ -6,7 +6,6 @@ using Valdera.Kernel.Core;
 using Valdera.Kernel.DateTime;
 using Valdera.Kernel.Expressions;
 using Valdera.Kernel.Meta;
-using Valdera.Kernel.Meta.BasicExpressions;
 using Valdera.Kernel.Sql;
 
 using Eai.Services.Declarations.Model.Main;
@@ -125,11 +124,11 @@ namespace Eai.Services.Declarations.Model.Declaration
             StatusIdProperty.DefaultValue = System.Guid.Empty;
             // The three status flags are transient, calculated results, so they are not stored in
             // the table.
-            IsClientStatusProperty = new VallaraProperty(this, "IsClientStatus", VallaraBoolean.DefaultDomain, VallaraProperty.Flags.Transient | VallaraProperty.Flags.Calculated | VallaraProperty.Flags.Mandatory);
+            IsClientStatusProperty = new VallaraProperty(this, "IsClientStatus", VallaraBoolean.DefaultDomain, VallaraProperty.Flags.Mandatory);
             IsClientStatusProperty.SetIsResult();
-            IsEdiPortalStatusProperty = new VallaraProperty(this, "IsEdiPortalStatus", VallaraBoolean.DefaultDomain, VallaraProperty.Flags.Transient | VallaraProperty.Flags.Calculated | VallaraProperty.Flags.Mandatory);
+            IsEdiPortalStatusProperty = new VallaraProperty(this, "IsEdiPortalStatus", VallaraBoolean.DefaultDomain, VallaraProperty.Flags.Mandatory);
             IsEdiPortalStatusProperty.SetIsResult();
-            IsErrorStatusProperty = new VallaraProperty(this, "IsErrorStatus", VallaraBoolean.DefaultDomain, VallaraProperty.Flags.Transient | VallaraProperty.Flags.Calculated | VallaraProperty.Flags.Mandatory);
+            IsErrorStatusProperty = new VallaraProperty(this, "IsErrorStatus", VallaraBoolean.DefaultDomain, VallaraProperty.Flags.Mandatory);
             IsErrorStatusProperty.SetIsResult();
             EntrepriseProperty = new VallaraProperty(this, "Entreprise", VallaraString.Domain.Make(150, VallaraString.Domain.CmpEnum.Ignore, VallaraString.Domain.CharConstraintEnum.EscapeCompare)); ;
             SalariedProperty = new VallaraProperty(this, "Salaried", VallaraString.Domain.Make(150, VallaraString.Domain.CmpEnum.Ignore, VallaraString.Domain.CharConstraintEnum.EscapeCompare)); ;

@@ -4,9 +4,6 @@ using System.Resources;
 using Valdera.Kernel;
 using Valdera.Kernel.Meta;
 using Valdera.Kernel.Core;
-using Valdera.Kernel.Codecs;
-using Valdera.Kernel.Errors;
-using Valdera.Kernel.Strings;
 using Valdera.Kernel.Collections;
 using Valdera.Kernel.Expressions;
 

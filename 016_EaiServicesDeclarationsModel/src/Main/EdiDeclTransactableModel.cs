@@ -19,7 +19,7 @@ namespace Eai.Services.Declarations.Model.Main {
 
 			// InstanceId is the only property flagged as primary key on this base; every derived
 			// model inherits it as its GUID key.
-			InstanceIdProperty = new VallaraProperty(this, "InstanceId", VallaraGuid.DefaultDomain, VallaraProperty.IsPrimaryKey | VallaraProperty.IsReadOnly) ; // END new VallaraProperty;
+			InstanceIdProperty = new VallaraProperty(this, "InstanceId", VallaraGuid.DefaultDomain, VallaraProperty.Flags.Mandatory | VallaraProperty.Flags.ReadOnly) ; // END new VallaraProperty;
 			MakePrimaryKey("IdxPrimaryKey", new[] {InstanceIdProperty}, "") ;
 			// Keys come from GUIDs here, so no sequence or natural key is needed for new records.
 			UseGuidAsPK = true;

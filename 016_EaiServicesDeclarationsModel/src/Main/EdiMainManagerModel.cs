@@ -3,7 +3,6 @@ using System;
 using Valdera.Kernel;
 using Valdera.Kernel.Core;
 using Valdera.Kernel.Meta;
-using Valdera.Kernel.Errors;
 
 namespace Eai.Services.Declarations.Model.Main
 {

@@ -5,7 +5,7 @@ namespace Eai.Services.Declarations.Model.Main
 	/// <summary>
 	/// Base interface for all transactable edi declarations
 	/// </summary>
-	public interface IEdiDeclTransactable : ValderaMeta.VallaraTransactable
+	public interface IEdiDeclTransactable : ValderaMeta.VallaraTransactable, ValderaMeta.IVallaraInstanceIdHolder
 	{
 		/// <summary>
 		/// The related EdiMainManager instance.

@@ -200,7 +200,7 @@ namespace Eai.Services.Declarations.Model.Main
         /// </summary>
         /// <param name="context">Remoting context</param>
         /// <param name="declarationType">ediServiceType to convert</param>
-        ServiceTypeEnum DeclarationManagerConvertServiceTypeFromAdaptor(VallaraRemotingContext context, EdiDeclarationDeclarationTypeEnum declarationType);
+        Eai.Shell.Kernel.ServiceTypeEnum DeclarationManagerConvertServiceTypeFromAdaptor(VallaraRemotingContext context, EdiDeclarationDeclarationTypeEnum declarationType);
 
         /// <summary>
         /// Call Model to delete the tracking infomation

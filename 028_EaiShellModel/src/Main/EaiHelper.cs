@@ -5,7 +5,6 @@ using Valdera.Kernel.Core;
 using Eai.Shell.Model.Main;
 using Valdera.Kernel.Expressions;
 using Valdera.Kernel.Collections;
-using Eai.Shell.Kernel.Exceptions;
 
 namespace Eai.Shell.Model.Main
 {

@@ -4,7 +4,7 @@ namespace Eai.Shell.Model.Main {
     using Valdera.Kernel.Core;
     using Valdera.Kernel.Expressions;
     using Valdera.Kernel.Meta;
-    using Valdera.Kernel.Meta.PrinoraBaseMainManager;
+    using static Valdera.Kernel.Meta.PrinoraBaseMainManager;
     using Sage.Common.Tools.Configuration;
 
     /// <summary>

@@ -2,11 +2,9 @@
 
 using Valdera.Kernel.Collections;
 using Valdera.Kernel.Core;
-using Valdera.Kernel.ClientData;
 using Valdera.Kernel.Meta;
-using Valdera.Kernel.Meta.PrinoraBaseMainManager;
+using static Valdera.Kernel.Meta.PrinoraBaseMainManager;
 using Valdera.Kernel.Expressions;
-using Valdera.Kernel.NumericC;
 using Valdera.Kernel.DateTime;
 using Valdera.Kernel.Security;
 using Valdera.Kernel.Domains;

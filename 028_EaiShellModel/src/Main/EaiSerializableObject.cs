@@ -1,7 +1,6 @@
 using System;
 using Valdera.Kernel.Core;
 using Valdera.Kernel.Meta;
-using Eai.Shell.Kernel.Exceptions;
 
 namespace Eai.Shell.Model.Main
 {

@@ -23,7 +23,7 @@ namespace Eai.Shell.Model.Main
             ExternalName = externalName;
 
             // Declare the InstanceId property
-            InstanceIdProperty = new VallaraProperty(this, "InstanceId", VallaraGuid.DefaultDomain, VallaraProperty.Flags.Required | VallaraProperty.Flags.Key);
+            InstanceIdProperty = new VallaraProperty(this, "InstanceId", VallaraGuid.DefaultDomain, VallaraProperty.Flags.Mandatory);
 
             // Declare the primary key created from the InstanceId property
             MakePrimaryKey("IdxPrimaryKey", new[] { InstanceIdProperty }, "");

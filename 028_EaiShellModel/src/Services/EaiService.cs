@@ -6,7 +6,6 @@ using Valdera.Kernel.Meta;
 using Eai.Shell.Model.Main;
 using Eai.Shell.Model.Shared;
 using Valdera.Kernel.Expressions;
-using Eai.Shell.Model.SageProduct;
 
 namespace Eai.Shell.Model.Services
 {

@@ -2,8 +2,6 @@ using System;
 using Valdera.Kernel.Core;
 using Valdera.Kernel.Meta;
 using Eai.Shell.Model.Main;
-using Eai.Shell.Kernel.Exceptions;
-using Eai.Common.Tools.Services;
 
 
 namespace Eai.Shell.Model.Shared

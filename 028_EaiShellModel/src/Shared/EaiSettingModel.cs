@@ -4,7 +4,6 @@ using Valdera.Kernel.Expressions;
 using Valdera.Kernel.Collections;
 using Eai.Shell.Model.Main;
 using System;
-using Eai.Shell.Model.Messages;
 using System.Resources;
 
 
@@ -30,8 +29,8 @@ namespace Eai.Shell.Model.Shared
         {
             // Both values are required, exact-compare strings; Key uses a domain sized 64,
             // SettingValue one sized 100.
-            KeyProperty = new VallaraProperty(this, "Key", VallaraString.Domain.Make(64, VallaraString.Domain.CmpEnum.Exact, VallaraString.Domain.CharConstraintEnum.None), VallaraProperty.Flags.Required);
-            SettingValueProperty = new VallaraProperty(this, "SettingValue", VallaraString.Domain.Make(100, VallaraString.Domain.CmpEnum.Exact, VallaraString.Domain.CharConstraintEnum.None), VallaraProperty.Flags.Required);
+            KeyProperty = new VallaraProperty(this, "Key", VallaraString.Domain.Make(64, VallaraString.Domain.CmpEnum.Exact, VallaraString.Domain.CharConstraintEnum.None), VallaraProperty.Flags.Mandatory);
+            SettingValueProperty = new VallaraProperty(this, "SettingValue", VallaraString.Domain.Make(100, VallaraString.Domain.CmpEnum.Exact, VallaraString.Domain.CharConstraintEnum.None), VallaraProperty.Flags.Mandatory);
     
             MakeSecondaryKey(new[] {KeyProperty}, true);
 

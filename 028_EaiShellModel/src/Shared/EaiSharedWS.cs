@@ -10,7 +10,6 @@ using System.IO;
 using Valdera.Kernel;
 using Valdera.Kernel.Core;
 using Valdera.Kernel.Meta;
-using Valdera.Kernel.Messaging;
 using Valdera.Kernel.DateTime;
 using Valdera.Kernel.Collections;
 

@@ -5,9 +5,7 @@ namespace Eai.Shell.Model.Shared {
     using Valdera.Kernel.DateTime;
     using Valdera.Kernel.Domains;
     using Valdera.Kernel.Expressions;
-    using Valdera.Kernel.ClientData;
     using Valdera.Kernel.Meta;
-    using Valdera.Kernel.NumericC;
     using Valdera.Kernel.Security;
     using Eai.Shell.Model.Main;
     using System.Resources;

@@ -8,8 +8,6 @@ using Valdera.Kernel.DateTime;
 using Valdera.Kernel.Expressions;
 using Valdera.Kernel.Meta;
 using Valdera.Kernel.Security;
-using Valdera.Kernel.Tools;
-using Valdera.Kernel.Types;
 
 namespace Eai.Shell.Model.Shared
 {
@@ -54,7 +52,7 @@ namespace Eai.Shell.Model.Shared
 			this.LoginProperty = new VallaraProperty(this,"Login",VallaraString.Domain.Make(80,VallaraString.Domain.CmpEnum.Case,VallaraString.Domain.CharConstraintEnum.Any),VallaraProperty.Flags.Mandatory);
 			// DecryptPassword is the one login field that is not Mandatory, and it is marked as a
 			// result right after creation, so it is handled apart from the stored Password.
-			this.DecryptPasswordProperty = new VallaraProperty(this,"DecryptPassword",VallaraString.Domain.Make(80,VallaraString.Domain.CmpEnum.Case,VallaraString.Domain.CharConstraintEnum.Any),(VallaraProperty.Flags)(VallaraProperty.Flags.NoResultKeep|VallaraProperty.Flags.ResultKeep));
+			this.DecryptPasswordProperty = new VallaraProperty(this,"DecryptPassword",VallaraString.Domain.Make(80,VallaraString.Domain.CmpEnum.Case,VallaraString.Domain.CharConstraintEnum.Any),VallaraProperty.Flags.None);
 			this.DecryptPasswordProperty.SetIsResult();
 			this.SeedProperty = new VallaraProperty(this,"Seed",VallaraString.Domain.Make(150,VallaraString.Domain.CmpEnum.Case,VallaraString.Domain.CharConstraintEnum.Any),VallaraProperty.Flags.Mandatory);
 			// ExpirationDate is the only login field with no flags, so a login may be stored

@@ -1,0 +1,20 @@
+namespace Eai.Shell.Model.EdiPortal {
+    /// <remarks/>
+    [System.CodeDom.Compiler.GeneratedCodeAttribute("System.Xml", "4.0.30319.18408")]
+    [System.SerializableAttribute()]
+    [System.Xml.Serialization.XmlTypeAttribute(Namespace="http://edi-portal.example/EdiPortal/V3.0/")]
+    public enum DocumentFormatEnum {
+        
+        /// <remarks/>
+        Xml,
+        
+        /// <remarks/>
+        ZipXml,
+        
+        /// <remarks/>
+        Edi,
+        
+        /// <remarks/>
+        ZipEdi,
+    }
+}

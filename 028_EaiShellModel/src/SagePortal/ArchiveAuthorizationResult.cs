@@ -1,0 +1,22 @@
+namespace Eai.Shell.Model.SagePortal {
+    /// <remarks/>
+    [System.CodeDom.Compiler.GeneratedCodeAttribute("System.Xml", "4.0.30319.18408")]
+    [System.SerializableAttribute()]
+    [System.Diagnostics.DebuggerStepThroughAttribute()]
+    [System.ComponentModel.DesignerCategoryAttribute("code")]
+    [System.Xml.Serialization.XmlTypeAttribute(Namespace="http://vendor.example/Portal/V3.0/")]
+    public partial class ArchiveAuthorizationResult {
+        
+        /// <remarks/>
+        public StatusAuthorization Status { get; set; }
+        
+        /// <remarks/>
+        public string Message { get; set; }
+        
+        /// <remarks/>
+        public string OperationKey { get; set; }
+        
+        /// <remarks/>
+        public string ArchiveUrl { get; set; }
+    }
+}

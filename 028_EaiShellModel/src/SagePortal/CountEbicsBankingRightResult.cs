@@ -1,0 +1,13 @@
+namespace Eai.Shell.Model.SagePortal {
+    /// <remarks/>
+    [System.CodeDom.Compiler.GeneratedCodeAttribute("System.Xml", "4.0.30319.18408")]
+    [System.SerializableAttribute()]
+    [System.Diagnostics.DebuggerStepThroughAttribute()]
+    [System.ComponentModel.DesignerCategoryAttribute("code")]
+    [System.Xml.Serialization.XmlTypeAttribute(Namespace="http://vendor.example/Portal/V3.0/")]
+    public partial class CountEbicsBankingRightResult {
+        
+        /// <remarks/>
+        public EbicsRights Rights { get; set; }
+    }
+}

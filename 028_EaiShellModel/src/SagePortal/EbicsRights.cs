@@ -1,0 +1,22 @@
+namespace Eai.Shell.Model.SagePortal {
+    /// <remarks/>
+    [System.CodeDom.Compiler.GeneratedCodeAttribute("System.Xml", "4.0.30319.18408")]
+    [System.SerializableAttribute()]
+    [System.Diagnostics.DebuggerStepThroughAttribute()]
+    [System.ComponentModel.DesignerCategoryAttribute("code")]
+    [System.Xml.Serialization.XmlTypeAttribute(Namespace="http://vendor.example/Portal/V3.0/")]
+    public partial class EbicsRights {
+        
+        /// <remarks/>
+        public EbicsRightState State { get; set; }
+        
+        /// <remarks/>
+        public EbicsSubscription Subscription { get; set; }
+        
+        /// <remarks/>
+        public int RemainingTransferts { get; set; }
+        
+        /// <remarks/>
+        public string Message { get; set; }
+    }
+}

@@ -1,0 +1,16 @@
+namespace Eai.Shell.Model.SagePortal {
+    /// <remarks/>
+    [System.CodeDom.Compiler.GeneratedCodeAttribute("System.Xml", "4.0.30319.18408")]
+    [System.SerializableAttribute()]
+    [System.Diagnostics.DebuggerStepThroughAttribute()]
+    [System.ComponentModel.DesignerCategoryAttribute("code")]
+    [System.Xml.Serialization.XmlTypeAttribute(Namespace="http://vendor.example/Portal/V3.0/")]
+    public partial class TransformationInfo {
+        
+        /// <remarks/>
+        public string FileName { get; set; }
+        
+        /// <remarks/>
+        public string Content { get; set; }
+    }
+}
