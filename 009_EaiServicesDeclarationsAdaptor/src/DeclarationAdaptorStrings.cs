@@ -1,5 +1,3 @@
-using StrMgmt = global::Sage.Valdera.Kernel.StringsPublic.StringManagement;
-
 namespace Eai.Services.Declarations.Adaptor
 {
     /// <summary>

@@ -1,6 +1,5 @@
 using System;
 using System.Runtime.InteropServices;
-using Valdera.Kernel.StringResources;
 
 namespace Eai.Services.Declarations.Adaptor
 {

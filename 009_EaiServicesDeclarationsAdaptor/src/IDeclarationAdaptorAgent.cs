@@ -1,6 +1,5 @@
 using Eai.Services.Declarations.Protocol;
 using Eai.Shell.Adaptor;
-using Valdera.Kernel.System.UI;
 
 namespace Eai.Services.Declarations.Adaptor
 {

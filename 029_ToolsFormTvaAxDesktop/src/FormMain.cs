@@ -1564,7 +1564,7 @@ namespace Tools.FormTvaAx.Desktop
 			// Informations générales
 			info.Comments = "";
 			info.Description = "";
-			info.OpCoCode = OpCoCodeEnum.ixOpCoCodeFRA;
+			info.OpCoCode = OpCoCodeEnum.SageFrance;
 
 			// Assujetti à la tva
 			TaxDebtorInfo debtorInfo = null;
@@ -1586,7 +1586,7 @@ namespace Tools.FormTvaAx.Desktop
 			{
 				// Post declaration
 				itf.PostDeclaration(
-					DeclarationTypeEnum.ixDeclarationTypeCA3,
+					DeclarationTypeEnum.EdiTva,
 					info,
 					debtorInfo,
 					declaration);

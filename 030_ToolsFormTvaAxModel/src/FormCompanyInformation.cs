@@ -543,6 +543,10 @@ namespace Tools.FormTvaAx.Model
             }
         }
         #endregion
+        // The kernel reads and writes a property through the member of its XML name.
+        private bool MentionCA3 { get { return _mECA3; } set { _mECA3 = value; } }
+        private bool AnnexeMentionCA3 { get { return _mEA; } set { _mEA = value; } }
+        private bool PaiementImputation { get { return _pI; } set { _pI = value; } }
 		#endregion METHODES PUBLIQUES
 
 		#region OPERATIONS

@@ -1,0 +1,11 @@
+using System.ComponentModel;
+
+namespace Valdera.Desktop.Design
+{
+	/// <summary>
+	/// Converter paired with VallaraEnumEditor.
+	/// </summary>
+	public class VallaraEnumEditorConverter : TypeConverter
+	{
+	}
+}
