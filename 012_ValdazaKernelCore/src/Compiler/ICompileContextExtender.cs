@@ -5,9 +5,7 @@ namespace Valdaza.Kernel.Core.Compiler {
 	using System.Runtime.CompilerServices;
     using Valdaza.Kernel.Core.CoreEnums;
     using Valdaza.Kernel.Core.CoreElements;
-	using Valdaza.Kernel.Core.CoreElements.Menu;
 
-	using Valdaza.Kernel.Core.Expressions;
 	using Valdaza.Kernel.Core.Operation;
 	using Valdera.Kernel.Expressions;
 	using Sage.Shared.Core;

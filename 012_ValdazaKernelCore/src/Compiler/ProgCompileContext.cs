@@ -9,7 +9,6 @@ using Valdaza.Kernel.Tools.Error;
 
 using Valdaza.Kernel.Core.Resource;
 using Valdaza.Kernel.Core.Globalization;
-using Valdaza.Kernel.Core.Exceptions;
 using Valdaza.Kernel.Core.Server;
 using Valdaza.Kernel.Core.ResourceManager;
 using Valdaza.Kernel.Core.CoreElements;
@@ -20,7 +19,6 @@ using Valdera.Kernel.Diagnostics;
 using Valdaza.Kernel.Core.Core;
 using Valdera.Kernel.Expressions;
 using Valdera.Kernel.Meta;
-using Valdera.Kernel.Expressions.Constants;
 
 
 /*-----------------------------------------------------------------------------------------------*/
@@ -706,7 +704,7 @@ namespace Valdaza.Kernel.Core.Compiler
     {
       VallaraArrayList completeSet = new VallaraArrayList();
 
-      if (completionMode == ValdazaCompletionModeEnum.Tag)
+      if (completionMode == ValdazaCompletionModeEnum.TagPrefix)
       {
         VallaraOrderedMap resFactories = _server.World.ResourceFactories;
 

@@ -11,10 +11,8 @@ using Valdaza.Kernel.Core.State;
 using Valdaza.Kernel.Core.Resource;
 using Valdera.Kernel.Meta;
 using Valdera.Kernel.Expressions;
-using Valdera.Kernel.Expressions.Constants;
 using Valdaza.Kernel.Core.Render;
 using Valdaza.Kernel.Core.Globalization;
-using Valdaza.Kernel.Core.Exceptions;
 
 
 namespace Valdaza.Kernel.Core.Compiler

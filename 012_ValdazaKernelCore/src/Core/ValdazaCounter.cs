@@ -4,7 +4,6 @@ using System.Collections;
 using Valdera.Kernel.Core;
 using Valdera.Kernel.IO;
 using Valdera.Kernel.Collections;
-using Valdera.Kernel.Log;
 
 
 namespace Valdaza.Kernel.Core.Core

@@ -3,7 +3,6 @@ using System.Reflection;
 using System.Text;
 using Valdera.Kernel.Reflection;
 using Valdera.Kernel.Core;
-using Valdaza.Kernel.Core.Utils;
 
 namespace Valdaza.Kernel.Core.Core
 {

@@ -8,7 +8,6 @@ using Valdera.Kernel.Expressions;
 using Valdaza.Kernel.Core.Render;
 using Valdaza.Kernel.Core.CoreEnums;
 using Valdaza.Kernel.Core.Compiler;
-using Valdera.Kernel.Specialized;
 using Sage.Shared.Core;
 
 namespace Valdaza.Kernel.Core.CoreElements 
@@ -43,11 +42,11 @@ namespace Valdaza.Kernel.Core.CoreElements
       public Factory(String name, String valdazaTagName, String valdazaTagPrefix, Type tp)
         : base(name, valdazaTagName, valdazaTagPrefix, tp) 
       {
-        this.ConditionProperty = new VallaraValdazaProperty(this, "condition", "condition", VallaraString.DefaultDomain, ValdazaExpressionModeEnum.SCRIPT);
-        this.CompileConditionProperty = new VallaraValdazaProperty(this, "compileCondition", "compileCondition", VallaraString.DefaultDomain, ValdazaExpressionModeEnum.SCRIPT);
-        // Unlike the other two conditions, the design-time condition is parsed in CONSTANT mode,
+        this.ConditionProperty = new VallaraValdazaProperty(this, "condition", "condition", VallaraString.DefaultDomain, ValdazaExpressionModeEnum.Must);
+        this.CompileConditionProperty = new VallaraValdazaProperty(this, "compileCondition", "compileCondition", VallaraString.DefaultDomain, ValdazaExpressionModeEnum.Must);
+        // Unlike the other two conditions, the design-time condition has no expression mode,
         // so its value is read as a plain string such as "always" or "never".
-        this.DesignTimeConditionProperty = new VallaraValdazaProperty(this, "designTimeCondition", "designTimeCondition", VallaraString.DefaultDomain, ValdazaExpressionModeEnum.CONSTANT);
+        this.DesignTimeConditionProperty = new VallaraValdazaProperty(this, "designTimeCondition", "designTimeCondition", VallaraString.DefaultDomain, ValdazaExpressionModeEnum.None);
         this.DeviceVisProperty = new VallaraValdazaProperty(this, "deviceVis", "deviceVis", VallaraString.DefaultDomain);
       }
 

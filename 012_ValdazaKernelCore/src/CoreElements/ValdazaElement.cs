@@ -8,8 +8,6 @@ using Valdera.Kernel.Core;
 using Valdera.Kernel.Meta;
 using Valdera.Kernel.Domains;
 using Valdera.Kernel.Expressions;
-using Valdera.Kernel.Expressions.Operations;
-using Valdera.Kernel.Expressions.ASTNode;
 using Valdera.Kernel.Collections;
 using Valdera.Desktop.Design;
 using Valdera.Kernel.Diagnostics;
@@ -18,9 +16,7 @@ using Valdaza.Kernel.Tools.Error;
 using Valdaza.Kernel.Core.Server;
 using Valdaza.Kernel.Core.Compiler;
 using Valdaza.Kernel.Core.Resource;
-using Valdaza.Kernel.Core.PerfMonitor;
 using Valdaza.Kernel.Tools.Config;
-using Valdaza.Common;
 using Valdaza.Kernel.Core.CoreEnums;
 using Valdaza.Kernel.Core.ResourceManager;
 using Valdaza.Kernel.Core.Globalization;
@@ -36,7 +32,7 @@ namespace Valdaza.Kernel.Core.CoreElements {
 	// ValdazaElement : elements of site, elements of other resources, elements can be inside another element
 	//========================================================================
 	
-	public abstract class ValdazaElement: VallaraSerializableObject, ICustomTypeDescriptor, VallaraOperationTarget, 
+	public abstract partial class ValdazaElement: VallaraSerializableObject, ICustomTypeDescriptor, VallaraOperationTarget, 
 											IVallaraVerbSource, IComponent {
 		[GlobalizedObject("Valdaza.Kernel.Core.CoreStrings.ValdazaCoreStringsBase")]
 		public new class Factory : VallaraSerializableObject.Factory {
@@ -48,7 +44,7 @@ namespace Valdaza.Kernel.Core.CoreElements {
 			public Factory(	string name, 
 							string valdazaTagName, string valdazaTagPrefix, 
 							Type tp) : base(ValdazaServer.Server.World, name, tp) {
-				NameProperty = new VallaraValdazaProperty(this, "name", "name", VallaraString.DefaultDomain, ValdazaExpressionModeEnum.BASE_PARAM);
+				NameProperty = new VallaraValdazaProperty(this, "name", "name", VallaraString.DefaultDomain, ValdazaExpressionModeEnum.Maybe);
 				_valdazaTagName = valdazaTagName;
 				_valdazaTagPrefix = valdazaTagPrefix;
 			}

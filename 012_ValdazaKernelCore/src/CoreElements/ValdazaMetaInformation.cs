@@ -6,14 +6,10 @@ using Valdera.Kernel.Core;
 using Valdera.Kernel.Meta;
 using Valdera.Kernel.Expressions;
 using Valdera.Kernel.Collections;
-using Valdera.Kernel.ComponentModel.Design;
-using Valdera.Desktop.ComponentModel.Design;
 using Valdera.Desktop.Design;
-using Valdaza.Kernel.Core.CoreConstants;
 using Valdaza.Kernel.Core.CoreEnums;
 using Valdaza.Kernel.Core.Compiler;
 using Valdaza.Kernel.Core.Render;
-using Valdera.Kernel.Specialized;
 using Sage.Shared.Core;
 
 namespace Valdaza.Kernel.Core.CoreElements 

@@ -2,13 +2,11 @@ using System;
 using Valdera.Kernel.Meta;
 using Valdera.Kernel.Core;
 using Valdaza.Kernel.Core.Render;
-using Valdaza.Kernel.Core.Data;
 using Valdaza.Kernel.Core.CoreInterface;
 using Sage.Shared.Core;
 using Valdera.Kernel.Domains;
 using Valdera.Desktop.Design;
 using Valdaza.Kernel.Core.Compiler;
-using Valdaza.Kernel.Core.Interfaces;
 using Valdera.Kernel.Expressions;
 using Resources = Valdaza.Kernel.Core.Render.RenderLocalizedStringsBase;
 using System.Web;
@@ -16,7 +14,6 @@ using System.Drawing.Design;
 using System.ComponentModel;
 using Valdaza.Kernel.Core.CoreEnums;
 using System.Web.UI;
-using Valdaza.Env.Core.MetaData;
 
 namespace Valdaza.Kernel.Core.CoreElements
 {
@@ -140,13 +137,13 @@ namespace Valdaza.Kernel.Core.CoreElements
         }
 
         /// <summary>
-        /// An unset index mode is read as AFTER_NAVIGATION, while the IndexMode property itself
+        /// An unset index mode is read as Follow, while the IndexMode property itself
         /// still returns null. ActionMode has no such default, and GetActionMode can return null.
         /// </summary>
         public ValdazaIndexModeEnum? GetIndexMode()
         {
             if (!_indexMode.HasValue)
-                return ValdazaIndexModeEnum.AFTER_NAVIGATION;
+                return ValdazaIndexModeEnum.Follow;
             return _indexMode;
         }
 
@@ -527,22 +524,21 @@ namespace Valdaza.Kernel.Core.CoreElements
             {
                 // The second name is the attribute name, which differs for a few properties, such
                 // as "onclick", "action_script", "confirm_alert" and "onchange_action". The
-                // LITERAL mode is used only for action and onChangeAction, and every other
-                // expression property is LOOKUP_ONLY.
+                // expression properties may hold an expression.
                 DestinationProperty = new VallaraValdazaProperty(this,
-                    "destination", "destination", VallaraString.DefaultDomain, ValdazaExpressionModeEnum.LOOKUP_ONLY);
+                    "destination", "destination", VallaraString.DefaultDomain, ValdazaExpressionModeEnum.Maybe);
 
                 OnClickProperty = new VallaraValdazaProperty(this,
-                    "onClick", "onclick", VallaraString.DefaultDomain, ValdazaExpressionModeEnum.LOOKUP_ONLY);
+                    "onClick", "onclick", VallaraString.DefaultDomain, ValdazaExpressionModeEnum.Maybe);
 
                 ActionProperty = new VallaraValdazaProperty(this,
-                    "action", "action", VallaraString.DefaultDomain, ValdazaExpressionModeEnum.LITERAL);
+                    "action", "action", VallaraString.DefaultDomain, ValdazaExpressionModeEnum.Maybe);
 
                 ActionScriptProperty = new VallaraValdazaProperty(this,
-                    "actionScript", "action_script", VallaraString.DefaultDomain, ValdazaExpressionModeEnum.LOOKUP_ONLY);
+                    "actionScript", "action_script", VallaraString.DefaultDomain, ValdazaExpressionModeEnum.Maybe);
 
                 ConfirmAlertProperty = new VallaraValdazaProperty(this,
-                    "confirmAlert", "confirm_alert", VallaraString.DefaultDomain, ValdazaExpressionModeEnum.LOOKUP_ONLY);
+                    "confirmAlert", "confirm_alert", VallaraString.DefaultDomain, ValdazaExpressionModeEnum.Maybe);
 
                 // The true argument to MakeDomain goes with the nullable enum properties it
                 // describes.
@@ -553,16 +549,16 @@ namespace Valdaza.Kernel.Core.CoreElements
                     "indexMode", "indexMode", VallaraCSharpEnum.Domain.MakeDomain(typeof(ValdazaIndexModeEnum), true));
 
                 TargetProperty = new VallaraValdazaProperty(this,
-                    "target", "target", VallaraString.DefaultDomain, ValdazaExpressionModeEnum.LOOKUP_ONLY);
+                    "target", "target", VallaraString.DefaultDomain, ValdazaExpressionModeEnum.Maybe);
 
                 OnChangeActionProperty = new VallaraValdazaProperty(this,
-                    "onChangeAction", "onchange_action", VallaraString.DefaultDomain, ValdazaExpressionModeEnum.LITERAL);
+                    "onChangeAction", "onchange_action", VallaraString.DefaultDomain, ValdazaExpressionModeEnum.Maybe);
 
                 ActionConditionProperty = new VallaraValdazaProperty(this,
-                    "actionCondition", "actionCondition", VallaraString.DefaultDomain, ValdazaExpressionModeEnum.LOOKUP_ONLY);
+                    "actionCondition", "actionCondition", VallaraString.DefaultDomain, ValdazaExpressionModeEnum.Maybe);
 
                 DesignTimeActionProperty = new VallaraValdazaProperty(this,
-                    "designTimeAction", "designTimeAction", VallaraString.DefaultDomain, ValdazaExpressionModeEnum.LOOKUP_ONLY);
+                    "designTimeAction", "designTimeAction", VallaraString.DefaultDomain, ValdazaExpressionModeEnum.Maybe);
 
                 IsAsyncProperty = new VallaraValdazaProperty(this,
                     "isAsync", "isAsync", VallaraBoolean.DefaultDomain);
@@ -574,7 +570,7 @@ namespace Valdaza.Kernel.Core.CoreElements
                     "asyncPage", "asyncPage", VallaraString.DefaultDomain);
 
                 AjaxTargetProperty = new VallaraValdazaProperty(this,
-                    "ajaxTarget", "ajaxTarget", VallaraString.DefaultDomain, ValdazaExpressionModeEnum.LOOKUP_ONLY);
+                    "ajaxTarget", "ajaxTarget", VallaraString.DefaultDomain, ValdazaExpressionModeEnum.Maybe);
 
                 AjaxActionProperty = new VallaraValdazaProperty(this,
                     "ajaxAction", "ajaxAction", VallaraString.DefaultDomain);
@@ -586,10 +582,10 @@ namespace Valdaza.Kernel.Core.CoreElements
                     "registerDrag", "registerDrag", VallaraBoolean.DefaultDomain);
 
                 OnDropActionProperty = new VallaraValdazaProperty(this,
-                    "onDropAction", "onDropAction", VallaraString.DefaultDomain, ValdazaExpressionModeEnum.LOOKUP_ONLY);
+                    "onDropAction", "onDropAction", VallaraString.DefaultDomain, ValdazaExpressionModeEnum.Maybe);
 
                 DropTargetProperty = new VallaraValdazaProperty(this,
-                    "dropTarget", "dropTarget", VallaraString.DefaultDomain, ValdazaExpressionModeEnum.LOOKUP_ONLY);
+                    "dropTarget", "dropTarget", VallaraString.DefaultDomain, ValdazaExpressionModeEnum.Maybe);
             }
 
             public readonly VallaraValdazaProperty DestinationProperty;

@@ -20,7 +20,6 @@ using Valdaza.Kernel.Core.CoreEnums;
 using Valdaza.Kernel.Core.Compiler;
 using Valdaza.Kernel.Core.Resource;
 using Valdaza.Kernel.Core.Server;
-using Valdaza.Kernel.Core.Actions;
 using Valdaza.Kernel.Core.Render;
 using Valdaza.Kernel.Tools.Error;
 using Valdaza.Kernel.Core.Operation;
@@ -69,9 +68,9 @@ namespace Valdaza.Kernel.Core.CoreElements
             /// </summary>
             public Factory(string name, string valdazaTagName, string valdazaTagPrefix, Type tp)
                 : base(name, valdazaTagName, valdazaTagPrefix, tp) {
-                ResourceProperty = new VallaraValdazaProperty(this, "resource", "resource", VallaraString.DefaultDomain, ValdazaExpressionModeEnum.Accept);
-                DataSourceProperty = new VallaraValdazaProperty(this, "dataSource", "datasource", VallaraString.DefaultDomain, ValdazaExpressionModeEnum.Accept);
-                SubElementProperty = new VallaraValdazaProperty(this, "subElement", "targetElement", VallaraString.DefaultDomain, ValdazaExpressionModeEnum.Accept);
+                ResourceProperty = new VallaraValdazaProperty(this, "resource", "resource", VallaraString.DefaultDomain, ValdazaExpressionModeEnum.Maybe);
+                DataSourceProperty = new VallaraValdazaProperty(this, "dataSource", "datasource", VallaraString.DefaultDomain, ValdazaExpressionModeEnum.Maybe);
+                SubElementProperty = new VallaraValdazaProperty(this, "subElement", "targetElement", VallaraString.DefaultDomain, ValdazaExpressionModeEnum.Maybe);
                 DataSourceTypeProperty = new VallaraValdazaProperty(this, "dataSourceType", "datasourcetype", VallaraString.DefaultDomain, ValdazaExpressionModeEnum.Must);
                 NumberColunmProperty = new VallaraValdazaProperty(this, "numberColunm", "numberColunm", VallaraInteger.Int32Domain);
             }

@@ -4,23 +4,15 @@ using Valdera.Kernel.Util;
 using Valdera.Kernel.Meta;
 using Valdera.Kernel.Expressions;
 using Valdera.Kernel.Domains;
-using Valdera.Kernel.Serialization;
 using System.ComponentModel;
 using System.Xml.Serialization;
 using Valdera.Desktop.Design;
-using Valdaza.Kernel.Core.NetTools;
 using Sage.Shared.Core;
 using Valdaza.Kernel.Core.Server;
 using Valdaza.Kernel.Core.Compiler;
 using Valdaza.Kernel.Core.Render;
-using Valdaza.Kernel.Core.Art;
 using Valdaza.Kernel.Core.CoreEnums;
-using Valdaza.Kernel.Core.DictionarySolver;
 using Valdaza.Kernel.Core.Resource;
-using Valdaza.Kernel.Core.Document;
-using Valdaza.Kernel.Core.Http;
-using Valdaza.Kernel.Core.SQLRequest;
-using Valdaza.Kernel.Core.DictionaryExpressions;
 using Valdaza.Kernel.Tools;
 
 namespace Valdaza.Kernel.Core.CoreElements
@@ -49,7 +41,7 @@ namespace Valdaza.Kernel.Core.CoreElements
                 /* local property tag */ "layout",
                 /* property  valdaza   */ "layout",
                 /* domain          */ VallaraString.DefaultDomain,
-                /* expression mode */ ValdazaExpressionModeEnum.Expression);
+                /* expression mode */ ValdazaExpressionModeEnum.Must);
                 ExportToExcelProperty = new VallaraValdazaProperty(
                 /* class           */this,
                 /* local property tag */ "exportToExcel",

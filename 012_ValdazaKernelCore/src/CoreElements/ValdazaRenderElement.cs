@@ -12,8 +12,6 @@ using Valdaza.Kernel.Core.Resource;
 using Valdaza.Kernel.Core.Render;
 using Valdaza.Kernel.Core.Compiler;
 using Valdaza.Kernel.Core.CoreEnums;
-using Valdaza.Kernel.Core.Exceptions;
-using Valdaza.Kernel.Core.Layout;
 
 namespace Valdaza.Kernel.Core.CoreElements
 {
@@ -61,28 +59,28 @@ namespace Valdaza.Kernel.Core.CoreElements
             {
                 // The first name is the property name, and the second is the attribute name
                 // written out. Some differ: "zIndex" becomes "z-index", "vAlign" becomes "valign",
-                // and "visible" becomes "visibility". These settings use XSLParam expression mode.
-                LeftProperty = new VallaraValdazaProperty(this, "left", "left", VallaraString.DefaultDomain, ValdazaExpressionModeEnum.XSLParam);
-                TopProperty = new VallaraValdazaProperty(this, "top", "top", VallaraString.DefaultDomain, ValdazaExpressionModeEnum.XSLParam);
-                ZIndexProperty = new VallaraValdazaProperty(this, "zIndex", "z-index", VallaraString.DefaultDomain, ValdazaExpressionModeEnum.XSLParam);
-                PositionProperty = new VallaraValdazaProperty(this, "position", "position", VallaraString.DefaultDomain, ValdazaExpressionModeEnum.XSLParam);
-                WidthProperty = new VallaraValdazaProperty(this, "width", "width", VallaraString.DefaultDomain, ValdazaExpressionModeEnum.XSLParam);
-                HeightProperty = new VallaraValdazaProperty(this, "height", "height", VallaraString.DefaultDomain, ValdazaExpressionModeEnum.XSLParam);
-                StyleProperty = new VallaraValdazaProperty(this, "style", "style", VallaraString.DefaultDomain, ValdazaExpressionModeEnum.XSLParam);
-                ClassProperty = new VallaraValdazaProperty(this, "class", "class", VallaraString.DefaultDomain, ValdazaExpressionModeEnum.XSLParam);
-                CssStyleProperty = new VallaraValdazaProperty(this, "cssStyle", "cssStyle", VallaraString.DefaultDomain, ValdazaExpressionModeEnum.XSLParam);
-                CssClassProperty = new VallaraValdazaProperty(this, "cssClass", "cssClass", VallaraString.DefaultDomain, ValdazaExpressionModeEnum.XSLParam);
-                AlignProperty = new VallaraValdazaProperty(this, "align", "align", VallaraString.DefaultDomain, ValdazaExpressionModeEnum.XSLParam);
-                VAlignProperty = new VallaraValdazaProperty(this, "vAlign", "valign", VallaraString.DefaultDomain, ValdazaExpressionModeEnum.XSLParam);
-                TabIndexProperty = new VallaraValdazaProperty(this, "tabIndex", "tabindex", VallaraString.DefaultDomain, ValdazaExpressionModeEnum.XSLParam);
-                DisabledProperty = new VallaraValdazaProperty(this, "disabled", "disabled", VallaraString.DefaultDomain, ValdazaExpressionModeEnum.XSLParam);
-                BgColorProperty = new VallaraValdazaProperty(this, "bgColor", "bgcolor", VallaraString.DefaultDomain, ValdazaExpressionModeEnum.XSLParam);
-                VisibleProperty = new VallaraValdazaProperty(this, "visible", "visibility", VallaraString.DefaultDomain, ValdazaExpressionModeEnum.XSLParam);
-                ToolTipProperty = new VallaraValdazaProperty(this, "toolTip", "tooltip", VallaraString.DefaultDomain, ValdazaExpressionModeEnum.XSLParam);
-                IdProperty = new VallaraValdazaProperty(this, "id", "id", VallaraString.DefaultDomain, ValdazaExpressionModeEnum.XSLParam);
-                ContentEditableProperty = new VallaraValdazaProperty(this, "contentEditable", "contentEditable", VallaraString.DefaultDomain, ValdazaExpressionModeEnum.XSLParam);
+                // and "visible" becomes "visibility". These settings may hold an expression.
+                LeftProperty = new VallaraValdazaProperty(this, "left", "left", VallaraString.DefaultDomain, ValdazaExpressionModeEnum.Maybe);
+                TopProperty = new VallaraValdazaProperty(this, "top", "top", VallaraString.DefaultDomain, ValdazaExpressionModeEnum.Maybe);
+                ZIndexProperty = new VallaraValdazaProperty(this, "zIndex", "z-index", VallaraString.DefaultDomain, ValdazaExpressionModeEnum.Maybe);
+                PositionProperty = new VallaraValdazaProperty(this, "position", "position", VallaraString.DefaultDomain, ValdazaExpressionModeEnum.Maybe);
+                WidthProperty = new VallaraValdazaProperty(this, "width", "width", VallaraString.DefaultDomain, ValdazaExpressionModeEnum.Maybe);
+                HeightProperty = new VallaraValdazaProperty(this, "height", "height", VallaraString.DefaultDomain, ValdazaExpressionModeEnum.Maybe);
+                StyleProperty = new VallaraValdazaProperty(this, "style", "style", VallaraString.DefaultDomain, ValdazaExpressionModeEnum.Maybe);
+                ClassProperty = new VallaraValdazaProperty(this, "class", "class", VallaraString.DefaultDomain, ValdazaExpressionModeEnum.Maybe);
+                CssStyleProperty = new VallaraValdazaProperty(this, "cssStyle", "cssStyle", VallaraString.DefaultDomain, ValdazaExpressionModeEnum.Maybe);
+                CssClassProperty = new VallaraValdazaProperty(this, "cssClass", "cssClass", VallaraString.DefaultDomain, ValdazaExpressionModeEnum.Maybe);
+                AlignProperty = new VallaraValdazaProperty(this, "align", "align", VallaraString.DefaultDomain, ValdazaExpressionModeEnum.Maybe);
+                VAlignProperty = new VallaraValdazaProperty(this, "vAlign", "valign", VallaraString.DefaultDomain, ValdazaExpressionModeEnum.Maybe);
+                TabIndexProperty = new VallaraValdazaProperty(this, "tabIndex", "tabindex", VallaraString.DefaultDomain, ValdazaExpressionModeEnum.Maybe);
+                DisabledProperty = new VallaraValdazaProperty(this, "disabled", "disabled", VallaraString.DefaultDomain, ValdazaExpressionModeEnum.Maybe);
+                BgColorProperty = new VallaraValdazaProperty(this, "bgColor", "bgcolor", VallaraString.DefaultDomain, ValdazaExpressionModeEnum.Maybe);
+                VisibleProperty = new VallaraValdazaProperty(this, "visible", "visibility", VallaraString.DefaultDomain, ValdazaExpressionModeEnum.Maybe);
+                ToolTipProperty = new VallaraValdazaProperty(this, "toolTip", "tooltip", VallaraString.DefaultDomain, ValdazaExpressionModeEnum.Maybe);
+                IdProperty = new VallaraValdazaProperty(this, "id", "id", VallaraString.DefaultDomain, ValdazaExpressionModeEnum.Maybe);
+                ContentEditableProperty = new VallaraValdazaProperty(this, "contentEditable", "contentEditable", VallaraString.DefaultDomain, ValdazaExpressionModeEnum.Maybe);
 
-                DefaultEnterKeyProperty = new VallaraValdazaProperty(this, "defaultEnterKey", "defaultEnterKey", VallaraString.DefaultDomain, ValdazaExpressionModeEnum.XSLParam);
+                DefaultEnterKeyProperty = new VallaraValdazaProperty(this, "defaultEnterKey", "defaultEnterKey", VallaraString.DefaultDomain, ValdazaExpressionModeEnum.Maybe);
                 // Boolean and enum settings are declared without an expression mode, matching
                 // their plain-value storage in the element.
                 DrawWidgetProperty = new VallaraValdazaProperty(this, "drawWidget", "drawWidget", VallaraBoolean.DefaultDomain);
@@ -142,7 +140,7 @@ namespace Valdaza.Kernel.Core.CoreElements
         private object _drawWidget;
         /// <summary>
         /// The only display setting typed as a real enum instead of an expression. Null means "not
-        /// set", and GetHighlightMode turns that into Today.
+        /// set", and GetHighlightMode turns that into None.
         /// </summary>
         private ValdazaHighlightMode? _highlightMode = null;
         private object _ajaxEnabled;
@@ -445,9 +443,9 @@ namespace Valdaza.Kernel.Core.CoreElements
 
         public ValdazaHighlightMode? GetHighlightMode()
         {
-            // An unset highlight mode falls back to Today, so callers of this getter never see
+            // An unset highlight mode falls back to None, so callers of this getter never see
             // null even though the property can be null.
-            return _highlightMode == null? ValdazaHighlightMode.Today: _highlightMode;
+            return _highlightMode == null? ValdazaHighlightMode.None: _highlightMode;
         }
 
         [Category("Ajax")]

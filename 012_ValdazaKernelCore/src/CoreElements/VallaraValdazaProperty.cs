@@ -10,7 +10,6 @@ using Valdera.Kernel.Reflection;
 using Valdaza.Kernel.Core.CoreStrings;
 using Valdaza.Kernel.Core.CoreEnums;
 using Valdaza.Kernel.Core.CoreElements;
-using Valdaza.Kernel.Core.Actions;
 using Valdaza.Kernel.Core.Compiler;
 using Valdaza.Kernel.Core.Server;
 using Valdaza.Kernel.Core.Render;

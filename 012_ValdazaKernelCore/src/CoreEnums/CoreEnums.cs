@@ -11,38 +11,17 @@ namespace Valdaza.Kernel.Core.CoreEnums
     using Valdera.Kernel.Collections;
     using Valdaza.Kernel.Core.FileManager;
     using Valdera.Kernel.Meta;
-    using Valdaza.Kernel.Core.LoaderManager;
     using Valdaza.Kernel.Core.Operation;
     using System.Web;
     using System.Web.UI;
     using System.Web.UI.WebControls;
     using Valdaza.Kernel.Core.CoreElements;
-    using Valdera.Kernel.Thread;
     using Valdaza.Kernel.Core.Connector;
     using System.Security.Principal;
     using Valdaza.Kernel.Core.Variable;
-    using Valdera.Kernel.Dll;
     using System.Security.Authentication;
     using System.Xml.XPath;
-    using Valdera.Tools;
-    using Valdera.Desktop.Kernel.Tools;
-    using Valdaza.Kernel.Core.CoreElements.Form;
-    using Valdaza.Kernel.Core.Ace;
-    using Valdaza.Kernel.Core.CoreInterface.Expressions;
-    using Valdaza.Kernel.Core.Xml;
-    using Valdera.Kernel.Core.Element;
-    using Valdaza.Kernel.Core.CoreElements.Table;
-    using Valdaza.Kernel.Core.CoreElements.Container;
-    using Valdaza.Kernel.Core.CoreElements.Active;
     using Valdera.Kernel.Security;
-    using Valdaza.Tools;
-    using Valdaza.Kernel.Core.CoreElements.LogicControl;
-    using Valdaza.Kernel.Core.CoreElements.Menu;
-    using Valdera.Desktop.Kernel.Dialogs;
-    using Valdaza.Kernel.Core.Security;
-    using Valdaza.Kernel.Core.Expressions;
-    using Valdaza.Kernel.Core.CoreControls.PopupControl;
-    using Valdaza.Kernel.Core.CoreElements.Formal;
     using Sage.Shared.Core;
 
     /// <summary>

@@ -4,13 +4,10 @@ namespace Valdaza.Kernel.Core.CoreInterface
     using Valdera.Kernel.Expressions;
     using Valdaza.Kernel.Core;
     using Valdaza.Kernel.Core.ResourceManager;
-    using Valdera.Kernel.Dll;
     using Valdaza.Kernel.Core.Resource;
     using Valdera.Kernel.Collections;
     using Valdaza.Kernel.Core.Server;
-    using Valdaza.Kernel.Core.Expressions;
     using Valdera.Kernel.Security;
-    using Valdera.Desktop.Kernel.Tools;
 
     /// <summary>
     /// Monitors the loading of resources by a loader manager.

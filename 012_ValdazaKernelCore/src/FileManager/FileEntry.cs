@@ -834,9 +834,9 @@ namespace Valdaza.Kernel.Core.FileManager
                 dest = destinationDirectory;
                 // Adds a separator only when one is missing, so "out" and "out\" both give "out\"
                 // followed by the project path. An empty string throws here.
-                if (dest[dest.Length - 1] != Path.DirectorySeparatorChar)
+                if (dest[dest.Length - 1] != System.IO.Path.DirectorySeparatorChar)
                 {
-                    dest += Path.DirectorySeparatorChar;
+                    dest += System.IO.Path.DirectorySeparatorChar;
                 }
             }
             dest += pp;

@@ -596,7 +596,7 @@ namespace Valdaza.Kernel.Core.FileManager
 				{
 					// The session chooses which variant of the entry chain to hand out. Without a
 					// session, the head of the chain is returned.
-					best = (FileEntry)ctx.Session.GetCurrentVariant(fileEntry);
+					best = (FileEntry)ValdazaSession.GetCurrentVariant(ctx.Session, best);
 				}
 			}
 

@@ -5,7 +5,6 @@ using System.Xml;
 
 using Valdera.Kernel.Core;
 using Valdera.Kernel.Collections;
-using Valdera.Kernel.Connections;
 using Valdera.Kernel.IO;
 
 using Valdaza.Kernel.Core.Globalization;

@@ -2,7 +2,6 @@ using System;
 using System.Collections;
 
 using Valdera.Kernel;
-using Valdera.Kernel.Connections;
 using Valdera.Kernel.Collections;
 using Valdera.Kernel.Expressions;
 

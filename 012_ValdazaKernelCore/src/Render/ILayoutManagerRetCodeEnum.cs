@@ -1,4 +1,3 @@
-using Valdaza.Shared.Core;
 
 using Valdaza.Kernel.Core.CoreElements;
 

@@ -1,5 +1,4 @@
 using Valdera.Kernel.Meta;
-using Valdera.Kernel.Connections;
 using Valdaza.Kernel.Core;
 using Valdaza.Kernel.Core.CoreInterface;
 using Valdaza.Kernel.Core.Compiler;

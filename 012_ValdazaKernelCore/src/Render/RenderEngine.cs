@@ -8,7 +8,6 @@ using Valdera.Kernel.Collections;
 using Valdera.Kernel.Diagnostics;
 using Valdaza.Kernel.Core.Script;
 using Valdaza.Kernel.Core.Debuger;
-using Valdaza.Kernel.Core.Session;
 using Valdaza.Kernel.Tools.Log;
 using Valdaza.Kernel.Tools.Error;
 using Valdaza.Kernel.Core.Server;

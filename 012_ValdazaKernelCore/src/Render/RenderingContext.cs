@@ -6,7 +6,6 @@ using System.Text;
 using System.Collections;
 using Valdera.Kernel.Http;
 using Valdera.Kernel.Meta;
-using Valdera.Kernel.Debugger;
 using Valdera.Kernel.Collections;
 using Valdera.Kernel.Expressions;
 using Valdera.Kernel.Domains;
@@ -15,20 +14,14 @@ using Valdaza.Kernel.Core.Server;
 using Valdaza.Kernel.Core.Resource;
 using Valdaza.Kernel.Core.Binding;
 using Valdaza.Kernel.Core.Compiler;
-using Valdera.Services.Internet.Http;
 using Valdaza.Kernel.Core.Script;
 using System.Collections.Generic;
 using Valdera.Kernel.Core;
 using Valdaza.Kernel.Core.CoreElements;
 using Valdaza.Kernel.Core.Connector;
 using Valdaza.Kernel.Core.State;
-using Valdaza.Kernel.Core.RenderFP;
 using Valdaza.Kernel.Core.Debuger;
-using Valdaza.Kernel.Core.Debuger.Impl.Breakpoints.Execution;
-using Valdaza.Kernel.Core.Debuger.Symbols;
-using Valdaza.Kernel.Core.DebugerIntf;
 using Valdaza.Kernel.Core.CoreInterface;
-using Valdaza.Kernel.Core.RenderFP.Impl;
 
 namespace Valdaza.Kernel.Core.Render
 {
@@ -1476,7 +1469,7 @@ namespace Valdaza.Kernel.Core.Render
 
                 // The form is attached only when it has a parent and does not sit inside the
                 // acting element. A form inside the element is re-rendered with it anyway.
-                if (_needToSetForm(_currentForm, rElm))
+                if (_needToSetForm((ValdazaElement)_currentForm, rElm))
                 {
                     afs.AddCurrentForm(rElm.GetNameOrId(EvalContext), _currentForm);
                 }
@@ -1647,7 +1640,7 @@ namespace Valdaza.Kernel.Core.Render
             
             using (PrinoraContext ctx = PrinoraContext.FromExpressionContext(_evalContext))
             {
-                Valdera.Kernel.Meta.QueryContext qc = ctx.QueryContext;
+                Valdera.Kernel.Meta.PrinoraQueryContext qc = ctx.QueryContext;
                 
                 ipos = 0;
                 // Each parameter runs to the next comma, unless a quote opens before that comma.

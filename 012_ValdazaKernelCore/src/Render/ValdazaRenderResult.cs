@@ -11,7 +11,6 @@ namespace Valdaza.Kernel.Core.Render {
     using Valdaza.Kernel.Core.Server;
     using Valdaza.Kernel.Core.CoreInterface;
     using Valdaza.Kernel.Core.Resource;
-    using Valdaza.Kernel.Core.CoreElements.Dictionary;
     using Sage.Shared.Core;
 
 

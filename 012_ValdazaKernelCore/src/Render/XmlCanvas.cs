@@ -6,11 +6,8 @@ using Valdera.Kernel.Expressions;
 
 using Valdera.Kernel.Collections;
 using Valdaza.Kernel.Tools.Error;
-using Valdera.Kernel.Exception;
 using Valdera.Kernel.Core;
 using Valdaza.Kernel.Core.Connector;
-using Valdaza.Kernel.Core.Localization;
-using Valdaza.Kernel.Core.Layout;
 using Valdera.Kernel.Xml;
 using Valdaza.Kernel.Tools.Config;
 

@@ -14,7 +14,6 @@ using Valdaza.Kernel.Core.CoreEnums;
 using Valdaza.Kernel.Core.CoreElements;
 using Valdaza.Kernel.Core.ResourceManager;
 using Valdaza.Kernel.Core.FileManager;
-using Valdaza.Kernel.Core.Header;
 using Valdaza.Kernel.Core.Globalization;
 
 using Valdaza.Kernel.Tools.Log;
@@ -29,7 +28,6 @@ using Valdera.Kernel.DateTime;
 using Valdera.Kernel.Expressions;
 using Valdera.Kernel.Diagnostics;
 using Valdera.Kernel.Globalization;
-using Valdera.Kernel.FileManager;
 
 using Valdera.Desktop.Design;
 using System.Drawing.Design;
@@ -1375,9 +1373,9 @@ namespace Valdaza.Kernel.Core.Resource
         /// </summary>
         public DesignTimeDisplayModeEnum? GetDesignTimeDisplayMode()
         {
-            // An unset mode is reported as Default, so this method never returns null despite the
+            // An unset mode is reported as Standard, so this method never returns null despite the
             // nullable type.
-            if (!_designTimeDisplayMode.HasValue) return DesignTimeDisplayModeEnum.Default;
+            if (!_designTimeDisplayMode.HasValue) return DesignTimeDisplayModeEnum.Standard;
             return _designTimeDisplayMode.Value;
         }
 

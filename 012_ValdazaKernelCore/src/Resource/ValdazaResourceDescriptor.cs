@@ -2,10 +2,8 @@ using System;
 using System.Text;
 
 using Valdera.Kernel.Core;
-using Valdera.Kernel.Debug;
 
 using Valdaza.Kernel.Core.FileManager;
-using Valdaza.Kernel.Core.Gateway;
 using System.Web;
 
 namespace Valdaza.Kernel.Core.Resource

@@ -1,5 +1,4 @@
 using System;
-using Valdera.Kernel.Debug;
 
 using Valdera.Kernel.Core;
 

@@ -5,7 +5,6 @@ using Valdera.Kernel.Collections;
 namespace Valdaza.Kernel.Core.ResourceManager
 {
 	using FileEntry = Valdaza.Kernel.Core.FileManager.FileEntry;
-	using ValdazaResourceManager = Valdaza.Kernel.Core.ResourceManager.ValdazaResourceManager;
 
 	/// <summary>
 	/// Summary description for IResourceManagerExtender.

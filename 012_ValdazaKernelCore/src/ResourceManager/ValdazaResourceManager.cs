@@ -15,7 +15,6 @@ using Valdera.Kernel.Collections;
 using Valdera.Kernel.Core;
 using Valdera.Kernel.Util;
 using Valdera.Kernel.IO;
-using Valdera.Kernel.Domains.VallaraCSharpObject;
 
 using Valdaza.Kernel.Core.Resource;
 using Valdaza.Kernel.Core.CoreElements;
@@ -1520,6 +1519,6 @@ namespace Valdaza.Kernel.Core.ResourceManager
 			}
 		}
 
-		public static Domain DefaultDomain = new Domain(typeof(ValdazaResourceManager));
+		public static Valdera.Kernel.Domains.VallaraCSharpObject.Domain DefaultDomain = new Valdera.Kernel.Domains.VallaraCSharpObject.Domain(typeof(ValdazaResourceManager));
 	}
 }

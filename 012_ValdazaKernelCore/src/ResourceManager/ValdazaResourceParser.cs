@@ -6,7 +6,6 @@ using System;
 using System.Net;
 using System.Text;
 using System.Xml;
-using Valdaza.Kernel.Core.CoreTools;
 using Valdaza.Kernel.Tools.Config;
 using Valdaza.Kernel.Tools.Error;
 using Valdaza.Kernel.Core.CoreElements;

@@ -343,7 +343,7 @@ namespace Valdaza.Kernel.Core.Script
     {
       // The browser object header is written only for full-page rendering. In async modes, the
       // page that is already loaded keeps its existing _browser.
-      if (ctx.IsAsync != RenderingContext.AsyncMode.NoMode)
+      if (ctx.IsAsync != RenderingContext.AsyncMode.None)
       {
         return;
       }
@@ -682,7 +682,7 @@ namespace Valdaza.Kernel.Core.Script
 
       // In async modes, nothing is registered after the script-support check. The already loaded
       // page is assumed to hold the common files.
-      if (ctx.IsAsync != RenderingContext.AsyncMode.NoMode)
+      if (ctx.IsAsync != RenderingContext.AsyncMode.None)
       {
         return;
       }
@@ -833,7 +833,7 @@ namespace Valdaza.Kernel.Core.Script
     {
 
       // Unlike the calendar check, this skip applies in every async mode, not only HTML async.
-      if (ctx.IsAsync != RenderingContext.AsyncMode.NoMode && ctx.GetScriptInserted("menu"))
+      if (ctx.IsAsync != RenderingContext.AsyncMode.None && ctx.GetScriptInserted("menu"))
       {
         return;
       }
@@ -851,7 +851,7 @@ namespace Valdaza.Kernel.Core.Script
     public void AddTreeViewScript(RenderingContext ctx)
     {
 
-      if (ctx.IsAsync != RenderingContext.AsyncMode.NoMode && ctx.GetScriptInserted("treeview"))
+      if (ctx.IsAsync != RenderingContext.AsyncMode.None && ctx.GetScriptInserted("treeview"))
       {
         return;
       }

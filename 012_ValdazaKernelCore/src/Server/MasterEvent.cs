@@ -1,15 +1,11 @@
 namespace Valdaza.Kernel.Core.Server {
 	using System.Web;
 	using Valdera.Kernel.Meta;
-	using Valdaza.Kernel.Core.Expressions;
 	using Valdaza.Kernel.Core.Resource;
 	using Valdaza.Kernel.Core.Operation;
 	using Valdaza.Kernel.Core.CoreInterface;
 	using Valdera.Kernel.Collections;
 	using Valdera.Kernel.Expressions;
-	using Valdera.Kernel.Dll;
-	using Valdera.Tools;
-	using Valdera.Kernel.Thread;
 	using Server=System.Web.HttpServerUtility;
 	using Valdera.Kernel.Core;
 	using Valdera.Kernel.Security;
@@ -17,20 +13,10 @@ namespace Valdaza.Kernel.Core.Server {
     using System.Security.Authentication;
     using Valdaza.Kernel.Core.Compiler;
     using Valdaza.Kernel.Core.CoreEnums;
-    using Sage.Valdera.Utils;
     using Valdaza.Kernel.Core.Connector;
     using Valdaza.Kernel.Core.FileManager;
-    using Valdera.Tools.Util;
-    using Sage.Valdera.Cultures;
-    using Valdera.DataAccess;
-    using Valdaza.Kernel.Core.FileCleaner;
-    using Valdaza.Kernel.Core.LoaderManager;
-    using Valdera.Services;
     using System.Security;
-    using Valdaza.Kernel.Core.Security;
     using Valdaza.Kernel.Core.State;
-    using Valdera.Desktop.Kernel.Tools;
-    using Valdera.Kernel.Meta.Expressions;
     using Valdaza.Kernel.Core.ResourceManager;
     using Valdaza.Kernel.Core.Render;
     using Sage.Shared.Core;

@@ -1,16 +1,13 @@
 namespace Valdaza.Kernel.Core.Server {
 	using System.Web;
 	using Valdera.Kernel.Collections;
-	using Valdera.Kernel.Meta.Expressions;
 	using Valdaza.Kernel.Core.Operation;
     using Valdaza.Kernel.Core.CoreEnums;
     using System.ComponentModel.Design;
     using Valdera.Kernel.Expressions;
-    using Valdera.Kernel.Thread;
     using Valdera.Kernel.Security;
     using Valdaza.Kernel.Core.Compiler;
     using Valdaza.Kernel.Core.Connector;
-    using Valdera.Kernel.Collections.Cache;
     using Valdaza.Kernel.Core.Render;
     using Sage.Shared.Core;
 	

@@ -5,21 +5,16 @@ namespace Valdaza.Kernel.Core.Server {
     using System.Web.SessionState;
     using Valdera.Kernel.Http;
     using Valdera.Kernel.Core;
-    using Valdera.Kernel.Tools;
     using Valdera.Kernel.Xml;
 	using Valdera.Kernel.Collections;
-    using Valdera.Kernel.Date;
     using Valdera.Kernel.Meta;
 	using Valdera.Kernel.Reflection;
-	using Valdera.Kernel.TransformEngine;
 	
 	using Valdaza.Kernel.Core.CoreElements;
 	using Valdaza.Kernel.Core.Render;
     using Valdaza.Kernel.Core.Compiler;
     using Valdaza.Kernel.Core.Connector;
-    using Valdaza.Kernel.Core.Design;
     using Valdaza.Kernel.Core.Binding;
-    using Valdaza.Kernel.Core.Dictionary;
 
     /// <summary>
     /// Per-request hooks that rewrite friendly addresses into standard action addresses and set the

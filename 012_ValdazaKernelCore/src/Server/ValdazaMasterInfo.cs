@@ -3,9 +3,7 @@ namespace Valdaza.Kernel.Core.Server
 	using System;
 	using System.Text;
 	using System.Runtime.ConstrainedExecution;
-	using Valdaza.Kernel.Core.Engine;
 	using Valdaza.Kernel.Core.Core;
-	using Valdaza.Kernel.Core.ServerExtender;
 
 	/// <summary>
 	/// Informations de configuration pour ValdazaMaster (class sérialisable)

@@ -1,17 +1,13 @@
 namespace Valdaza.Kernel.Core.Server {
     using Valdera.Kernel.Core;
-    using Valdera.Kernel.Tools;
     using Valdera.Kernel.Xml;
-    using Valdera.Kernel.Date;
 	using Valdera.Kernel.Http;
 	using Valdera.Kernel.Collections;
-	using Valdera.Kernel.TransformEngine;
 	
 	using Valdaza.Kernel.Core.CoreElements;
 	using Valdaza.Kernel.Core.Render;
     using Valdaza.Kernel.Core.Compiler;
     using Valdaza.Kernel.Core.Connector;
-    using Valdaza.Kernel.Core.Dictionary;
 
 
 	/// <summary>

@@ -2,8 +2,6 @@ namespace Valdaza.Kernel.Core.Server
 {
 	using System.Text;
 	using Valdaza.Kernel.Core.Core;
-	using Valdaza.Kernel.Core.Engine;
-	using Valdaza.Kernel.Core.ServerExtender;
 
 	/// <summary>
 	/// Spécialisation de la fabrique servant à instancier un objet spécifique à

@@ -12,11 +12,8 @@ using Valdaza.Kernel.Core.CoreElements;
 using Valdaza.Kernel.Core.CoreInterface;
 using Valdaza.Kernel.Core.Core;
 using Valdaza.Kernel.Core.Globalization;
-using Valdaza.Kernel.Core.DataBinder;
 using Valdaza.Kernel.Core.FileManager;
-using Valdaza.Kernel.Core.Render.Gesture;
 using Valdaza.Kernel.Core.ResourceManager;
-using Valdaza.Kernel.Core.Security;
 using Valdaza.Kernel.Core.Variable;
 
 using Valdera.Kernel.Core;
@@ -27,16 +24,11 @@ using Valdera.Kernel.Util;
 using Valdera.Kernel.Web;
 using Valdera.Kernel.Web.Mail;
 using Valdera.Desktop.Web;
-using Valdera.Kernel.Desktop.Security;
 
 using Valdaza.Kernel.Core.Resource;
 using System.Security.Principal;
 
 using Valdaza.Kernel.Core.Render;
-using Valdaza.Kernel.Core.Mrl.Expression;
-using Valdera.Kernel.Domains.VallaraCSharpObject;
-using Valdera.Kernel.Domains.VallaraXAP;
-using Valdaza.Kernel.Core.Mrl.Expression.ExpressionFunctions;
 
 using Valdera.Kernel.Diagnostics;
 using Valdaza.Kernel.Tools.Log;
@@ -276,7 +268,7 @@ namespace Valdaza.Kernel.Core.Server
 			{
 				if (ValdazaEnvironment.TimingMonitor)
 				{
-					VallaraMonitor.GetMonitor("startup").EndTask("Register");
+					VallaraMonitor.GetMonitor("startup").EndTask("Register", null);
 					VallaraMonitor.GetMonitor("startup").DumpPerf();
 					VallaraMonitor.Monitor.DumpPerf();
 				}
@@ -373,7 +365,7 @@ namespace Valdaza.Kernel.Core.Server
 				{
 					if (ValdazaEnvironment.TimingMonitor)
 					{
-						VallaraMonitor.GetMonitor("startup").EndTask("loadResources");
+						VallaraMonitor.GetMonitor("startup").EndTask("loadResources", null);
 					}
 				}
 				// Update compilation stage
@@ -399,7 +391,7 @@ namespace Valdaza.Kernel.Core.Server
 				{
 					if (ValdazaEnvironment.TimingMonitor)
 					{
-						VallaraMonitor.GetMonitor("startup").EndTask("postLoad");
+						VallaraMonitor.GetMonitor("startup").EndTask("postLoad", null);
 					}
 				}
                 
@@ -701,7 +693,7 @@ namespace Valdaza.Kernel.Core.Server
 					{
 						if (ValdazaEnvironment.TimingMonitor)
 						{
-							VallaraMonitor.GetMonitor("processRequest").EndTask("processServerRequest");
+							VallaraMonitor.GetMonitor("processRequest").EndTask("processServerRequest", null);
 							VallaraMonitor.GetMonitor("processRequest").StopMonitorSection("processServerRequest");
 						}
 					}
@@ -798,7 +790,7 @@ namespace Valdaza.Kernel.Core.Server
 			{
 				if (ValdazaEnvironment.TimingMonitor)
 				{
-					VallaraMonitor.GetMonitor("processRequest").EndTask("processServerRequest");
+					VallaraMonitor.GetMonitor("processRequest").EndTask("processServerRequest", null);
 					VallaraMonitor.GetMonitor("processRequest").StopMonitorSection("processServerRequest");
 				}
 			}
@@ -1180,7 +1172,7 @@ namespace Valdaza.Kernel.Core.Server
 				{
 					if (ValdazaEnvironment.TimingMonitor)
 					{
-						VallaraMonitor.GetMonitor("startup").EndTask("AddSiteFolder");
+						VallaraMonitor.GetMonitor("startup").EndTask("AddSiteFolder", null);
 					}
 				}
 
@@ -1212,7 +1204,7 @@ namespace Valdaza.Kernel.Core.Server
 				{
 					if (ValdazaEnvironment.TimingMonitor)
 					{
-						VallaraMonitor.GetMonitor("startup").EndTask("postLoad2");
+						VallaraMonitor.GetMonitor("startup").EndTask("postLoad2", null);
 					}
 				}
 			
@@ -1236,7 +1228,7 @@ namespace Valdaza.Kernel.Core.Server
 				{
 					if (ValdazaEnvironment.TimingMonitor)
 					{
-						VallaraMonitor.GetMonitor("startup").EndTask("displayResource");
+						VallaraMonitor.GetMonitor("startup").EndTask("displayResource", null);
 					}
 				}
 			}
@@ -1244,7 +1236,7 @@ namespace Valdaza.Kernel.Core.Server
 			{
 				if (ValdazaEnvironment.TimingMonitor)
 				{
-					VallaraMonitor.GetMonitor("startup").EndTask("InitSite");
+					VallaraMonitor.GetMonitor("startup").EndTask("InitSite", null);
 					VallaraMonitor.GetMonitor("startup").DumpPerf();
 					VallaraMonitor.Monitor.DumpPerf();
 				}
@@ -1290,7 +1282,7 @@ namespace Valdaza.Kernel.Core.Server
 			{
 				if (ValdazaEnvironment.TimingMonitor)
 				{
-					VallaraMonitor.GetMonitor("startup").EndTask("addPath");
+					VallaraMonitor.GetMonitor("startup").EndTask("addPath", null);
 				}
 			}
 
@@ -2371,7 +2363,8 @@ namespace Valdaza.Kernel.Core.Server
 				_threadSession.Clear();
 				_exceptionCache.Clear();
 
-				ProgEvalContext progEvalContext = ProgEvalContext.Ctx;
+				// The main eval context exists only in the designer; Ctx throws elsewhere.
+				ProgEvalContext progEvalContext = VallaraCore.IsDesignMode ? ProgEvalContext.Ctx : null;
 
 				if (progEvalContext != null)
 				{

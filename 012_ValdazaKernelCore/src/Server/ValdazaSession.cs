@@ -1,3 +1,4 @@
+using Valdaza.Kernel.Core.FileManager;
 namespace Valdaza.Kernel.Core.Server
 {
     using System;
@@ -18,19 +19,14 @@ namespace Valdaza.Kernel.Core.Server
     using Valdaza.Kernel.Core.CoreEnums;
     using Valdaza.Kernel.Core.CoreInterface;
     using Valdaza.Kernel.Core.Expression;
-    using Valdaza.Kernel.Core.Feature;
-    using Valdaza.Kernel.Core.FileManager;
     using Valdaza.Kernel.Core.Globalization;
-    using Valdaza.Kernel.Core.Module;
     using Valdaza.Kernel.Core.Render;
     using Valdaza.Kernel.Core.Resource;
     using Valdaza.Kernel.Core.State;
     using Valdaza.Kernel.Core.Style;
     using Valdaza.Kernel.Core.Variable;
     using Valdaza.Kernel.Tools.Config;
-    using Valdaza.Kernel.Tools.Diagnostics;
     using Valdaza.Kernel.Tools.Error;
-    using Valdaza.Kernel.Tools.Utils;
     using Valdera.Kernel.Collections;
     using Valdera.Kernel.Core;
     using Valdera.Kernel.DateTime;

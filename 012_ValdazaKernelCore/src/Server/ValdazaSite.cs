@@ -1083,7 +1083,7 @@ namespace Valdaza.Kernel.Core.Server
 
         public Binding.ValdazaValidateModeEnum? GetValidateMode()
         {
-            return Binding.ValdazaValidateModeEnum.DoNotChange;
+            return null;
         }
 
         public bool GetNoValdazaField()

@@ -1,6 +1,5 @@
 namespace Valdaza.Kernel.Core.Server {
 	using Valdera.Kernel.Collections;
-	using Valdera.Kernel.TransformEngine;
 	
 	using Valdaza.Kernel.Core.CoreElements;
 	using Valdaza.Kernel.Core.Render;

@@ -6,7 +6,6 @@ using Valdera.Kernel.Collections;
 using Valdaza.Kernel.Core.CoreElements;
 using Valdaza.Kernel.Core.Connector;
 using Valdaza.Kernel.Core.Render;
-using Valdaza.Kernel.Core.ValdazaFacade;
 using Valdaza.Kernel.Core.Resource;
 
 namespace Valdaza.Kernel.Core.Server

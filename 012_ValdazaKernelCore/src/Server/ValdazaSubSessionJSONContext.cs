@@ -3,8 +3,6 @@ using System.Collections.Generic;
 using Valdera.Kernel.Core;
 using Valdera.Kernel.Xml;
 using Valdera.Kernel.Collections;
-using Valdaza.Kernel.Tools.Compilation;
-using Valdaza.Kernel.Core.Download;
 using Valdaza.Kernel.Core.Connector;
 using Valdaza.Kernel.Core.Render;
 using Valdaza.Kernel.Core.Resource;

@@ -6,7 +6,6 @@ using Valdaza.Kernel.Core.CoreElements;
 using Valdaza.Kernel.Core.Connector;
 using Valdaza.Kernel.Core.Render;
 using Valdaza.Kernel.Core.Resource;
-using Valdaza.Kernel.Core.ValdazaFacade;
 
 namespace Valdaza.Kernel.Core.Server
 {

@@ -5,11 +5,8 @@ using Valdera.Kernel.Core;
 using Valdera.Kernel.Xml;
 using Valdera.Kernel.Collections;
 using Valdera.Kernel.Meta;
-using Valdera.Kernel.Tools.Error;
-using Valdera.Kernel.Tools.Assertion;
 using Valdaza.Kernel.Tools.Error;
 using Valdaza.Kernel.Core.Resource;
-using Valdaza.Kernel.Core.Configuration;
 using Valdaza.Kernel.Core.ResourceManager;
 
 namespace Valdaza.Kernel.Core.Server

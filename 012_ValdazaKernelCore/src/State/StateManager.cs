@@ -3,15 +3,11 @@ using System.Text;
 using System.Collections;
 using Valdera.Kernel.Collections;
 using Valdera.Kernel.Core;
-using Valdera.Kernel.Tools.Error;
-using Valdera.Kernel.Tools.Assertion;
 using Valdera.Kernel.Xml;
-using Valdaza.Kernel.Core.Agent;
 using Valdaza.Kernel.Core.Server;
 using Valdaza.Kernel.Core.Render;
 using Valdaza.Kernel.Core.Resource;
 using Valdaza.Kernel.Core.Globalization;
-using Valdaza.Kernel.Core.ResourceLoader;
 using Valdaza.Kernel.Tools.Error;
 
 namespace Valdaza.Kernel.Core.State

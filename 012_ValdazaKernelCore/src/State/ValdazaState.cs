@@ -3,11 +3,8 @@ namespace Valdaza.Kernel.Core.State {
 	using Valdera.Kernel.Collections;
 	using Valdera.Kernel.Meta;
 	using Valdera.Kernel.Xml;
-	using Valdera.Tools;
-	using Valdera.Kernel.Dll;
 	using Valdera.Kernel.Expressions;
     using Valdaza.Kernel.Core.Resource;
-    using Valdaza.Kernel.Core.Security;
     using Valdaza.Kernel.Core.Server;
 
 	/// <summary>

@@ -1,3 +1,4 @@
+using Valdaza.Kernel.Core.FileManager;
 namespace Valdaza.Kernel.Core.Style
 {
 	using System;
@@ -9,7 +10,6 @@ namespace Valdaza.Kernel.Core.Style
 	using Valdera.Kernel.IO;
 
 	using Valdaza.Kernel.Core.Server;
-	using Valdaza.Kernel.Core.FileManager;
 
 	public sealed class ValdazaThemeManager : VallaraScriptable
 	{
