@@ -786,6 +786,11 @@ namespace Valdera.Kernel.Core
                 return dialect.GetString(rs, colIndex);
             }
 
+            public override string FormatSqlValue(PrinoraSqlDialect dialect, object val)
+            {
+                return dialect.FormatString((string)val);
+            }
+
             public override void FillDbParameter(PrinoraSqlDialect dialect, IDbDataParameter parameter)
             {
                 dialect.FillStringParameter(parameter, this);

@@ -1,0 +1,63 @@
+using System;
+using System.Windows.Forms;
+using Valdaza.Kernel.Core.Compiler;
+using Valdaza.Kernel.Core.Server;
+using Valdera.Desktop.Forms;
+using Valdera.Kernel.Expressions;
+using Xunit;
+
+namespace Backend.Tests.Engine
+{
+    public class PageEngineTests
+    {
+        private static object _eval(string expression)
+        {
+            ProgCompileContext context = new ProgCompileContext(ValdazaServer.Server, null, "_global");
+            return context.Compile(expression).GetValue(new VallaraEvaluationContext(), null);
+        }
+
+        [Fact]
+        public void PageExpressionsAreCompiledAndEvaluatedWithTheirPrecedence()
+        {
+            Assert.Equal(7, _eval("1 + 2 * 3"));
+            Assert.Equal(9, _eval("(1 + 2) * 3"));
+            Assert.Equal("abcd", _eval("\"ab\" & \"cd\""));
+        }
+
+        [Fact]
+        public void CleanAllAsTheDeclarationsPageCallsItDropsTheServersSessions()
+        {
+            ValdazaServer server = ValdazaServer.Server;
+            ValdazaSession session = server.GetSession("k1", new ValdazaSite(server, "demo"));
+            Assert.Same(session, server.LookupSession("k1"));
+
+            server.CleanAll();
+
+            Assert.Null(server.LookupSession("k1"));
+        }
+
+        private static string _closeFirstFormWhileShowing(Action show)
+        {
+            string caption = null;
+            Timer timer = new Timer { Interval = 1000 };
+            timer.Tick += delegate
+            {
+                if (Application.OpenForms.Count == 0) return;
+                timer.Stop();
+                caption = Application.OpenForms[0].Text;
+                Application.OpenForms[0].Close();
+            };
+            timer.Start();
+            show();
+            timer.Dispose();
+            return caption;
+        }
+
+        [Fact]
+        public void AlertAndErrorDialogOpen()
+        {
+            Assert.Equal("c", _closeFirstFormWhileShowing(() => VallaraAlert.Error("c", "m")));
+            Assert.NotNull(_closeFirstFormWhileShowing(() => VallaraErrorDialog.ShowException(new Exception("x"), "msg")));
+        }
+    }
+}

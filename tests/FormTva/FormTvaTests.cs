@@ -1,0 +1,131 @@
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.IO;
+using System.Reflection;
+using System.Text.RegularExpressions;
+using System.Threading;
+using System.Windows.Forms;
+using System.Xml;
+using Backend.Tests.Adaptors;
+using Eai.Services.Declarations.Adaptor;
+using Eai.Services.Declarations.Protocol;
+using Eai.Shell.Adaptor;
+using Eai.Shell.Model;
+using Tools.FormTvaAx.App;
+using Tools.FormTvaAx.Desktop;
+using Tools.FormTvaAx.Model;
+using Xunit;
+
+namespace Backend.Tests.FormTva
+{
+    public class FormTvaTests
+    {
+        private sealed class DeclarationAgent : MarshalByRefObject, IDeclarationAdaptorAgent
+        {
+            public readonly List<string> Bodies = new List<string>();
+            public DeclarationTypeEnum Type;
+            public void Initialize(EaiApplicationInfo applicationInfo, EaiPortalInfo portalInfo) { }
+            public string PostDeclaration(DeclarationTypeEnum type, DeclarationInfo info, TaxDebtorInfo debtor, string body) { Type = type; Bodies.Add(body); return "ID-1"; }
+            public string PostDeclarationV4(DeclarationTypeEnum type, DeclarationInfo info, TaxDebtorInfo debtor, string body) { throw new NotSupportedException(); }
+            public void ShowDeclarations(int type) { }
+            public void TestAlive(string user) { }
+            public DeclarationStatusEnum GetDeclarationStatus(string id) { throw new NotSupportedException(); }
+            public string GetResultRibToIban(string id, out int error) { throw new NotSupportedException(); }
+            public string PostRibToIban(DeclarationInfo info, TaxDebtorInfo debtor, string body, out int errorCode) { throw new NotSupportedException(); }
+            public string GetResultEdiRequete(string id, out int error) { throw new NotSupportedException(); }
+            public string PostEdiRequete(DeclarationInfo info, TaxDebtorInfo debtor, string body, out int errorCode) { throw new NotSupportedException(); }
+        }
+
+        /// <summary>
+        /// Runs the action on an STA thread; a timer closes every window it opens (message boxes) and
+        /// records each one's caption and message.
+        /// </summary>
+        private static List<string> _closingDialogs(Action action)
+        {
+            List<string> seen = new List<string>();
+            Exception error = null;
+            Thread thread = new Thread(() =>
+            {
+                using (System.Windows.Forms.Timer timer = new System.Windows.Forms.Timer())
+                {
+                    timer.Interval = 200;
+                    timer.Tick += (s, e) =>
+                    {
+                        foreach (Form f in new ArrayList(Application.OpenForms))
+                        {
+                            // Mono's message box draws its text: it is in a field.
+                            FieldInfo message = f.GetType().GetField("msgbox_text", BindingFlags.NonPublic | BindingFlags.Instance);
+                            seen.Add(f.Text + "|" + (message == null ? null : message.GetValue(f)));
+                            f.Close();
+                        }
+                    };
+                    timer.Start();
+                    try { action(); }
+                    catch (Exception e) { error = e; }
+                }
+            });
+            thread.SetApartmentState(ApartmentState.STA);
+            thread.Start();
+            thread.Join();
+            if (error != null)
+                throw error;
+            return seen;
+        }
+
+        /// <summary>Posts the company file (with the attribute's value replaced, when given) as the tool does without its window</summary>
+        private static DeclarationAgent _post(string attribute, string value, out List<string> dialogs)
+        {
+            string folder = Environment.GetFolderPath(Environment.SpecialFolder.CommonApplicationData) + "\\Sage\\FormTvaAx";
+            Directory.CreateDirectory(folder);
+            File.Copy(Path.Combine(Plugins.PluginsTests.InstallFolder, "TestData", "F3310CA3.xml"), folder + "\\F3310CA3.xml", true);
+            string company = Path.Combine(Path.GetTempPath(), Guid.NewGuid() + ".xml");
+            string text = File.ReadAllText(Path.Combine(Plugins.PluginsTests.InstallFolder, "TestData", "FormTva", "CompanyFile.xml"));
+            File.WriteAllText(company, attribute == null ? text : Regex.Replace(text, " " + attribute + "=\"[^\"]*\"", " " + attribute + "=\"" + value + "\""));
+
+            DeclarationAgent agent = new DeclarationAgent();
+            using (new AgentServer().Serve(new ShellAgent(), IEaiShellAdaptorAgentRegistration.Uri).Serve(agent, IDeclarationAdaptorAgentRegistration.Uri))
+            {
+                dialogs = _closingDialogs(() => new Tools.FormTvaAx.Desktop.FormTva().LaunchFormTvaWithoutForm(FormCompanyInformation.Load(company)));
+            }
+            return agent;
+        }
+
+        [Fact]
+        public void CompanyFileIsPostedAsACa3ReturnThroughTheDeclarationAdaptor()
+        {
+            List<string> dialogs;
+            DeclarationAgent agent = _post(null, null, out dialogs);
+
+            Assert.Empty(dialogs);
+            Assert.Equal(DeclarationTypeEnum.EdiTva, agent.Type);
+            XmlDocument body = new XmlDocument();
+            body.LoadXml(Assert.Single(agent.Bodies));
+            Assert.Equal("12345678200010", body.SelectSingleNode("/EdiTVA/Identif/Redevable/@SIRET").Value);
+            Assert.Equal("2026-11-01..2026-11-30", body.SelectSingleNode("//Declaration/@Debut").Value + ".." + body.SelectSingleNode("//Declaration/@Fin").Value);
+            Assert.Equal("1250.00", body.SelectSingleNode("/EdiTVA/Formulaires/Formulaire[@Code='3310CA3']/Zone[@Nom='MontantAPayer']").InnerText);
+        }
+
+        [Theory]
+        [InlineData("Siret", "12345678200011", "SIRET incorrect")]
+        [InlineData("RibKey", "26", "Saisine Formtva : erreurs|Code RIB incorrect")]
+        [InlineData("TvaAmount", "1250.50", "Saisine Formtva : erreurs|Montant incorrect")]
+        public void CompanyFileFailingACheckShowsTheErrorAndPostsNothing(string attribute, string value, string error)
+        {
+            List<string> dialogs;
+            DeclarationAgent agent = _post(attribute, value, out dialogs);
+
+            Assert.Empty(agent.Bodies);
+            Assert.Contains(error, Assert.Single(dialogs));
+        }
+
+        [Fact]
+        public void MissingCompanyFileStopsTheToolWithAnErrorMessage()
+        {
+            MethodInfo main = typeof(FormTvaApp).GetMethod("Main", BindingFlags.NonPublic | BindingFlags.Static);
+            List<string> dialogs = _closingDialogs(() => main.Invoke(null, new object[] { new[] { "/nonexistent.xml" } }));
+
+            Assert.Equal(FormTvaCommonStrings.ErrorCaption + "|" + FormTvaCommonStrings.FormSolutionFileError, Assert.Single(dialogs));
+        }
+    }
+}

@@ -1,0 +1,139 @@
+using System;
+using System.Collections.Generic;
+using Valdera.Kernel.Core;
+using Valdera.Kernel.Meta;
+using Valdera.Kernel.Sql;
+using Xunit;
+
+namespace Backend.Tests.Kernel
+{
+    /// <summary>A world of one class, Item (Id, Name), cached in the MariaDB database that the settings name.</summary>
+    public sealed class TestWorld : VallaraBaseWorld
+    {
+        public static readonly TestWorld Instance = new TestWorld();
+        public readonly Item.Factory ItemFactory;
+        private readonly Manager.Factory _root;
+
+        private TestWorld() : base("Test", "1.0")
+        {
+            _root = new Manager.Factory(this);
+            ItemFactory = new Item.Factory(this);
+            EndWorldDefinition();
+        }
+
+        protected override PrinoraBaseMainManager.Factory RootFactory { get { return _root; } }
+    }
+
+    [Serializable]
+    public sealed class Manager : PrinoraBaseMainManager
+    {
+        [Serializable]
+        public sealed class Factory : PrinoraBaseMainManager.Factory
+        {
+            internal Factory(VallaraBaseWorld world) : base(world, typeof(Manager), "TestManager") { }
+            public override VallaraBaseObject NewInstance(VallaraMainManager mainMng) { return new Manager(this, mainMng); }
+        }
+
+        private Manager(Factory factory, VallaraMainManager mainMng) : base(factory, mainMng) { }
+    }
+
+    [Serializable]
+    public sealed class Item : VallaraBaseObject
+    {
+        [Serializable]
+        public sealed class Factory : VallaraBaseObject.Factory
+        {
+            public readonly VallaraProperty IdProperty, NameProperty;
+
+            internal Factory(VallaraBaseWorld world) : base(world, typeof(Item), "Item")
+            {
+                IdProperty = new VallaraProperty(this, "Id", VallaraInteger.Int32Domain, VallaraProperty.Flags.Mandatory);
+                NameProperty = new VallaraProperty(this, "Name", VallaraString.Domain.Make(50));
+                MakePrimaryKey("IdxPrimaryKey", IdProperty);
+            }
+
+            public override VallaraBaseObject NewInstance(VallaraMainManager mainMng) { return new Item(this, mainMng); }
+        }
+
+        private Item(Factory factory, VallaraMainManager mainMng) : base(factory, mainMng) { }
+        private Factory _f { get { return (Factory)GetFactory(); } }
+
+        public int Id { get { return IntPropertyValue(_f.IdProperty); } set { SetIntPropertyValue(_f.IdProperty, value); } }
+        public string Name { get { return StringPropertyValue(_f.NameProperty); } set { SetStringPropertyValue(_f.NameProperty, value); } }
+    }
+
+    /// <summary>The cache of the test world, opened as the program opens its own (settings Cache.*).</summary>
+    public sealed class TestCacheContainer : PrinoraCacheContainer
+    {
+        public static readonly TestCacheContainer Container = new TestCacheContainer();
+        public override VallaraBaseWorld GetWorld() { return TestWorld.Instance; }
+        public override PrinoraSqlDialect GetDialect() { return GetDialect(VallaraCache.DatabaseDialect); }
+    }
+
+    public class PersistenceTests
+    {
+        internal static PrinoraBaseMainManager MainManager
+        {
+            get { return (PrinoraBaseMainManager)TestCacheContainer.Container.BaseMainManager; }
+        }
+
+        private static void _commit(Action<VallaraTransactionScope> change)
+        {
+            using (VallaraTransactionScope scope = new VallaraTransactionScope(MainManager))
+            {
+                change(scope);
+                VallaraErrorContainer errors = new VallaraErrorContainer();
+                Assert.True(scope.Commit(errors, false), errors.GlobalMessage);
+            }
+        }
+
+        /// <summary>The rows of the Item table, read back as objects, "Id Name" sorted.</summary>
+        private static string[] _stored()
+        {
+            VallaraCache cache = MainManager.Cache;
+            List<string> rows = new List<string>();
+            using (VallaraSqlConnection cnx = cache.AllocDbConnection())
+                foreach (Item item in cnx.QueryVector(cache, TestWorld.Instance.ItemFactory, null))
+                    rows.Add(item.Id + " " + item.Name);
+            rows.Sort();
+            return rows.ToArray();
+        }
+
+        [Fact]
+        public void ItemsAreStoredReadChangedAndDeletedInTransactionScopes()
+        {
+            PrinoraBaseMainManager mm = MainManager;
+            Item.Factory f = TestWorld.Instance.ItemFactory;
+            using (VallaraSqlConnection cnx = mm.Cache.AllocDbConnection())
+                cnx.ExecuteNonQuery("DELETE FROM " + cnx.Dialect.BracketName(f.TableName));
+
+            _commit(scope =>
+            {
+                foreach (string name in new[] { "first", "second" })
+                {
+                    Item item = (Item)f.NewInstance(mm);
+                    item.Init(mm.Cache, scope.Builder);
+                    scope.Builder.Add(item);
+                    item.Id = name.Length;
+                    item.Name = name;
+                }
+            });
+            Assert.Equal(new[] { "5 first", "6 second" }, _stored());
+
+            _commit(scope => ((Item)f.PrimaryKey.EvalObject(mm, 5)).Name = "changed");
+            Assert.Equal(new[] { "5 changed", "6 second" }, _stored());
+
+            _commit(scope => ((Item)f.PrimaryKey.EvalObject(mm, 6)).Delete());
+            Assert.Null(f.PrimaryKey.EvalObject(mm, 6));
+            Assert.Equal(new[] { "5 changed" }, _stored());
+        }
+
+        [Fact]
+        public void SelectWithAConditionIsWrittenInTheMySqlForm()
+        {
+            Item.Factory f = TestWorld.Instance.ItemFactory;
+            PrinoraQueryContext query = MainManager.CreateQueryContext().SetMainFactory(f).SetSqlWhereClause("`Name` = 'b'").SetMaxResultCount(5);
+            Assert.Equal("SELECT `Id`,`Name` FROM `Item` WHERE `Name` = 'b' LIMIT 5", f.SqlGetQueryString(query));
+        }
+    }
+}

@@ -1,0 +1,56 @@
+using System.Collections.Generic;
+using Tools.DbReplication;
+using Valdera.Kernel.Core;
+using Valdera.Kernel.Meta;
+using Valdera.Kernel.Sql;
+using Xunit;
+
+namespace Backend.Tests.Kernel
+{
+    public class ReplicationTests
+    {
+        private class UpperLabels : IDbRepValueTransformationHandler
+        {
+            public void TransformValue(VallaraBaseObject.Factory factory, VallaraProperty property, ref object val)
+            {
+                if (property.Name == "Label" && val != null) val = ((string)val).ToUpperInvariant();
+            }
+        }
+
+        private static PrinoraSqlConnectionInfo _database(string name)
+        {
+            return new PrinoraSqlConnectionInfo(PrinoraSqlDialect.FindByName("MySql"), "MySqlClient:Server=127.0.0.1;Port=3306;Database=" + name, "backend", "backend");
+        }
+
+        private static void _dropTables(PrinoraSqlConnectionInfo db)
+        {
+            using (VallaraSqlConnection cnx = db.AllocDbConnection())
+                foreach (string table in db.Dialect.GetTableNames(cnx))
+                    cnx.ExecuteNonQuery("DROP TABLE " + db.Dialect.BracketName(table));
+        }
+
+        [Fact]
+        public void EveryTableIsCopiedToTheOtherDatabaseThroughTheTransformation()
+        {
+            PrinoraSqlConnectionInfo source = _database("backend_test"), target = _database("backend_test_copy");
+            _dropTables(target);
+            using (VallaraSqlConnection cnx = source.AllocDbConnection())
+            {
+                cnx.ExecuteNonQuery("DROP TABLE IF EXISTS Animal");
+                cnx.ExecuteNonQuery("CREATE TABLE Animal (Id INT NOT NULL PRIMARY KEY, Label VARCHAR(40) NULL, Legs INT NOT NULL)");
+                cnx.ExecuteNonQuery("INSERT INTO Animal VALUES (1, 'cat', 4), (2, NULL, 2)");
+            }
+
+            VallaraErrorContainer errors = new VallaraErrorContainer();
+            new DbRepDatabaseProcess(source, target) { ValueTransformationHandler = new UpperLabels() }.Execute(errors);
+            Assert.True(errors.IsAccepted(false), errors.GlobalMessage);
+
+            List<string> rows = new List<string>();
+            using (VallaraSqlConnection cnx = target.AllocDbConnection())
+            using (VallaraSqlResultSet rs = cnx.ExecuteQuery("SELECT Id, Label, Legs FROM Animal ORDER BY Id"))
+                while (rs.MoveNext())
+                    rows.Add(rs.GetInt(0) + " " + (rs.IsNull(1) ? "null" : rs.GetString(1)) + " " + rs.GetInt(2));
+            Assert.Equal(new[] { "1 CAT 4", "2 null 2" }, rows);
+        }
+    }
+}
