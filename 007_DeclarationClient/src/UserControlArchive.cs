@@ -1,6 +1,5 @@
 using System;
 using System.Windows.Forms;
-using Eai.Sage.Wrapper.Edi.Iec.Eanucc;
 using Eai.Sage.Wrapper.Command;
 
 namespace DeclarationClient

@@ -20,8 +20,8 @@ namespace Eai.Sage.Wrapper
         internal class WelviRixWrapper
         {
             /// <summary>
-            /// These ProgIDs must be registered on the machine. Type.GetTypeFromProgID returns null
-            /// for an unknown ProgID, and Activator.CreateInstance then throws.
+            /// These ProgIDs name classes of the install folder (see ProgIdTypes). ProgIdTypes.GetTypeFromProgID
+            /// returns null for an unknown ProgID, and Activator.CreateInstance then throws.
             /// </summary>
             internal static string KeyShellAdaptorManager = "Eai.Shell.Adaptor.EaiAdaptorManager";
             internal static string KeyShellApplicationInfo = "Eai.Shell.Adaptor.EaiApplicationInfo";
@@ -1775,13 +1775,13 @@ namespace Eai.Sage.Wrapper
                 bool ret = true;
                 try
                 {
-                    this._typeDeclarationInfo = Type.GetTypeFromProgID(KeyDeclarationInfo);
-                    this._typeShellAdaptorManager = Type.GetTypeFromProgID(KeyShellAdaptorManager);
-                    this._typeDeclarationProductInfo = Type.GetTypeFromProgID(KeyDeclarationProductInfo);
-                    this._typeDeclarationTaxDebtoInfo = Type.GetTypeFromProgID(KeyDeclarationTaxDebtoInfo);
-                    this._typeShellApplicationInfo = Type.GetTypeFromProgID(KeyShellApplicationInfo);
-                    this._typeShellPortalInfo = Type.GetTypeFromProgID(KeyShellPortalInfo);
-                    this._typeDeclarationPeriod = Type.GetTypeFromProgID(KeyDeclarationPeriod);
+                    this._typeDeclarationInfo = ProgIdTypes.GetTypeFromProgID(KeyDeclarationInfo);
+                    this._typeShellAdaptorManager = ProgIdTypes.GetTypeFromProgID(KeyShellAdaptorManager);
+                    this._typeDeclarationProductInfo = ProgIdTypes.GetTypeFromProgID(KeyDeclarationProductInfo);
+                    this._typeDeclarationTaxDebtoInfo = ProgIdTypes.GetTypeFromProgID(KeyDeclarationTaxDebtoInfo);
+                    this._typeShellApplicationInfo = ProgIdTypes.GetTypeFromProgID(KeyShellApplicationInfo);
+                    this._typeShellPortalInfo = ProgIdTypes.GetTypeFromProgID(KeyShellPortalInfo);
+                    this._typeDeclarationPeriod = ProgIdTypes.GetTypeFromProgID(KeyDeclarationPeriod);
 
                     this._shellAdaptorManager = Activator.CreateInstance(this._typeShellAdaptorManager);
                     if (null != this._shellAdaptorManager)
@@ -1871,12 +1871,12 @@ namespace Eai.Sage.Wrapper
                 bool ret = true;
                 try
                 {
-                    this._typeArchiveInfo = Type.GetTypeFromProgID(KeyArchiveInfo);
-                    this._typeShellAdaptorManager = Type.GetTypeFromProgID(KeyShellAdaptorManager);
-                    this._typeArchiveTaxDebtorInfo = Type.GetTypeFromProgID(KeyArchiveTaxDebtorInfo);
-                    this._typeShellApplicationInfo = Type.GetTypeFromProgID(KeyShellApplicationInfo);
-                    this._typeShellPortalInfo = Type.GetTypeFromProgID(KeyShellPortalInfo);
-                    this._typeArchivePeriod = Type.GetTypeFromProgID(KeyArchivePeriod);
+                    this._typeArchiveInfo = ProgIdTypes.GetTypeFromProgID(KeyArchiveInfo);
+                    this._typeShellAdaptorManager = ProgIdTypes.GetTypeFromProgID(KeyShellAdaptorManager);
+                    this._typeArchiveTaxDebtorInfo = ProgIdTypes.GetTypeFromProgID(KeyArchiveTaxDebtorInfo);
+                    this._typeShellApplicationInfo = ProgIdTypes.GetTypeFromProgID(KeyShellApplicationInfo);
+                    this._typeShellPortalInfo = ProgIdTypes.GetTypeFromProgID(KeyShellPortalInfo);
+                    this._typeArchivePeriod = ProgIdTypes.GetTypeFromProgID(KeyArchivePeriod);
 
                     this._shellAdaptorManager = Activator.CreateInstance(this._typeShellAdaptorManager);
                     if (null != this._shellAdaptorManager)
@@ -2068,10 +2068,10 @@ namespace Eai.Sage.Wrapper
                 bool ret = true;
                 try
                 {
-                    this._typeFacturageInfo = Type.GetTypeFromProgID(KeyFacturageInfo);
-                    this._typeShellAdaptorManager = Type.GetTypeFromProgID(KeyShellAdaptorManager);
-                    this._typeShellApplicationInfo = Type.GetTypeFromProgID(KeyShellApplicationInfo);
-                    this._typeShellPortalInfo = Type.GetTypeFromProgID(KeyShellPortalInfo);
+                    this._typeFacturageInfo = ProgIdTypes.GetTypeFromProgID(KeyFacturageInfo);
+                    this._typeShellAdaptorManager = ProgIdTypes.GetTypeFromProgID(KeyShellAdaptorManager);
+                    this._typeShellApplicationInfo = ProgIdTypes.GetTypeFromProgID(KeyShellApplicationInfo);
+                    this._typeShellPortalInfo = ProgIdTypes.GetTypeFromProgID(KeyShellPortalInfo);
 
                     this._shellAdaptorManager = Activator.CreateInstance(this._typeShellAdaptorManager);
                     if (null != this._shellAdaptorManager)
@@ -2143,14 +2143,14 @@ namespace Eai.Sage.Wrapper
                 bool ret = true;
                 try
                 {
-                    this._typeEbicsOrder = Type.GetTypeFromProgID(KeyEbicsOrder);
-                    this._typeEbicsOrderPaye = Type.GetTypeFromProgID(KeyEbicsOrderPaie);
-                    this._typeEbicsDefineBank = Type.GetTypeFromProgID(KeyEbicsDefineBank);
-                    this._typeEbicsHistoriquesInfo = Type.GetTypeFromProgID(KeyEbicsHistoriquesInfo);
-                    this._typeEbicsHistoriqueInfo = Type.GetTypeFromProgID(KeyEbicsHistoriqueInfo);
-                    this._typeShellAdaptorManager = Type.GetTypeFromProgID(KeyShellAdaptorManager);
-                    this._typeShellApplicationInfo = Type.GetTypeFromProgID(KeyShellApplicationInfo);
-                    this._typeShellPortalInfo = Type.GetTypeFromProgID(KeyShellPortalInfo);
+                    this._typeEbicsOrder = ProgIdTypes.GetTypeFromProgID(KeyEbicsOrder);
+                    this._typeEbicsOrderPaye = ProgIdTypes.GetTypeFromProgID(KeyEbicsOrderPaie);
+                    this._typeEbicsDefineBank = ProgIdTypes.GetTypeFromProgID(KeyEbicsDefineBank);
+                    this._typeEbicsHistoriquesInfo = ProgIdTypes.GetTypeFromProgID(KeyEbicsHistoriquesInfo);
+                    this._typeEbicsHistoriqueInfo = ProgIdTypes.GetTypeFromProgID(KeyEbicsHistoriqueInfo);
+                    this._typeShellAdaptorManager = ProgIdTypes.GetTypeFromProgID(KeyShellAdaptorManager);
+                    this._typeShellApplicationInfo = ProgIdTypes.GetTypeFromProgID(KeyShellApplicationInfo);
+                    this._typeShellPortalInfo = ProgIdTypes.GetTypeFromProgID(KeyShellPortalInfo);
 
                     this._ebicsAdaptorManager = Activator.CreateInstance(this._typeShellAdaptorManager);
                     if (null != this._ebicsAdaptorManager)
