@@ -143,7 +143,7 @@ namespace Eai.Products.Welvirix {
 
 			public VallaraProperty CreateProperty(
 				VallaraBaseObject.Factory factory,
-				VallaraSqlDialect.ColumnSchema sqlColumn) {
+				PrinoraSqlDialect.ColumnSchema sqlColumn) {
 				// Returning null leaves the column to the default mapping; only the two cases
 				// below override it.
 				if (sqlColumn.Domain is VallaraMemo.Domain) {

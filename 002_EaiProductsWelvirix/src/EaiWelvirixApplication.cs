@@ -26,8 +26,9 @@ namespace Eai.Products.Welvirix
         private static void _initLog()
         {
             string applicationDataFolder = VallaraApplicationData.CommonFolder;
-            VallaraFileLog fileLog = new VallaraFileLog(applicationDataFolder + "\\log", "application.log", "exceptions.log", "recover.log");
+            VallaraFileLog fileLog = new VallaraFileLog(applicationDataFolder + "\\log", "application.log");
             VallaraLog.Logger = fileLog;
+            VallaraLog.AddLogger(VallaraLog.LoggerNameException, "exceptions.log");
             VallaraLog.Info("APPLICATION_START", "application started");
 
             if (VallaraApplicationData.GetCommonBooleanSetting("WithSSL3", false))
@@ -70,16 +71,16 @@ namespace Eai.Products.Welvirix
                                     File.Copy(VallaraApplicationData.InstallationFolder + "\\Templates\\Empty.sdf", sqlCompactDataBasePath);
                                     PrinoraSqlConnectionInfo access = null;
                                     PrinoraSqlConnectionInfo sqlCompact = null;
-                                    bool checkStringComparisonCompatibility = VallaraSqlDialect.CheckStringComparisonCompatibility;
+                                    bool checkStringComparisonCompatibility = PrinoraSqlDialect.CheckStringComparisonCompatibility;
                                     try
                                     {
-                                        VallaraSqlDialect.CheckStringComparisonCompatibility = false;
-                                        access = new PrinoraSqlConnectionInfo(VallaraAccessDialect.Instance, "OleDb:Data Source=" + accessDataBasePath, null, "<ACCESS_DB_PASSWORD>");
-                                        sqlCompact = new PrinoraSqlConnectionInfo(VallaraSqlServerCompactDialect.Instance, "SqlCompact:Data Source=" + sqlCompactDataBasePath, null, "<SQLCE_DB_PASSWORD>");
+                                        PrinoraSqlDialect.CheckStringComparisonCompatibility = false;
+                                        access = new PrinoraSqlConnectionInfo(PrinoraAccessDialect.Instance, "OleDb:Data Source=" + accessDataBasePath, null, "<ACCESS_DB_PASSWORD>");
+                                        sqlCompact = new PrinoraSqlConnectionInfo(PrinoraSqlServerCompactDialect.Instance, "SqlCompact:Data Source=" + sqlCompactDataBasePath, null, "<SQLCE_DB_PASSWORD>");
                                     }
                                     finally
                                     {
-                                        VallaraSqlDialect.CheckStringComparisonCompatibility = checkStringComparisonCompatibility;
+                                        PrinoraSqlDialect.CheckStringComparisonCompatibility = checkStringComparisonCompatibility;
                                     }
 
                                     EaiTranslateDatabase translator = new EaiTranslateDatabase();

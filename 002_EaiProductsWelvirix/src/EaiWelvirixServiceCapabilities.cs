@@ -211,6 +211,36 @@ namespace Eai.Products.Welvirix {
             return true;
         }
 
+        private bool _notificationActive = false;
+        private bool _isProxy = false;
+
+        public bool NotificationActive
+        {
+            get { return _notificationActive; }
+            set { _notificationActive = value; }
+        }
+
+        public bool IsProxy
+        {
+            get { return _isProxy; }
+            set { _isProxy = value; }
+        }
+
+        public object SageUpdateImage
+        {
+            get { return Resources.Ico_Assist_Config; }
+        }
+
+        public string ProductInternalName
+        {
+            get { return "Welvirix"; }
+        }
+
+        public bool IsUsableCerfaTva
+        {
+            get { return true; }
+        }
+
         public void ByCommandLine(string command)
         {
             EaiAdaptorManager adaptorManager = new EaiAdaptorManager();
@@ -251,19 +281,19 @@ namespace Eai.Products.Welvirix {
             // the transfer is still executed.
             if (command.StartsWith("/A_"))
             {
-                order.OrderType = Eai.Services.BankEbics.Protocol.BkEBankEbicsOrderType.Upload;
+                order.OrderType = Eai.Services.BankEbics.Protocol.BkEBankEbicsOrderType.ServiceName;
             } 
             else if (command.StartsWith("/S_"))
             {
-                order.OrderType = Eai.Services.BankEbics.Protocol.BkEBankEbicsOrderType.Download;
+                order.OrderType = Eai.Services.BankEbics.Protocol.BkEBankEbicsOrderType.Session;
             }
             else if (command.StartsWith("/T_"))
             {
-                order.OrderType = Eai.Services.BankEbics.Protocol.BkEBankEbicsOrderType.Statement;
+                order.OrderType = Eai.Services.BankEbics.Protocol.BkEBankEbicsOrderType.ServiceType;
             }
             else if (command.StartsWith("/F_"))
             {
-                order.OrderType = Eai.Services.BankEbics.Protocol.BkEBankEbicsOrderType.OperationFile;
+                order.OrderType = Eai.Services.BankEbics.Protocol.BkEBankEbicsOrderType.Fichier;
             }
 
             order.Parameter = ordre;
@@ -285,21 +315,21 @@ namespace Eai.Products.Welvirix {
         /// </summary>
         public string GetStatusName(Eai.Services.Declarations.Protocol.DeclarationBizlogStatusEnum status)
         {
-            if (status.Equals(Eai.Services.Declarations.Protocol.DeclarationBizlogStatusEnum.ReceivedByProduct))
+            if (status.Equals(Eai.Services.Declarations.Protocol.DeclarationBizlogStatusEnum.ReceivedBySBM))
 			{
-				// ReceivedByProduct is the only status worded with the product name; the others
+				// ReceivedBySBM is the only status worded with the product name; the others
 				// use the authorization portal name.
 				return EaiProductsWelvirixStrings.ReceivedBySageProductStatus(this.ProductName);
 			}
-            if (status.Equals(Eai.Services.Declarations.Protocol.DeclarationBizlogStatusEnum.RemoteError))
+            if (status.Equals(Eai.Services.Declarations.Protocol.DeclarationBizlogStatusEnum.SageSendError))
 			{
 				return EaiProductsWelvirixStrings.SageSendErrorStatus(this.AuthorizationPortalName);
 			}
-            if (status.Equals(Eai.Services.Declarations.Protocol.DeclarationBizlogStatusEnum.Validated))
+            if (status.Equals(Eai.Services.Declarations.Protocol.DeclarationBizlogStatusEnum.AuthorizedBySage))
 			{
 				return EaiProductsWelvirixStrings.AuthorizedBySageStatus(this.AuthorizationPortalName);
 			}
-            if (status.Equals(Eai.Services.Declarations.Protocol.DeclarationBizlogStatusEnum.RejectedByServer))
+            if (status.Equals(Eai.Services.Declarations.Protocol.DeclarationBizlogStatusEnum.RejectedBySage))
 			{
 				return EaiProductsWelvirixStrings.RejectedBySageStatus(this.AuthorizationPortalName);
 			}
@@ -307,19 +337,19 @@ namespace Eai.Products.Welvirix {
         }
 
         /// <summary>
-        /// Unlike GetStatusName, RemoteError has no message here and returns null.
+        /// Unlike GetStatusName, SageSendError has no message here and returns null.
         /// </summary>
         public string GetStatusMessage(Eai.Services.Declarations.Protocol.DeclarationBizlogStatusEnum status)
         {
-            if (status.Equals(Eai.Services.Declarations.Protocol.DeclarationBizlogStatusEnum.Validated))
+            if (status.Equals(Eai.Services.Declarations.Protocol.DeclarationBizlogStatusEnum.AuthorizedBySage))
 			{
 				return EaiProductsWelvirixStrings.DeclarationAuthorizedBySageMessage(this.AuthorizationPortalName);
 			}
-            if (status.Equals(Eai.Services.Declarations.Protocol.DeclarationBizlogStatusEnum.ReceivedByProduct))
+            if (status.Equals(Eai.Services.Declarations.Protocol.DeclarationBizlogStatusEnum.ReceivedBySBM))
 			{
 				return EaiProductsWelvirixStrings.DeclarationReceivedBySageProductMessage(this.ProductName);
 			}
-            if (status.Equals(Eai.Services.Declarations.Protocol.DeclarationBizlogStatusEnum.RejectedByServer))
+            if (status.Equals(Eai.Services.Declarations.Protocol.DeclarationBizlogStatusEnum.RejectedBySage))
 			{
 				return EaiProductsWelvirixStrings.DeclarationRejectedBySageMessage(this.AuthorizationPortalName);
 			}
@@ -618,6 +648,11 @@ namespace Eai.Products.Welvirix {
         public bool CanUseTelbacData
         {
             get { return true; }
+        }
+
+        public string RdlcCopyright
+        {
+            get { return Resources.LabelCopyright; }
         }
 	    #endregion
 	}

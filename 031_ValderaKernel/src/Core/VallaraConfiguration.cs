@@ -180,6 +180,7 @@ namespace Valdera.Kernel.Core
             if (_instance == null)
             {
                 ISctConfigurationService cfg = SctServiceContainer.Instance.GetService<ISctConfigurationService>();
+                if (cfg == null) cfg = PrinoraServiceContainer.Instance.GetService<ISctConfigurationService>();
                 if (cfg is VallaraConfiguration)
                 {
                     _instance = (VallaraConfiguration) cfg;

@@ -1,0 +1,72 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Threading;
+using System.Windows.Forms;
+using Eai.Shell.Desktop.Main;
+using Valdera.Kernel.Sql;
+using Xunit;
+
+namespace Backend.Tests.Program
+{
+    public class ProgramStartTests
+    {
+        /// <summary>Runs in the program's domain: the main window's state once it shows.</summary>
+        public static void Probe()
+        {
+            EaiMainForm form = EaiMainForm.Instance;
+            bool shown = form != null && form.IsHandleCreated && (bool)form.Invoke(new Func<bool>(() => form.Visible));
+            AppDomain.CurrentDomain.SetData("shown", shown);
+            if (shown) AppDomain.CurrentDomain.SetData("groups", (string[])form.Invoke(new Func<string[]>(() => form.Groups)));
+        }
+
+        public static void Close()
+        {
+            EaiMainForm form = EaiMainForm.Instance;
+            form.Invoke(new MethodInvoker(form.Close));
+        }
+
+        [Fact]
+        public void ProgramStartsOnAFreshCacheDatabaseAndShowsTheMainWindowWithItsServices()
+        {
+            string bin = Backend.Tests.Plugins.PluginsTests.InstallFolder + Path.DirectorySeparatorChar;
+            PrinoraSqlConnectionInfo db = new PrinoraSqlConnectionInfo(PrinoraSqlDialect.FindByName("MySql"), "MySqlClient:Server=127.0.0.1;Port=3306;Database=backend_start", "backend", "backend");
+            using (VallaraSqlConnection cnx = db.AllocDbConnection())
+                foreach (string table in db.Dialect.GetTableNames(cnx))
+                    cnx.ExecuteNonQuery("DROP TABLE " + db.Dialect.BracketName(table));
+
+            // The program's own .config, on a database of its own and a free remoting port.
+            string config = Path.Combine(Path.GetTempPath(), "Eai.Products.Welvirix.start.config");
+            File.WriteAllText(config, File.ReadAllText(bin + "Eai.Products.Welvirix.exe.config")
+                .Replace("Database=backend_cache", "Database=backend_start").Replace("\"8102\"", "\"18112\""));
+            AppDomain domain = AppDomain.CreateDomain("Welvirix", null, new AppDomainSetup { ApplicationBase = bin, ConfigurationFile = config });
+            Thread main = new Thread(() => domain.ExecuteAssembly(bin + "Eai.Products.Welvirix.exe", new string[0]));
+            main.SetApartmentState(ApartmentState.STA);
+            main.Start();
+            try
+            {
+                bool shown = false;
+                for (DateTime end = DateTime.Now.AddSeconds(120); !shown && main.IsAlive && DateTime.Now < end; Thread.Sleep(200))
+                {
+                    domain.DoCallBack(Probe);
+                    shown = (bool)domain.GetData("shown");
+                }
+                Assert.True(shown, "main window not shown");
+                Assert.NotEmpty((string[])domain.GetData("groups"));
+
+                List<string> tables = new List<string>();
+                using (VallaraSqlConnection cnx = db.AllocDbConnection())
+                    foreach (string table in db.Dialect.GetTableNames(cnx)) tables.Add(table.ToLowerInvariant());
+                foreach (string table in new[] { "eailogin", "eaieventlog", "eaisetting", "eaixsltransform", "edinotificationemail" })
+                    Assert.Contains(tables, t => t.EndsWith(table));
+
+                domain.DoCallBack(Close);
+                Assert.True(main.Join(60000), "Main did not return");
+            }
+            finally
+            {
+                AppDomain.Unload(domain);
+            }
+        }
+    }
+}
