@@ -7,7 +7,7 @@ namespace Eai.Products.Welvirix {
     {
         public string AuthorizationArchivePortalUrl
         {
-            get { return "https://www.portal.example/services/index_linkmenu.asp"; }
+            get { return VallaraConfiguration.GetStringValue("Archive.AuthorizationPortalUrl", "https://www.portal.example/services/index_linkmenu.asp"); }
         }
 
         public string DefaultAuthorizationPortalUrl

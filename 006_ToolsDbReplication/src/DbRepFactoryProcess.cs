@@ -145,9 +145,11 @@ namespace Tools.DbReplication {
 								replicatedRowsCount++;
 							}
 							while (results.MoveNext());
-							results.Close();
 						}
 					}
+					// Closed whether or not the table had rows, so the connection goes back to the
+					// pool without an open reader.
+					results.Close();
 				}
 			} catch(Exception e) {
 				// Error subscribers are notified, then the exception is rethrown so the caller

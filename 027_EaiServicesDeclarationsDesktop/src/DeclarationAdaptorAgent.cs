@@ -3,19 +3,12 @@ using System.Windows.Forms;
 using System.Xml.Serialization;
 using Eai.Shell.Adaptor;
 using Eai.Shell.Desktop.Main;
-using Eai.Shell.Desktop.Menus;
-using Eai.Shell.Desktop.Reports;
 using Eai.Services.Declarations.Adaptor;
-using Eai.Services.Declarations.Translator;
 using Eai.Services.Declarations.Protocol;
-using Eai.Services.Declarations.Protocol.Declarations;
-using Eai.Services.Declarations.Bizlog;
 using System.Threading;
 using System.Runtime.Remoting;
 using System.Security.Principal;
-using Eai.Shell.Adaptor.PropertyProvider;
 using Eai.Services.Declarations.Model.Declaration;
-using Eai.Services.Declarations.Model.Protocol;
 
 namespace Eai.Services.Declarations.Desktop
 {
@@ -74,9 +67,9 @@ namespace Eai.Services.Declarations.Desktop
 
         public DeclarationStatusEnum GetDeclarationStatus(string id)
         {
-            // Returned when the lookup or the enum conversion fails, so a caller gets Invalide
+            // Returned when the lookup or the enum conversion fails, so a caller gets -1 (no status)
             // instead of an exception.
-            DeclarationStatusEnum status = DeclarationStatusEnum.Invalide;
+            DeclarationStatusEnum status = (DeclarationStatusEnum)(-1);
             try
             {
                 EdiDeclaration declaration = _desktopService.GetDeclaration(id);
@@ -98,9 +91,10 @@ namespace Eai.Services.Declarations.Desktop
         {
             #region need STA for OPENFILEDIALOG
             // OpenFileDialog requires an STA thread. TrySetApartmentState only succeeds if the
-            // thread has not yet been started or set to MTA, and a failure is ignored.
+            // thread has not yet been started or set to MTA, and a failure is ignored (Mono throws
+            // for a started thread where .NET returns false).
             Thread t = Thread.CurrentThread;
-            t.TrySetApartmentState(ApartmentState.STA);
+            try { t.TrySetApartmentState(ApartmentState.STA); } catch (ThreadStateException) { }
             t.GetApartmentState();
             #endregion
             // This must be assigned before registration, because a remote call can create the

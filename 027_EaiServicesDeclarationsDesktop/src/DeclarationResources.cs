@@ -2,10 +2,6 @@ using System.ComponentModel;
 using System.Drawing;
 using System.Resources;
 using System.Windows.Forms;
-using Eai.Services.Declarations.Model.Getter;
-using Sage.Valdera.Desktop.CodeTable.CommonCodeTable;
-using Sage.Valdera.Kernel.Protocol;
-using Sage.Valdera.Kernel.Protocol.Parsers.Results;
 
 namespace Eai.Services.Declarations.Desktop
 {

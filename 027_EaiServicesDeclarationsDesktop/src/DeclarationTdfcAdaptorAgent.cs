@@ -3,18 +3,11 @@ using System.Windows.Forms;
 using System.Xml.Serialization;
 using Eai.Shell.Adaptor;
 using Eai.Shell.Desktop.Main;
-using Eai.Shell.Desktop.Menus;
-using Eai.Shell.Desktop.Reports;
 using Eai.Services.Declarations.Adaptor;
-using Eai.Services.Declarations.Translator;
 using Eai.Services.Declarations.Protocol;
-using Eai.Services.Declarations.Protocol.Declarations;
-using Eai.Services.Declarations.Bizlog;
 using System.Runtime.Remoting;
 using System.Security.Principal;
-using Eai.Shell.Adaptor.PropertyProvider;
 using Eai.Services.Declarations.Model.Declaration;
-using Eai.Services.Declarations.Model.Protocol;
 
 namespace Eai.Services.Declarations.Desktop
 {
@@ -83,12 +76,12 @@ namespace Eai.Services.Declarations.Desktop
 
         public DeclarationStatusEnum GetDeclarationStatus(string id)
         {
-            DeclarationStatusEnum status = DeclarationStatusEnum.Invalide;
+            DeclarationStatusEnum status = (DeclarationStatusEnum)(-1);
             try
             {
                 EdiDeclaration declaration = _desktopService.GetDeclaration(id);
                 // Maps the status by name through DeclarationBizlogStatusEnum and then by value,
-                // so the two enums must stay aligned. Any failure returns Invalide.
+                // so the two enums must stay aligned. Any failure returns -1 (no status).
                 status = (DeclarationStatusEnum)Enum.Parse(typeof(DeclarationBizlogStatusEnum), declaration.Status.ToString(), true);
             }
             catch

@@ -10,7 +10,6 @@ using Eai.Services.Declarations.Model.Declaration;
 using Eai.Shell.Desktop;
 using Eai.Shell.Desktop.Main.Serialization;
 
-using Janus.Data;
 using Janus.Windows.UI.Dock;
 using Janus.Windows.GridEX;
 
@@ -415,11 +414,11 @@ namespace Eai.Services.Declarations.Desktop
 				DeclarationBizlogStatusEnum status = (DeclarationBizlogStatusEnum)statusCell.Value;
 
 				int imediIconIndex = 0;
-				if (status == DeclarationBizlogStatusEnum.N0)
+				if (status == DeclarationBizlogStatusEnum.ReceivedBySBM)
 				{
 					imediIconIndex = 1;
 				}
-				else if (status == DeclarationBizlogStatusEnum.N19)
+				else if (status == DeclarationBizlogStatusEnum.RejectedBySage)
 				{
 					imediIconIndex = 5;
 				}
@@ -436,27 +435,27 @@ namespace Eai.Services.Declarations.Desktop
 				{
 					imediIconIndex = 5;
 				}
-				else if (detail.Status == DeclarationBizlogStatusEnum.N32)
+				else if (detail.Status == DeclarationBizlogStatusEnum.PartlyRejected)
 				{
 					//Terminé avec refus partiel
 					imediIconIndex = 13;
 				}
-				else if (detail.Status == DeclarationBizlogStatusEnum.N34)
+				else if (detail.Status == DeclarationBizlogStatusEnum.NonConformantData)
 				{
 					//Terminé avec rejet
 					imediIconIndex = 5;
 				}
-				else if (detail.Status == DeclarationBizlogStatusEnum.N35)
+				else if (detail.Status == DeclarationBizlogStatusEnum.PostedThenClosed)
 				{
 					//Terminé succès annexe acceptée
 					imediIconIndex = 12;
 				}
-				else if (detail.Status == DeclarationBizlogStatusEnum.N36)
+				else if (detail.Status == DeclarationBizlogStatusEnum.InProgressWithErrors)
 				{
 					//EnCoursAvecRejet
 					imediIconIndex = 14;
 				}
-				else if (detail.Status == DeclarationBizlogStatusEnum.N33)
+				else if (detail.Status == DeclarationBizlogStatusEnum.InProgressWithAcceptance)
 				{
 					imediIconIndex = 11;
 				}

@@ -15,7 +15,6 @@ using Eai.Services.Declarations.Model.Main;
 using Eai.Services.Declarations.Protocol;
 using Eai.Shell.Desktop.Main;
 using Eai.Shell.Desktop;
-using Eai.Shell.Desktop.Base;
 using Eai.Shell.Desktop.Services;
 using Eai.Shell.Model.Services;
 using Eai.Shell.Winform;
@@ -254,7 +253,7 @@ namespace Eai.Services.Declarations.Desktop
             _expandingRow = new ArrayList();
             _filterSaveFile = string.Empty;
             _purgeFile = string.Empty;
-            _type = EdiDeclarationDeclarationTypeEnum.TypeDEB;
+            _type = EdiDeclarationDeclarationTypeEnum.Unknown;
             _nature = null;
 
             _resources = new DeclarationResources();
@@ -447,13 +446,13 @@ namespace Eai.Services.Declarations.Desktop
         {
             // This covers statuses reached after a portal submission. _computeImageIndex shows
             // them as icon 4 when final and 3 otherwise.
-            if (Status.Equals(DeclarationBizlogStatusEnum.StatusSendToPortal) ||
-                Status.Equals(DeclarationBizlogStatusEnum.StatusReceivedResult) ||
-                Status.Equals(DeclarationBizlogStatusEnum.StatusReceivedError) ||
-                Status.Equals(DeclarationBizlogStatusEnum.StatusReceivedErrorPrev) ||
-                Status.Equals(DeclarationBizlogStatusEnum.StatusReceivedErrorTech) ||
-                Status.Equals(DeclarationBizlogStatusEnum.StatusDeclarationCompleted) ||
-                Status.Equals(DeclarationBizlogStatusEnum.StatusReceivedComplement))
+            if (Status.Equals(DeclarationBizlogStatusEnum.AuthorizedBySage) ||
+                Status.Equals(DeclarationBizlogStatusEnum.AcceptedByDestination) ||
+                Status.Equals(DeclarationBizlogStatusEnum.EdiRejectedByDestination) ||
+                Status.Equals(DeclarationBizlogStatusEnum.NonConformantAuthorization) ||
+                Status.Equals(DeclarationBizlogStatusEnum.CommunicationWithDestinationFailed) ||
+                Status.Equals(DeclarationBizlogStatusEnum.AcceptedByDestination) ||
+                Status.Equals(DeclarationBizlogStatusEnum.AcknowledgedByDestination))
             {
                 return true;
             }
@@ -461,7 +460,7 @@ namespace Eai.Services.Declarations.Desktop
         }
         public static bool IsCompositeStatus(DeclarationBizlogStatusEnum Status)
         {
-            return (Status == DeclarationBizlogStatusEnum.StatusReceivedPartialError || Status == DeclarationBizlogStatusEnum.StatusReceivedPartial); 
+            return (Status == DeclarationBizlogStatusEnum.CompositeError || Status == DeclarationBizlogStatusEnum.InProgress); 
         }
 
         public static bool IsErrorStatus(DeclarationBizlogStatusEnum Status)
@@ -469,21 +468,21 @@ namespace Eai.Services.Declarations.Desktop
             // This lists statuses shown with the error icon. StatusReceivedPartialError is also a
             // composite status, so _computeImageIndex routes it through the composite branch
             // first.
-            if (Status.Equals(DeclarationBizlogStatusEnum.StatusReceivedANOError) ||
-                Status.Equals(DeclarationBizlogStatusEnum.StatusReceivedANOErrorPrev) ||
-                Status.Equals(DeclarationBizlogStatusEnum.StatusReceivedONUErreur) ||
-                Status.Equals(DeclarationBizlogStatusEnum.StatusReceivedONUXMLRejet) ||
-                Status.Equals(DeclarationBizlogStatusEnum.StatusEmailUnreachable) ||
-                Status.Equals(DeclarationBizlogStatusEnum.StatusEmailRejected) ||
-                Status.Equals(DeclarationBizlogStatusEnum.StatusINSEEUrlNonValide) ||
-                Status.Equals(DeclarationBizlogStatusEnum.StatusDeclarationError) ||
-                Status.Equals(DeclarationBizlogStatusEnum.StatusReceivedANOError) ||
-                Status.Equals(DeclarationBizlogStatusEnum.StatusRemboursementRejete) ||
-                Status.Equals(DeclarationBizlogStatusEnum.StatusReceivedPartialError) ||
-                Status.Equals(DeclarationBizlogStatusEnum.StatusReceivedONU) ||
-                Status.Equals(DeclarationBizlogStatusEnum.StatusReceivedANO) ||
-                Status.Equals(DeclarationBizlogStatusEnum.StatusReceivedSignatureError) ||
-                Status.Equals(DeclarationBizlogStatusEnum.StatusReceivedReject)
+            if (Status.Equals(DeclarationBizlogStatusEnum.NonConformantFormat) ||
+                Status.Equals(DeclarationBizlogStatusEnum.NonConformantFormat) ||
+                Status.Equals(DeclarationBizlogStatusEnum.NonConformantEdi) ||
+                Status.Equals(DeclarationBizlogStatusEnum.NonConformantXslTransformation) ||
+                Status.Equals(DeclarationBizlogStatusEnum.CommunicationWithDestinationFailed) ||
+                Status.Equals(DeclarationBizlogStatusEnum.RejectedByOneRecipient) ||
+                Status.Equals(DeclarationBizlogStatusEnum.RejectedBySage) ||
+                Status.Equals(DeclarationBizlogStatusEnum.TransformationFailed) ||
+                Status.Equals(DeclarationBizlogStatusEnum.NonConformantFormat) ||
+                Status.Equals(DeclarationBizlogStatusEnum.EdiRejectedByDestination) ||
+                Status.Equals(DeclarationBizlogStatusEnum.CompositeError) ||
+                Status.Equals(DeclarationBizlogStatusEnum.NonConformantEdi) ||
+                Status.Equals(DeclarationBizlogStatusEnum.NonConformantVersion) ||
+                Status.Equals(DeclarationBizlogStatusEnum.ErrorChecksum) ||
+                Status.Equals(DeclarationBizlogStatusEnum.EdiRejectedByDestination)
                )
             {
                 return true;
@@ -493,12 +492,12 @@ namespace Eai.Services.Declarations.Desktop
 
         public static bool IsSendErrorStatus(DeclarationBizlogStatusEnum Status)
         {
-            return (Status.Equals(DeclarationBizlogStatusEnum.StatusDeclarationSendError) || Status.Equals(DeclarationBizlogStatusEnum.StatusDeclarationReceiptMissing));
+            return (Status.Equals(DeclarationBizlogStatusEnum.SageSendError) || Status.Equals(DeclarationBizlogStatusEnum.EdiPartnerSendError));
         }
 
         public static bool IsFinalStatusOther(DeclarationBizlogStatusEnum Status)
         {
-            return (Status == DeclarationBizlogStatusEnum.StatusCancelled || Status == DeclarationBizlogStatusEnum.StatusForwarded || Status == DeclarationBizlogStatusEnum.StatusRemboursementValide);
+            return (Status == DeclarationBizlogStatusEnum.CanceledByEdiPartner || Status == DeclarationBizlogStatusEnum.RedirectTransfert || Status == DeclarationBizlogStatusEnum.AcceptedByDestination);
         }
 
         public static int _computeImageIndex(DeclarationBizlogStatusEnum status, bool final)
@@ -506,21 +505,19 @@ namespace Eai.Services.Declarations.Desktop
             int imageIndex = 0;
             switch (status)
             {
-                case DeclarationBizlogStatusEnum.StatusToEdit:
-                case DeclarationBizlogStatusEnum.StatusSending:
-                case DeclarationBizlogStatusEnum.StatusRemboursementDocumentValide:
+                case DeclarationBizlogStatusEnum.ReceivedBySBM:
                     imageIndex = 1;
                     break;
                 default:
-                    // The order of checks matters. StatusINSEEUrlNonValide and StatusEmailSent are
+                    // The order of checks matters. RejectedBySage and PostedToDestination are
                     // tested before the broader groups. Composite statuses are split into error
                     // (5) or pending (3) before the general error test. Statuses that match no
                     // branch keep index 0.
-                    if (status == DeclarationBizlogStatusEnum.StatusINSEEUrlNonValide)
+                    if (status == DeclarationBizlogStatusEnum.RejectedBySage)
                     {
                         imageIndex = 5;
                     }
-                    else if (status == DeclarationBizlogStatusEnum.StatusEmailSent)
+                    else if (status == DeclarationBizlogStatusEnum.PostedToDestination)
                     {
                         imageIndex = 10;
                     }
@@ -547,23 +544,23 @@ namespace Eai.Services.Declarations.Desktop
                     {
                         imageIndex = 4;
                     }
-                    else if (status == DeclarationBizlogStatusEnum.StatusWaydocSendExceptCleErreur)
+                    else if (status == DeclarationBizlogStatusEnum.PartlyRejected)
                     {
                         imageIndex = 13;
                     }
-                    else if (status == DeclarationBizlogStatusEnum.StatusWaydocSendExceptCleInconnue)
+                    else if (status == DeclarationBizlogStatusEnum.NonConformantData)
                     {
                         imageIndex = 5;
                     }
-                    else if (status == DeclarationBizlogStatusEnum.StatusWaydocSendExceptDocManquant)
+                    else if (status == DeclarationBizlogStatusEnum.PostedThenClosed)
                     {
                         imageIndex = 12;
                     }
-                    else if (status == DeclarationBizlogStatusEnum.StatusWaydocSendExceptDocModif)
+                    else if (status == DeclarationBizlogStatusEnum.InProgressWithErrors)
                     {
                         imageIndex = 14;
                     }
-                    else if (status == DeclarationBizlogStatusEnum.StatusWaydocSendFatal)
+                    else if (status == DeclarationBizlogStatusEnum.InProgressWithAcceptance)
                     {
                         imageIndex = 11;
                     }
@@ -609,7 +606,7 @@ namespace Eai.Services.Declarations.Desktop
                     if (_hasInformationUrl && gridRow.UnderlyingObject is EdiDeclaration)
                     {
                         EdiDeclaration edi = (EdiDeclaration)gridRow.UnderlyingObject;
-                        if (edi.Status == DeclarationBizlogStatusEnum.StatusINSEEUrlNonValide && (!string.IsNullOrEmpty(edi.InformationUrl )))
+                        if (edi.Status == DeclarationBizlogStatusEnum.RejectedBySage && (!string.IsNullOrEmpty(edi.InformationUrl )))
                         {
                             e.Row.Cells[COLUMNNAME_GRIDSTATUS].ToolTipText = EdiDesktopStringsBase.OpenNavigatorMessage;
                         }
@@ -659,7 +656,7 @@ namespace Eai.Services.Declarations.Desktop
 
                         // A status with an invalid INSEE URL opens the information URL in the
                         // navigator page, when available, and never opens the status dialog.
-                        if (ediDeclarationObject.Status == DeclarationBizlogStatusEnum.StatusINSEEUrlNonValide)
+                        if (ediDeclarationObject.Status == DeclarationBizlogStatusEnum.RejectedBySage)
                         {
                             if (_hasInformationUrl && ediDeclarationObject.InformationUrl != null && VallaraString.IsValidUrl(ediDeclarationObject.InformationUrl))
                             {
@@ -671,7 +668,7 @@ namespace Eai.Services.Declarations.Desktop
 
                         // The addressee status dialog applies only to DEB pages with status
                         // details, and not in card view.
-                        if ((ediDeclarationObject.HasStatusDetails) && (_type == EdiDeclarationDeclarationTypeEnum.TypeDEB) && (_gridEXFollowUp.View != Janus.Windows.GridEX.View.CardView))
+                        if ((ediDeclarationObject.HasStatusDetails) && (_type == EdiDeclarationDeclarationTypeEnum.Unknown) && (_gridEXFollowUp.View != Janus.Windows.GridEX.View.CardView))
                         {
                             EdiAddresseeStatusDialog diag = new EdiAddresseeStatusDialog(_desktopService, _declarationManager, ediDeclarationObject);
                             diag.ShowDialog(this);
@@ -714,10 +711,10 @@ namespace Eai.Services.Declarations.Desktop
                             bool hasStatusDetail = ediDeclarationObject.HasStatusDetails;
 
 
-                            bool insee = (ediDeclarationObject.Status == DeclarationBizlogStatusEnum.StatusINSEEUrlNonValide);
+                            bool insee = (ediDeclarationObject.Status == DeclarationBizlogStatusEnum.RejectedBySage);
                             // The hand cursor appears only where OnGridClick would act: the status
                             // dialog or a valid information URL.
-                            bool hand = (ediDeclarationObject.HasStatusDetails) && (_type == EdiDeclarationDeclarationTypeEnum.TypeDEB) && (_currentGrid.View != Janus.Windows.GridEX.View.CardView);
+                            bool hand = (ediDeclarationObject.HasStatusDetails) && (_type == EdiDeclarationDeclarationTypeEnum.Unknown) && (_currentGrid.View != Janus.Windows.GridEX.View.CardView);
 
                             bool toDefault = true;
 

@@ -3,23 +3,17 @@ using System;
 #region Using
 
 using Eai.Services.Declarations.Adaptor;
-using Eai.Services.Declarations.Bizlog.Active;
 using Eai.Services.Declarations.Bizlog.Declaration;
 using Eai.Services.Declarations.Bizlog.Declaration.Files;
 using Eai.Services.Declarations.Model.Declaration;
-using Eai.Services.Declarations.Model.Declaration.SAGE;
-using Eai.Services.Declarations.Model.IjssInscription;
-using Eai.Services.Declarations.Model.Import;
 using Eai.Services.Declarations.Protocol;
 using Eai.Shell.Bizlog.Main;
 using Eai.Shell.Desktop;
-using Eai.Shell.Desktop.Configuration;
 using Eai.Shell.Desktop.Main;
 using Eai.Shell.Desktop.Main.Serialization;
 using Eai.Shell.Kernel;
 using Eai.Shell.Model.Services;
 using Eai.Shell.Winform;
-using Janus.Data;
 using Janus.Windows.GridEX;
 using Janus.Windows.UI.CommandBars;
 using Microsoft.Win32;
@@ -34,11 +28,8 @@ using System.IO;
 using System.Reflection;
 using System.Windows.Forms;
 using System.Xml;
-using Valdera.Desktop.Controls;
 using Valdera.Desktop.Forms;
-using Valdera.Kernel.Business;
 using Valdera.Kernel.Core;
-using Valdera.Kernel.Data;
 #endregion Using
 
 
@@ -118,12 +109,12 @@ namespace Eai.Services.Declarations.Desktop
         /// </summary>
         public override void CloseApplication()
         {
-            ServiceCapabilities instance = ServiceCapabilities.Instance;
+            EaiServiceCapabilities instance = ServiceCapabilities.Instance;
             if (instance.NotificationActive)
             {
                 Console.WriteLine("NotificationServer : STOP");
-                _notificationServer.StopNotificationServer(TypeNotificationServerEdi.ange);
-                _notificationServer.StopNotificationServer(TypeNotificationServerEdi.server);
+                _notificationServer.StopNotificationServer(TypeNotificationServerEdi.declaration);
+                _notificationServer.StopNotificationServer(TypeNotificationServerEdi.statusDetail);
             }
         }
 
@@ -133,7 +124,7 @@ namespace Eai.Services.Declarations.Desktop
             base.ExecSelectionChanged(grid);
             // The detail grid follows the follow-up grid only when a declaration type is chosen;
             // with type unknown it is left as it is.
-            if (_currentGrid == _gridEXFollowUp && _type != EdiDeclarationDeclarationTypeEnum.unknown)
+            if (_currentGrid == _gridEXFollowUp && _type != EdiDeclarationDeclarationTypeEnum.Unknown)
             {
                 _updateGridDetail();
             }
@@ -226,7 +217,7 @@ namespace Eai.Services.Declarations.Desktop
                 if (updateSBMIds.Length > 0)
                 {
                     EdiModifyObject objectModified = new EdiModifyObject();
-                    this._declarationManager.UpdateDeclarationStatus(updateSBMIds, true, out objectModified);
+                    this._declarationManager.UpdateDeclarationStatus(updateSBMIds, true, ref objectModified);
 
                     this.UpdateShowDeclaration(objectModified);
                     UpdateUI();
@@ -295,7 +286,7 @@ namespace Eai.Services.Declarations.Desktop
 						this._declarationManager.ConvertStringDeclarationTypeEnumToLabel( decl.Type),
 						"Déclarant",
 						 "Siret",
-						decl.CreationStamp.ToString("dd/MM/yyyy HH:mm:ss"),
+						decl.CreationStamp.ToString("dd/MM/yyyy HH:mm:ss", null),
 						decl.TaxDebtorName,
 						decl.TaxDebtorId,
 						message,
@@ -410,7 +401,7 @@ namespace Eai.Services.Declarations.Desktop
                     bool readOnlyMode = false; ;
                     // Any failure while reading the backup is logged and shown with its message;
                     // the grid is only updated after a successful import.
-                    EdiDeclaration decl = _declarationManager.ImportBackupDeclaration(fileToOpen, null, null, out readOnlyMode);
+                    EdiDeclaration decl = _declarationManager.ImportBackupDeclaration(fileToOpen, null, null, ref readOnlyMode);
                     BindingAddUpdateDeclaration(decl);
                 }
                 catch (Exception ex)
@@ -474,7 +465,7 @@ namespace Eai.Services.Declarations.Desktop
 
             get
             {
-                ServiceCapabilities instance = ServiceCapabilities.Instance;
+                EaiServiceCapabilities instance = ServiceCapabilities.Instance;
                 // Only the LGI operator code gets no title; every other code gets the application
                 // name followed by "Déclaration".
                 if (instance.OpCoCode != ServiceOpCoCodeEnum.LGI)
@@ -488,7 +479,7 @@ namespace Eai.Services.Declarations.Desktop
         public override bool FieldChooserEnabled()
         {
             // Columns can only be chosen in table view.
-            return _gridEXFollowUp.View == View.TableView;
+            return _gridEXFollowUp.View == Janus.Windows.GridEX.View.TableView;
         }
         #endregion Properties
 
@@ -597,7 +588,7 @@ namespace Eai.Services.Declarations.Desktop
 
                 this._purgeTreeHead();
 
-                if (this._type == EdiDeclarationDeclarationTypeEnum.ducs)
+                if (this._type == EdiDeclarationDeclarationTypeEnum.EdiDucs)
                 {
                     VallaraAlert.Information(ServiceCapabilities.Instance.FullApplicationName,
                       EdiDesktopStrings.DeleteDeclarationDucsMessage(nbDeclarationDeleted));
@@ -721,14 +712,14 @@ namespace Eai.Services.Declarations.Desktop
                     || (decl.IsCompositeStatus && (!decl.IsFinalStatus)));//composite en vignette
                 if (!enable)
                 {
-                    if (decl.Type == EdiDeclarationDeclarationTypeEnum.social
-                        && decl.Status != DeclarationBizlogStatusEnum.unknown
-                            && decl.Status != DeclarationBizlogStatusEnum.code13)
+                    if (decl.Type == EdiDeclarationDeclarationTypeEnum.Dadsu_Assur
+                        && decl.Status != DeclarationBizlogStatusEnum.ReceivedBySBM
+                            && decl.Status != DeclarationBizlogStatusEnum.CommunicationWithOneRecipientFailed)
                     {
                         enable = true;
                     }
-                    else if ((decl.Type == EdiDeclarationDeclarationTypeEnum.dadsu)
-                        && (decl.Status == DeclarationBizlogStatusEnum.doc))
+                    else if ((decl.Type == EdiDeclarationDeclarationTypeEnum.EdiDads)
+                        && (decl.Status == DeclarationBizlogStatusEnum.AcknowledgedByDestination))
                     {
 
                         enable = true;
@@ -823,7 +814,7 @@ namespace Eai.Services.Declarations.Desktop
                         }
 
 
-                        if (currentDecl.Type == EdiDeclarationDeclarationTypeEnum.tva)
+                        if (currentDecl.Type == EdiDeclarationDeclarationTypeEnum.EdiTva)
                         {
                             if (this._isAcroOk)
                             {
@@ -833,7 +824,7 @@ namespace Eai.Services.Declarations.Desktop
 
                         if (ServiceCapabilities.Instance.IsUsableCerfaTva)// Bouton TVA
                         {
-                            if (currentDecl.Type == EdiDeclarationDeclarationTypeEnum.tva
+                            if (currentDecl.Type == EdiDeclarationDeclarationTypeEnum.EdiTva
                                 && !currentDecl.IsSagePortalStatus
                                 && !currentDecl.IsClientStatus
                                 && !currentDecl.IsRedirectTransfertStatus
@@ -851,7 +842,7 @@ namespace Eai.Services.Declarations.Desktop
                         }
 
                         // Chargement declaration csv
-                        if (currentDecl.Type == EdiDeclarationDeclarationTypeEnum.csv
+                        if (currentDecl.Type == EdiDeclarationDeclarationTypeEnum.EdiRibToIban
                             && currentDecl.IsCSV
                             && currentDecl.IsFinalStatus
                             && !currentDecl.IsErrorStatus)//la 54 est un fichier d'erreur
@@ -859,7 +850,7 @@ namespace Eai.Services.Declarations.Desktop
                             showgetCSV = true;
                         }
 
-                        if (currentDecl.Type == EdiDeclarationDeclarationTypeEnum.e2ads)
+                        if (currentDecl.Type == EdiDeclarationDeclarationTypeEnum.EdiAttestationEmployeur)
                         {
                             aedEnabled = true;
                         }
@@ -869,7 +860,7 @@ namespace Eai.Services.Declarations.Desktop
                     // Parcours de la sélection
                     foreach (EdiDeclaration decl in lis)
                     {
-                        if (decl.Type == EdiDeclarationDeclarationTypeEnum.user)
+                        if (decl.Type == EdiDeclarationDeclarationTypeEnum.EdiIjssInscription)
                         {
                             inscriptionSelected = true;
                         }
@@ -931,7 +922,7 @@ namespace Eai.Services.Declarations.Desktop
                         _cmdExportCsv.Visible = showgetCSV ? Janus.Windows.UI.InheritableBoolean.True : Janus.Windows.UI.InheritableBoolean.False;
                     }
 
-                    bool showCsv = _type == EdiDeclarationDeclarationTypeEnum.csv || _type == EdiDeclarationDeclarationTypeEnum.unknown;
+                    bool showCsv = _type == EdiDeclarationDeclarationTypeEnum.EdiRibToIban || _type == EdiDeclarationDeclarationTypeEnum.Unknown;
 
                     if (null != _cmdImportCsv)
                     {
@@ -954,20 +945,20 @@ namespace Eai.Services.Declarations.Desktop
                     if (null != _showDadsuInscription)
                     {
                         this._showDadsuInscription.Visible =
-                            (_type == EdiDeclarationDeclarationTypeEnum.unknown
-                            || _type == EdiDeclarationDeclarationTypeEnum.social) ?
+                            (_type == EdiDeclarationDeclarationTypeEnum.Unknown
+                            || _type == EdiDeclarationDeclarationTypeEnum.Dadsu_Assur) ?
                             Janus.Windows.UI.InheritableBoolean.True : Janus.Windows.UI.InheritableBoolean.False;
                     }
 
                     if (ServiceCapabilities.Instance.IsUsableCerfaTva)
                     {
-                        if (_type == EdiDeclarationDeclarationTypeEnum.tva || _type == EdiDeclarationDeclarationTypeEnum.unknown)
+                        if (_type == EdiDeclarationDeclarationTypeEnum.EdiTva || _type == EdiDeclarationDeclarationTypeEnum.Unknown)
                         {
                             supportTVA = true;
                         }
                     }
 
-                    if (_type == EdiDeclarationDeclarationTypeEnum.e2ads)
+                    if (_type == EdiDeclarationDeclarationTypeEnum.EdiAttestationEmployeur)
                     {
                         AedVisible = true;
                     }

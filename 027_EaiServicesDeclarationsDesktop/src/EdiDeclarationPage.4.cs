@@ -13,8 +13,6 @@ using Valdera.Kernel.Core;
 using Valdera.Kernel.DateTime;
 using Valdera.Kernel.Collections;
 using Valdera.Kernel.Meta;
-using Valdera.Kernel.Meta.Entity;
-using Valdera.Kernel.Metier;
 
 using Janus.Windows.GridEX;
 using Janus.Windows.UI.CommandBars;
@@ -24,17 +22,10 @@ using Sage.Common.Tools;
 
 using Eai.Shell.Bizlog;
 using Eai.Shell.Bizlog.Main;
-using Eai.Shell.Bizlog.Mail;
 
 using Eai.Shell.Desktop;
 using Eai.Shell.Desktop.Main;
 using Eai.Shell.Desktop.Main.Serialization;
-using Eai.Shell.Desktop.Browser;
-using Eai.Shell.Desktop.Forms;
-using Eai.Shell.Desktop.Forms.Options;
-using Eai.Shell.Desktop.Mail;
-using Eai.Shell.Desktop.Proxies.WebService;
-using Eai.Shell.Desktop.Reports;
 
 using Eai.Shell.Model;
 using Eai.Shell.Model.Services;
@@ -43,11 +34,8 @@ using Eai.Shell.Model.Shared;
 using Eai.Shell.Winform;
 using Eai.Services.Declarations.Adaptor;
 using Eai.Services.Declarations.Protocol;
-using Eai.Services.Declarations.Bizlog;
-using Eai.Services.Declarations.Bizlog.Contact;
 using Eai.Services.Declarations.Model.Declaration;
 using Valdera.Desktop;
-using Valdera.Desktop.Browser;
 using Valdera.Desktop.Forms;
 
 namespace Eai.Services.Declarations.Desktop
@@ -110,7 +98,7 @@ namespace Eai.Services.Declarations.Desktop
 
 		public override void ShowFieldChooser()
 		{
-			if (CurrentGrid.View == View.TableView)
+			if (CurrentGrid.View == Janus.Windows.GridEX.View.TableView)
 			{
 				CurrentGrid.ShowFieldChooser(MainForm, EaiShellDesktopBaseStrings.FieldChooserTitle);
 			}
@@ -603,14 +591,14 @@ namespace Eai.Services.Declarations.Desktop
 
 				// With nothing selected and no purge or filter file on the "all types" view, the
 				// first head node is selected by default.
-				if(_tvHead.SelectedNode == null && string.IsNullOrEmpty(_purgeFile) && string.IsNullOrEmpty(_filterSaveFile) && _type == EdiDeclarationDeclarationTypeEnum.UNKNOWN)
+				if(_tvHead.SelectedNode == null && string.IsNullOrEmpty(_purgeFile) && string.IsNullOrEmpty(_filterSaveFile) && _type == EdiDeclarationDeclarationTypeEnum.Unknown)
 				{
 					_tvHead.SelectedNode = _tvHead.Nodes[0];
 				}				
 
 				// Panel uiPanel5 is shown only for a specific declaration type, and is removed for
-				// the UNKNOWN "all" view.
-				if (_type == EdiDeclarationDeclarationTypeEnum.UNKNOWN )
+				// the Unknown "all" view.
+				if (_type == EdiDeclarationDeclarationTypeEnum.Unknown )
 				{
 					if (uiPanel0.Panels.Contains(uiPanel5))
 					{
@@ -675,7 +663,7 @@ namespace Eai.Services.Declarations.Desktop
 
 		private void _refreshGrid()
 		{
-			if (_gridEXFollowUp.View == View.TableView)
+			if (_gridEXFollowUp.View == Janus.Windows.GridEX.View.TableView)
 			{
 				int first = _gridEXFollowUp.FirstRow;
 				int last = _gridEXFollowUp.LastVisibleRow(true);
@@ -734,65 +722,65 @@ namespace Eai.Services.Declarations.Desktop
 			string label = null;
 			switch (type)
 			{
-				case EdiDeclarationDeclarationTypeEnum.DADSU_ASSUR:
+				case EdiDeclarationDeclarationTypeEnum.Dadsu_Assur:
 					label = EdiDesktopStringsBase.IconDadsu_AssurLabel;
 					break;
 
-				case EdiDeclarationDeclarationTypeEnum.DADS:
+				case EdiDeclarationDeclarationTypeEnum.EdiDads:
 					label = EdiDesktopStringsBase.IconDadsLabel;
 					break;
 
-				case EdiDeclarationDeclarationTypeEnum.DNA:
+				case EdiDeclarationDeclarationTypeEnum.EdiDna:
 					label = EdiDesktopStringsBase.IconDnaLabel;
 					break;
 
-				case EdiDeclarationDeclarationTypeEnum.DUCS:
+				case EdiDeclarationDeclarationTypeEnum.EdiDucs:
 					label = EdiDesktopStringsBase.IconDucsLabel;
 					break;
 
-				case EdiDeclarationDeclarationTypeEnum.DUE:
+				case EdiDeclarationDeclarationTypeEnum.EdiDue:
 					label = EdiDesktopStringsBase.IconDueLabel;
 					break;
 
-				case EdiDeclarationDeclarationTypeEnum.IJSS:
+				case EdiDeclarationDeclarationTypeEnum.EdiIjss:
 					label = EdiDesktopStringsBase.IconIjssLabel;
 					break;
 					
-				case EdiDeclarationDeclarationTypeEnum.IJSS_INSCRIPTION:
+				case EdiDeclarationDeclarationTypeEnum.EdiIjssInscription:
 					label = EdiDesktopStringsBase.IconIjssInscriptionLabel;
 					break;
 
-				case EdiDeclarationDeclarationTypeEnum.TDFC:
+				case EdiDeclarationDeclarationTypeEnum.EdiTdfc:
 					label = EdiDesktopStringsBase.IconTdfcLabel;
 					break;
 
-				case EdiDeclarationDeclarationTypeEnum.TVA:
+				case EdiDeclarationDeclarationTypeEnum.EdiTva:
 					label = EdiDesktopStringsBase.IconTvaLabel;
 					break;
 
-				case EdiDeclarationDeclarationTypeEnum.RIB:
+				case EdiDeclarationDeclarationTypeEnum.EdiRibToIban:
 					label = EdiDesktopStringsBase.IconRibLabel;
 					break;
 
-				case EdiDeclarationDeclarationTypeEnum.PAIEMENT:
+				case EdiDeclarationDeclarationTypeEnum.EdiPaiement:
 					label = EdiDesktopStringsBase.IconPaiementLabel;
 					break;
 
-				case EdiDeclarationDeclarationTypeEnum.AED:
+				case EdiDeclarationDeclarationTypeEnum.EdiAttestationEmployeur:
 					label = EdiDesktopStringsBase.AedText;
 					break;
 
-				case EdiDeclarationDeclarationTypeEnum.EDIREQUETE:
+				case EdiDeclarationDeclarationTypeEnum.EdiRequete:
 					label = EdiDesktopStringsBase.IconEdiRequeteLabel;
 					break;
 
-                case EdiDeclarationDeclarationTypeEnum.DSN:
+                case EdiDeclarationDeclarationTypeEnum.EdiDsn:
                     label = EdiDesktopStringsBase.IconDsnLabel;
                     break;
 
-				// UNKNOWN stands for the "all declarations" view. Any type not listed here returns
+				// Unknown stands for the "all declarations" view. Any type not listed here returns
 				// null.
-				case EdiDeclarationDeclarationTypeEnum.UNKNOWN:
+				case EdiDeclarationDeclarationTypeEnum.Unknown:
 					label = EdiDesktopStringsBase.IconAllLabel;
 					break;
 			}
@@ -804,59 +792,59 @@ namespace Eai.Services.Declarations.Desktop
 			string s = string.Empty;
 			switch (type)
 			{
-				case EdiDeclarationDeclarationTypeEnum.UNKNOWN:
+				case EdiDeclarationDeclarationTypeEnum.Unknown:
 					s = EdiDesktopStringsBase.UnknownText;
 					break;
 
-				case EdiDeclarationDeclarationTypeEnum.DADS:
+				case EdiDeclarationDeclarationTypeEnum.EdiDads:
 					s = EdiDesktopStringsBase.DadsText;
 					break;
 
-				case EdiDeclarationDeclarationTypeEnum.IJSS:
+				case EdiDeclarationDeclarationTypeEnum.EdiIjss:
 					s = EdiDesktopStringsBase.IjssText;
 					break;
 					
-				case EdiDeclarationDeclarationTypeEnum.IJSS_INSCRIPTION:
+				case EdiDeclarationDeclarationTypeEnum.EdiIjssInscription:
 					s = EdiDesktopStringsBase.IjssInscriptionText;
 					break;
 
-				case EdiDeclarationDeclarationTypeEnum.DADSU_ASSUR:
+				case EdiDeclarationDeclarationTypeEnum.Dadsu_Assur:
 					s = EdiDesktopStringsBase.Dadsu_AssurText;
 					break;
 
-				case EdiDeclarationDeclarationTypeEnum.DUCS:
+				case EdiDeclarationDeclarationTypeEnum.EdiDucs:
 					s = EdiDesktopStringsBase.DucsText;
 					break;
 
-				case EdiDeclarationDeclarationTypeEnum.DUE:
+				case EdiDeclarationDeclarationTypeEnum.EdiDue:
 					s = EdiDesktopStringsBase.DueText;
 					break;
 
-				case EdiDeclarationDeclarationTypeEnum.TDFC:
+				case EdiDeclarationDeclarationTypeEnum.EdiTdfc:
 					s = EdiDesktopStringsBase.TdfcText;
 					break;
 
-				case EdiDeclarationDeclarationTypeEnum.TVA:
+				case EdiDeclarationDeclarationTypeEnum.EdiTva:
 					s = EdiDesktopStringsBase.TvaText;
 					break;
 
-				case EdiDeclarationDeclarationTypeEnum.RIB:
+				case EdiDeclarationDeclarationTypeEnum.EdiRibToIban:
 					s = EdiDesktopStringsBase.RibText;
 					break;
 
-				case EdiDeclarationDeclarationTypeEnum.PAIEMENT:
+				case EdiDeclarationDeclarationTypeEnum.EdiPaiement:
 					s = EdiDesktopStringsBase.PaiementText;
 					break;
 
-				case EdiDeclarationDeclarationTypeEnum.AED:
+				case EdiDeclarationDeclarationTypeEnum.EdiAttestationEmployeur:
 					s = EdiDesktopStringsBase.IconAedLabel;
 					break;
 
-				case EdiDeclarationDeclarationTypeEnum.EDIREQUETE:
+				case EdiDeclarationDeclarationTypeEnum.EdiRequete:
 					s = EdiDesktopStringsBase.EdiRequeteText;
 					break;
 
-                case EdiDeclarationDeclarationTypeEnum.DSN:
+                case EdiDeclarationDeclarationTypeEnum.EdiDsn:
                     s = EdiDesktopStringsBase.DsnText;
                     break;
 
@@ -870,23 +858,23 @@ namespace Eai.Services.Declarations.Desktop
 
 			switch (type)
 			{
-				case EdiDeclarationNatureEnum.ARRET_TRAVAIL:
+				case EdiDeclarationNatureEnum.ArretTravail:
 					s = EdiDesktopStringsBase.ArretTravailText;
 					break;
 
-				case EdiDeclarationNatureEnum.FIN_CONTRAT:
+				case EdiDeclarationNatureEnum.FinContrat:
 					s = EdiDesktopStringsBase.FinContratText;
 					break;
 
-				case EdiDeclarationNatureEnum.HISTORIQUE:
+				case EdiDeclarationNatureEnum.Historique:
 					s = EdiDesktopStringsBase.HistoriqueText;
 					break;
 
-				case EdiDeclarationNatureEnum.MENSUELLE:
+				case EdiDeclarationNatureEnum.Mensuelle:
 					s = EdiDesktopStringsBase.MensuelleText;
 					break;
 
-				case EdiDeclarationNatureEnum.REPRISE_TRAVAIL:
+				case EdiDeclarationNatureEnum.RepriseTravail:
 					s = EdiDesktopStringsBase.RepriseTravailText;
 					break;
 			}

@@ -16,11 +16,9 @@ using Eai.Shell.Model.Shared;
 using Eai.Shell.Winform;
 
 using Eai.Services.Declarations.Model.Declaration;
-using Eai.Services.Declarations.Protocol.Declaration;
 
 using Valdera.Desktop.Forms;
 using Valdera.Kernel.Core;
-using Valdera.Kernel.Contexts;
 using Valdera.Kernel.Collections;
 using Valdera.Kernel.Security;
 
@@ -39,7 +37,6 @@ namespace Eai.Services.Declarations.Desktop
             switch (type)
             {
                 case EdiDeclarationNatureEnum.Mensuelle:
-                case EdiDeclarationNatureEnum.Autre:
                     icon = EdiDesktopStringsBase.IconMensuelleLabel;
                     break;
                 case EdiDeclarationNatureEnum.ArretTravail:
@@ -65,12 +62,12 @@ namespace Eai.Services.Declarations.Desktop
             // cast throws.
             if (Tag != null && Tag is List<EdiDeclarationNatureEnum>)
             {
-                type = EdiDeclarationDeclarationTypeEnum.AllNature;
+                type = EdiDeclarationDeclarationTypeEnum.EdiDsn;
                 list = (List<EdiDeclarationNatureEnum>)Tag;
             }
             else
             {
-                type = Tag == null ? EdiDeclarationDeclarationTypeEnum.All : ((EdiDeclarationDeclarationTypeEnum)Tag);
+                type = Tag == null ? EdiDeclarationDeclarationTypeEnum.Unknown : ((EdiDeclarationDeclarationTypeEnum)Tag);
             }
             _showGrid(type,list);
         }
@@ -219,7 +216,7 @@ namespace Eai.Services.Declarations.Desktop
                 colIcon.OwnerDrawnMode = ColumnOwnerDrawnMode.All;
                 // The declaration type column is visible, and offered in the field chooser, only
                 // when all types are listed, right after the icon.
-                typeDecl.Visible = _type == EdiDeclarationDeclarationTypeEnum.All;
+                typeDecl.Visible = _type == EdiDeclarationDeclarationTypeEnum.Unknown;
                 typeDecl.Position = 1;
                 typeDecl.ShowInFieldChooser = typeDecl.Visible;
             }
@@ -275,7 +272,7 @@ namespace Eai.Services.Declarations.Desktop
 
             // Status details are highlighted only for the "All" type. For any other type, an
             // existing condition is removed.
-            if (colHasStatusDetails == null || colStatusName == null || _type != EdiDeclarationDeclarationTypeEnum.All)
+            if (colHasStatusDetails == null || colStatusName == null || _type != EdiDeclarationDeclarationTypeEnum.Unknown)
             {
                 if (formatDetailsType != null)
                 {
@@ -316,7 +313,7 @@ namespace Eai.Services.Declarations.Desktop
                     EaiTagObject tag = tn.Tag as EaiTagObject;
                     // The "All" node is never removed, even when it is empty, so the tree always
                     // keeps at least that entry.
-                    if ((TagTypeEnum)tag.Type == TagTypeEnum.DeclarationType && (EdiDeclarationDeclarationTypeEnum)tag.Value != EdiDeclarationDeclarationTypeEnum.All)
+                    if ((TagTypeEnum)tag.Type == TagTypeEnum.DeclarationType && (EdiDeclarationDeclarationTypeEnum)tag.Value != EdiDeclarationDeclarationTypeEnum.Unknown)
                     {
                         VallaraList<EdiDeclaration> listItems = _declarationManager.GetDeclarationByType((EdiDeclarationDeclarationTypeEnum)tag.Value);
                         if (listItems.Count == 0)
@@ -333,7 +330,7 @@ namespace Eai.Services.Declarations.Desktop
             // one node was removed.
             if (bReworkTreeViewPage)
             {
-                MainForm.SelectItemTreeByType("Déclarations", EdiDeclarationDeclarationTypeEnum.All.ToString());
+                MainForm.SelectItemTreeByType("Déclarations", EdiDeclarationDeclarationTypeEnum.Unknown.ToString());
                 MainForm.RefreshGroupBar();
             }
         }
@@ -343,7 +340,7 @@ namespace Eai.Services.Declarations.Desktop
         {
             if (MainForm.CurrentPage != this)
             {
-                _desktopService.DesktopManager.ActivatePage(EdiDeclarationDeclarationTypeEnum.All);
+                _desktopService.DesktopManager.ActivatePage(EdiDeclarationDeclarationTypeEnum.Unknown);
             }
             _tvHead.SelectedNode = null;
             if (tn != null)
@@ -360,7 +357,7 @@ namespace Eai.Services.Declarations.Desktop
                     // Changing the archive filter clears the purge file, so the two filters are
                     // never applied together after a switch.
                     _purgeFile = string.Empty;
-                    _showGrid(EdiDeclarationDeclarationTypeEnum.All, null);
+                    _showGrid(EdiDeclarationDeclarationTypeEnum.Unknown, null);
                 }
             }
         }
@@ -404,7 +401,7 @@ namespace Eai.Services.Declarations.Desktop
 
             // The folder name is quoted before it goes into the filter, so names containing spaces
             // or separators still match a single folder.
-            string filter = string.Format("SaveFolder={0}", tnHead.Text.Quote());
+            string filter = string.Format("SaveFolder={0}", VallaraString.Quote(tnHead.Text));
             VallaraList<EdiDeclaration> data = _declarationManager.GetDeclarations(filter, "", "");
             if (data.Count > 0)
             {

@@ -19,15 +19,11 @@ namespace Eai.Services.Declarations.Desktop
 
     using Eai.Services.Declarations.Model.Declaration;
 	using Valdera.Desktop.Forms;
-	using Valdera.Desktop.Grid;
-	using Eai.Shell.Model.DimsNet;
 
 	using Eai.Shell.Model.Services;
 
 	using Valdera.Kernel.Core;
-	using Valdera.Kernel.Tools;
 	using Valdera.Kernel.Security;
-	using Valdera.Kernel.Serialization;
 
 	using Eai.Services.Declarations.Protocol;
 	using Valdera.Kernel.Collections;
@@ -36,8 +32,6 @@ namespace Eai.Services.Declarations.Desktop
     using Eai.Shell.Desktop.Main;
     using Eai.Shell.Desktop.Main.Serialization;
     using Eai.Shell.Bizlog.Main;
-    using Valdera.Desktop.UI;
-	using Eai.Shell.Desktop.Helper;
 	using System.Text;
 
 	/// <summary>
@@ -199,7 +193,7 @@ namespace Eai.Services.Declarations.Desktop
 						if (loginDialog.ShowDialog() == DialogResult.OK)
 						{
 							//Permet de charger le repertoire 'Declaration' dans le FilterSaveFile afin que les déclarations ajoutés par import y soient présents
-							MainForm.SelectItemTreeByType("Déclarations", EdiDeclarationDeclarationTypeEnum.EdiDeclarationTypeIndirect.ToString());
+							MainForm.SelectItemTreeByType("Déclarations", EdiDeclarationDeclarationTypeEnum.EdiAffacturage.ToString());
 
 							bool indirectDecralationWithSendNow = false;
 							bool alreadyExist;
@@ -227,7 +221,7 @@ namespace Eai.Services.Declarations.Desktop
 											_declarationManager.DeleteDeclarationWithVisuel(declaration);
 										}
 										else
-											if (declaration.Type == EdiDeclarationDeclarationTypeEnum.EdiDeclarationTypeDirect)
+											if (declaration.Type == EdiDeclarationDeclarationTypeEnum.EdiTva)
 											{
 												// For a direct declaration with the VAT form
 												// preference set, the form is opened for editing
@@ -328,7 +322,7 @@ namespace Eai.Services.Declarations.Desktop
 					_folderFilter = new GridEXFilterCondition(_gridEXFollowUp.RootTable.Columns[COLUMNNAME_SAVEFOLDER], ConditionOperator.Contains, _filterSaveFile);
 					_filter.AddCondition(_folderFilter);
 
-					if (_type == EdiDeclarationDeclarationTypeEnum.EdiDeclarationTypeIndirect)
+					if (_type == EdiDeclarationDeclarationTypeEnum.EdiAffacturage)
 					{
 						_filter.ConditionOperator = ConditionOperator.Equal;
 						_filter.Value1 = EdiDesktopStringsBase.AffacturageText;
@@ -471,8 +465,8 @@ namespace Eai.Services.Declarations.Desktop
 			{
 				// Both the client and workstation notification servers start only when
 				// notifications are turned on.
-				_notificationServer.StartNotificationServer(TypeNotificationServerEdi.Client);
-				_notificationServer.StartNotificationServer(TypeNotificationServerEdi.WorkstationInformations);
+				_notificationServer.StartNotificationServer(TypeNotificationServerEdi.declaration);
+				_notificationServer.StartNotificationServer(TypeNotificationServerEdi.statusDetail);
 			}
 
 			ManageTreeViewTypeDeclaration();
@@ -598,7 +592,7 @@ namespace Eai.Services.Declarations.Desktop
 
             if (confirm)
                 foreach (EdiDeclaration ec in itemsSelected)
-                    if ((ec.Status == DeclarationBizlogStatusEnum.None || ec.Status == DeclarationBizlogStatusEnum.ReadyToBeSent) && (!_isSending(ec.SBMId)))
+                    if (ec.Status == DeclarationBizlogStatusEnum.ReceivedBySBM && (!_isSending(ec.SBMId)))
                     {
                         EaiLogin login = _sharedManager.GetLoginByServiceName(DeclarationCapabilities.Instance.AuthorizationPortalName + ec.SBMId);
                         if (login != null)
@@ -622,7 +616,7 @@ namespace Eai.Services.Declarations.Desktop
                         // error; with one selection the user is told and the loop stops.
                         if (!ec.VerifyChecksumDocument())
                         {
-                            ec.UpdateFinalStatus(DeclarationBizlogStatusEnum.UnBreakable_LocalError, true);
+                            ec.UpdateFinalStatus(DeclarationBizlogStatusEnum.SageSendError, true);
                             BindingAddUpdateDeclaration(ec);
                             if (itemsSelected.Count == 1)
                             {

@@ -288,7 +288,7 @@ namespace Eai.Services.Declarations.Desktop
                 this.Invoke(new RefreshFromNotificationDelegate(_refreshFromNotification), new object[] { type });
                 return;
             }
-            if (type == TypeNotificationServerEdi.Declaration)
+            if (type == TypeNotificationServerEdi.declaration)
             {
                 VallaraList<EdiDeclaration> lDoi = _declarationManager.GetAllDeclarations();
                 _declDataSource.SetDataSource(lDoi);
@@ -311,15 +311,15 @@ namespace Eai.Services.Declarations.Desktop
             {
                 if (ServiceCapabilities.Instance.NotificationActive)
                 {
-                    if (_notificationServer.GetNotificationServer(TypeNotificationServerEdi.Declaration))
+                    if (_notificationServer.GetNotificationServer(TypeNotificationServerEdi.declaration))
                     {
                         VallaraLog.Debug("Notification Declaration");
-                        _refreshFromNotification(TypeNotificationServerEdi.Declaration);
+                        _refreshFromNotification(TypeNotificationServerEdi.declaration);
                     }
 
-                    if (_notificationServer.GetNotificationServer(TypeNotificationServerEdi.Status))
+                    if (_notificationServer.GetNotificationServer(TypeNotificationServerEdi.statusDetail))
                     {
-                        _refreshFromNotification(TypeNotificationServerEdi.Status);
+                        _refreshFromNotification(TypeNotificationServerEdi.statusDetail);
                     }
                 }
 
@@ -355,7 +355,7 @@ namespace Eai.Services.Declarations.Desktop
 
             switch (type)
             {
-                case EdiDeclarationDeclarationTypeEnum.Gti:
+                case EdiDeclarationDeclarationTypeEnum.EdiRibToIban:
 
                     if (bDetail)
                     {
@@ -381,30 +381,7 @@ namespace Eai.Services.Declarations.Desktop
 
                     break;
 
-                case EdiDeclarationDeclarationTypeEnum.Dva:
-                    if (bDetail)
-                    {
-                        visibleColumns.Remove("FacilityName");
-                        visibleColumns.Remove(COLUMNNAME_TYPEDOCUMENT);
-                        visibleColumns.Remove("FacilityId");
-                        visibleColumns.Remove("RecipientId");
-                        visibleColumns.Remove(COLUMNNAME_MONTANT);
-                        visibleColumns.Remove("TypeLabel");
-
-                    }
-                    break;
-                case EdiDeclarationDeclarationTypeEnum.Declapro:
-                    if (bDetail)
-                    {
-                        visibleColumns.Remove("PeriodCalcule");
-                        visibleColumns.Remove("TypeLabel");
-                    }
-                    else
-                    {
-                        visibleColumns.Remove("PeriodCalcule");
-                    }
-                    break;
-                case EdiDeclarationDeclarationTypeEnum.Due:
+                case EdiDeclarationDeclarationTypeEnum.EdiDue:
                     if (bDetail)
                     {
                         visibleColumns.Remove("FacilityName");
@@ -414,7 +391,7 @@ namespace Eai.Services.Declarations.Desktop
                         visibleColumns.Remove(COLUMNNAME_TYPEDOCUMENT);
                     }
                     break;
-                case EdiDeclarationDeclarationTypeEnum.Ijsr:
+                case EdiDeclarationDeclarationTypeEnum.EdiIjssInscription:
                     if (bDetail)
                     {
                         visibleColumns.Remove("FacilityName");
@@ -423,7 +400,7 @@ namespace Eai.Services.Declarations.Desktop
                         visibleColumns.Remove("TypeLabel");
                     }
                     break;
-                case EdiDeclarationDeclarationTypeEnum.Ijss:
+                case EdiDeclarationDeclarationTypeEnum.EdiIjss:
                     
                     if (bDetail)
                     {
@@ -431,24 +408,6 @@ namespace Eai.Services.Declarations.Desktop
                         visibleColumns.Remove(COLUMNNAME_TYPEDOCUMENT);
                         visibleColumns.Remove("FacilityId");
                         visibleColumns.Remove(COLUMNNAME_MONTANT);
-                        visibleColumns.Remove("TypeLabel");
-                    }
-                    break;
-                case EdiDeclarationDeclarationTypeEnum.RecouvPrestation:
-                case EdiDeclarationDeclarationTypeEnum.Releve:
-                    if (bDetail)
-                    {
-                        visibleColumns.Remove("TaxDebtorId");
-                        visibleColumns.Remove("TaxDebtorName");
-                        visibleColumns.Remove("TypeLabel");
-                        visibleColumns.Remove(COLUMNNAME_MONTANT);
-                    }
-                    break;
-                case EdiDeclarationDeclarationTypeEnum.RglAutomatique:
-                    if (bDetail)
-                    {
-                        visibleColumns.Remove("TaxDebtorId");
-                        visibleColumns.Remove("TaxDebtorName");
                         visibleColumns.Remove("TypeLabel");
                     }
                     break;
@@ -478,7 +437,7 @@ namespace Eai.Services.Declarations.Desktop
 
             // Nature, establishment and employee columns apply only to Dsn; for Dsn, the employee
             // columns are also hidden in detail for the listed natures.
-            if (type != EdiDeclarationDeclarationTypeEnum.Dsn)
+            if (type != EdiDeclarationDeclarationTypeEnum.EdiDsn)
             {
                 visibleColumns.Remove("NatureLabel");
                 visibleColumns.Remove("Establishment");
@@ -509,17 +468,6 @@ namespace Eai.Services.Declarations.Desktop
                     table.Columns["CreationDeclaration"].Position = 6;
                     table.Columns["CreationDeclaration"].Width = 90;
 
-                    if (nature != null)
-                    {
-                        if (nature.Contains(EdiDeclarationNatureEnum.Depotdsn) || nature.Contains(EdiDeclarationNatureEnum.Maketeststructure))
-                        {
-                            visibleColumns.Remove("Employee");
-                            visibleColumns.Remove("Matricule");
-                            visibleColumns.Remove("NIR");
-                            visibleColumns.Remove("Motif");
-                            visibleColumns.Remove("DateArret");
-                        }
-                    }
                 }
                 else
                 {
@@ -553,18 +501,18 @@ namespace Eai.Services.Declarations.Desktop
             EdiDeclarationDeclarationTypeEnum[] tabTypes = (EdiDeclarationDeclarationTypeEnum[])Enum.GetValues(typeof(EdiDeclarationDeclarationTypeEnum));
             foreach (EdiDeclarationDeclarationTypeEnum type in tabTypes)
             {
-                if (type == EdiDeclarationDeclarationTypeEnum.Aed && !ServiceCapabilities.Instance.IsUsabledAed())
+                if (type == EdiDeclarationDeclarationTypeEnum.EdiAttestationEmployeur && !ServiceCapabilities.Instance.IsUsabledAed())
                     continue;
-                if (type == EdiDeclarationDeclarationTypeEnum.Due && !ServiceCapabilities.Instance.IsUsabledDue())
+                if (type == EdiDeclarationDeclarationTypeEnum.EdiDue && !ServiceCapabilities.Instance.IsUsabledDue())
                     continue;
                 if (type == EdiDeclarationDeclarationTypeEnum.Dadsu_Assur && !ServiceCapabilities.Instance.IsUsabledDadsu_Assur())
                     continue;
 
-                if (type == EdiDeclarationDeclarationTypeEnum.Gti &&!ServiceCapabilities.Instance.IsEdiRibToIban()) continue;
+                if (type == EdiDeclarationDeclarationTypeEnum.EdiRibToIban &&!ServiceCapabilities.Instance.IsEdiRibToIban()) continue;
 
-                if (type == EdiDeclarationDeclarationTypeEnum.Paiement && !ServiceCapabilities.Instance.IsUsabledEdiPmt()) continue;
+                if (type == EdiDeclarationDeclarationTypeEnum.EdiPaiement && !ServiceCapabilities.Instance.IsUsabledEdiPmt()) continue;
 
-                if ((type == EdiDeclarationDeclarationTypeEnum.Ijsr || type == EdiDeclarationDeclarationTypeEnum.Ijss) && !ServiceCapabilities.Instance.IsUsabledIjss()) continue;
+                if ((type == EdiDeclarationDeclarationTypeEnum.EdiIjssInscription || type == EdiDeclarationDeclarationTypeEnum.EdiIjss) && !ServiceCapabilities.Instance.IsUsabledIjss()) continue;
 
                 // The type is compared by its integer value, e.g. a member with value 3 gives
                 // "Type = 3 AND SaveFolder=''".
@@ -588,7 +536,7 @@ namespace Eai.Services.Declarations.Desktop
 
                 // Ijss and Ijsr need the Dsij contract bar, so it is shown and the preference is
                 // set as a side effect.
-                if (treeType == EdiDeclarationDeclarationTypeEnum.Ijss || treeType == EdiDeclarationDeclarationTypeEnum.Ijsr)
+                if (treeType == EdiDeclarationDeclarationTypeEnum.EdiIjss || treeType == EdiDeclarationDeclarationTypeEnum.EdiIjssInscription)
                 {
                     this.MainForm.BarContratDsij.Visible = Janus.Windows.UI.InheritableBoolean.True;
                     EaiPreferences.ContratDsij = true;
@@ -599,7 +547,7 @@ namespace Eai.Services.Declarations.Desktop
                 if (!String.IsNullOrEmpty(l_sIconLabel))
                     this.MainForm.AddTreeNodeStandard(l_sIconLabel);
 
-                if (treeType == EdiDeclarationDeclarationTypeEnum.Dsn)
+                if (treeType == EdiDeclarationDeclarationTypeEnum.EdiDsn)
                     _manageTreeViewDsn();
             }
             else if (type is EdiDeclarationNatureEnum)
@@ -609,7 +557,7 @@ namespace Eai.Services.Declarations.Desktop
 
                 string l_sIconLabel = _getIconLabelNature(nature);
                 if (!String.IsNullOrEmpty(l_sIconLabel))
-                    this.MainForm.AddTreeNodeStandard(l_sIconLabel, _getStringType(EdiDeclarationDeclarationTypeEnum.Dsn));
+                    this.MainForm.AddTreeNodeStandard(l_sIconLabel, _getStringType(EdiDeclarationDeclarationTypeEnum.EdiDsn));
             }
         }
 
@@ -619,7 +567,7 @@ namespace Eai.Services.Declarations.Desktop
 
             foreach (EdiDeclarationNatureEnum nature in tabNatures)
             {
-                string criteria3 = String.Format("Type = {0} AND Nature = {1} AND SaveFolder=''", Convert.ToInt32(EdiDeclarationDeclarationTypeEnum.Dsn), Convert.ToInt32(nature));
+                string criteria3 = String.Format("Type = {0} AND Nature = {1} AND SaveFolder=''", Convert.ToInt32(EdiDeclarationDeclarationTypeEnum.EdiDsn), Convert.ToInt32(nature));
 
                 int count = _declarationManager.GetDeclarations(criteria3, null, null).Count;
                 if (count > 0)

@@ -4,37 +4,14 @@ using System.Collections.Generic;
 using System.Windows.Forms;
 using System.Xml.Serialization;
 using Eai.Services.Declarations.Model.Declaration;
-using Eai.Services.Declarations.Model.Protocol;
-using Eai.Services.Declarations.Protocol.Builders;
-using Eai.Services.Declarations.Protocol.Builders.V20;
-using Eai.Services.Declarations.Protocol.Builders.V30;
-using Eai.Services.Declarations.Protocol.Builders.V30.Hub;
-using Eai.Services.Declarations.Protocol.Parsers;
-using Eai.Services.Declarations.Protocol.Parsers.V20;
-using Eai.Services.Declarations.Protocol.Parsers.V30;
-using Eai.Services.Declarations.Protocol.Parsers.V30.Hub;
 using Eai.Shell.Desktop.Main;
-using Eai.Shell.Desktop.Menus;
-using Eai.Shell.Desktop.Views;
 using Eai.Shell.Kernel;
-using Eai.Services.Declarations.Bizlog;
-using Eai.Services.Declarations.Bizlog.My;
 using Eai.Services.Declarations.Model;
 using Eai.Services.Declarations.Protocol;
 using Eai.Shell.Bizlog;
-using Eai.Shell.Windows;
 using Janus.Windows.GridEX;
 using Janus.Windows.UI.Dock;
 using Sage.Common.Tools;
-using Sage.Valdaza.Kernel;
-using Sage.Valdaza.Kernel.Messages;
-using Sage.Valdaza.Kernel.RenderPkgs.Pdf;
-using Sage.Valdaza.Kernel.Tags;
-using Sage.Valdaza.Kernel.Tools;
-using Sage.Valdera.Desktop.Documents;
-using Sage.Valdera.Kernel.Protocol;
-using Sage.Valdera.Kernel.Protocol.Parsers;
-using Sage.Valdera.Kernel.Protocol.Parsers.Results;
 
 namespace Eai.Services.Declarations.Desktop
 {

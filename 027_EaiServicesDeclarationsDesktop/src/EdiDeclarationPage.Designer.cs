@@ -1,3 +1,5 @@
+using Eai.Services.Declarations.Bizlog.Declaration;
+
 namespace Eai.Services.Declarations.Desktop
 {
     internal partial class EdiDeclarationPage : Eai.Shell.Desktop.Main.EaiGridPage

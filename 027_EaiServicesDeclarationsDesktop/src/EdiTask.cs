@@ -1,6 +1,4 @@
-using Eai.Services.Declarations.Protocol.Fichier;
 using System;
-using Sage.Eai.Shell.Protocol.Bizlog.Tradctrl;
 namespace Eai.Services.Declarations.Desktop
 {
     // Task possible

@@ -1,25 +1,9 @@
 using System;
-using Sage.Eai.Shell.Desktop;
-using Sage.Eai.Shell.Winforms;
-using Sage.Eai.Services.Declarations.Protocol;
-using Sage.Eai.Services.Declarations.Desktop.Views;
-using Sage.Eai.Services.Declarations.Model.Aggregates;
-using Sage.Eai.Services.Declarations.Desktop.Controls;
-using Sage.Eai.Services.Declarations.Model;
-using Sage.Valdaza.Kernel.Core;
 using SageEdiTvaLib;
 using Janus.Windows.GridEX.EditControls;
 using Janus.Windows.GridEX;
-using Sage.Valdaza.Kernel.Tags;
-using Sage.Valdera.Desktop;
 using Janus.Windows.UI;
-using ValuesCustom = Janus.Windows.GridEX.ValuesCustom;
-using Sage.Eai.Services.Declarations.Desktop.Forms;
-using Sage.Eai.Services.Declarations.Bizlog;
-using Sage.Eai.Shell.Kernel;
 using System.Windows.Forms;
-using Sage.Eai.Shell.Winforms.Forms;
-using Sage.Eai.Services.Declarations.Desktop.Forms.Tvaa;
 
 namespace Eai.Services.Declarations.Desktop 
 {

@@ -36,6 +36,7 @@ using Eai.Services.Declarations.Bizlog.Main;
 using Eai.Services.Declarations.Model.Declaration;
 using Eai.Services.Declarations.Model.Main;
 using Eai.Services.Declarations.Protocol;
+using ServiceTypeEnum = Eai.Shell.Kernel.ServiceTypeEnum;
 
 namespace Eai.Services.Declarations.Desktop
 {
@@ -173,7 +174,7 @@ namespace Eai.Services.Declarations.Desktop
 			private ArrayList _errorList = new ArrayList();
 
 			/// <summary>
-			/// True while any polled declaration is still in Send or ReadyToSend.
+			/// True while any polled declaration is still waiting to be sent (ReceivedBySBM).
 			/// </summary>
 			public bool IsDeclarationInQueue()
 			{
@@ -181,8 +182,7 @@ namespace Eai.Services.Declarations.Desktop
 					foreach (string id in _listDeclarationTimer)
 					{
 						EdiDeclaration d = _declarationManager.GetDeclaration(id);
-						if (d.Status == DeclarationBizlogStatusEnum.Send ||
-							d.Status == DeclarationBizlogStatusEnum.ReadyToSend)
+						if (d.Status == DeclarationBizlogStatusEnum.ReceivedBySBM)
 							return true;
 					}
 				return false;
@@ -198,7 +198,7 @@ namespace Eai.Services.Declarations.Desktop
                     foreach (string id in _listDeclarationTimer)
                     {
                         EdiDeclaration d = _declarationManager.GetDeclaration(id);
-                        if (d != null && d.Type == EdiDeclarationDeclarationTypeEnum.Ijss_Inscription)
+                        if (d != null && d.Type == EdiDeclarationDeclarationTypeEnum.EdiIjssInscription)
                         {
                             return true;
                         }
@@ -208,8 +208,8 @@ namespace Eai.Services.Declarations.Desktop
 
 			/// <summary>
 			/// The first match in the polling list decides: the declaration is updating only if it
-			/// is not in Send and is still on a status timer. Ids that are not polled fall back to
-			/// the refresh-all list.
+			/// is no longer waiting to be sent (ReceivedBySBM) and is still on a status timer. Ids that
+			/// are not polled fall back to the refresh-all list.
 			/// </summary>
 			public bool IsDeclarationUpdating(string id)
 			{
@@ -218,7 +218,7 @@ namespace Eai.Services.Declarations.Desktop
 					if (string.Equals(id, decId) == true)
 					{
 						EdiDeclaration d = _declarationManager.GetDeclaration(decId);
-						if (d != null && d.Status != DeclarationBizlogStatusEnum.Send && d.IsStatusTimer == true)
+						if (d != null && d.Status != DeclarationBizlogStatusEnum.ReceivedBySBM && d.IsStatusTimer == true)
 							return true;
 						return false;
 					}
@@ -300,7 +300,7 @@ namespace Eai.Services.Declarations.Desktop
 
                     // DSIJ
                     // indique si c'est une inscription
-                    bool bIjssInscription = (decl.Type == EdiDeclarationDeclarationTypeEnum.Ijss_Inscription);
+                    bool bIjssInscription = (decl.Type == EdiDeclarationDeclarationTypeEnum.EdiIjssInscription);
                     // The counter is lowered in the finally block, so IsIjssInscriptionInQueue
                     // stays true for the whole send, including the retry wait.
                     if (bIjssInscription)
@@ -352,8 +352,8 @@ namespace Eai.Services.Declarations.Desktop
 							else
 							{
 								// After two connection errors the declaration goes back to
-								// ReadyToSend so it can be sent again.
-								declaration.UpdateFinalStatus(DeclarationBizlogStatusEnum.ReadyToSend, false);
+								// ReceivedBySBM so it can be sent again.
+								declaration.UpdateFinalStatus(DeclarationBizlogStatusEnum.ReceivedBySBM, false);
 								// With no polling thread running, the end-of-work notice is raised
 								// here. When polling runs, _killTimer raises it instead.
 								if (_isTimerLoad == false)
@@ -365,7 +365,7 @@ namespace Eai.Services.Declarations.Desktop
 							_desktopService.DeclarationPage.UpdateShowDeclaration(modifyObject);
 						}
 
-						if(info.Status == StatusEnum.Canceled )
+						if(info.Status == StatusAuthorization.RejectedBySage )
 						{
 							_desktopService.DeclarationPage.ShowNotification(declaration, "Erreur : envoi annulé");
 						}
@@ -377,9 +377,9 @@ namespace Eai.Services.Declarations.Desktop
 					catch (Exception exception)
 					{
 						VallaraLog.Exception(exception);
-						// Any failure puts the declaration back to ReadyToSend and turns the
+						// Any failure puts the declaration back to ReceivedBySBM and turns the
 						// exception into a failed result carrying its message.
-						decl.UpdateFinalStatus(DeclarationBizlogStatusEnum.ReadyToSend, false);
+						decl.UpdateFinalStatus(DeclarationBizlogStatusEnum.ReceivedBySBM, false);
 						_desktopService.DeclarationPage.BindingAddUpdateDeclaration(decl);
 						res = new EdiResult(false, exception.Message, false, false);
 						if (_isTimerLoad == false)
@@ -574,8 +574,8 @@ namespace Eai.Services.Declarations.Desktop
 			}
 
 			/// <summary>
-			/// Stops polling, and every declaration still in Send goes back to ReadyToSend. The
-			/// list is copied and cleared first, so threadUpdate finds it empty. A failure on one
+			/// Stops polling, and every declaration still waiting to be sent (ReceivedBySBM) is reset
+			/// and rebound. The list is copied and cleared first, so threadUpdate finds it empty. A failure on one
 			/// declaration is logged and the rest still run.
 			/// </summary>
 			public void CancelProcessStatus()
@@ -588,9 +588,9 @@ namespace Eai.Services.Declarations.Desktop
 					try
 					{
 						EdiDeclaration declaration = _declarationManager.GetDeclaration(s);
-						if (declaration.Status == DeclarationBizlogStatusEnum.Send)
+						if (declaration.Status == DeclarationBizlogStatusEnum.ReceivedBySBM)
 						{
-							declaration.UpdateFinalStatus(DeclarationBizlogStatusEnum.ReadyToSend, false);
+							declaration.UpdateFinalStatus(DeclarationBizlogStatusEnum.ReceivedBySBM, false);
 							declaration = _declarationManager.GetDeclaration(declaration.SBMId);
 							_desktopService.DeclarationPage.BindingAddUpdateDeclaration(declaration);
 						}
@@ -897,7 +897,7 @@ namespace Eai.Services.Declarations.Desktop
 
 		public string PostTdfcDeclaration(DeclarationInfo declarationInfo, TaxDebtorInfo taxDebtor, string body, bool ediResponse)
 		{
-			return _postDeclaration(EdiDeclarationDeclarationTypeEnum.Tvapperceptionvieillissement, declarationInfo, taxDebtor, body, ediResponse);
+			return _postDeclaration(EdiDeclarationDeclarationTypeEnum.EdiTdfc, declarationInfo, taxDebtor, body, ediResponse);
 		}
 
 
@@ -911,7 +911,7 @@ namespace Eai.Services.Declarations.Desktop
 			errorCode = 0;
 			try
 			{
-				string path = _postDeclaration(EdiDeclarationDeclarationTypeEnum.Ribtoiban, declarationInfo, taxDebtor, body, false);
+				string path = _postDeclaration(EdiDeclarationDeclarationTypeEnum.EdiRibToIban, declarationInfo, taxDebtor, body, false);
 				EdiDeclaration decl = _mainManager.DeclarationManager.GetDeclaration(path);
 				if (decl != null)
 				{
@@ -943,7 +943,7 @@ namespace Eai.Services.Declarations.Desktop
 			try
 			{
 				VallaraLog.Debug("PostEdiRequete - taxDebtor.TaxDebtorId : " + taxDebtor.TaxDebtorId);
-				string path = _postDeclaration(EdiDeclarationDeclarationTypeEnum.Edirequete, declarationInfo, taxDebtor, body, false);
+				string path = _postDeclaration(EdiDeclarationDeclarationTypeEnum.EdiRequete, declarationInfo, taxDebtor, body, false);
 				EdiDeclaration decl = _mainManager.DeclarationManager.GetDeclaration(path);
 				if (decl != null)
 				{
@@ -969,9 +969,9 @@ namespace Eai.Services.Declarations.Desktop
 		public string PostDeclaration(EdiDeclarationDeclarationTypeEnum type, DeclarationInfo declarationInfo, TaxDebtorInfo taxDebtor, string body, bool isV4)
 		{
             // on enleve la gestion de la V3 : l'interface est deprecated à partir de la V4
-			if(!isV4 && type == EdiDeclarationDeclarationTypeEnum.DADSU_assur)
+			if(!isV4 && type == EdiDeclarationDeclarationTypeEnum.Dadsu_Assur)
 			{
-				// DADSU_assur is accepted only through the V4 interface. A V3 call shows an error
+				// Dadsu_Assur is accepted only through the V4 interface. A V3 call shows an error
 				// and returns null.
 				VallaraAlert.Error(EdiDesktopStringsBase.ErrorDadsuInterfaceV3);
 				return null;
@@ -979,7 +979,7 @@ namespace Eai.Services.Declarations.Desktop
             // Each child of the root element is posted as its own declaration, and the ids are
             // returned each followed by ';'. For example, two children posted as A and B give
             // "A;B;". A child whose post yields no id leaves an empty entry, as in "A;;".
-            if (type == EdiDeclarationDeclarationTypeEnum.Ijss_Inscription)
+            if (type == EdiDeclarationDeclarationTypeEnum.EdiIjssInscription)
             {
                 XmlDocument doc = new XmlDocument();
                 // External resources are not resolved while the body is parsed.
@@ -1017,18 +1017,18 @@ namespace Eai.Services.Declarations.Desktop
 			if (decls.Count > 0)
 			{
 				EdiDeclaration decl = decls.LastElement;
-				// A declaration still in ReadyToSend is sent now, with its login treated as
+				// A declaration still in ReceivedBySBM is sent now, with its login treated as
 				// verified.
-				if (decl.Status == DeclarationBizlogStatusEnum.ReadyToSend)
+				if (decl.Status == DeclarationBizlogStatusEnum.ReceivedBySBM)
 				{
 					SendDeclaration(decl, true);
 					error = (int)RibToIbanErrorCodeEnum.Success;
 				}
-				else if (decl.Status == DeclarationBizlogStatusEnum.Canceled)
+				else if (decl.Status == DeclarationBizlogStatusEnum.CanceledByEdiPartner)
 				{
 					error = (int)RibToIbanErrorCodeEnum.CanceledDeclaration;
 				}
-				else if (decl.Status == DeclarationBizlogStatusEnum.Sent)
+				else if (decl.Status == DeclarationBizlogStatusEnum.AuthorizedBySage)
 				{
 					error = (int)RibToIbanErrorCodeEnum.DeclarationWaitingForResult;
 				}
@@ -1116,8 +1116,8 @@ namespace Eai.Services.Declarations.Desktop
 			// Brings the request page forward unless the editor is open.
 			if (_ediTvaEditor.IsLoaded == false)
 			{
-				_selectGroupPanelDeclaration(EdiDeclarationDeclarationTypeEnum.Edirequete);
-				_showDeclarations(EdiDeclarationDeclarationTypeEnum.Edirequete);
+				_selectGroupPanelDeclaration(EdiDeclarationDeclarationTypeEnum.EdiRequete);
+				_showDeclarations(EdiDeclarationDeclarationTypeEnum.EdiRequete);
 			}
 			VallaraList<EdiDeclaration> decls = _declManager.GetDeclarationByIdxRefDossierIsArchive(idFonctionnel, false);
 			decls = decls.SortedBy("LastModificationStamp");
@@ -1125,16 +1125,16 @@ namespace Eai.Services.Declarations.Desktop
 			{
 				EdiDeclaration decl = decls.LastElement;
 				VallaraLog.Debug("GetResultEdiRequete - decl : " + decl.SBMId);
-				if (decl.Status == DeclarationBizlogStatusEnum.ReadyToSend)
+				if (decl.Status == DeclarationBizlogStatusEnum.ReceivedBySBM)
 				{
 					SendDeclaration(decl, true);
 					error = (int)EdiRequeteErrorCodeEnum.Success;
 				}
-				else if (decl.Status == DeclarationBizlogStatusEnum.Canceled)
+				else if (decl.Status == DeclarationBizlogStatusEnum.CanceledByEdiPartner)
 				{
 					error = (int)EdiRequeteErrorCodeEnum.CanceledDeclaration;
 				}
-				else if (decl.Status == DeclarationBizlogStatusEnum.Sent)
+				else if (decl.Status == DeclarationBizlogStatusEnum.AuthorizedBySage)
 				{
 					error = (int)EdiRequeteErrorCodeEnum.DeclarationWaitingForResult;
 				}
@@ -1215,7 +1215,7 @@ namespace Eai.Services.Declarations.Desktop
 
 		#region public methods
 		/// <summary>
-		/// Selects declarations that are not saved to a folder, are not final (DADSU_assur is
+		/// Selects declarations that are not saved to a folder, are not final (Dadsu_Assur is
 		/// always included), and were created in the last 7 days (RIB-to-IBAN at any age),
 		/// excluding IJSS inscriptions. Run on day 10 at 14:00, the cutoff is day 3 at 14:00.
 		/// </summary>
@@ -1224,11 +1224,11 @@ namespace Eai.Services.Declarations.Desktop
 			DateTime temp = DateTime.Now;
 			DateTime t = temp.AddDays(-7);
 			string filtre = "(SaveFolder = '' and (IsFinalStatus = false ";
-			filtre += "or Type = " + (int)EdiDeclarationDeclarationTypeEnum.DADSU_assur;
-			filtre += ") and (Type = " + (int)EdiDeclarationDeclarationTypeEnum.Ribtoiban;
+			filtre += "or Type = " + (int)EdiDeclarationDeclarationTypeEnum.Dadsu_Assur;
+			filtre += ") and (Type = " + (int)EdiDeclarationDeclarationTypeEnum.EdiRibToIban;
 			filtre += " or CreationStamp >  " +
 				VallaraTimestamp.DefaultDomain.FormatConstant(VallaraTimestamp.DefaultDomain.ConvertValue(t)) + ")";
-			filtre += " and (Type != " + (int)EdiDeclarationDeclarationTypeEnum.Ijss_Inscription + "))";
+			filtre += " and (Type != " + (int)EdiDeclarationDeclarationTypeEnum.EdiIjssInscription + "))";
 			return _mainManager.DeclarationManager.GetAllDeclarations().SuchThat(filtre).MakeWriteable();
 		}
 
@@ -1616,7 +1616,7 @@ namespace Eai.Services.Declarations.Desktop
 			groupViewItemInfo.SmallImageList = decRes.SmallImageList;
 			groupViewItemInfo.ImageIndex = 0;
 			groupViewItemInfo.Control = _declarationPage;
-			groupViewItemInfo.Tag = EdiDeclarationDeclarationTypeEnum.All;
+			groupViewItemInfo.Tag = EdiDeclarationDeclarationTypeEnum.Unknown;
 			_pageId = DesktopManager.AddGroupViewItem(groupViewItemInfo, true);
 
 			groupViewItemInfo = new EaiGroupViewItemInfo(EdiDesktop.GetDeclarationsTag(DesktopManager), 
@@ -1625,7 +1625,7 @@ namespace Eai.Services.Declarations.Desktop
 			groupViewItemInfo.SmallImageList = decRes.SmallImageList;
 			groupViewItemInfo.ImageIndex = 1;
 			groupViewItemInfo.Control = _declarationPage;
-			groupViewItemInfo.Tag = EdiDeclarationDeclarationTypeEnum.TvaEnhanced;
+			groupViewItemInfo.Tag = EdiDeclarationDeclarationTypeEnum.EdiTva;
 			DesktopManager.AddGroupViewItem(groupViewItemInfo, false);
 
 			// TDFC
@@ -1634,7 +1634,7 @@ namespace Eai.Services.Declarations.Desktop
 			groupViewItemInfo.SmallImageList = decRes.SmallImageList;
 			groupViewItemInfo.ImageIndex = 1;
 			groupViewItemInfo.Control = _declarationPage;
-			groupViewItemInfo.Tag = EdiDeclarationDeclarationTypeEnum.Tvapperceptionvieillissement;
+			groupViewItemInfo.Tag = EdiDeclarationDeclarationTypeEnum.EdiTdfc;
 			DesktopManager.AddGroupViewItem(groupViewItemInfo, false);
 
             // DUCS
@@ -1643,7 +1643,7 @@ namespace Eai.Services.Declarations.Desktop
             groupViewItemInfo.SmallImageList = decRes.SmallImageList;
             groupViewItemInfo.ImageIndex = 1;
             groupViewItemInfo.Control = _declarationPage;
-            groupViewItemInfo.Tag = EdiDeclarationDeclarationTypeEnum.Ducs;
+            groupViewItemInfo.Tag = EdiDeclarationDeclarationTypeEnum.EdiDucs;
             DesktopManager.AddGroupViewItem(groupViewItemInfo, false);
 
             // DADS-U
@@ -1653,7 +1653,7 @@ namespace Eai.Services.Declarations.Desktop
 			groupViewItemInfo.SmallImageList = decRes.SmallImageList;
 			groupViewItemInfo.ImageIndex = 1;
 			groupViewItemInfo.Control = _declarationPage;
-			groupViewItemInfo.Tag = EdiDeclarationDeclarationTypeEnum.DADSU_assur;
+			groupViewItemInfo.Tag = EdiDeclarationDeclarationTypeEnum.EdiDads;
 			DesktopManager.AddGroupViewItem(groupViewItemInfo, false);
 
             // DUE
@@ -1665,7 +1665,7 @@ namespace Eai.Services.Declarations.Desktop
                 groupViewItemInfo.SmallImageList = decRes.SmallImageList;
                 groupViewItemInfo.ImageIndex = 1;
                 groupViewItemInfo.Control = _declarationPage;
-                groupViewItemInfo.Tag = EdiDeclarationDeclarationTypeEnum.Due;
+                groupViewItemInfo.Tag = EdiDeclarationDeclarationTypeEnum.EdiDue;
                 DesktopManager.AddGroupViewItem(groupViewItemInfo, false);
             }
 
@@ -1678,7 +1678,7 @@ namespace Eai.Services.Declarations.Desktop
                 groupViewItemInfo.SmallImageList = decRes.SmallImageList;
                 groupViewItemInfo.ImageIndex = 1;
                 groupViewItemInfo.Control = _declarationPage;
-                groupViewItemInfo.Tag = EdiDeclarationDeclarationTypeEnum.Aed;
+                groupViewItemInfo.Tag = EdiDeclarationDeclarationTypeEnum.EdiAttestationEmployeur;
                 DesktopManager.AddGroupViewItem(groupViewItemInfo, false);
             }
 
@@ -1691,7 +1691,7 @@ namespace Eai.Services.Declarations.Desktop
                 groupViewItemInfo.SmallImageList = decRes.SmallImageList;
                 groupViewItemInfo.ImageIndex = 1;
                 groupViewItemInfo.Control = _declarationPage;
-                groupViewItemInfo.Tag = EdiDeclarationDeclarationTypeEnum.Ijss;
+                groupViewItemInfo.Tag = EdiDeclarationDeclarationTypeEnum.EdiIjss;
                 DesktopManager.AddGroupViewItem(groupViewItemInfo, false);
 
                 // IJSS : Inscription, sera en critère de recherche
@@ -1701,7 +1701,7 @@ namespace Eai.Services.Declarations.Desktop
                 groupViewItemInfo.SmallImageList = decRes.SmallImageList;
                 groupViewItemInfo.ImageIndex = 1;
                 groupViewItemInfo.Control = _declarationPage;
-                groupViewItemInfo.Tag = EdiDeclarationDeclarationTypeEnum.Ijss_Inscription;
+                groupViewItemInfo.Tag = EdiDeclarationDeclarationTypeEnum.EdiIjssInscription;
                 DesktopManager.AddGroupViewItem(groupViewItemInfo, false);
             }
 
@@ -1714,7 +1714,7 @@ namespace Eai.Services.Declarations.Desktop
                 groupViewItemInfo.SmallImageList = decRes.SmallImageList;
                 groupViewItemInfo.ImageIndex = 1;
                 groupViewItemInfo.Control = _declarationPage;
-                groupViewItemInfo.Tag = EdiDeclarationDeclarationTypeEnum.Dadsu_assur;
+                groupViewItemInfo.Tag = EdiDeclarationDeclarationTypeEnum.Dadsu_Assur;
                 DesktopManager.AddGroupViewItem(groupViewItemInfo, false);
             }
 
@@ -1728,7 +1728,7 @@ namespace Eai.Services.Declarations.Desktop
 				groupViewItemInfo.SmallImageList = decRes.SmallImageList;
 				groupViewItemInfo.ImageIndex = 1;
 				groupViewItemInfo.Control = _declarationPage;
-				groupViewItemInfo.Tag = EdiDeclarationDeclarationTypeEnum.Ribtoiban;
+				groupViewItemInfo.Tag = EdiDeclarationDeclarationTypeEnum.EdiRibToIban;
 				DesktopManager.AddGroupViewItem(groupViewItemInfo, false);
 			}
 
@@ -1741,7 +1741,7 @@ namespace Eai.Services.Declarations.Desktop
 				groupViewItemInfo.SmallImageList = decRes.SmallImageList;
 				groupViewItemInfo.ImageIndex = 1;
 				groupViewItemInfo.Control = _declarationPage;
-				groupViewItemInfo.Tag = EdiDeclarationDeclarationTypeEnum.Pmt;
+				groupViewItemInfo.Tag = EdiDeclarationDeclarationTypeEnum.EdiPaiement;
 				DesktopManager.AddGroupViewItem(groupViewItemInfo, false);		
 			}
 			
@@ -1751,7 +1751,7 @@ namespace Eai.Services.Declarations.Desktop
 			groupViewItemInfo.SmallImageList = decRes.SmallImageList;
 			groupViewItemInfo.ImageIndex = 1;
 			groupViewItemInfo.Control = _declarationPage;
-			groupViewItemInfo.Tag = EdiDeclarationDeclarationTypeEnum.Edirequete;
+			groupViewItemInfo.Tag = EdiDeclarationDeclarationTypeEnum.EdiRequete;
 			DesktopManager.AddGroupViewItem(groupViewItemInfo, false);
 			
 			//DSN
@@ -1761,7 +1761,7 @@ namespace Eai.Services.Declarations.Desktop
 			groupViewItemInfo.SmallImageList = decRes.SmallImageList;
 			groupViewItemInfo.ImageIndex = 1;
 			groupViewItemInfo.Control = _declarationPage;
-			groupViewItemInfo.Tag = EdiDeclarationDeclarationTypeEnum.Dsn;
+			groupViewItemInfo.Tag = EdiDeclarationDeclarationTypeEnum.EdiDsn;
 			DesktopManager.AddGroupViewItem(groupViewItemInfo, false);
 
 			// Groupe mensuelle
@@ -1773,7 +1773,7 @@ namespace Eai.Services.Declarations.Desktop
 					SmallImageList = decRes.SmallImageList,
 					ImageIndex = 1,
 					Control = _declarationPage,
-					Tag = new List<EdiDeclarationNatureEnum>() { EdiDeclarationNatureEnum.DNM, EdiDeclarationNatureEnum.DNM_Rectificative }
+					Tag = new List<EdiDeclarationNatureEnum>() { EdiDeclarationNatureEnum.Mensuelle }
 				}, false);
 
 			// Groupe Arrêt/Reprise de travail
@@ -1785,7 +1785,7 @@ namespace Eai.Services.Declarations.Desktop
 						SmallImageList = decRes.SmallImageList,
 						ImageIndex = 1,
 						Control = _declarationPage,
-						Tag = new List<EdiDeclarationNatureEnum>() { EdiDeclarationNatureEnum.DNA, EdiDeclarationNatureEnum.DNA_Rectificative }},
+						Tag = new List<EdiDeclarationNatureEnum>() { EdiDeclarationNatureEnum.ArretTravail, EdiDeclarationNatureEnum.RepriseTravail }},
 					false);
 
 			// Groupe Fin de contrat de travail
@@ -1797,7 +1797,7 @@ namespace Eai.Services.Declarations.Desktop
 						SmallImageList = decRes.SmallImageList,
 						ImageIndex = 1,
 						Control = _declarationPage,
-						Tag = new List<EdiDeclarationNatureEnum>() { EdiDeclarationNatureEnum.DNS }},
+						Tag = new List<EdiDeclarationNatureEnum>() { EdiDeclarationNatureEnum.FinContrat }},
 					false);
 
 			imgDefaultPortal = decRes.PortalImageList.Images
@@ -1820,8 +1820,8 @@ namespace Eai.Services.Declarations.Desktop
                 bool bContratDsij = EaiPreferences.ContratDsij ||
 		            _mainManager.DeclarationManager.GetDeclarations(
 		                string.Format("Type = {0} or Type = {1}",
-                            Convert.ToInt32(EdiDeclarationDeclarationTypeEnum.Ijss_Validation),
-                            Convert.ToInt32(EdiDeclarationDeclarationTypeEnum.Ijss_Inscription))).Count > 0;
+                            Convert.ToInt32(EdiDeclarationDeclarationTypeEnum.EdiIjss),
+                            Convert.ToInt32(EdiDeclarationDeclarationTypeEnum.EdiIjssInscription)), null, null).Count > 0;
 
                 _contratPage = new EaiNavigationPage(DesktopManager.MainForm, imgDefaultPortal, "", "", "Contrats DSIJ");
                 groupViewItemInfo = new EaiGroupViewItemInfo(DesktopManager.SupervisionTag, "Contrats DSIJ");
@@ -1904,14 +1904,14 @@ namespace Eai.Services.Declarations.Desktop
 		}
 
 		/// <summary>
-		/// Runs on the UI thread from _postDeclaration. For DADSU_assur with DADSUExportTxt: Cancel
+		/// Runs on the UI thread from _postDeclaration. For Dadsu_Assur with DADSUExportTxt: Cancel
 		/// cancels, Yes accepts, and No saves the body to a text file and then cancels creation. In
 		/// every case the shared hook runs afterwards and Locked is cleared.
 		/// </summary>
 		private void _onBeforeCreateDeclaration(EdiDeclarationDeclarationTypeEnum type,
 			BeforeCreateDeclarationEventArgs e)
 		{
-			if (type == EdiDeclarationDeclarationTypeEnum.DADSU_assur &&
+			if (type == EdiDeclarationDeclarationTypeEnum.Dadsu_Assur &&
 				DeclarationCapabilities.Instance.DADSUExportTxt)
 			{
 				EaiDADSUConfirmDialog dialog = new EaiDADSUConfirmDialog();
@@ -2016,7 +2016,7 @@ namespace Eai.Services.Declarations.Desktop
 	        {
                 _ediShowView.TitleBar = "Dsij Inscription";
                 DesktopManager.ActivatePage("showViewer");
-                _ediShowView.ViewData(url, EdiDeclarationDeclarationTypeEnum.Ijss_Inscription);
+                _ediShowView.ViewData(url, EdiDeclarationDeclarationTypeEnum.EdiIjssInscription);
 	        }
 	    }
 
@@ -2115,7 +2115,7 @@ namespace Eai.Services.Declarations.Desktop
 					// For RIB-to-IBAN the inner exception is rethrown so the outer handler can
 					// pass its code on to PostRibToIban. Other types only show a warning and leave
 					// the id empty.
-					if (decType == EdiDeclarationDeclarationTypeEnum.Ribtoiban)
+					if (decType == EdiDeclarationDeclarationTypeEnum.EdiRibToIban)
 					{
 						throw x.InnerException;
 					}
@@ -2145,10 +2145,10 @@ namespace Eai.Services.Declarations.Desktop
 					{
 						// A TVA declaration that needs the PDF form opens the editor and returns
 						// without being queued.
-						if (DeclarationCapabilities.Instance.IsUsableCerfaTva && declaration.Type == EdiDeclarationDeclarationTypeEnum.TvaEnhanced)
+						if (DeclarationCapabilities.Instance.IsUsableCerfaTva && declaration.Type == EdiDeclarationDeclarationTypeEnum.EdiTva)
 						{
 							if (EaiPreferences.ShowFormulaireTVAPDF ||
-							    declaration.Type == EdiDeclarationDeclarationTypeEnum.TvaEnhanced && this._isShowPdf(body))
+							    declaration.Type == EdiDeclarationDeclarationTypeEnum.EdiTva && this._isShowPdf(body))
 							{
 								EditDeclaration(declaration, _declarationPage);
 								return decId;

@@ -6,7 +6,7 @@ using System.Collections;
 namespace Eai.Shell.Kernel
 {
 	/// <summary>
-	/// Finds the extensions in the install folder (the folder of this assembly): the public classes of
+	/// Finds the extensions in the install folder (the folder of this assembly): the classes of
 	/// the folder's assemblies that derive from a given type.
 	/// </summary>
 	public class EaiLoader
@@ -50,7 +50,7 @@ namespace Eai.Shell.Kernel
 		}
 
 		/// <summary>
-		/// The public, non-abstract classes of the folder's assemblies that derive from (or implement)
+		/// The non-abstract top-level classes (internal ones too) of the folder's assemblies that derive from (or implement)
 		/// the given type. Only the assemblies that hold the type or reference its assembly are looked
 		/// at; an assembly already loaded is taken as loaded, so its types stay the same.
 		/// </summary>
@@ -83,7 +83,7 @@ namespace Eai.Shell.Kernel
 				}
 				catch (Exception) { continue; } // an assembly that can't be loaded holds no extension
 				foreach (Type t in types)
-					if (t != null && t.IsClass && !t.IsAbstract && t.IsPublic && type.IsAssignableFrom(t))
+					if (t != null && t.IsClass && !t.IsAbstract && !t.IsNested && type.IsAssignableFrom(t))
 						result.Add(t);
 			}
 			return result;

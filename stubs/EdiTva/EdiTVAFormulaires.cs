@@ -1,5 +1,7 @@
-// Stand-in for the EDI-TVA COM library (SageEdiTvaLib): the forms of the VAT return (CA3 and its
-// 3310A annex) and the validation errors; only the members that part 029 calls.
+// Stand-in for the EDI-TVA COM library (SageEdiTvaLib): the forms of the VAT return (CA3, its
+// 3310A annex, the 3514 and the 3519 refund claim), their boxes (taxes) and the validation errors;
+// only the members that parts 029 and 027 call.
+using System.Collections;
 using System.Collections.Generic;
 
 namespace SageEdiTvaLib
@@ -8,13 +10,76 @@ namespace SageEdiTvaLib
 	{
 		ediFormulaire3310CA3Simple,
 		ediFormulaire3310A,
+		tvar3519 = 8,
+		tvar3514preela,
+		/// <summary>The CA3 under the name that part 027's version of the library gives it</summary>
+		tvar1015 = ediFormulaire3310CA3Simple,
 	}
 
-	/// <summary>A form of the return; its values are built from the pivot when it is validated or written</summary>
-	public class EdiTVAFormulaire
+	/// <summary>A collection of the library, numbered from 1 like the COM collections</summary>
+	public class EdiTVACollection<T> : IEnumerable<T>
+	{
+		internal List<T> Items = new List<T>();
+
+		public int Count { get { return Items.Count; } }
+
+		public T this[int index] { get { return Items[index - 1]; } }
+
+		public void Delete(int index)
+		{
+			Items.RemoveAt(index - 1);
+		}
+
+		internal T Add(T item)
+		{
+			Items.Add(item);
+			return item;
+		}
+
+		public IEnumerator<T> GetEnumerator() { return Items.GetEnumerator(); }
+
+		IEnumerator IEnumerable.GetEnumerator() { return Items.GetEnumerator(); }
+	}
+
+	public interface IEdiTVATaxe
+	{
+		string ID { get; }
+		double Valeur { get; set; }
+		string Intitule { get; set; }
+	}
+
+	/// <summary>A box of a form: an amount, or a text (a ticked box holds "X")</summary>
+	public class EdiTVATaxe : IEdiTVATaxe
+	{
+		internal EdiTVATaxe(string id)
+		{
+			ID = id;
+		}
+
+		public string ID { get; private set; }
+		public double Valeur { get; set; }
+		public string Intitule { get; set; }
+	}
+
+	public class EdiTVATaxes : EdiTVACollection<EdiTVATaxe>
+	{
+		public EdiTVATaxe AddNew(string id)
+		{
+			return Add(new EdiTVATaxe(id));
+		}
+	}
+
+	public interface IEdiTVAFormulaire2
+	{
+		EdiTVAFormulaireType Type { get; }
+		EdiTVATaxes Taxes { get; }
+	}
+
+	/// <summary>A form of the return; the boxes of the CA3 and 3310A are built from the pivot when it is validated or written</summary>
+	public class EdiTVAFormulaire : IEdiTVAFormulaire2
 	{
 		private EdiTVAFormulaireType _type;
-		private List<KeyValuePair<string, string>> _valeurs = new List<KeyValuePair<string, string>>();
+		private EdiTVATaxes _taxes = new EdiTVATaxes();
 
 		internal EdiTVAFormulaire(EdiTVAFormulaireType type)
 		{
@@ -23,14 +88,23 @@ namespace SageEdiTvaLib
 
 		public EdiTVAFormulaireType Type { get { return _type; } }
 
-		/// <summary>The form's code on the return: 3310CA3 or 3310A</summary>
+		/// <summary>The form's code on the return: 3310CA3, 3310A, 3514 or 3519</summary>
 		public string Code
 		{
-			get { return _type == EdiTVAFormulaireType.ediFormulaire3310A ? "3310A" : "3310CA3"; }
+			get
+			{
+				switch (_type)
+				{
+					case EdiTVAFormulaireType.ediFormulaire3310A: return "3310A";
+					case EdiTVAFormulaireType.tvar3519: return "3519";
+					case EdiTVAFormulaireType.tvar3514preela: return "3514";
+					default: return "3310CA3";
+				}
+			}
 		}
 
-		/// <summary>The form's boxes, in order: name and value</summary>
-		public List<KeyValuePair<string, string>> Valeurs { get { return _valeurs; } }
+		/// <summary>The form's boxes, in order</summary>
+		public EdiTVATaxes Taxes { get { return _taxes; } }
 	}
 
 	public class EdiTVAFormulaires : List<EdiTVAFormulaire>
@@ -40,6 +114,12 @@ namespace SageEdiTvaLib
 			EdiTVAFormulaire formulaire = new EdiTVAFormulaire(type);
 			Add(formulaire);
 			return formulaire;
+		}
+
+		/// <summary>The form of that type, null when the return has none</summary>
+		public EdiTVAFormulaire get_Formulaire(EdiTVAFormulaireType type)
+		{
+			return Find(f => f.Type == type);
 		}
 	}
 
@@ -55,8 +135,14 @@ namespace SageEdiTvaLib
 		public string Text { get { return _text; } }
 	}
 
+	public interface IEdiTVAErrors
+	{
+		int Count { get; }
+		EdiTVAError this[int index] { get; }
+	}
+
 	/// <summary>The errors of the last validation, numbered from 1 like the COM collection</summary>
-	public class EdiTVAErrors
+	public class EdiTVAErrors : IEdiTVAErrors
 	{
 		private List<EdiTVAError> _errors = new List<EdiTVAError>();
 

@@ -1,12 +1,16 @@
-// Stand-in for the EDI-TVA COM library (SageEdiTvaLib): the payments of the VAT return (direct
-// debits on a French RIB); only the members that part 029 calls.
-using System.Collections.Generic;
-
+// Stand-in for the EDI-TVA COM library (SageEdiTvaLib): the payments of the VAT return (transfer,
+// cheque, cash, or direct debits on a French RIB or an IBAN); only the members that parts 029 and
+// 027 call.
 namespace SageEdiTvaLib
 {
 	public enum EdiTVAPaiementMode
 	{
-		ediTVAPaiementModePrelevement,
+		EdiTVAPaiementVirement,
+		EdiTVAPaiementCheque,
+		EdiTVAPaiementEspece,
+		EdiTVAPaiementPrelevement,
+		/// <summary>The direct debit under the name that part 029's version of the library gives it</summary>
+		ediTVAPaiementModePrelevement = EdiTVAPaiementPrelevement,
 	}
 
 	public interface IEdiTVAPaiement3
@@ -15,53 +19,90 @@ namespace SageEdiTvaLib
 		EdiTVAPrelevements Prelevements { get; }
 	}
 
+	public interface IEdiTVAPaiement4 : IEdiTVAPaiement3
+	{
+		/// <summary>Number of transfers of a payment by transfer</summary>
+		short NbVirement { get; set; }
+	}
+
 	public interface IEdiTVAPrelevement2
 	{
 		double Montant { get; set; }
 		EdiTVARib Rib { get; }
 	}
 
-	public class EdiTVARib
+	public interface IEdiTVAPrelevement3 : IEdiTVAPrelevement2
+	{
+	}
+
+	public interface IEdiTVARib3
+	{
+		string Banque { get; set; }
+		string Guichet { get; set; }
+		string Compte { get; set; }
+		string Cle { get; set; }
+		string Complement { get; set; }
+		string Titulaire { get; set; }
+		string IBAN { get; set; }
+		string BIC { get; set; }
+	}
+
+	public class EdiTVARib : IEdiTVARib3
 	{
 		public string Banque { get; set; }
 		public string Guichet { get; set; }
 		public string Compte { get; set; }
 		public string Cle { get; set; }
+		public string Complement { get; set; }
+		public string Titulaire { get; set; }
+		public string IBAN { get; set; }
+		public string BIC { get; set; }
 	}
 
-	public class EdiTVAPaiements : List<IEdiTVAPaiement3>
+	/// <summary>The account that a refund claim (3519) credits and who signs the claim</summary>
+	public interface IEdiTVARemboursement4
+	{
+		EdiTVARib Rib { get; }
+		string Nom { get; set; }
+		string Qualite { get; set; }
+		string Ville { get; set; }
+		string Titre { get; set; }
+		int ModaliteACrediter { get; set; }
+		int ModaliteEcheanceFuture { get; set; }
+	}
+
+	public class EdiTVAPaiements : EdiTVACollection<EdiTVAPaiement>
 	{
 		/// <summary>1 when the amount due is paid by offsetting a credit</summary>
 		public int PaiementImputation { get; set; }
 
-		public IEdiTVAPaiement3 AddNew()
+		public EdiTVAPaiement AddNew()
 		{
-			EdiTVAPaiement paiement = new EdiTVAPaiement();
-			Add(paiement);
-			return paiement;
+			return Add(new EdiTVAPaiement());
 		}
 	}
 
-	public class EdiTVAPrelevements : List<IEdiTVAPrelevement2>
+	public class EdiTVAPrelevements : EdiTVACollection<EdiTVAPrelevement>
 	{
-		public IEdiTVAPrelevement2 AddNew()
+		public EdiTVAPrelevement AddNew()
 		{
-			EdiTVAPrelevement prelevement = new EdiTVAPrelevement();
-			Add(prelevement);
-			return prelevement;
+			return Add(new EdiTVAPrelevement());
 		}
 	}
 
-	internal class EdiTVAPaiement : IEdiTVAPaiement3
+	public class EdiTVAPaiement : IEdiTVAPaiement4
 	{
 		private EdiTVAPrelevements _prelevements = new EdiTVAPrelevements();
+		internal EdiTVAPaiement() { }
 		public EdiTVAPaiementMode Mode { get; set; }
+		public short NbVirement { get; set; }
 		public EdiTVAPrelevements Prelevements { get { return _prelevements; } }
 	}
 
-	internal class EdiTVAPrelevement : IEdiTVAPrelevement2
+	public class EdiTVAPrelevement : IEdiTVAPrelevement3
 	{
 		private EdiTVARib _rib = new EdiTVARib();
+		internal EdiTVAPrelevement() { }
 		public double Montant { get; set; }
 		public EdiTVARib Rib { get { return _rib; } }
 	}

@@ -1,5 +1,6 @@
 // Stand-in for the EDI-TVA COM library (SageEdiTvaLib): the VAT return pivot (version 1.0) that
-// part 029 fills, validates and writes as XML; only the members that part 029 calls.
+// part 029 fills, validates and writes as XML; only the members that part 029 calls (and the
+// folder number of EdiTVAPivot12Class, which it writes).
 using System;
 using System.Collections.Generic;
 using System.Globalization;
@@ -26,6 +27,8 @@ namespace SageEdiTvaLib
 		public int MentionExpresse { get; set; }
 		/// <summary>1: express mention on the 3310A annex</summary>
 		public int AnnexeMentionExpresse { get; set; }
+		/// <summary>The folder number of the return (pivot 1.2)</summary>
+		public string NumDossier { get; set; }
 
 		/// <summary>Sum of the direct debits of the return: the amount the CA3 pays</summary>
 		public double MontantAPayer
@@ -97,6 +100,12 @@ namespace SageEdiTvaLib
 		public void Write(out string xml)
 		{
 			_buildFormulaires();
+			xml = _xml();
+		}
+
+		/// <summary>The return as XML, its forms' boxes as they are</summary>
+		internal string _xml()
+		{
 			StringBuilder text = new StringBuilder();
 			XmlWriterSettings settings = new XmlWriterSettings();
 			settings.Indent = true;
@@ -104,37 +113,48 @@ namespace SageEdiTvaLib
 			using (XmlWriter w = XmlWriter.Create(text, settings))
 			{
 				w.WriteStartElement("EdiTVA");
-				w.WriteAttributeString("Version", "1.0");
+				w.WriteAttributeString("Version", this is EdiTVAPivot12 ? "1.2" : "1.0");
+				_attributes(w, "NumDossier", NumDossier);
 				w.WriteStartElement("Emetteur");
 				_attributes(w, "NomApplication", _emetteur.NomApplication, "CodeApplication", _emetteur.CodeApplication,
-					"VersionApplication", _emetteur.VersionApplication, "Nom", _emetteur.Nom, "Code", _emetteur.Code, "EMail", _emetteur.EMail);
+					"VersionApplication", _emetteur.VersionApplication, "Nom", _emetteur.Nom, "Code", _emetteur.Code, "EMail", _emetteur.EMail, "SMS", _emetteur.SMS);
 				w.WriteEndElement();
 				w.WriteStartElement("Redacteur");
-				_attributes(w, "Nom", _redacteur.Nom, "SIRET", _redacteur.SIRET, "Telephone", _redacteur.Telephone, "EMail", _redacteur.EMail);
+				_attributes(w, "Nom", _redacteur.Nom, "SIRET", _redacteur.SIRET, "Telephone", _redacteur.Telephone, "EMail", _redacteur.EMail, "SMS", _redacteur.SMS);
 				_writeAdresse(w, _redacteur.Adresse);
 				w.WriteEndElement();
 				w.WriteStartElement("Identif");
-				_attributes(w, "Cession", _identif.Cession.ToString(CultureInfo.InvariantCulture));
+				_attributes(w, "Cession", _identif.Cession.ToString(CultureInfo.InvariantCulture),
+					"SocieteFrancaise", _identif.SocieteFrancaise == 0 ? null : _identif.SocieteFrancaise.ToString(CultureInfo.InvariantCulture));
 				EdiTVARedevable r = _identif.Redevable;
 				w.WriteStartElement("Redevable");
 				_attributes(w, "NomSociete", r.NomSociete, "SIRET", r.SIRET, "FRP", r.FRP, "TVAIntracom", r.TVAIntracom,
-					"Representant", r.Representant, "Fonction", r.Fonction, "Telephone", r.Telephone, "EMail", r.EMail);
+					"Representant", r.Representant, "Fonction", r.Fonction, "Telephone", r.Telephone, "EMail", r.EMail,
+					"OCFI", r.OCFI, "DateRedressement", r.DateRedressement == DateTime.MinValue ? null : _date(r.DateRedressement));
 				_writeAdresse(w, r.Adresse);
 				w.WriteEndElement();
+				EdiTVARepresentant rep = _identif.Representant;
+				if (rep.Nom != null)
+				{
+					w.WriteStartElement("Representant");
+					_attributes(w, "Nom", rep.Nom, "FormeJuridique", rep.FormeJuridique, "Qualite", rep.Qualite, "Telephone", rep.Telephone, "EMail", rep.EMail);
+					_writeAdresse(w, rep.Adresse);
+					w.WriteEndElement();
+				}
 				w.WriteStartElement("Declaration");
 				_attributes(w, "Debut", _date(_identif.Declaration.Debut), "Fin", _date(_identif.Declaration.Fin));
 				w.WriteEndElement();
 				w.WriteStartElement("Paiements");
 				_attributes(w, "PaiementImputation", _identif.Paiements.PaiementImputation.ToString(CultureInfo.InvariantCulture));
-				foreach (IEdiTVAPaiement3 paiement in _identif.Paiements)
+				foreach (EdiTVAPaiement paiement in _identif.Paiements)
 				{
 					w.WriteStartElement("Paiement");
-					_attributes(w, "Mode", paiement.Mode.ToString());
+					_attributes(w, "Mode", paiement.Mode.ToString(), "NbVirement", paiement.NbVirement == 0 ? null : paiement.NbVirement.ToString(CultureInfo.InvariantCulture));
 					foreach (IEdiTVAPrelevement2 p in paiement.Prelevements)
 					{
 						w.WriteStartElement("Prelevement");
 						_attributes(w, "Montant", _amount(p.Montant), "Banque", p.Rib.Banque, "Guichet", p.Rib.Guichet,
-							"Compte", p.Rib.Compte, "Cle", p.Rib.Cle);
+							"Compte", p.Rib.Compte, "Cle", p.Rib.Cle, "IBAN", p.Rib.IBAN, "BIC", p.Rib.BIC);
 						w.WriteEndElement();
 					}
 					w.WriteEndElement();
@@ -146,11 +166,11 @@ namespace SageEdiTvaLib
 				{
 					w.WriteStartElement("Formulaire");
 					w.WriteAttributeString("Code", formulaire.Code);
-					foreach (KeyValuePair<string, string> valeur in formulaire.Valeurs)
+					foreach (EdiTVATaxe taxe in formulaire.Taxes)
 					{
 						w.WriteStartElement("Zone");
-						w.WriteAttributeString("Nom", valeur.Key);
-						w.WriteString(valeur.Value);
+						w.WriteAttributeString("Nom", taxe.ID);
+						w.WriteString(string.IsNullOrEmpty(taxe.Intitule) ? _amount(taxe.Valeur) : taxe.Intitule);
 						w.WriteEndElement();
 					}
 					w.WriteEndElement();
@@ -158,7 +178,7 @@ namespace SageEdiTvaLib
 				w.WriteEndElement();
 				w.WriteEndElement();
 			}
-			xml = text.ToString();
+			return text.ToString();
 		}
 
 		/// <summary>The CA3 carries the period, the transfer flag, the express mention, the offset flag and the amount paid; the 3310A its period and express mention</summary>
@@ -166,19 +186,19 @@ namespace SageEdiTvaLib
 		{
 			foreach (EdiTVAFormulaire formulaire in _formulaires)
 			{
-				List<KeyValuePair<string, string>> v = formulaire.Valeurs;
-				v.Clear();
-				v.Add(new KeyValuePair<string, string>("DateDebut", _date(_identif.Declaration.Debut)));
-				v.Add(new KeyValuePair<string, string>("DateFin", _date(_identif.Declaration.Fin)));
+				EdiTVATaxes v = formulaire.Taxes;
+				v.Items.Clear();
+				v.AddNew("DateDebut").Intitule = _date(_identif.Declaration.Debut);
+				v.AddNew("DateFin").Intitule = _date(_identif.Declaration.Fin);
 				if (formulaire.Type == EdiTVAFormulaireType.ediFormulaire3310A)
 				{
-					v.Add(new KeyValuePair<string, string>("MentionExpresse", AnnexeMentionExpresse.ToString(CultureInfo.InvariantCulture)));
+					v.AddNew("MentionExpresse").Intitule = AnnexeMentionExpresse.ToString(CultureInfo.InvariantCulture);
 					continue;
 				}
-				v.Add(new KeyValuePair<string, string>("Cession", _identif.Cession.ToString(CultureInfo.InvariantCulture)));
-				v.Add(new KeyValuePair<string, string>("MentionExpresse", MentionExpresse.ToString(CultureInfo.InvariantCulture)));
-				v.Add(new KeyValuePair<string, string>("PaiementImputation", _identif.Paiements.PaiementImputation.ToString(CultureInfo.InvariantCulture)));
-				v.Add(new KeyValuePair<string, string>("MontantAPayer", _amount(MontantAPayer)));
+				v.AddNew("Cession").Intitule = _identif.Cession.ToString(CultureInfo.InvariantCulture);
+				v.AddNew("MentionExpresse").Intitule = MentionExpresse.ToString(CultureInfo.InvariantCulture);
+				v.AddNew("PaiementImputation").Intitule = _identif.Paiements.PaiementImputation.ToString(CultureInfo.InvariantCulture);
+				v.AddNew("MontantAPayer").Intitule = _amount(MontantAPayer);
 			}
 		}
 
@@ -186,7 +206,8 @@ namespace SageEdiTvaLib
 		{
 			w.WriteStartElement("Adresse");
 			_attributes(w, "Numero", a.Numero == 0 ? null : a.Numero.ToString(CultureInfo.InvariantCulture), "Voie", a.Voie,
-				"Complement", a.Complement, "CodePostal", a.CodePostal, "Ville", a.Ville, "Pays", a.Pays, "CodePays", a.CodePays);
+				"Complement", a.Complement, "CodePostal", a.CodePostal, "Ville", a.Ville, "Pays", a.Pays, "CodePays", a.CodePays,
+				"BureauDistributeur", a.BureauDistributeur, "CodeEtendu", a.CodeEtendu, "CodeInsee", a.CodeInsee, "Entree", a.Entree, "Lieudit", a.Lieudit);
 			w.WriteEndElement();
 		}
 

@@ -1,6 +1,6 @@
 // Stand-in for the declaration portal's web services (the authorization portal SagePortalService and the EDI
 // portal EdiPortalService, called through part 028's SOAP proxies): the HTTP listener on 127.0.0.1 and the
-// SOAP 1.1 envelopes (document/literal, wrapped).
+// SOAP 1.1 envelopes (document/literal, wrapped); the archive portal's pages (*.asp) are plain HTTP forms.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -22,7 +22,7 @@ namespace PortalStandIn
 	/// <summary>
 	/// The portal on http://127.0.0.1:&lt;port&gt;/: the SOAP operations by the namespace of the request
 	/// (authorization portal or EDI portal), whatever the path; GET /Tracking/&lt;id&gt; gives a
-	/// declaration's status history.
+	/// declaration's status history; the *.asp paths are the archive portal's pages.
 	/// </summary>
 	public sealed class PortalServer : IDisposable
 	{
@@ -34,6 +34,7 @@ namespace PortalStandIn
 		private readonly Dictionary<string, string> _users = new Dictionary<string, string>(StringComparer.OrdinalIgnoreCase);
 		private readonly AuthorizationPortal _authorization;
 		private readonly EdiPortal _edi;
+		private readonly ArchivePortal _archives;
 
 		private PortalServer(int port)
 		{
@@ -41,6 +42,7 @@ namespace PortalStandIn
 			EdiPath = "/EdiPortalService.asmx";
 			_authorization = new AuthorizationPortal(this);
 			_edi = new EdiPortal(this);
+			_archives = new ArchivePortal(this);
 		}
 
 		public int Port { get; private set; }
@@ -72,6 +74,12 @@ namespace PortalStandIn
 		public PostedDeclaration Find(string declarationId)
 		{
 			return _edi.Find(declarationId);
+		}
+
+		/// <summary>The archives posted to the archive portal with that login, oldest first.</summary>
+		public PostedArchive[] Archives(string login)
+		{
+			return _archives.Archives(login);
 		}
 
 		/// <summary>Starts the portal on 127.0.0.1 with these logins (login → password).</summary>
@@ -128,6 +136,11 @@ namespace PortalStandIn
 				{
 					string history = _edi.TrackingPage(Uri.UnescapeDataString(context.Request.Url.AbsolutePath.Substring("/Tracking/".Length)));
 					_write(context.Response, history == null ? 404 : 200, history ?? "Unknown tracking number");
+					return;
+				}
+				if (context.Request.Url.AbsolutePath.EndsWith(".asp", StringComparison.OrdinalIgnoreCase))
+				{
+					_archives.Answer(context);
 					return;
 				}
 				if (context.Request.HttpMethod != "POST")
@@ -223,9 +236,14 @@ namespace PortalStandIn
 
 		private static void _write(HttpListenerResponse response, int code, string text)
 		{
+			Write(response, code, text, "text/xml; charset=utf-8");
+		}
+
+		internal static void Write(HttpListenerResponse response, int code, string text, string contentType)
+		{
 			byte[] data = new UTF8Encoding(false).GetBytes(text);
 			response.StatusCode = code;
-			response.ContentType = "text/xml; charset=utf-8";
+			response.ContentType = contentType;
 			response.ContentLength64 = data.Length;
 			response.OutputStream.Write(data, 0, data.Length);
 			response.Close();

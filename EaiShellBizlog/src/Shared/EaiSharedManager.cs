@@ -129,15 +129,17 @@ namespace Eai.Shell.Bizlog.Shared
 				existing.ModifyLogin(serviceName, login, pwd, keep);
 				return GetLoginByServiceName(serviceName);
 			}
-			VallaraTransaction transaction = new VallaraTransaction(_cache);
-			EaiLoginObject created = (EaiLoginObject)transaction.Create(_f.LoginModel);
-			created.SBMId = Guid.NewGuid().ToString();
-			created.ServiceName = serviceName;
-			created.Login = login;
-			created.DecryptPassword = pwd;
-			created.KeepPassword = keep;
-			created.User = Environment.UserName;
-			transaction.Execute();
+			using (VallaraTransactionScope scope = new VallaraTransactionScope(VallaraMainManager))
+			{
+				EaiLoginObject created = (EaiLoginObject)CreateInstance(_f.LoginModel);
+				created.SBMId = Guid.NewGuid().ToString();
+				created.ServiceName = serviceName;
+				created.Login = login;
+				created.DecryptPassword = pwd;
+				created.KeepPassword = keep;
+				created.User = Environment.UserName;
+				scope.Commit();
+			}
 			return GetLoginByServiceName(serviceName);
 		}
 
@@ -191,15 +193,17 @@ namespace Eai.Shell.Bizlog.Shared
 
 		public EaiNotificationEMail CreateNotificationEmail(ServiceTypeEnum type, string email, bool persistantEmail, string reference)
 		{
-			VallaraTransaction transaction = new VallaraTransaction(_cache);
-			EaiNotificationEMailObject created = (EaiNotificationEMailObject)transaction.Create(_f.NotificationEMailModel);
 			string sbmId = Guid.NewGuid().ToString();
-			created.SBMId = sbmId;
-			created.EMail = email;
-			created.Type = type;
-			created.Persistent = persistantEmail;
-			created.IdentifiantRattachement = reference;
-			transaction.Execute();
+			using (VallaraTransactionScope scope = new VallaraTransactionScope(VallaraMainManager))
+			{
+				EaiNotificationEMailObject created = (EaiNotificationEMailObject)CreateInstance(_f.NotificationEMailModel);
+				created.SBMId = sbmId;
+				created.EMail = email;
+				created.Type = type;
+				created.Persistent = persistantEmail;
+				created.IdentifiantRattachement = reference;
+				scope.Commit();
+			}
 			return GetNotificationEMail(sbmId);
 		}
 
@@ -208,11 +212,12 @@ namespace Eai.Shell.Bizlog.Shared
 			EaiNotificationEMail existing = GetNotificationEMail(sbmId);
 			if (existing == null)
 				return null;
-			VallaraTransaction transaction = new VallaraTransaction(_cache);
-			EaiNotificationEMail edited = (EaiNotificationEMail)transaction.Clone(existing);
-			edited.EMail = email;
-			edited.Persistent = persistantEmail;
-			transaction.Execute();
+			using (VallaraTransactionScope scope = new VallaraTransactionScope(VallaraMainManager))
+			{
+				existing.EMail = email;
+				existing.Persistent = persistantEmail;
+				scope.Commit();
+			}
 			return GetNotificationEMail(sbmId);
 		}
 
@@ -233,20 +238,22 @@ namespace Eai.Shell.Bizlog.Shared
 		{
 			string description = string.IsNullOrEmpty(userMessage) ? errorMessage : (string.IsNullOrEmpty(errorMessage) ? userMessage : userMessage + " : " + errorMessage);
 			System.DateTime at = stamp == null ? System.DateTime.Now : stamp.ToDateTime();
-			VallaraTransaction transaction = new VallaraTransaction(_cache);
-			EaiEventLogObject created = (EaiEventLogObject)transaction.Create(_f.EventLogModel);
-			string sbmId = Guid.NewGuid().ToString();
-			created.SBMId = sbmId;
-			created.CodeEvent = _cut(codeEvent, 50);
-			created.ItemIdentification = _cut(itemIdentification, 512);
-			created.Service = _cut(serviceName, 512);
-			created.Severity = severity;
-			created.Description = _cut(description, 512);
-			created.CreationDate = new VallaraDate(at.Year, at.Month, at.Day);
-			created.CreationTime = new VallaraTime(at.Hour, at.Minute, at.Second);
-			created.SaveFolder = "";
-			transaction.Execute();
-			return GetEventLog(sbmId);
+			using (VallaraTransactionScope scope = new VallaraTransactionScope(VallaraMainManager))
+			{
+				EaiEventLogObject created = (EaiEventLogObject)CreateInstance(_f.EventLogModel);
+				string sbmId = Guid.NewGuid().ToString();
+				created.SBMId = sbmId;
+				created.CodeEvent = _cut(codeEvent, 50);
+				created.ItemIdentification = _cut(itemIdentification, 512);
+				created.Service = _cut(serviceName, 512);
+				created.Severity = severity;
+				created.Description = _cut(description, 512);
+				created.CreationDate = new VallaraDate(at.Year, at.Month, at.Day);
+				created.CreationTime = new VallaraTime(at.Hour, at.Minute, at.Second);
+				created.SaveFolder = "";
+				scope.Commit();
+				return GetEventLog(sbmId);
+			}
 		}
 
 		public void DeleteLogEvents(string[] tabIdentifiant)
@@ -363,22 +370,26 @@ namespace Eai.Shell.Bizlog.Shared
 
 		public void CreateXslTransform(string authorisationUrl, string fileName, EaiXslTransformTransformTypeEnum xslTransformType, string identificateur)
 		{
-			VallaraTransaction transaction = new VallaraTransaction(_cache);
-			EaiXslTransformObject created = (EaiXslTransformObject)transaction.Create(_f.XslTransformModel);
-			created.TransformType = xslTransformType;
-			created.ExpirationDate = new VallaraDate();
-			transaction.Execute();
+			using (VallaraTransactionScope scope = new VallaraTransactionScope(VallaraMainManager))
+			{
+				EaiXslTransformObject created = (EaiXslTransformObject)CreateInstance(_f.XslTransformModel);
+				created.TransformType = xslTransformType;
+				created.ExpirationDate = new VallaraDate();
+				scope.Commit();
+			}
 		}
 		#endregion
 
 		#region Category options
 		public EaiCategoryOption CreateCategory(string Name, string Valeur)
 		{
-			VallaraTransaction transaction = new VallaraTransaction(_cache);
-			EaiCategoryOptionObject created = (EaiCategoryOptionObject)transaction.Create(_f.CategoryOptionModel);
-			created.Name = Name;
-			created.StringValue = Valeur;
-			transaction.Execute();
+			using (VallaraTransactionScope scope = new VallaraTransactionScope(VallaraMainManager))
+			{
+				EaiCategoryOptionObject created = (EaiCategoryOptionObject)CreateInstance(_f.CategoryOptionModel);
+				created.Name = Name;
+				created.StringValue = Valeur;
+				scope.Commit();
+			}
 			return (EaiCategoryOption)GetCategoryOptions("Name = " + VallaraString.Quote(Name), null, null).FirstElement;
 		}
 		#endregion

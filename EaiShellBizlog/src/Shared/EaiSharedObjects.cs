@@ -139,13 +139,14 @@ namespace Eai.Shell.Bizlog.Shared
 
 		public void ModifyLogin(string serviceName, string login, string pwd, bool keep)
 		{
-			VallaraTransaction transaction = new VallaraTransaction(Cache);
-			EaiLoginObject edited = (EaiLoginObject)transaction.Clone(this);
-			edited.ServiceName = serviceName;
-			edited.Login = login;
-			edited.DecryptPassword = pwd;
-			edited.KeepPassword = keep;
-			transaction.Execute();
+			using (VallaraTransactionScope scope = new VallaraTransactionScope(MainManager))
+			{
+				ServiceName = serviceName;
+				Login = login;
+				DecryptPassword = pwd;
+				KeepPassword = keep;
+				scope.Commit();
+			}
 		}
 	}
 
@@ -196,9 +197,11 @@ namespace Eai.Shell.Bizlog.Shared
 
 		public void Update(string Valeur)
 		{
-			VallaraTransaction transaction = new VallaraTransaction(Cache);
-			((EaiCategoryOptionObject)transaction.Clone(this)).StringValue = Valeur;
-			transaction.Execute();
+			using (VallaraTransactionScope scope = new VallaraTransactionScope(MainManager))
+			{
+				StringValue = Valeur;
+				scope.Commit();
+			}
 		}
 	}
 

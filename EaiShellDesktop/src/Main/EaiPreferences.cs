@@ -81,17 +81,17 @@ namespace Eai.Shell.Desktop.Main
 		public static void Set(string key, object value)
 		{
 			IEaiSharedManager shared = EaiCacheContainer.MainManager.SharedManager;
-			VallaraTransaction transaction = new VallaraTransaction(((PrinoraBaseMainManager)EaiCacheContainer.MainManager).Cache);
-			EaiSetting setting = shared.GetSetting(key);
-			if (setting == null)
+			using (VallaraTransactionScope scope = new VallaraTransactionScope((VallaraMainManager)EaiCacheContainer.MainManager))
 			{
-				setting = (EaiSetting)transaction.Create(EaiWorld.Instance.SharedModel.SettingModel);
-				setting.Key = key;
+				EaiSetting setting = shared.GetSetting(key);
+				if (setting == null)
+				{
+					setting = shared.CreateSetting();
+					setting.Key = key;
+				}
+				setting.SettingValue = Convert.ToString(value, CultureInfo.InvariantCulture);
+				scope.Commit();
 			}
-			else
-				setting = (EaiSetting)transaction.Clone(setting);
-			setting.SettingValue = Convert.ToString(value, CultureInfo.InvariantCulture);
-			transaction.Execute();
 		}
 	}
 }

@@ -205,8 +205,8 @@ namespace Janus.Windows.GridEX
 			string v = Value1 == null ? null : Convert.ToString(Value1, CultureInfo.CurrentCulture);
 			switch (ConditionOperator)
 			{
-				case ConditionOperator.IsNull: return s == null;
-				case ConditionOperator.NotIsNull: return s != null;
+				case ConditionOperator.IsNull: return string.IsNullOrEmpty(s); // the kernel keeps a null string as an empty one
+				case ConditionOperator.NotIsNull: return !string.IsNullOrEmpty(s);
 				case ConditionOperator.IsEmpty: return string.IsNullOrEmpty(s);
 				case ConditionOperator.NotIsEmpty: return !string.IsNullOrEmpty(s);
 				case ConditionOperator.Contains: return v == null || (s != null && s.IndexOf(v, StringComparison.CurrentCultureIgnoreCase) >= 0);

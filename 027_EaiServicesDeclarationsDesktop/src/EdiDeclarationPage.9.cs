@@ -1,0 +1,47 @@
+using System.IO;
+using Janus.Windows.GridEX;
+using Eai.Shell.Winform;
+using Eai.Services.Declarations.Model.Declaration;
+
+namespace Eai.Services.Declarations.Desktop
+{
+	internal partial class EdiDeclarationPage
+	{
+		/// <summary>
+		/// The declaration that a row of the follow-up grid shows; null for no row and for rows that
+		/// hold no declaration (group rows, purge file rows).
+		/// </summary>
+		private EdiDeclaration _getDeclaration(GridEXRow row)
+		{
+			if (row == null)
+				return null;
+			EaiGridRow gridRow = row.DataRow as EaiGridRow;
+			return gridRow == null ? null : gridRow.UnderlyingObject as EdiDeclaration;
+		}
+
+		/// <summary>
+		/// True while the declaration is in the service's sending queue.
+		/// </summary>
+		private bool _isSending(string sbmId)
+		{
+			return _desktopService.IsDeclarationSending(sbmId);
+		}
+
+		/// <summary>
+		/// Writes the declaration's document, transformed through its XSL view with the given style
+		/// ("bilan" for the statement, "" for the preview), to an HTML file in the pages' temporary
+		/// folder, for example "bilanABC.html"; null when the transform fails.
+		/// </summary>
+		private string _buildHtmlFileName(string style, EdiDeclaration declaration)
+		{
+			Directory.CreateDirectory(TempFolder);
+			string filePath = Path.Combine(TempFolder, style + declaration.SBMId + ".html");
+			using (FileStream output = new FileStream(filePath, FileMode.Create, FileAccess.Write))
+			{
+				if (!declaration.TransformDeclarationTransformByXSLView(output, style, declaration.GetDeclarationDocumentFileName(), declaration.Type))
+					filePath = null;
+			}
+			return filePath;
+		}
+	}
+}
