@@ -55,6 +55,9 @@ namespace PortalStandIn
 				case "GetPortalXslStyleSheet":
 					_styleSheet(PortalServer.Text(request, "fileName"), w);
 					break;
+				case "GetPortalXmlData":
+					_xmlData(PortalServer.Text(request, "dataId"), w);
+					break;
 				default:
 					throw new PortalFault("The operation " + operation + " is not served");
 			}
@@ -133,6 +136,22 @@ namespace PortalStandIn
 			w.WriteStartElement("GetPortalXslStyleSheetResult", Ns);
 			PortalServer.Element(w, "FileName", Ns, name);
 			PortalServer.Element(w, "Content", Ns, File.ReadAllText(Path.Combine(_server.StyleSheetFolder, name)));
+			w.WriteEndElement();
+		}
+
+		/// <summary>The portal's XML data of that id: the file "id.xml" of the same folder, no result when absent.</summary>
+		private void _xmlData(string dataId, XmlWriter w)
+		{
+			string file = _server.StyleSheetFolder == null ? null : Path.Combine(_server.StyleSheetFolder, Path.GetFileName(dataId ?? "") + ".xml");
+			if (file == null || !File.Exists(file))
+				return;
+			XmlDocument data = new XmlDocument();
+			data.Load(file);
+			w.WriteStartElement("GetPortalXmlDataResult", Ns);
+			PortalServer.Element(w, "DataId", Ns, dataId);
+			w.WriteStartElement("Data", Ns);
+			data.DocumentElement.WriteTo(w);
+			w.WriteEndElement();
 			w.WriteEndElement();
 		}
 	}

@@ -1,4 +1,6 @@
 using System;
+using System.Collections.Generic;
+using System.IO;
 using Eai.Shell.Bizlog.Main;
 using Eai.Shell.Model.Shared;
 using Xunit;
@@ -23,6 +25,26 @@ namespace Backend.Tests.Shell
 
             EaiEventLog logged = shared.LogEvent("PostArchive", "caller-1", service, EaiEventLogSeverityEnum.Warning, "refused");
             Assert.Equal("refused", shared.GetEventLog(logged.SBMId).Description);
+        }
+
+        [Fact]
+        public void VatFormConfigurationIsFetchedFromThePortalIntoTheToolsFormFile()
+        {
+            IEaiSharedManager shared = EaiCacheContainer.MainManager.SharedManager;
+            string portalFiles = Path.Combine(Path.GetTempPath(), "portal-files");
+            Directory.CreateDirectory(portalFiles);
+            File.Delete(Path.Combine(portalFiles, "FormTvaConfig.xml"));
+            string formFile = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.CommonApplicationData), "Sage", "FormTvaAx", "F3310CA3.xml");
+            using (PortalStandIn.PortalServer portal = PortalStandIn.PortalServer.Start(18113, new Dictionary<string, string>()))
+            {
+                portal.StyleSheetFolder = portalFiles;
+                string url = "http://127.0.0.1:18113/SagePortal/SagePortalService.Asmx";
+                Assert.False(shared.RetrieveFormTvaConfig(url));
+
+                File.WriteAllText(Path.Combine(portalFiles, "FormTvaConfig.xml"), "<FormSolution Version=\"2\"><FormDeclarations /></FormSolution>");
+                Assert.True(shared.RetrieveFormTvaConfig(url));
+                Assert.Contains("Version=\"2\"", File.ReadAllText(formFile));
+            }
         }
     }
 }

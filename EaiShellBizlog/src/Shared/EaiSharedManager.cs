@@ -354,6 +354,21 @@ namespace Eai.Shell.Bizlog.Shared
 			return true;
 		}
 
+		/// <summary>
+		/// Fetches the VAT form tool's form solution from the portal into the file that the tool loads;
+		/// false when the portal has none.
+		/// </summary>
+		public bool RetrieveFormTvaConfig(string adresse)
+		{
+			SagePortal.PortalXmlData data = GetSageService(adresse).GetPortalXmlData(SagePortal.XmlDataId.FormTvaConfig);
+			if (data == null || data.Data == null)
+				return false;
+			string folder = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.CommonApplicationData), "Sage", "FormTvaAx");
+			Directory.CreateDirectory(folder);
+			File.WriteAllText(Path.Combine(folder, "F3310CA3.xml"), data.Data.OuterXml);
+			return true;
+		}
+
 		public SagePortal.SagePortalService GetSageService(string adresse)
 		{
 			SagePortal.SagePortalService service = new SagePortal.SagePortalService();
@@ -413,7 +428,6 @@ namespace Eai.Shell.Bizlog.Shared
 		public string ComputeSignature(string login, string password, string operationKey, System.DateTime stamp, string seed) { throw _notCalled("ComputeSignature"); }
 		public bool TestConnectionEdiPortal(string adresse) { throw _notCalled("TestConnectionEdiPortal"); }
 		public string TestConnectionSagePortal(EaiConfigurationInfo configuration, EaiLogin testLogin) { throw _notCalled("TestConnectionSagePortal"); }
-		public bool RetrieveFormTvaConfig(string adresse) { throw _notCalled("RetrieveFormTvaConfig"); }
 		public bool RecoverPassword(string codeClient, string serialNumber, string emailresponse) { throw _notCalled("RecoverPassword"); }
 		public byte[] UnZipDocumentToByte(string innerText) { throw _notCalled("UnZipDocumentToByte"); }
 		public string ZipBytesDocumentToString(byte[] document) { throw _notCalled("ZipBytesDocumentToString"); }

@@ -141,7 +141,7 @@ namespace Eai.Shell.Desktop.Main
 
 		/// <summary>
 		/// Opens the cache database (its tables are made when missing), then makes and registers
-		/// the services found by the service loader in the install folder.
+		/// the services found by the service loader in the install folder, then serves the agents.
 		/// </summary>
 		public void Initialize()
 		{
@@ -153,6 +153,7 @@ namespace Eai.Shell.Desktop.Main
 			EaiServiceLoader loader = new EaiServiceLoader();
 			loader.Initialize();
 			_desktopManager.LoadServices(loader);
+			EaiShellUtilityAdaptorAgent.Register();
 			_groupBar.ExpandAll();
 		}
 
