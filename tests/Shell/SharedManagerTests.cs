@@ -27,8 +27,11 @@ namespace Backend.Tests.Shell
             Assert.Equal("refused", shared.GetEventLog(logged.SBMId).Description);
         }
 
-        [Fact]
-        public void VatFormConfigurationIsFetchedFromThePortalIntoTheToolsFormFile()
+        /// <summary>
+        /// Runs in a domain of its own: under Mono the portal client's settings empty the domain's
+        /// appSettings, which the other tests read.
+        /// </summary>
+        public static void FetchVatFormConfiguration()
         {
             IEaiSharedManager shared = EaiCacheContainer.MainManager.SharedManager;
             string portalFiles = Path.Combine(Path.GetTempPath(), "portal-files");
@@ -39,11 +42,25 @@ namespace Backend.Tests.Shell
             {
                 portal.StyleSheetFolder = portalFiles;
                 string url = "http://127.0.0.1:18113/SagePortal/SagePortalService.Asmx";
-                Assert.False(shared.RetrieveFormTvaConfig(url));
-
+                bool withoutData = shared.RetrieveFormTvaConfig(url);
                 File.WriteAllText(Path.Combine(portalFiles, "FormTvaConfig.xml"), "<FormSolution Version=\"2\"><FormDeclarations /></FormSolution>");
-                Assert.True(shared.RetrieveFormTvaConfig(url));
-                Assert.Contains("Version=\"2\"", File.ReadAllText(formFile));
+                bool withData = shared.RetrieveFormTvaConfig(url);
+                AppDomain.CurrentDomain.SetData("result", withoutData + " " + withData + " " + File.ReadAllText(formFile).Contains("Version=\"2\""));
+            }
+        }
+
+        [Fact]
+        public void VatFormConfigurationIsFetchedFromThePortalIntoTheToolsFormFile()
+        {
+            AppDomain domain = AppDomain.CreateDomain("Portal", null, AppDomain.CurrentDomain.SetupInformation);
+            try
+            {
+                domain.DoCallBack(FetchVatFormConfiguration);
+                Assert.Equal("False True True", domain.GetData("result"));
+            }
+            finally
+            {
+                AppDomain.Unload(domain);
             }
         }
     }

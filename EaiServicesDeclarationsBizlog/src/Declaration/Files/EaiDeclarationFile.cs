@@ -55,9 +55,15 @@ namespace Eai.Services.Declarations.Bizlog.Declaration.Files
 
 		protected EdiDeclaration Declaration { get { return _declaration; } }
 
+		/// <summary>The folder of the declaration's files, created when missing (callers write into it).</summary>
 		public string ParentDirectory
 		{
-			get { return Path.Combine(VallaraApplicationData.CommonFolder, "Declaration documents", _declaration.CreationStamp.Format("yyyy-MM", CultureInfo.InvariantCulture)); }
+			get
+			{
+				string folder = Path.Combine(VallaraApplicationData.CommonFolder, "Declaration documents", _declaration.CreationStamp.Format("yyyy-MM", CultureInfo.InvariantCulture));
+				Directory.CreateDirectory(folder);
+				return folder;
+			}
 		}
 
 		/// <summary>"yyyy-MM-dd-&lt;SBMId&gt;": the start of the declaration's file names.</summary>

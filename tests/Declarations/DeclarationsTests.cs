@@ -1,0 +1,266 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using System.Threading;
+using System.Windows.Forms;
+using System.Xml;
+using Eai.Products.Welvirix;
+using Eai.Services.Declarations.Bizlog.Main;
+using Eai.Services.Declarations.Model.Declaration;
+using Eai.Services.Declarations.Model.Main;
+using Eai.Services.Declarations.Protocol;
+using Eai.Shell.Desktop.Main;
+using Eai.Shell.Model.Services;
+using Eai.Shell.Model.Shared;
+using Valdera.Kernel.Core;
+using Valdera.Kernel.Sql;
+using Xunit;
+using SagePortal = Eai.Shell.Model.SagePortal;
+
+namespace Backend.Tests.Declarations
+{
+    /// <summary>The declarations service (027) and its business layer, in a domain of their own on the database backend_decl.</summary>
+    public class DeclarationsTests
+    {
+        private static readonly string Bin = Backend.Tests.Plugins.PluginsTests.InstallFolder + Path.DirectorySeparatorChar;
+
+        /// <summary>A fresh backend_decl and data folder, and a domain with the program's config on them, its agents on port 18113.</summary>
+        private static AppDomain _domain()
+        {
+            PrinoraSqlConnectionInfo db = new PrinoraSqlConnectionInfo(PrinoraSqlDialect.FindByName("MySql"), "MySqlClient:Server=127.0.0.1;Port=3306;Database=backend_decl", "backend", "backend");
+            using (VallaraSqlConnection cnx = db.AllocDbConnection())
+                foreach (string table in db.Dialect.GetTableNames(cnx))
+                    cnx.ExecuteNonQuery("DROP TABLE " + db.Dialect.BracketName(table));
+            string data = Path.Combine(Path.GetTempPath(), "backend-decl-data");
+            if (Directory.Exists(data)) Directory.Delete(data, true);
+            string config = Path.Combine(Path.GetTempPath(), "Eai.Products.Welvirix.decl.config");
+            File.WriteAllText(config, File.ReadAllText(Bin + "Eai.Products.Welvirix.exe.config")
+                .Replace("Database=backend_cache", "Database=backend_decl").Replace("\"8102\"", "\"18113\"")
+                .Replace("<appSettings>", "<appSettings><add key=\"Application.CommonApplicationDataFolder\" value=\"" + data + "\" />"));
+            return AppDomain.CreateDomain("Declarations", null, new AppDomainSetup { ApplicationBase = Bin, ConfigurationFile = config });
+        }
+
+        /// <summary>Starts the program (its Main) in the domain, runs the step on its window's thread, closes it; the step's results are the domain's data.</summary>
+        private static void _inProgram(AppDomain domain, CrossAppDomainDelegate step)
+        {
+            Thread main = new Thread(() => domain.ExecuteAssembly(Bin + "Eai.Products.Welvirix.exe", new string[0]));
+            main.SetApartmentState(ApartmentState.STA);
+            main.Start();
+            try
+            {
+                bool shown = false;
+                for (DateTime end = DateTime.Now.AddSeconds(120); !shown && main.IsAlive && DateTime.Now < end; Thread.Sleep(200))
+                {
+                    domain.DoCallBack(Backend.Tests.Program.ProgramStartTests.Probe);
+                    shown = (bool)domain.GetData("shown");
+                }
+                Assert.True(shown, "main window not shown");
+                domain.DoCallBack(step);
+            }
+            finally
+            {
+                if (main.IsAlive) domain.DoCallBack(Backend.Tests.Program.ProgramStartTests.Close);
+                Assert.True(main.Join(60000), "Main did not return");
+            }
+        }
+
+        /// <summary>Runs the step on the window's thread; dialogs still open after 30 s are cancelled and fail it.</summary>
+        private static void _onWindow(MethodInvoker step)
+        {
+            IAsyncResult done = EaiMainForm.Instance.BeginInvoke(step);
+            string blocked = null;
+            for (int i = 0; i < 10 && !done.AsyncWaitHandle.WaitOne(i == 0 ? 30000 : 2000); i++)
+            {
+                blocked = string.Join(", ", Application.OpenForms.Cast<Form>().Where(f => f.Modal).Select(f => f.Text));
+                EaiMainForm.Instance.BeginInvoke(new MethodInvoker(() => { foreach (Form f in Application.OpenForms.Cast<Form>().Where(f => f.Modal).ToList()) f.DialogResult = DialogResult.Cancel; }));
+            }
+            if (blocked != null) throw new TimeoutException("blocked by the dialogs " + blocked);
+            EaiMainForm.Instance.EndInvoke(done);
+        }
+
+        private static object _field(object o, string name)
+        {
+            return o.GetType().GetField(name, BindingFlags.Instance | BindingFlags.NonPublic).GetValue(o);
+        }
+
+        /// <summary>In the program's domain: the declarations service, its page, its declaration manager.</summary>
+        private static void _service(out object service, out Control page, out IEdiDeclarationManager mgr)
+        {
+            service = EaiMainForm.Instance.DesktopManager.Services.First(s => s.GetType().Name == "EdiVatDesktopService");
+            page = (Control)_field(service, "_declarationPage");
+            mgr = ((IEdiMainManager)_field(service, "_mainManager")).DeclarationManager;
+        }
+
+        /// <summary>In the program's domain, on its window's thread: adds a VAT declaration through the service; its id.</summary>
+        private static string _addDeclaration(object service, IEdiDeclarationManager mgr)
+        {
+            XmlDocument doc = new XmlDocument();
+            doc.LoadXml("<EdiTVA><Montant>1250</Montant></EdiTVA>");
+            DeclarationInfo info = new DeclarationInfo { Description = "CA3 novembre", Period = new Period("2026-11-01", "2026-11-30") };
+            service.GetType().GetMethod("AddDeclaration").Invoke(service, new object[] { doc, EdiDeclarationDeclarationTypeEnum.EdiTva, info, new TaxDebtorInfo { TaxDebtorId = "12345678200010", TaxDebtorName = "Societe" } });
+            return mgr.GetAllDeclarations().Single().SBMId;
+        }
+
+        private static int _rows(Control page)
+        {
+            return ((Janus.Windows.GridEX.GridEX)_field(page, "_gridEXFollowUp")).RowCount;
+        }
+
+        public static void AddStep()
+        {
+            _onWindow(() =>
+            {
+                object service; Control page; IEdiDeclarationManager mgr;
+                _service(out service, out page, out mgr);
+                EdiDeclaration decl = mgr.GetDeclaration(_addDeclaration(service, mgr));
+                AppDomain.CurrentDomain.SetData("status", decl.Status.ToString());
+                AppDomain.CurrentDomain.SetData("document", decl.GetDeclarationDocument(false));
+            });
+            // The page's posted work runs first.
+            _onWindow(() =>
+            {
+                object service; Control page; IEdiDeclarationManager mgr;
+                _service(out service, out page, out mgr);
+                AppDomain.CurrentDomain.SetData("rows", _rows(page));
+            });
+        }
+
+        [Fact]
+        public void DeclarationAddedThroughTheServiceIsStoredWithItsDocumentAndShownOnTheGridPage()
+        {
+            AppDomain domain = _domain();
+            try
+            {
+                _inProgram(domain, AddStep);
+                Assert.Equal("ReceivedBySBM", domain.GetData("status"));
+                Assert.Contains("<Montant>1250</Montant>", (string)domain.GetData("document"));
+                Assert.Equal(1, domain.GetData("rows"));
+            }
+            finally
+            {
+                AppDomain.Unload(domain);
+            }
+        }
+
+        public static void BackupDeleteImportStep()
+        {
+            _onWindow(() =>
+            {
+                object service; Control page; IEdiDeclarationManager mgr;
+                _service(out service, out page, out mgr);
+                string id = _addDeclaration(service, mgr);
+                string file = Path.Combine(Path.GetTempPath(), id + ".backup.xml");
+                mgr.BackupDeclarationOnDisk(id, file, false);
+
+                // The delete's confirmation, then its report: each dialog is answered OK.
+                int answered = 0;
+                System.Windows.Forms.Timer answer = new System.Windows.Forms.Timer { Interval = 300 };
+                answer.Tick += delegate
+                {
+                    Form dialog = Application.OpenForms.Cast<Form>().FirstOrDefault(f => f.Modal && f.DialogResult == DialogResult.None);
+                    if (dialog != null) { dialog.DialogResult = DialogResult.OK; answered++; }
+                };
+                answer.Start();
+                page.GetType().GetMethod("SelectEnregistrementIdentifiant").Invoke(page, new object[] { id });
+                page.GetType().GetMethod("DeleteItem", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(page, null);
+                answer.Stop();
+                AppDomain.CurrentDomain.SetData("answered", answered);
+                AppDomain.CurrentDomain.SetData("deleted", mgr.GetDeclaration(id) == null && _rows(page) == 0);
+
+                bool alreadyExist = true;
+                EdiDeclaration back = mgr.ImportBackupDeclaration(file, null, null, ref alreadyExist);
+                AppDomain.CurrentDomain.SetData("same", back.SBMId == id && !alreadyExist && back.GetDeclarationDocument(false).Contains("<Montant>1250</Montant>"));
+            });
+        }
+
+        [Fact]
+        public void DeclarationBackedUpThenDeletedFromThePageComesBackFromItsBackup()
+        {
+            AppDomain domain = _domain();
+            try
+            {
+                _inProgram(domain, BackupDeleteImportStep);
+                Assert.Equal(2, domain.GetData("answered"));
+                Assert.True((bool)domain.GetData("deleted"), "declaration not deleted");
+                Assert.True((bool)domain.GetData("same"), "backup not imported with the same id and document");
+            }
+            finally
+            {
+                AppDomain.Unload(domain);
+            }
+        }
+
+        /// <summary>In the domain: a VAT declaration with its document, through the business layer.</summary>
+        private static EdiDeclaration _create(IEdiDeclarationManager dm)
+        {
+            DeclarationInfo info = new DeclarationInfo { Description = "CA3", Period = new Period("2026-11-01", "2026-11-30") };
+            EdiDeclaration decl = dm.CreateDeclaration(EdiDeclarationDeclarationTypeEnum.EdiTva, null, null, false, info, new TaxDebtorInfo { TaxDebtorId = "12345678200010", TaxDebtorName = "Societe" }, true, false, false, DateTime.Now);
+            decl.SetDeclarationDocument("<EdiTVA><Montant>1250</Montant></EdiTVA>");
+            decl.WriteChecksumDeclaration();
+            return dm.GetDeclaration(decl.SBMId);
+        }
+
+        public static void PortalStep()
+        {
+            VallaraCapabilitiesManager.RegisterCapabilities(typeof(EaiServiceCapabilities), new EaiWelvirixServiceCapabilities());
+            VallaraCapabilitiesManager.RegisterCapabilities(typeof(EdiDeclarationCapabilities), new EaiWelvirixDeclarationCapabilities());
+            using (PortalStandIn.PortalServer portal = PortalStandIn.PortalServer.Start(18110, new Dictionary<string, string> { { "user1", "pwd1" } }))
+            {
+                IEdiMainManager main = EdiCacheContainer.MainManager;
+                IEdiDeclarationManager dm = main.DeclarationManager;
+                // The portal at the configured address (under Mono the applicationSettings come from the entry exe's own config).
+                IEaiSharedManager shared = main.EaiMainManager.SharedManager;
+                EaiConfigurationInfo connection = shared.LoadConnexionConfiguration();
+                connection.DeclarationSageUrl = "http://127.0.0.1:18110/SagePortal/SagePortalService.Asmx";
+                shared.SaveConnexionConfiguration(connection);
+                string portalName = ServiceCapabilities.Instance.AuthorizationPortalName;
+                shared.CreateLogin(portalName, "user1", "pwd1", true);
+
+                EdiDeclaration decl = _create(dm);
+                List<string> steps = new List<string>();
+                EdiResult err = null;
+                SagePortal.AuthorizationInfo authorization = dm.AskPortalAutorization(decl, ref err);
+                steps.Add(dm.GetDeclaration(decl.SBMId).Status.ToString());
+                EdiModifyObject mod = new EdiModifyObject();
+                dm.SendToEdiPortal(dm.GetDeclaration(decl.SBMId), authorization, ref mod);
+                steps.Add(dm.GetDeclaration(decl.SBMId).Status.ToString());
+                for (int i = 0; i < 2; i++)
+                {
+                    dm.UpdateDeclarationStatus(new[] { decl.SBMId }, true, ref mod);
+                    steps.Add(dm.GetDeclaration(decl.SBMId).Status.ToString());
+                }
+                decl = dm.GetDeclaration(decl.SBMId);
+                AppDomain.CurrentDomain.SetData("steps", string.Join(" ", steps));
+                AppDomain.CurrentDomain.SetData("final", decl.IsFinalStatus && dm.HasBilan(decl));
+                AppDomain.CurrentDomain.SetData("tracked", decl.InformationUrl.EndsWith("/Tracking/" + portal.Find(decl.SBMId).TrackingId));
+
+                // A declaration whose own portal login has a wrong password.
+                EdiDeclaration refused = _create(dm);
+                shared.CreateLogin(portalName + refused.SBMId, "user1", "wrong", true);
+                err = null;
+                dm.AskPortalAutorization(refused, ref err);
+                AppDomain.CurrentDomain.SetData("refused", dm.GetDeclaration(refused.SBMId).Status + " " + (err != null));
+            }
+        }
+
+        [Fact]
+        public void DeclarationSentToThePortalIsFollowedToItsAcceptanceAndAWrongPasswordIsRefused()
+        {
+            AppDomain domain = _domain();
+            try
+            {
+                domain.DoCallBack(PortalStep);
+                Assert.Equal("AuthorizedBySage ReceivedByEdiPartner PostedToDestination AcceptedByDestination", domain.GetData("steps"));
+                Assert.True((bool)domain.GetData("final"), "no final status with its result file");
+                Assert.True((bool)domain.GetData("tracked"), "no tracking number");
+                Assert.Equal("RejectedBySage True", domain.GetData("refused"));
+            }
+            finally
+            {
+                AppDomain.Unload(domain);
+            }
+        }
+    }
+}
