@@ -82,6 +82,21 @@ namespace Eai.Shell.Desktop
 		/// <summary>Archiver</summary>
 		public static string ArchiveText { get { return ResourceManager.GetString("ArchiveText", Culture); } }
 
+		/// <summary>Désarchiver</summary>
+		public static string UnarchiveText { get { return ResourceManager.GetString("UnarchiveText", Culture); } }
+
+		/// <summary>Importer une sauvegarde...</summary>
+		public static string ImportBackupText { get { return ResourceManager.GetString("ImportBackupText", Culture); } }
+
+		/// <summary>Restaurer</summary>
+		public static string RestoreText { get { return ResourceManager.GetString("RestoreText", Culture); } }
+
+		/// <summary>Rétablir la vue par défaut</summary>
+		public static string DefaultViewText { get { return ResourceManager.GetString("DefaultViewText", Culture); } }
+
+		/// <summary>Des éléments sont à sauvegarder. Voulez-vous quand même quitter l&#x27;application ?</summary>
+		public static string CloseWithElementsToSaveText { get { return ResourceManager.GetString("CloseWithElementsToSaveText", Culture); } }
+
 		/// <summary>Quitter</summary>
 		public static string QuitText { get { return ResourceManager.GetString("QuitText", Culture); } }
 

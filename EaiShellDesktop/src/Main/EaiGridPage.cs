@@ -7,6 +7,8 @@ using System.Drawing.Printing;
 using System.Text;
 using System.Windows.Forms;
 using Janus.Windows.GridEX;
+using Valdera.Desktop.Forms;
+using Valdera.Kernel.Core;
 using Janus.Windows.UI;
 using Janus.Windows.UI.CommandBars;
 using InheritableBoolean = Janus.Windows.UI.InheritableBoolean;
@@ -211,6 +213,18 @@ namespace Eai.Shell.Desktop.Main
 			return false;
 		}
 
+		/// <summary>The main window's Delete: the page deletes its selection.</summary>
+		public bool Delete()
+		{
+			return DeleteItem();
+		}
+
+		/// <summary>The main window's Select all.</summary>
+		public void SelectAll()
+		{
+			_selectAll();
+		}
+
 		/// <summary>The objects under the selected rows (a selected group gives the objects of its rows).</summary>
 		public IList GetListSelectedItems(GridEX grid, bool b)
 		{
@@ -376,7 +390,14 @@ namespace Eai.Shell.Desktop.Main
 		#endregion
 
 		#region Bars and printing
-		public bool BarItemArchiveEnabled { get; set; }
+		private bool? _barItemArchiveEnabled;
+
+		/// <summary>Whether the page may archive now; by default, whether it archives at all.</summary>
+		public bool BarItemArchiveEnabled
+		{
+			get { return _barItemArchiveEnabled ?? ArchiveEnabled(); }
+			set { _barItemArchiveEnabled = value; }
+		}
 
 		public bool PrintEnabled()
 		{
@@ -409,15 +430,44 @@ namespace Eai.Shell.Desktop.Main
 			_printDocument.PrintPage += _printPage;
 		}
 
+		/// <summary>Prints the page's grid; a printer's failure (none installed) is shown to the user.</summary>
 		public void Print()
 		{
 			if (_printDocument == null)
 				_initPrintDocument(_currentGrid);
-			using (PrintDialog dialog = new PrintDialog())
+			try
 			{
-				dialog.Document = _printDocument;
-				if (dialog.ShowDialog(this) == DialogResult.OK)
-					_printDocument.Print();
+				using (PrintDialog dialog = new PrintDialog())
+				{
+					dialog.Document = _printDocument;
+					if (dialog.ShowDialog(this) == DialogResult.OK)
+						_printDocument.Print();
+				}
+			}
+			catch (InvalidPrinterException ex)
+			{
+				VallaraLog.Exception(ex);
+				VallaraAlert.Error(EaiShellDesktopBaseStrings.PrintText, ex.Message);
+			}
+		}
+
+		/// <summary>Shows the print of the page's grid before it is printed.</summary>
+		public void PrintPreview()
+		{
+			if (_printDocument == null)
+				_initPrintDocument(_currentGrid);
+			try
+			{
+				using (PrintPreviewDialog dialog = new PrintPreviewDialog())
+				{
+					dialog.Document = _printDocument;
+					dialog.ShowDialog(this);
+				}
+			}
+			catch (InvalidPrinterException ex)
+			{
+				VallaraLog.Exception(ex);
+				VallaraAlert.Error(EaiShellDesktopBaseStrings.PrintBisText, ex.Message);
 			}
 		}
 

@@ -34,9 +34,18 @@ namespace Eai.Shell.Desktop.Main
 		private MenuStrip _menu = new MenuStrip();
 		private ToolStripMenuItem _menuFichier = new ToolStripMenuItem();
 		private ToolStripMenuItem _menuOutils = new ToolStripMenuItem();
+		private ToolStripMenuItem _menuDebug = new ToolStripMenuItem("Debug");
 		private ToolStripMenuItem _itemToutActualiser = new ToolStripMenuItem();
 		private ToolStripMenuItem _itemActualiserList = new ToolStripMenuItem();
 		private ToolStripMenuItem _itemArchive = new ToolStripMenuItem();
+		private ToolStripMenuItem _itemUnarchive = new ToolStripMenuItem();
+		private ToolStripMenuItem _itemImportBackup = new ToolStripMenuItem();
+		private ToolStripMenuItem _itemRestore = new ToolStripMenuItem();
+		private ToolStripMenuItem _itemSelectAll = new ToolStripMenuItem();
+		private ToolStripMenuItem _itemCustomize = new ToolStripMenuItem();
+		private ToolStripMenuItem _itemDefaultView = new ToolStripMenuItem();
+		private ToolStripMenuItem _itemFieldChooser = new ToolStripMenuItem();
+		private bool _archiveBarEnabled;
 		private ToolStripMenuItem _itemQuit = new ToolStripMenuItem();
 		private ToolStrip _toolBar = new ToolStrip();
 		private StatusStrip _status = new StatusStrip();
@@ -51,6 +60,7 @@ namespace Eai.Shell.Desktop.Main
 		private List<TreeNode> _groups = new List<TreeNode>();
 		private TreeNode _headGroup;
 		private List<EaiProcessPage> _pages = new List<EaiProcessPage>();
+		private Dictionary<EaiProcessPage, UICommand[][]> _pageCommands = new Dictionary<EaiProcessPage, UICommand[][]>();
 		private Control _currentPage;
 		private bool _selecting;
 		private int _backgroundThreads;
@@ -80,13 +90,42 @@ namespace Eai.Shell.Desktop.Main
 			_itemActualiserList.Click += delegate { if (CurrentProcessPage != null) CurrentProcessPage.RefreshList(); };
 			_itemArchive.Text = EaiShellDesktopBaseStrings.ArchiveText;
 			_itemArchive.Click += delegate { if (CurrentProcessPage != null) CurrentProcessPage.ArchiveItems(); };
+			_itemUnarchive.Text = EaiShellDesktopBaseStrings.UnarchiveText;
+			_itemUnarchive.Click += delegate { if (CurrentProcessPage != null) CurrentProcessPage.DesarchiveItems(); };
+			_itemImportBackup.Text = EaiShellDesktopBaseStrings.ImportBackupText;
+			_itemImportBackup.Click += delegate { if (CurrentProcessPage != null) CurrentProcessPage.ImportBackup(); };
+			_itemRestore.Text = EaiShellDesktopBaseStrings.RestoreText;
+			_itemRestore.Click += delegate { if (CurrentProcessPage != null) CurrentProcessPage.RestoreSave(); };
+			_itemSelectAll.Text = EaiShellDesktopBaseStrings.SelectAllText;
+			_itemSelectAll.ShortcutKeys = Keys.Control | Keys.A;
+			_itemSelectAll.Click += delegate { if (CurrentPage is EaiGridPage) ((EaiGridPage)CurrentPage).SelectAll(); };
+			_itemCustomize.Text = EaiShellDesktopBaseStrings.ApparenceTitle + "...";
+			_itemCustomize.Click += delegate { if (CurrentProcessPage != null) CurrentProcessPage.CustomizePage(); };
+			_itemDefaultView.Text = EaiShellDesktopBaseStrings.DefaultViewText;
+			_itemDefaultView.Click += delegate { if (CurrentProcessPage != null) CurrentProcessPage.RestoreDefaultView(); };
+			_itemFieldChooser.Text = EaiShellDesktopBaseStrings.FieldChooserTitle + "...";
+			_itemFieldChooser.Click += delegate { if (CurrentProcessPage != null) CurrentProcessPage.ShowFieldChooser(); };
+			_menuFichier.DropDownOpening += delegate { _buildMenus(); };
+			_menuOutils.DropDownOpening += delegate { _buildMenus(); };
 			_itemQuit.Text = EaiShellDesktopBaseStrings.QuitText;
 			_itemQuit.Click += delegate { Close(); };
 			_menu.Items.AddRange(new ToolStripItem[] { _menuFichier, _menuOutils });
+			// The debug menu, under a debugger: the page's debug commands.
+			foreach (EnumDebugCommand key in Enum.GetValues(typeof(EnumDebugCommand)))
+			{
+				EnumDebugCommand k = key;
+				_menuDebug.DropDownItems.Add(k.ToString(), null, delegate { if (CurrentProcessPage != null) CurrentProcessPage.DebugCommand(k); });
+			}
+			if (VallaraCore.IsDebug)
+				_menu.Items.Add(_menuDebug);
 			_buildMenus();
 
 			_printBarItem.Click += delegate { if (CurrentPage is EaiGridPage) ((EaiGridPage)CurrentPage).Print(); };
-			_printBisBarItem.Click += delegate { if (CurrentPage is EaiGridPage) ((EaiGridPage)CurrentPage).Print(); };
+			_printBisBarItem.Click += delegate { if (CurrentPage is EaiGridPage) ((EaiGridPage)CurrentPage).PrintPreview(); };
+			_deleteBarItem.Click += delegate { if (CurrentPage is EaiGridPage) ((EaiGridPage)CurrentPage).Delete(); };
+			_barIE.Click += delegate { _desktopManager.InvokeActivatePage(StandardPageEnum.Navigator); };
+			_barContratDsij.Click += delegate { _desktopManager.InvokeActivatePage(StandardPageEnum.DsijNavigator); };
+			_barJournal.Click += delegate { _showJournal(); };
 			foreach (UICommand command in new UICommand[] { _printBarItem, _printBisBarItem, _deleteBarItem, _barIE, _barJournal, _barContratDsij })
 				_addBarButton(command);
 
@@ -99,6 +138,10 @@ namespace Eai.Shell.Desktop.Main
 			_tvArchive.Dock = DockStyle.Bottom;
 			_tvArchive.Height = 120;
 			_tvArchive.HideSelection = false;
+			_tvArchive.ContextMenuStrip = new ContextMenuStrip();
+			_tvArchive.ContextMenuStrip.Items.Add(EaiShellDesktopBaseStrings.DeleteText, null, delegate { _deleteSaveFolder(); });
+			_tvArchive.NodeMouseClick += delegate(object sender, TreeNodeMouseClickEventArgs e) { if (e.Button == MouseButtons.Right) _tvArchive.SelectedNode = e.Node; };
+			_tvArchive.KeyDown += delegate(object sender, KeyEventArgs e) { if (e.KeyCode == Keys.Delete) _deleteSaveFolder(); };
 			_split.Dock = DockStyle.Fill;
 			_split.FixedPanel = FixedPanel.Panel1;
 			_split.Panel1.Controls.Add(_groupBar);
@@ -108,6 +151,7 @@ namespace Eai.Shell.Desktop.Main
 			_pageTitle.Height = 24;
 			_pageTitle.Font = new Font(Font, FontStyle.Bold);
 			_pageTitle.TextAlign = ContentAlignment.MiddleLeft;
+			_pageTitle.ImageAlign = ContentAlignment.MiddleRight;
 			_pageArea.Dock = DockStyle.Fill;
 			_split.Panel2.Controls.Add(_pageArea);
 			_split.Panel2.Controls.Add(_pageTitle);
@@ -155,6 +199,30 @@ namespace Eai.Shell.Desktop.Main
 			_desktopManager.LoadServices(loader);
 			EaiShellUtilityAdaptorAgent.Register();
 			_groupBar.ExpandAll();
+			// An EBICS order of the command line (/A_ service name, /S_ session, /T_ service type,
+			// /F_ file) goes through the agents now served, off the window's thread.
+			List<string> orders = new List<string>();
+			foreach (string arg in _args ?? new string[0])
+				if (arg.StartsWith("/A_") || arg.StartsWith("/S_") || arg.StartsWith("/T_") || arg.StartsWith("/F_"))
+					orders.Add(arg);
+			if (orders.Count > 0)
+				new System.Threading.Thread(delegate() { _byCommandLine(orders); }) { IsBackground = true }.Start();
+		}
+
+		private void _byCommandLine(List<string> orders)
+		{
+			foreach (string order in orders)
+			{
+				try
+				{
+					ServiceCapabilities.Instance.ByCommandLine(order);
+				}
+				catch (Exception ex)
+				{
+					VallaraLog.Exception(ex);
+					BeginInvoke(new MethodInvoker(delegate { VallaraAlert.Error(ServiceCapabilities.Instance.FullApplicationName, order + "\n" + ex.Message); }));
+				}
+			}
 		}
 
 		public EaiDesktopManager DesktopManager
@@ -187,10 +255,11 @@ namespace Eai.Shell.Desktop.Main
 			set { _itemActualiserList.Enabled = value; }
 		}
 
+		/// <summary>Whether the page's selection may be archived now; the page must also allow archiving.</summary>
 		public bool BarItemArchiveEnabled
 		{
-			get { return _itemArchive.Enabled; }
-			set { _itemArchive.Enabled = value; }
+			get { return _archiveBarEnabled; }
+			set { _archiveBarEnabled = value; _itemArchive.Enabled = value && CurrentProcessPage != null && CurrentProcessPage.ArchiveEnabled(); }
 		}
 
 		/// <summary>A viewer user only looks at the declarations.</summary>
@@ -208,19 +277,41 @@ namespace Eai.Shell.Desktop.Main
 			_toolBar.Items.Add(button);
 		}
 
-		/// <summary>The File and Tools menus: the current page's commands, then the shell's.</summary>
+		/// <summary>
+		/// The File and Tools menus, made again each time they open: the current page's commands
+		/// (asked once of each page), then the shell's, as the page allows them.
+		/// </summary>
 		private void _buildMenus()
 		{
 			_menuFichier.DropDownItems.Clear();
 			_menuOutils.DropDownItems.Clear();
-			if (CurrentProcessPage != null)
+			EaiProcessPage page = CurrentProcessPage;
+			if (page != null)
 			{
-				_addCommands(_menuFichier, CurrentProcessPage.GetMenuFichierCommands());
-				_addCommands(_menuOutils, CurrentProcessPage.GetMenuOutilsCommands());
+				UICommand[][] commands = _pageCommands[page];
+				_addCommands(_menuFichier, commands[0]);
+				_addCommands(_menuOutils, commands[1]);
+				if (_menuFichier.DropDownItems.Count > 0)
+					_menuFichier.DropDownItems.Add(new ToolStripSeparator());
+				_menuFichier.DropDownItems.AddRange(new ToolStripItem[] { _itemImportBackup, _itemRestore, new ToolStripSeparator() });
+				_itemRestore.Enabled = page.RestoreEnabled();
+				_itemSelectAll.Enabled = page.SelectAllElementsEnabled() && page is EaiGridPage;
+				_itemUnarchive.Visible = page.ArchiveEnabled();
+				_itemArchive.Visible = page.ArchiveEnabled();
+				_itemCustomize.Enabled = page.CustomizePageEnabled();
+				_itemDefaultView.Enabled = page.CustomizePageEnabled();
+				_itemFieldChooser.Enabled = page.FieldChooserEnabled();
+				if (_menuOutils.DropDownItems.Count > 0)
+					_menuOutils.DropDownItems.Add(new ToolStripSeparator());
+				_menuOutils.DropDownItems.AddRange(new ToolStripItem[] { _itemCustomize, _itemDefaultView, _itemFieldChooser });
+				for (int i = 0; i < page.CountConfigurationPage; i++)
+				{
+					Form configuration = page.GetConfigurationPage(i) as Form;
+					if (configuration != null)
+						_menuOutils.DropDownItems.Add(configuration.Text, null, delegate { configuration.ShowDialog(this); });
+				}
 			}
-			if (_menuFichier.DropDownItems.Count > 0)
-				_menuFichier.DropDownItems.Add(new ToolStripSeparator());
-			_menuFichier.DropDownItems.AddRange(new ToolStripItem[] { _itemToutActualiser, _itemActualiserList, _itemArchive, new ToolStripSeparator(), _itemQuit });
+			_menuFichier.DropDownItems.AddRange(new ToolStripItem[] { _itemToutActualiser, _itemActualiserList, _itemSelectAll, _itemArchive, _itemUnarchive, new ToolStripSeparator(), _itemQuit });
 		}
 
 		private static void _addCommands(ToolStripMenuItem menu, UICommand[] commands)
@@ -491,6 +582,7 @@ namespace Eai.Shell.Desktop.Main
 			if (_pages.Contains(page))
 				return;
 			_pages.Add(page);
+			_pageCommands[page] = new UICommand[][] { page.GetMenuFichierCommands(), page.GetMenuOutilsCommands() };
 			page.RegisterTreeViewEvent(_tvHead, _tvArchive);
 		}
 
@@ -510,6 +602,8 @@ namespace Eai.Shell.Desktop.Main
 			page.Tag = tag;
 			if (_currentPage != page)
 			{
+				if (_currentPage is EaiProcessPage)
+					((EaiProcessPage)_currentPage).SaveConfiguration();
 				if (_currentPage != null)
 					_currentPage.Visible = false;
 				page.Dock = DockStyle.Fill;
@@ -521,6 +615,7 @@ namespace Eai.Shell.Desktop.Main
 			}
 			EaiProcessPage processPage = page as EaiProcessPage;
 			ShowPageTitle(processPage != null && processPage.TextTitle.Length > 0 ? processPage.TextTitle : title);
+			_pageTitle.Image = processPage != null ? processPage.ImageRessource : null;
 			if (processPage != null)
 			{
 				Text = processPage.ApplicationTitle;
@@ -673,12 +768,42 @@ namespace Eai.Shell.Desktop.Main
 			_split.SplitterDistance = 240;
 		}
 
+		#region Tool bar
+		/// <summary>The journal: the program's events (date, severity, service, item, description).</summary>
+		private void _showJournal()
+		{
+			System.Text.StringBuilder journal = new System.Text.StringBuilder();
+			foreach (EaiEventLog e in EaiCacheContainer.MainManager.SharedManager.GetAllEventLogs())
+				journal.AppendLine(e.CreationDate + " " + e.CreationTime + "  " + e.Severity + "  " + e.Service + "  " + e.ItemIdentification + "  " + e.Description);
+			VallaraAlert.Information(EaiShellDesktopBaseStrings.JournalText, journal.ToString());
+		}
+
+		/// <summary>A folder of the saved-information tree (not the tree's root) deleted by the page, with its declarations.</summary>
+		private void _deleteSaveFolder()
+		{
+			TreeNode node = _tvArchive.SelectedNode;
+			if (node != null && node.Parent != null && CurrentProcessPage != null && CurrentProcessPage.DeleteDossierInfoSave(node))
+				node.Remove();
+		}
+		#endregion
+
 		#region Closing
+		/// <summary>
+		/// Before the window closes the pages end their work (a busy page waits for it); the user is
+		/// asked when work is going on, when a page can't close without a message, or when a page has
+		/// elements to save.
+		/// </summary>
 		protected override void OnFormClosing(FormClosingEventArgs e)
 		{
-			if (!_allowedToClose && e.CloseReason == CloseReason.UserClosing)
+			if (e.CloseReason == CloseReason.UserClosing)
 			{
-				if (MessageBox.Show(this, EaiShellDesktopBaseStrings.CloseWhileWorkingText, Text, MessageBoxButtons.YesNo, MessageBoxIcon.Warning) != DialogResult.Yes)
+				bool working = !_allowedToClose, toSave = false;
+				foreach (EaiProcessPage page in _pages)
+				{
+					working |= page.IsBusy() || !page.CanCloseWithoutMessage();
+					toSave |= page.IsElementToSave();
+				}
+				if ((working || toSave) && MessageBox.Show(this, toSave ? EaiShellDesktopBaseStrings.CloseWithElementsToSaveText : EaiShellDesktopBaseStrings.CloseWhileWorkingText, Text, MessageBoxButtons.YesNo, MessageBoxIcon.Warning) != DialogResult.Yes)
 				{
 					e.Cancel = true;
 					return;
@@ -686,6 +811,7 @@ namespace Eai.Shell.Desktop.Main
 			}
 			foreach (EaiProcessPage page in _pages)
 			{
+				page.SaveConfiguration();
 				page.ClosePage();
 				page.SaveBeforeEnd();
 				page.CloseApplication();
