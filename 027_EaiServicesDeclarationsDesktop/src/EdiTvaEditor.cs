@@ -2,13 +2,14 @@ using System;
 using System.Windows.Forms;
 using Eai.Shell.Desktop.Main;
 using Eai.Services.Declarations.Model.Declaration;
+using SageEdiTvaLib;
 
 namespace Eai.Services.Declarations.Desktop
 {
 	/// <summary>
 	/// The "tvaEditor" page: edits the document of a VAT declaration (its EDI-TVA XML) in place of
-	/// the PDF form, then saves it into the declaration (when opened with save) or leaves it as it
-	/// was, and goes back to the declarations page.
+	/// the PDF form, then saves it into the declaration (when opened with save, or to make a 3519
+	/// refund claim) or leaves it as it was, and goes back to the declarations page.
 	/// </summary>
 	internal class EdiTvaEditor : EaiProcessPage
 	{
@@ -46,16 +47,35 @@ namespace Eai.Services.Declarations.Desktop
 			_declaration = declaration;
 			_page = page;
 			TextTitle = declaration.Description;
+			if (IsCreate3519)
+				_create3519();
 			_document.Text = declaration.GetDeclarationDocument(false);
-			_document.ReadOnly = !WithSave;
+			_document.ReadOnly = !WithSave && !IsCreate3519;
 			IsLoaded = true;
+		}
+
+		/// <summary>
+		/// The 3519 refund claim that the declarations page made from a VAT return (its parties, its period and the
+		/// 3519 form): the EDI-TVA library builds the form's boxes from the return, and the claim is stored as the
+		/// declaration's document, ready to be completed and sent.
+		/// </summary>
+		private void _create3519()
+		{
+			EdiTVAPivot12Class pivot = new EdiTVAPivot12Class();
+			pivot.Read(_declaration.GetDeclarationDocument(false));
+			string xml;
+			pivot.Write(out xml);
+			_declaration.SetDeclarationDocument(xml);
+			_declaration.WriteChecksumDeclaration();
+			_page.BindingAddUpdateDeclaration(_declaration);
 		}
 
 		private void _save_Click(object sender, EventArgs e)
 		{
-			if (!IsLoaded || !WithSave)
+			if (!IsLoaded || (!WithSave && !IsCreate3519))
 				return;
 			_declaration.SetDeclarationDocument(_document.Text);
+			_declaration.WriteChecksumDeclaration();
 			_page.BindingAddUpdateDeclaration(_declaration);
 			_close_Click(sender, e);
 		}

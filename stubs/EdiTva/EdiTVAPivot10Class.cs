@@ -181,12 +181,22 @@ namespace SageEdiTvaLib
 			return text.ToString();
 		}
 
-		/// <summary>The CA3 carries the period, the transfer flag, the express mention, the offset flag and the amount paid; the 3310A its period and express mention</summary>
+		/// <summary>
+		/// The CA3 carries the period, the transfer flag, the express mention, the offset flag and the amount paid; the
+		/// 3310A its period and express mention; the 3519 refund claim keeps the boxes set and carries the period
+		/// </summary>
 		private void _buildFormulaires()
 		{
 			foreach (EdiTVAFormulaire formulaire in _formulaires)
 			{
 				EdiTVATaxes v = formulaire.Taxes;
+				if (formulaire.Type == EdiTVAFormulaireType.tvar3519)
+				{
+					v.Items.RemoveAll(t => t.ID == "DateDebut" || t.ID == "DateFin");
+					v.AddNew("DateDebut").Intitule = _date(_identif.Declaration.Debut);
+					v.AddNew("DateFin").Intitule = _date(_identif.Declaration.Fin);
+					continue;
+				}
 				v.Items.Clear();
 				v.AddNew("DateDebut").Intitule = _date(_identif.Declaration.Debut);
 				v.AddNew("DateFin").Intitule = _date(_identif.Declaration.Fin);

@@ -1,6 +1,7 @@
 // Stand-in for the declaration portal's web services: the EDI portal (EdiPortalService of part 028, namespace
 // http://edi-portal.example/EdiPortal/V3.0/), the operations that the program calls: the Post*Declaration
-// operations (PostRibToIban, PostDadsuInscription too) and GetDeclarationStatuses.
+// operations (PostRibToIban, PostDadsuInscription too) and GetDeclarationStatuses; a RIB list posted as text is
+// answered by RibToIban.cs.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -182,8 +183,19 @@ namespace PortalStandIn
 		{
 			int step = Array.IndexOf(_steps, d.Status) + 1;
 			if (step == _steps.Length - 1)
-				d.Acknowledgement = _acknowledgement(d);
+				d.Acknowledgement = _ribList(d) != null ? RibToIban.Answer(_ribList(d)) : _acknowledgement(d);
 			d.Set(_steps[step], step == _steps.Length - 1, _stepMessages[step] + d.TrackingId);
+		}
+
+		/// <summary>The text of a RIB list posted as text (a Document element without elements), else null.</summary>
+		private static string _ribList(PostedDeclaration d)
+		{
+			if (d.Operation != "PostRibToIban")
+				return null;
+			XmlDocument posted = new XmlDocument();
+			posted.XmlResolver = null;
+			posted.LoadXml(d.Document);
+			return posted.DocumentElement.FirstChild is XmlElement ? null : posted.DocumentElement.InnerText;
 		}
 
 		/// <summary>The addressee's acknowledgement: what was received, from whom, when.</summary>
@@ -216,7 +228,7 @@ namespace PortalStandIn
 			return text.ToString();
 		}
 
-		/// <summary>The children of a DeclarationStatusInfo; the acknowledgement in the asked format once accepted.</summary>
+		/// <summary>The children of a DeclarationStatusInfo; the acknowledgement in the asked format once accepted (a text one in base 64).</summary>
 		private static void _write(PostedDeclaration d, string format, string baseUrl, XmlWriter w)
 		{
 			PortalServer.Element(w, "DeclarationId", Ns, d.DeclarationId);
@@ -229,7 +241,7 @@ namespace PortalStandIn
 			if (d.Acknowledgement == null)
 				return;
 			w.WriteStartElement("Document", Ns);
-			if (format == "Xml")
+			if (format == "Xml" && d.Acknowledgement.StartsWith("<"))
 			{
 				XmlDocument acknowledgement = new XmlDocument();
 				acknowledgement.LoadXml(d.Acknowledgement);

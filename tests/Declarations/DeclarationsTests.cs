@@ -27,7 +27,7 @@ namespace Backend.Tests.Declarations
         private static readonly string Bin = Backend.Tests.Plugins.PluginsTests.InstallFolder + Path.DirectorySeparatorChar;
 
         /// <summary>A fresh backend_decl and data folder, and a domain with the program's config on them, its agents on port 18113.</summary>
-        private static AppDomain _domain()
+        internal static AppDomain _domain()
         {
             PrinoraSqlConnectionInfo db = new PrinoraSqlConnectionInfo(PrinoraSqlDialect.FindByName("MySql"), "MySqlClient:Server=127.0.0.1;Port=3306;Database=backend_decl", "backend", "backend");
             using (VallaraSqlConnection cnx = db.AllocDbConnection())
@@ -43,7 +43,7 @@ namespace Backend.Tests.Declarations
         }
 
         /// <summary>Starts the program (its Main) in the domain, runs the step on its window's thread, closes it; the step's results are the domain's data.</summary>
-        private static void _inProgram(AppDomain domain, CrossAppDomainDelegate step)
+        internal static void _inProgram(AppDomain domain, CrossAppDomainDelegate step)
         {
             Thread main = new Thread(() => domain.ExecuteAssembly(Bin + "Eai.Products.Welvirix.exe", new string[0]));
             main.SetApartmentState(ApartmentState.STA);
@@ -67,7 +67,7 @@ namespace Backend.Tests.Declarations
         }
 
         /// <summary>Runs the step on the window's thread; dialogs still open after 30 s are cancelled and fail it.</summary>
-        private static void _onWindow(MethodInvoker step)
+        internal static void _onWindow(MethodInvoker step)
         {
             IAsyncResult done = EaiMainForm.Instance.BeginInvoke(step);
             string blocked = null;
@@ -80,13 +80,13 @@ namespace Backend.Tests.Declarations
             EaiMainForm.Instance.EndInvoke(done);
         }
 
-        private static object _field(object o, string name)
+        internal static object _field(object o, string name)
         {
             return o.GetType().GetField(name, BindingFlags.Instance | BindingFlags.NonPublic).GetValue(o);
         }
 
         /// <summary>In the program's domain: the declarations service, its page, its declaration manager.</summary>
-        private static void _service(out object service, out Control page, out IEdiDeclarationManager mgr)
+        internal static void _service(out object service, out Control page, out IEdiDeclarationManager mgr)
         {
             service = EaiMainForm.Instance.DesktopManager.Services.First(s => s.GetType().Name == "EdiVatDesktopService");
             page = (Control)_field(service, "_declarationPage");
@@ -103,7 +103,7 @@ namespace Backend.Tests.Declarations
             return mgr.GetAllDeclarations().Single().SBMId;
         }
 
-        private static int _rows(Control page)
+        internal static int _rows(Control page)
         {
             return ((Janus.Windows.GridEX.GridEX)_field(page, "_gridEXFollowUp")).RowCount;
         }

@@ -38,6 +38,8 @@ namespace Eai.Services.Declarations.Bizlog.Declaration.Files
 					return new EaiRibToIbanDeclarationFile(manager, declaration);
 				case EdiDeclarationDeclarationTypeEnum.EdiRequete:
 					return new EaiEdiRequeteDeclarationFile(manager, declaration);
+				case EdiDeclarationDeclarationTypeEnum.EdiAttestationEmployeur:
+					return new EaiAttestationEmployeurDeclarationFile(manager, declaration);
 				default:
 					return new EaiDeclarationFile(manager, declaration);
 			}
@@ -130,7 +132,7 @@ namespace Eai.Services.Declarations.Bizlog.Declaration.Files
 		/// Writes the result document that the portal returned with a status: an XML document as it
 		/// is, a text node as base 64 (gzip-compressed for the zipped formats).
 		/// </summary>
-		public void WriteResult(EdiPortal.DeclarationStatusInfo status)
+		public virtual void WriteResult(EdiPortal.DeclarationStatusInfo status)
 		{
 			XmlNode document = status.Document;
 			if (document == null)
@@ -173,9 +175,13 @@ namespace Eai.Services.Declarations.Bizlog.Declaration.Files
 			get { return shortBilanFileNameWildcardWithoutExt + "_iban.xml"; }
 		}
 
-		/// <summary>A document that is not XML gives a RibToIbanException (ErrorProcessRibToIban).</summary>
+		/// <summary>
+		/// A document that is not XML gives a RibToIbanException (ErrorProcessRibToIban), but for a list
+		/// imported from a CSV file (IsCSV), whose document is the file's text.
+		/// </summary>
 		public override void WriteDocument(string document)
 		{
+			if (!Declaration.IsCSV)
 			try
 			{
 				XmlDocument doc = new XmlDocument();
@@ -187,6 +193,31 @@ namespace Eai.Services.Declarations.Bizlog.Declaration.Files
 				throw new RibToIbanException(RibToIbanErrorCodeEnum.ErrorProcessRibToIban);
 			}
 			base.WriteDocument(document);
+		}
+	}
+
+	/// <summary>
+	/// Employer certificate (AED): its result, the certificate, is also saved where the AED page's
+	/// "Attestations" button looks: "&lt;common data folder&gt;\Pdf\AttestationEmployeur\yyyy-MM\" of its creation.
+	/// </summary>
+	public class EaiAttestationEmployeurDeclarationFile : EaiDeclarationFile
+	{
+		internal EaiAttestationEmployeurDeclarationFile(IEdiDeclarationManager manager, EdiDeclaration declaration) : base(manager, declaration)
+		{
+		}
+
+		public string CertificateFileName
+		{
+			get { return Path.Combine(VallaraApplicationData.CommonFolder, "Pdf", "AttestationEmployeur", Declaration.CreationStamp.Format("yyyy-MM", CultureInfo.InvariantCulture), ShortBilanFileName); }
+		}
+
+		public override void WriteResult(EdiPortal.DeclarationStatusInfo status)
+		{
+			base.WriteResult(status);
+			if (!File.Exists(BilanFileName))
+				return;
+			Directory.CreateDirectory(Path.GetDirectoryName(CertificateFileName));
+			File.Copy(BilanFileName, CertificateFileName, true);
 		}
 	}
 
@@ -245,7 +276,7 @@ namespace Eai.Services.Declarations.Bizlog.Declaration.Files
 	{
 		private readonly RibToIbanErrorCodeEnum _code;
 
-		public RibToIbanException(RibToIbanErrorCodeEnum code) : base(code.ToString())
+		public RibToIbanException(RibToIbanErrorCodeEnum code) : base(EdiDeclarationManager.EnumLabel(code))
 		{
 			_code = code;
 		}
