@@ -28,5 +28,6 @@ namespace Eai.Services.Declarations.Protocol
 		UnexpectedDeclaration,
 		CommunicationWithDestinationFailed,
 		CanceledByEdiPartner,
+		Invalide,
 	}
 }

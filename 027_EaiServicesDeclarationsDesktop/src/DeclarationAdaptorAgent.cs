@@ -67,9 +67,9 @@ namespace Eai.Services.Declarations.Desktop
 
         public DeclarationStatusEnum GetDeclarationStatus(string id)
         {
-            // Returned when the lookup or the enum conversion fails, so a caller gets -1 (no status)
+            // Returned when the lookup or the enum conversion fails, so a caller gets Invalide
             // instead of an exception.
-            DeclarationStatusEnum status = (DeclarationStatusEnum)(-1);
+            DeclarationStatusEnum status = DeclarationStatusEnum.Invalide;
             try
             {
                 EdiDeclaration declaration = _desktopService.GetDeclaration(id);

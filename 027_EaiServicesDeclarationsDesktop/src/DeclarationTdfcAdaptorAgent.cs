@@ -76,12 +76,12 @@ namespace Eai.Services.Declarations.Desktop
 
         public DeclarationStatusEnum GetDeclarationStatus(string id)
         {
-            DeclarationStatusEnum status = (DeclarationStatusEnum)(-1);
+            DeclarationStatusEnum status = DeclarationStatusEnum.Invalide;
             try
             {
                 EdiDeclaration declaration = _desktopService.GetDeclaration(id);
                 // Maps the status by name through DeclarationBizlogStatusEnum and then by value,
-                // so the two enums must stay aligned. Any failure returns -1 (no status).
+                // so the two enums must stay aligned. Any failure returns Invalide.
                 status = (DeclarationStatusEnum)Enum.Parse(typeof(DeclarationBizlogStatusEnum), declaration.Status.ToString(), true);
             }
             catch

@@ -70,12 +70,12 @@ namespace Eai.Services.Declarations.Desktop
 
 			// A redirect-transfer status already matches here, so the later redirect-transfer
 			// branch is never reached.
-			if (declaration.Status == Eai.Services.Declarations.Protocol.DeclarationBizlogStatusEnum.Rescue || declaration.IsRescueStatus || declaration.IsRedirectTransfertStatus)
+			if (declaration.Status == Eai.Services.Declarations.Protocol.DeclarationBizlogStatusEnum.StParseMailError || declaration.IsRescueStatus || declaration.IsRedirectTransfertStatus)
 			{
 				// flag99.ico
 				rtn = EdiDesktopReferencesBase.DeclarationBearFlagIndex;
 			}
-			else if (declaration.Status == Eai.Services.Declarations.Protocol.DeclarationBizlogStatusEnum.RejectedBySage)
+			else if (declaration.Status == Eai.Services.Declarations.Protocol.DeclarationBizlogStatusEnum.StRejectedByUser)
 			{
 				// flag3Error.ico
 				rtn = EdiDesktopReferencesBase.DeclarationErrorFlagIndex;
@@ -125,6 +125,32 @@ namespace Eai.Services.Declarations.Desktop
 			{
 				// flag2Final.ico
 				rtn = EdiDesktopReferencesBase.DeclarationFinalReportSubmittedFlagIndex;
+			}
+			else if (declaration.Status == DeclarationBizlogStatusEnum.StApprovedByUser)
+			{
+				// flag7.ico
+				rtn = EdiDesktopReferencesBase.DeclarationUserChoiceFlagIndex;
+			}
+			else if (declaration.Status == DeclarationBizlogStatusEnum.StRequestCancel)
+			{
+				// flag3Error.ico
+				rtn = EdiDesktopReferencesBase.DeclarationErrorFlagIndex;
+			}
+			else if (declaration.Status == DeclarationBizlogStatusEnum.StStopByUser)
+			{
+				// flag6.ico
+				rtn = EdiDesktopReferencesBase.DeclarationStopByUserFlagIndex;
+			}
+			else if (declaration.Status == DeclarationBizlogStatusEnum.StDontSendByUser)
+			{
+				// flag7.ico
+				rtn = EdiDesktopReferencesBase.DeclarationNoSendFlagIndex;
+			}
+			else if (declaration.Status == DeclarationBizlogStatusEnum.StWaitUserChoice)
+			{
+				// Waiting for a user choice uses image index 11 directly rather than a named
+				// index.
+				rtn = 11;
 			}
 
 			return rtn;

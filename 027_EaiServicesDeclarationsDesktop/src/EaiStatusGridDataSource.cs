@@ -77,12 +77,12 @@ namespace Eai.Services.Declarations.Desktop
 
 			int rtn = 0;
 
-			if (status == Eai.Services.Declarations.Protocol.DeclarationBizlogStatusEnum.Rescue)
+			if (status == Eai.Services.Declarations.Protocol.DeclarationBizlogStatusEnum.StParseMailError)
 			{
 				// flag99.ico
 				rtn = EdiDesktopReferencesBase.DeclarationBearFlagIndex;
 			}
-			else if (status == Eai.Services.Declarations.Protocol.DeclarationBizlogStatusEnum.RejectedBySage)
+			else if (status == Eai.Services.Declarations.Protocol.DeclarationBizlogStatusEnum.StRejectedByUser)
 			{
 				// flag3Error.ico
 				rtn = EdiDesktopReferencesBase.DeclarationErrorFlagIndex;
@@ -104,6 +104,32 @@ namespace Eai.Services.Declarations.Desktop
 			{
 				// flag3Error.ico
 				rtn = EdiDesktopReferencesBase.DeclarationErrorFlagIndex;
+			}
+			else if (detail.Status == DeclarationBizlogStatusEnum.StApprovedByUser)
+			{
+				// flag7.ico
+				rtn = EdiDesktopReferencesBase.DeclarationUserChoiceFlagIndex;
+			}
+			else if (detail.Status == DeclarationBizlogStatusEnum.StRequestCancel)
+			{
+				// flag3Error.ico
+				rtn = EdiDesktopReferencesBase.DeclarationErrorFlagIndex;
+			}
+			else if (detail.Status == DeclarationBizlogStatusEnum.StStopByUser)
+			{
+				// flag6.ico
+				rtn = EdiDesktopReferencesBase.DeclarationStopByUserFlagIndex;
+			}
+			else if (detail.Status == DeclarationBizlogStatusEnum.StDontSendByUser)
+			{
+				// flag7.ico
+				rtn = EdiDesktopReferencesBase.DeclarationNoSendFlagIndex;
+			}
+			else if (detail.Status == DeclarationBizlogStatusEnum.StWaitUserChoice)
+			{
+				// Waiting for a user choice uses image index 11 directly rather than a named
+				// index.
+				rtn = 11;
 			}
 			else if (detail.IsFinalStatus)
 			{

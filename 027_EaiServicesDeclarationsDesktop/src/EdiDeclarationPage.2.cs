@@ -253,7 +253,7 @@ namespace Eai.Services.Declarations.Desktop
             _expandingRow = new ArrayList();
             _filterSaveFile = string.Empty;
             _purgeFile = string.Empty;
-            _type = EdiDeclarationDeclarationTypeEnum.Unknown;
+            _type = EdiDeclarationDeclarationTypeEnum.TypeDEB;
             _nature = null;
 
             _resources = new DeclarationResources();
@@ -446,13 +446,13 @@ namespace Eai.Services.Declarations.Desktop
         {
             // This covers statuses reached after a portal submission. _computeImageIndex shows
             // them as icon 4 when final and 3 otherwise.
-            if (Status.Equals(DeclarationBizlogStatusEnum.AuthorizedBySage) ||
-                Status.Equals(DeclarationBizlogStatusEnum.AcceptedByDestination) ||
-                Status.Equals(DeclarationBizlogStatusEnum.EdiRejectedByDestination) ||
-                Status.Equals(DeclarationBizlogStatusEnum.NonConformantAuthorization) ||
-                Status.Equals(DeclarationBizlogStatusEnum.CommunicationWithDestinationFailed) ||
-                Status.Equals(DeclarationBizlogStatusEnum.AcceptedByDestination) ||
-                Status.Equals(DeclarationBizlogStatusEnum.AcknowledgedByDestination))
+            if (Status.Equals(DeclarationBizlogStatusEnum.StatusSendToPortal) ||
+                Status.Equals(DeclarationBizlogStatusEnum.StatusReceivedResult) ||
+                Status.Equals(DeclarationBizlogStatusEnum.StatusReceivedError) ||
+                Status.Equals(DeclarationBizlogStatusEnum.StatusReceivedErrorPrev) ||
+                Status.Equals(DeclarationBizlogStatusEnum.StatusReceivedErrorTech) ||
+                Status.Equals(DeclarationBizlogStatusEnum.StatusDeclarationCompleted) ||
+                Status.Equals(DeclarationBizlogStatusEnum.StatusReceivedComplement))
             {
                 return true;
             }
@@ -460,7 +460,7 @@ namespace Eai.Services.Declarations.Desktop
         }
         public static bool IsCompositeStatus(DeclarationBizlogStatusEnum Status)
         {
-            return (Status == DeclarationBizlogStatusEnum.CompositeError || Status == DeclarationBizlogStatusEnum.InProgress); 
+            return (Status == DeclarationBizlogStatusEnum.StatusReceivedPartialError || Status == DeclarationBizlogStatusEnum.StatusReceivedPartial); 
         }
 
         public static bool IsErrorStatus(DeclarationBizlogStatusEnum Status)
@@ -468,21 +468,21 @@ namespace Eai.Services.Declarations.Desktop
             // This lists statuses shown with the error icon. StatusReceivedPartialError is also a
             // composite status, so _computeImageIndex routes it through the composite branch
             // first.
-            if (Status.Equals(DeclarationBizlogStatusEnum.NonConformantFormat) ||
-                Status.Equals(DeclarationBizlogStatusEnum.NonConformantFormat) ||
-                Status.Equals(DeclarationBizlogStatusEnum.NonConformantEdi) ||
-                Status.Equals(DeclarationBizlogStatusEnum.NonConformantXslTransformation) ||
-                Status.Equals(DeclarationBizlogStatusEnum.CommunicationWithDestinationFailed) ||
-                Status.Equals(DeclarationBizlogStatusEnum.RejectedByOneRecipient) ||
-                Status.Equals(DeclarationBizlogStatusEnum.RejectedBySage) ||
-                Status.Equals(DeclarationBizlogStatusEnum.TransformationFailed) ||
-                Status.Equals(DeclarationBizlogStatusEnum.NonConformantFormat) ||
-                Status.Equals(DeclarationBizlogStatusEnum.EdiRejectedByDestination) ||
-                Status.Equals(DeclarationBizlogStatusEnum.CompositeError) ||
-                Status.Equals(DeclarationBizlogStatusEnum.NonConformantEdi) ||
-                Status.Equals(DeclarationBizlogStatusEnum.NonConformantVersion) ||
-                Status.Equals(DeclarationBizlogStatusEnum.ErrorChecksum) ||
-                Status.Equals(DeclarationBizlogStatusEnum.EdiRejectedByDestination)
+            if (Status.Equals(DeclarationBizlogStatusEnum.StatusReceivedANOError) ||
+                Status.Equals(DeclarationBizlogStatusEnum.StatusReceivedANOErrorPrev) ||
+                Status.Equals(DeclarationBizlogStatusEnum.StatusReceivedONUErreur) ||
+                Status.Equals(DeclarationBizlogStatusEnum.StatusReceivedONUXMLRejet) ||
+                Status.Equals(DeclarationBizlogStatusEnum.StatusEmailUnreachable) ||
+                Status.Equals(DeclarationBizlogStatusEnum.StatusEmailRejected) ||
+                Status.Equals(DeclarationBizlogStatusEnum.StatusINSEEUrlNonValide) ||
+                Status.Equals(DeclarationBizlogStatusEnum.StatusDeclarationError) ||
+                Status.Equals(DeclarationBizlogStatusEnum.StatusReceivedANOError) ||
+                Status.Equals(DeclarationBizlogStatusEnum.StatusRemboursementRejete) ||
+                Status.Equals(DeclarationBizlogStatusEnum.StatusReceivedPartialError) ||
+                Status.Equals(DeclarationBizlogStatusEnum.StatusReceivedONU) ||
+                Status.Equals(DeclarationBizlogStatusEnum.StatusReceivedANO) ||
+                Status.Equals(DeclarationBizlogStatusEnum.StatusReceivedSignatureError) ||
+                Status.Equals(DeclarationBizlogStatusEnum.StatusReceivedReject)
                )
             {
                 return true;
@@ -492,12 +492,12 @@ namespace Eai.Services.Declarations.Desktop
 
         public static bool IsSendErrorStatus(DeclarationBizlogStatusEnum Status)
         {
-            return (Status.Equals(DeclarationBizlogStatusEnum.SageSendError) || Status.Equals(DeclarationBizlogStatusEnum.EdiPartnerSendError));
+            return (Status.Equals(DeclarationBizlogStatusEnum.StatusDeclarationSendError) || Status.Equals(DeclarationBizlogStatusEnum.StatusDeclarationReceiptMissing));
         }
 
         public static bool IsFinalStatusOther(DeclarationBizlogStatusEnum Status)
         {
-            return (Status == DeclarationBizlogStatusEnum.CanceledByEdiPartner || Status == DeclarationBizlogStatusEnum.RedirectTransfert || Status == DeclarationBizlogStatusEnum.AcceptedByDestination);
+            return (Status == DeclarationBizlogStatusEnum.StatusCancelled || Status == DeclarationBizlogStatusEnum.StatusForwarded || Status == DeclarationBizlogStatusEnum.StatusRemboursementValide);
         }
 
         public static int _computeImageIndex(DeclarationBizlogStatusEnum status, bool final)
@@ -505,19 +505,21 @@ namespace Eai.Services.Declarations.Desktop
             int imageIndex = 0;
             switch (status)
             {
-                case DeclarationBizlogStatusEnum.ReceivedBySBM:
+                case DeclarationBizlogStatusEnum.StatusToEdit:
+                case DeclarationBizlogStatusEnum.StatusSending:
+                case DeclarationBizlogStatusEnum.StatusRemboursementDocumentValide:
                     imageIndex = 1;
                     break;
                 default:
-                    // The order of checks matters. RejectedBySage and PostedToDestination are
+                    // The order of checks matters. StatusINSEEUrlNonValide and StatusEmailSent are
                     // tested before the broader groups. Composite statuses are split into error
                     // (5) or pending (3) before the general error test. Statuses that match no
                     // branch keep index 0.
-                    if (status == DeclarationBizlogStatusEnum.RejectedBySage)
+                    if (status == DeclarationBizlogStatusEnum.StatusINSEEUrlNonValide)
                     {
                         imageIndex = 5;
                     }
-                    else if (status == DeclarationBizlogStatusEnum.PostedToDestination)
+                    else if (status == DeclarationBizlogStatusEnum.StatusEmailSent)
                     {
                         imageIndex = 10;
                     }
@@ -544,23 +546,23 @@ namespace Eai.Services.Declarations.Desktop
                     {
                         imageIndex = 4;
                     }
-                    else if (status == DeclarationBizlogStatusEnum.PartlyRejected)
+                    else if (status == DeclarationBizlogStatusEnum.StatusWaydocSendExceptCleErreur)
                     {
                         imageIndex = 13;
                     }
-                    else if (status == DeclarationBizlogStatusEnum.NonConformantData)
+                    else if (status == DeclarationBizlogStatusEnum.StatusWaydocSendExceptCleInconnue)
                     {
                         imageIndex = 5;
                     }
-                    else if (status == DeclarationBizlogStatusEnum.PostedThenClosed)
+                    else if (status == DeclarationBizlogStatusEnum.StatusWaydocSendExceptDocManquant)
                     {
                         imageIndex = 12;
                     }
-                    else if (status == DeclarationBizlogStatusEnum.InProgressWithErrors)
+                    else if (status == DeclarationBizlogStatusEnum.StatusWaydocSendExceptDocModif)
                     {
                         imageIndex = 14;
                     }
-                    else if (status == DeclarationBizlogStatusEnum.InProgressWithAcceptance)
+                    else if (status == DeclarationBizlogStatusEnum.StatusWaydocSendFatal)
                     {
                         imageIndex = 11;
                     }
@@ -606,7 +608,7 @@ namespace Eai.Services.Declarations.Desktop
                     if (_hasInformationUrl && gridRow.UnderlyingObject is EdiDeclaration)
                     {
                         EdiDeclaration edi = (EdiDeclaration)gridRow.UnderlyingObject;
-                        if (edi.Status == DeclarationBizlogStatusEnum.RejectedBySage && (!string.IsNullOrEmpty(edi.InformationUrl )))
+                        if (edi.Status == DeclarationBizlogStatusEnum.StatusINSEEUrlNonValide && (!string.IsNullOrEmpty(edi.InformationUrl )))
                         {
                             e.Row.Cells[COLUMNNAME_GRIDSTATUS].ToolTipText = EdiDesktopStringsBase.OpenNavigatorMessage;
                         }
@@ -656,7 +658,7 @@ namespace Eai.Services.Declarations.Desktop
 
                         // A status with an invalid INSEE URL opens the information URL in the
                         // navigator page, when available, and never opens the status dialog.
-                        if (ediDeclarationObject.Status == DeclarationBizlogStatusEnum.RejectedBySage)
+                        if (ediDeclarationObject.Status == DeclarationBizlogStatusEnum.StatusINSEEUrlNonValide)
                         {
                             if (_hasInformationUrl && ediDeclarationObject.InformationUrl != null && VallaraString.IsValidUrl(ediDeclarationObject.InformationUrl))
                             {
@@ -668,7 +670,7 @@ namespace Eai.Services.Declarations.Desktop
 
                         // The addressee status dialog applies only to DEB pages with status
                         // details, and not in card view.
-                        if ((ediDeclarationObject.HasStatusDetails) && (_type == EdiDeclarationDeclarationTypeEnum.Unknown) && (_gridEXFollowUp.View != Janus.Windows.GridEX.View.CardView))
+                        if ((ediDeclarationObject.HasStatusDetails) && (_type == EdiDeclarationDeclarationTypeEnum.TypeDEB) && (_gridEXFollowUp.View != Janus.Windows.GridEX.View.CardView))
                         {
                             EdiAddresseeStatusDialog diag = new EdiAddresseeStatusDialog(_desktopService, _declarationManager, ediDeclarationObject);
                             diag.ShowDialog(this);
@@ -711,10 +713,10 @@ namespace Eai.Services.Declarations.Desktop
                             bool hasStatusDetail = ediDeclarationObject.HasStatusDetails;
 
 
-                            bool insee = (ediDeclarationObject.Status == DeclarationBizlogStatusEnum.RejectedBySage);
+                            bool insee = (ediDeclarationObject.Status == DeclarationBizlogStatusEnum.StatusINSEEUrlNonValide);
                             // The hand cursor appears only where OnGridClick would act: the status
                             // dialog or a valid information URL.
-                            bool hand = (ediDeclarationObject.HasStatusDetails) && (_type == EdiDeclarationDeclarationTypeEnum.Unknown) && (_currentGrid.View != Janus.Windows.GridEX.View.CardView);
+                            bool hand = (ediDeclarationObject.HasStatusDetails) && (_type == EdiDeclarationDeclarationTypeEnum.TypeDEB) && (_currentGrid.View != Janus.Windows.GridEX.View.CardView);
 
                             bool toDefault = true;
 

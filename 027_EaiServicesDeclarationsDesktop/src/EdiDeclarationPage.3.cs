@@ -712,14 +712,14 @@ namespace Eai.Services.Declarations.Desktop
                     || (decl.IsCompositeStatus && (!decl.IsFinalStatus)));//composite en vignette
                 if (!enable)
                 {
-                    if (decl.Type == EdiDeclarationDeclarationTypeEnum.Dadsu_Assur
-                        && decl.Status != DeclarationBizlogStatusEnum.ReceivedBySBM
+                    if (decl.Type == EdiDeclarationDeclarationTypeEnum.social
+                        && decl.Status != DeclarationBizlogStatusEnum.unknown
                             && decl.Status != DeclarationBizlogStatusEnum.CommunicationWithOneRecipientFailed)
                     {
                         enable = true;
                     }
-                    else if ((decl.Type == EdiDeclarationDeclarationTypeEnum.EdiDads)
-                        && (decl.Status == DeclarationBizlogStatusEnum.AcknowledgedByDestination))
+                    else if ((decl.Type == EdiDeclarationDeclarationTypeEnum.dadsu)
+                        && (decl.Status == DeclarationBizlogStatusEnum.doc))
                     {
 
                         enable = true;
@@ -842,7 +842,7 @@ namespace Eai.Services.Declarations.Desktop
                         }
 
                         // Chargement declaration csv
-                        if (currentDecl.Type == EdiDeclarationDeclarationTypeEnum.EdiRibToIban
+                        if (currentDecl.Type == EdiDeclarationDeclarationTypeEnum.csv
                             && currentDecl.IsCSV
                             && currentDecl.IsFinalStatus
                             && !currentDecl.IsErrorStatus)//la 54 est un fichier d'erreur
@@ -850,7 +850,7 @@ namespace Eai.Services.Declarations.Desktop
                             showgetCSV = true;
                         }
 
-                        if (currentDecl.Type == EdiDeclarationDeclarationTypeEnum.EdiAttestationEmployeur)
+                        if (currentDecl.Type == EdiDeclarationDeclarationTypeEnum.e2ads)
                         {
                             aedEnabled = true;
                         }
@@ -860,7 +860,7 @@ namespace Eai.Services.Declarations.Desktop
                     // Parcours de la sélection
                     foreach (EdiDeclaration decl in lis)
                     {
-                        if (decl.Type == EdiDeclarationDeclarationTypeEnum.EdiIjssInscription)
+                        if (decl.Type == EdiDeclarationDeclarationTypeEnum.user)
                         {
                             inscriptionSelected = true;
                         }
@@ -922,7 +922,7 @@ namespace Eai.Services.Declarations.Desktop
                         _cmdExportCsv.Visible = showgetCSV ? Janus.Windows.UI.InheritableBoolean.True : Janus.Windows.UI.InheritableBoolean.False;
                     }
 
-                    bool showCsv = _type == EdiDeclarationDeclarationTypeEnum.EdiRibToIban || _type == EdiDeclarationDeclarationTypeEnum.Unknown;
+                    bool showCsv = _type == EdiDeclarationDeclarationTypeEnum.csv || _type == EdiDeclarationDeclarationTypeEnum.Unknown;
 
                     if (null != _cmdImportCsv)
                     {
@@ -946,7 +946,7 @@ namespace Eai.Services.Declarations.Desktop
                     {
                         this._showDadsuInscription.Visible =
                             (_type == EdiDeclarationDeclarationTypeEnum.Unknown
-                            || _type == EdiDeclarationDeclarationTypeEnum.Dadsu_Assur) ?
+                            || _type == EdiDeclarationDeclarationTypeEnum.social) ?
                             Janus.Windows.UI.InheritableBoolean.True : Janus.Windows.UI.InheritableBoolean.False;
                     }
 
@@ -958,7 +958,7 @@ namespace Eai.Services.Declarations.Desktop
                         }
                     }
 
-                    if (_type == EdiDeclarationDeclarationTypeEnum.EdiAttestationEmployeur)
+                    if (_type == EdiDeclarationDeclarationTypeEnum.e2ads)
                     {
                         AedVisible = true;
                     }

@@ -37,6 +37,7 @@ namespace Eai.Services.Declarations.Desktop
             switch (type)
             {
                 case EdiDeclarationNatureEnum.Mensuelle:
+                case EdiDeclarationNatureEnum.Autre:
                     icon = EdiDesktopStringsBase.IconMensuelleLabel;
                     break;
                 case EdiDeclarationNatureEnum.ArretTravail:

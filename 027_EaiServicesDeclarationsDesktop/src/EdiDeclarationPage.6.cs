@@ -592,7 +592,7 @@ namespace Eai.Services.Declarations.Desktop
 
             if (confirm)
                 foreach (EdiDeclaration ec in itemsSelected)
-                    if (ec.Status == DeclarationBizlogStatusEnum.ReceivedBySBM && (!_isSending(ec.SBMId)))
+                    if ((ec.Status == DeclarationBizlogStatusEnum.None || ec.Status == DeclarationBizlogStatusEnum.ReadyToBeSent) && (!_isSending(ec.SBMId)))
                     {
                         EaiLogin login = _sharedManager.GetLoginByServiceName(DeclarationCapabilities.Instance.AuthorizationPortalName + ec.SBMId);
                         if (login != null)
@@ -616,7 +616,7 @@ namespace Eai.Services.Declarations.Desktop
                         // error; with one selection the user is told and the loop stops.
                         if (!ec.VerifyChecksumDocument())
                         {
-                            ec.UpdateFinalStatus(DeclarationBizlogStatusEnum.SageSendError, true);
+                            ec.UpdateFinalStatus(DeclarationBizlogStatusEnum.UnBreakable_LocalError, true);
                             BindingAddUpdateDeclaration(ec);
                             if (itemsSelected.Count == 1)
                             {

@@ -381,6 +381,29 @@ namespace Eai.Services.Declarations.Desktop
 
                     break;
 
+                case EdiDeclarationDeclarationTypeEnum.Dva:
+                    if (bDetail)
+                    {
+                        visibleColumns.Remove("FacilityName");
+                        visibleColumns.Remove(COLUMNNAME_TYPEDOCUMENT);
+                        visibleColumns.Remove("FacilityId");
+                        visibleColumns.Remove("RecipientId");
+                        visibleColumns.Remove(COLUMNNAME_MONTANT);
+                        visibleColumns.Remove("TypeLabel");
+
+                    }
+                    break;
+                case EdiDeclarationDeclarationTypeEnum.Declapro:
+                    if (bDetail)
+                    {
+                        visibleColumns.Remove("PeriodCalcule");
+                        visibleColumns.Remove("TypeLabel");
+                    }
+                    else
+                    {
+                        visibleColumns.Remove("PeriodCalcule");
+                    }
+                    break;
                 case EdiDeclarationDeclarationTypeEnum.EdiDue:
                     if (bDetail)
                     {
@@ -408,6 +431,24 @@ namespace Eai.Services.Declarations.Desktop
                         visibleColumns.Remove(COLUMNNAME_TYPEDOCUMENT);
                         visibleColumns.Remove("FacilityId");
                         visibleColumns.Remove(COLUMNNAME_MONTANT);
+                        visibleColumns.Remove("TypeLabel");
+                    }
+                    break;
+                case EdiDeclarationDeclarationTypeEnum.RecouvPrestation:
+                case EdiDeclarationDeclarationTypeEnum.Releve:
+                    if (bDetail)
+                    {
+                        visibleColumns.Remove("TaxDebtorId");
+                        visibleColumns.Remove("TaxDebtorName");
+                        visibleColumns.Remove("TypeLabel");
+                        visibleColumns.Remove(COLUMNNAME_MONTANT);
+                    }
+                    break;
+                case EdiDeclarationDeclarationTypeEnum.RglAutomatique:
+                    if (bDetail)
+                    {
+                        visibleColumns.Remove("TaxDebtorId");
+                        visibleColumns.Remove("TaxDebtorName");
                         visibleColumns.Remove("TypeLabel");
                     }
                     break;
@@ -468,6 +509,17 @@ namespace Eai.Services.Declarations.Desktop
                     table.Columns["CreationDeclaration"].Position = 6;
                     table.Columns["CreationDeclaration"].Width = 90;
 
+                    if (nature != null)
+                    {
+                        if (nature.Contains(EdiDeclarationNatureEnum.Depotdsn) || nature.Contains(EdiDeclarationNatureEnum.Maketeststructure))
+                        {
+                            visibleColumns.Remove("Employee");
+                            visibleColumns.Remove("Matricule");
+                            visibleColumns.Remove("NIR");
+                            visibleColumns.Remove("Motif");
+                            visibleColumns.Remove("DateArret");
+                        }
+                    }
                 }
                 else
                 {

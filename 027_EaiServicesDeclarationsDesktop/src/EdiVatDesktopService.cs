@@ -174,7 +174,7 @@ namespace Eai.Services.Declarations.Desktop
 			private ArrayList _errorList = new ArrayList();
 
 			/// <summary>
-			/// True while any polled declaration is still waiting to be sent (ReceivedBySBM).
+			/// True while any polled declaration is still in Send or ReadyToSend.
 			/// </summary>
 			public bool IsDeclarationInQueue()
 			{
@@ -182,7 +182,8 @@ namespace Eai.Services.Declarations.Desktop
 					foreach (string id in _listDeclarationTimer)
 					{
 						EdiDeclaration d = _declarationManager.GetDeclaration(id);
-						if (d.Status == DeclarationBizlogStatusEnum.ReceivedBySBM)
+						if (d.Status == DeclarationBizlogStatusEnum.Send ||
+							d.Status == DeclarationBizlogStatusEnum.ReadyToSend)
 							return true;
 					}
 				return false;
@@ -208,8 +209,8 @@ namespace Eai.Services.Declarations.Desktop
 
 			/// <summary>
 			/// The first match in the polling list decides: the declaration is updating only if it
-			/// is no longer waiting to be sent (ReceivedBySBM) and is still on a status timer. Ids that
-			/// are not polled fall back to the refresh-all list.
+			/// is not in Send and is still on a status timer. Ids that are not polled fall back to
+			/// the refresh-all list.
 			/// </summary>
 			public bool IsDeclarationUpdating(string id)
 			{
@@ -218,7 +219,7 @@ namespace Eai.Services.Declarations.Desktop
 					if (string.Equals(id, decId) == true)
 					{
 						EdiDeclaration d = _declarationManager.GetDeclaration(decId);
-						if (d != null && d.Status != DeclarationBizlogStatusEnum.ReceivedBySBM && d.IsStatusTimer == true)
+						if (d != null && d.Status != DeclarationBizlogStatusEnum.Send && d.IsStatusTimer == true)
 							return true;
 						return false;
 					}
@@ -352,8 +353,8 @@ namespace Eai.Services.Declarations.Desktop
 							else
 							{
 								// After two connection errors the declaration goes back to
-								// ReceivedBySBM so it can be sent again.
-								declaration.UpdateFinalStatus(DeclarationBizlogStatusEnum.ReceivedBySBM, false);
+								// ReadyToSend so it can be sent again.
+								declaration.UpdateFinalStatus(DeclarationBizlogStatusEnum.ReadyToSend, false);
 								// With no polling thread running, the end-of-work notice is raised
 								// here. When polling runs, _killTimer raises it instead.
 								if (_isTimerLoad == false)
@@ -377,9 +378,9 @@ namespace Eai.Services.Declarations.Desktop
 					catch (Exception exception)
 					{
 						VallaraLog.Exception(exception);
-						// Any failure puts the declaration back to ReceivedBySBM and turns the
+						// Any failure puts the declaration back to ReadyToSend and turns the
 						// exception into a failed result carrying its message.
-						decl.UpdateFinalStatus(DeclarationBizlogStatusEnum.ReceivedBySBM, false);
+						decl.UpdateFinalStatus(DeclarationBizlogStatusEnum.ReadyToSend, false);
 						_desktopService.DeclarationPage.BindingAddUpdateDeclaration(decl);
 						res = new EdiResult(false, exception.Message, false, false);
 						if (_isTimerLoad == false)
@@ -574,8 +575,8 @@ namespace Eai.Services.Declarations.Desktop
 			}
 
 			/// <summary>
-			/// Stops polling, and every declaration still waiting to be sent (ReceivedBySBM) is reset
-			/// and rebound. The list is copied and cleared first, so threadUpdate finds it empty. A failure on one
+			/// Stops polling, and every declaration still in Send goes back to ReadyToSend. The
+			/// list is copied and cleared first, so threadUpdate finds it empty. A failure on one
 			/// declaration is logged and the rest still run.
 			/// </summary>
 			public void CancelProcessStatus()
@@ -588,9 +589,9 @@ namespace Eai.Services.Declarations.Desktop
 					try
 					{
 						EdiDeclaration declaration = _declarationManager.GetDeclaration(s);
-						if (declaration.Status == DeclarationBizlogStatusEnum.ReceivedBySBM)
+						if (declaration.Status == DeclarationBizlogStatusEnum.Send)
 						{
-							declaration.UpdateFinalStatus(DeclarationBizlogStatusEnum.ReceivedBySBM, false);
+							declaration.UpdateFinalStatus(DeclarationBizlogStatusEnum.ReadyToSend, false);
 							declaration = _declarationManager.GetDeclaration(declaration.SBMId);
 							_desktopService.DeclarationPage.BindingAddUpdateDeclaration(declaration);
 						}
@@ -1017,18 +1018,18 @@ namespace Eai.Services.Declarations.Desktop
 			if (decls.Count > 0)
 			{
 				EdiDeclaration decl = decls.LastElement;
-				// A declaration still in ReceivedBySBM is sent now, with its login treated as
+				// A declaration still in ReadyToSend is sent now, with its login treated as
 				// verified.
-				if (decl.Status == DeclarationBizlogStatusEnum.ReceivedBySBM)
+				if (decl.Status == DeclarationBizlogStatusEnum.ReadyToSend)
 				{
 					SendDeclaration(decl, true);
 					error = (int)RibToIbanErrorCodeEnum.Success;
 				}
-				else if (decl.Status == DeclarationBizlogStatusEnum.CanceledByEdiPartner)
+				else if (decl.Status == DeclarationBizlogStatusEnum.Canceled)
 				{
 					error = (int)RibToIbanErrorCodeEnum.CanceledDeclaration;
 				}
-				else if (decl.Status == DeclarationBizlogStatusEnum.AuthorizedBySage)
+				else if (decl.Status == DeclarationBizlogStatusEnum.Sent)
 				{
 					error = (int)RibToIbanErrorCodeEnum.DeclarationWaitingForResult;
 				}
@@ -1125,16 +1126,16 @@ namespace Eai.Services.Declarations.Desktop
 			{
 				EdiDeclaration decl = decls.LastElement;
 				VallaraLog.Debug("GetResultEdiRequete - decl : " + decl.SBMId);
-				if (decl.Status == DeclarationBizlogStatusEnum.ReceivedBySBM)
+				if (decl.Status == DeclarationBizlogStatusEnum.ReadyToSend)
 				{
 					SendDeclaration(decl, true);
 					error = (int)EdiRequeteErrorCodeEnum.Success;
 				}
-				else if (decl.Status == DeclarationBizlogStatusEnum.CanceledByEdiPartner)
+				else if (decl.Status == DeclarationBizlogStatusEnum.Canceled)
 				{
 					error = (int)EdiRequeteErrorCodeEnum.CanceledDeclaration;
 				}
-				else if (decl.Status == DeclarationBizlogStatusEnum.AuthorizedBySage)
+				else if (decl.Status == DeclarationBizlogStatusEnum.Sent)
 				{
 					error = (int)EdiRequeteErrorCodeEnum.DeclarationWaitingForResult;
 				}
@@ -2287,7 +2288,8 @@ namespace Eai.Services.Declarations.Desktop
 					_taskThread = new TaskThread(DesktopManager.MainForm, declarationManager, this);
 					_taskThread.Start();
 				}
-				// The task thread ignores an id that is already queued.
+				// The task thread ignores an id that is already queued. Queued, the declaration is in Send.
+				declaration.UpdateFinalStatus(DeclarationBizlogStatusEnum.Send, false);
 				_taskThread.QueueDeclaration(declaration.SBMId);
 			}
 			return true;	

@@ -626,6 +626,31 @@ namespace Eai.Services.Declarations.Model.Declaration
 		/// </summary>
 		[EnumMemberPosition( 17 )]
 		EdiDsn = 17,
+		/// <summary>
+		/// Types the declarations desktop names; stored values 18 on. Keep them fixed.
+		/// </summary>
+		[EnumMemberPosition( 18 )]
+		Dva = 18,
+		[EnumMemberPosition( 19 )]
+		Declapro = 19,
+		[EnumMemberPosition( 20 )]
+		RecouvPrestation = 20,
+		[EnumMemberPosition( 21 )]
+		Releve = 21,
+		[EnumMemberPosition( 22 )]
+		RglAutomatique = 22,
+		[EnumMemberPosition( 23 )]
+		social = 23,
+		[EnumMemberPosition( 24 )]
+		dadsu = 24,
+		[EnumMemberPosition( 25 )]
+		csv = 25,
+		[EnumMemberPosition( 26 )]
+		e2ads = 26,
+		[EnumMemberPosition( 27 )]
+		user = 27,
+		[EnumMemberPosition( 28 )]
+		TypeDEB = 28,
 	}
 
 	#endregion
@@ -719,6 +744,15 @@ namespace Eai.Services.Declarations.Model.Declaration
         /// </summary>
         [EnumMemberPosition(5)]
         Historique = 6,
+        /// <summary>
+        /// Natures the declarations desktop names.
+        /// </summary>
+        [EnumMemberPosition(6)]
+        Autre = 7,
+        [EnumMemberPosition(7)]
+        Depotdsn = 8,
+        [EnumMemberPosition(8)]
+        Maketeststructure = 9,
     }
 
     #endregion

@@ -321,7 +321,7 @@ namespace Eai.Services.Declarations.Bizlog.Declaration
 		/// <summary>Takes a status from the portal: the declaration's status, its information address and its result file.</summary>
 		private void _applyStatus(EdiDeclarationObject declaration, EdiPortal.DeclarationStatusInfo status, EdiModifyObject modified)
 		{
-			DeclarationBizlogStatusEnum newStatus = EdiStatusKinds.FromPortal(status.Status);
+			DeclarationBizlogStatusEnum newStatus = EdiStatusKinds.FromPortal(status.Status, declaration.Status);
 			if (status.Document != null)
 				EaiDeclarationFile.Create(this, declaration).WriteResult(status);
 			if (newStatus == declaration.Status && status.IsFinalStatus == declaration.IsFinalStatus && status.InformationUrl == declaration.InformationUrl)
@@ -359,7 +359,7 @@ namespace Eai.Services.Declarations.Bizlog.Declaration
 			{
 				EdiPortal.EdiPortalService service = _ediService(authorization.DeclarationUrl, authorization.OperationKey, authorization.TrackingUrl, authorization.AuthenticationMethod.ToString(), null);
 				EdiPortal.DeclarationStatusInfo status = service.PostDadsuInscription(info, _documentNode(document));
-				EdiResult result = new EdiResult(!EdiStatusKinds.IsError(EdiStatusKinds.FromPortal(status.Status)), status.Message, false, false);
+				EdiResult result = new EdiResult(!EdiStatusKinds.IsError(EdiStatusKinds.FromPortal(status.Status, DeclarationBizlogStatusEnum.None)), status.Message, false, false);
 				result.Url = status.InformationUrl;
 				return result;
 			}

@@ -143,7 +143,7 @@ namespace Eai.Services.Declarations.Bizlog.Declaration
 
 		#region Creation and deletion
 		/// <summary>
-		/// A new declaration, not sent yet (ReceivedBySBM), from the adaptor's information; its
+		/// A new declaration, not sent yet (ReadyToBeSent), from the adaptor's information; its
 		/// document is written afterwards (SetDeclarationDocument).
 		/// </summary>
 		public EdiDeclaration CreateDeclaration(EdiDeclarationDeclarationTypeEnum type, EaiApplicationInfo applicationInfo, EaiPortalInfo portalInfo, bool keepPassword, DeclarationInfo declarationInfo, TaxDebtorInfo taxDebtor, bool isXmlFormat, bool fileResponse, bool isFromImport, DateTime createTime)
@@ -198,9 +198,9 @@ namespace Eai.Services.Declarations.Bizlog.Declaration
 
 		private static void _initStatus(EdiDeclarationObject d)
 		{
-			d.Status = DeclarationBizlogStatusEnum.ReceivedBySBM;
-			d.SetPreviousStatus(DeclarationBizlogStatusEnum.ReceivedBySBM);
-			d.StatusName = StatusName(DeclarationBizlogStatusEnum.ReceivedBySBM);
+			d.Status = DeclarationBizlogStatusEnum.ReadyToBeSent;
+			d.SetPreviousStatus(DeclarationBizlogStatusEnum.ReadyToBeSent);
+			d.StatusName = StatusName(DeclarationBizlogStatusEnum.ReadyToBeSent);
 			d.IsFinalStatus = false;
 			d.IsArchive = false;
 			d.IsSendBack = false;

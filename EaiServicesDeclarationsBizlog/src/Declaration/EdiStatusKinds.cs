@@ -8,15 +8,31 @@ namespace Eai.Services.Declarations.Bizlog.Declaration
 	/// </summary>
 	internal static class EdiStatusKinds
 	{
-		/// <summary>Created, not yet sent.</summary>
+		/// <summary>Created or taken back from the send queue, not yet at the portal.</summary>
 		public static bool IsClient(DeclarationBizlogStatusEnum s)
 		{
-			return s == DeclarationBizlogStatusEnum.ReceivedBySBM;
+			switch (s)
+			{
+				case DeclarationBizlogStatusEnum.ReceivedBySBM:
+				case DeclarationBizlogStatusEnum.None:
+				case DeclarationBizlogStatusEnum.ReadyToBeSent:
+				case DeclarationBizlogStatusEnum.ReadyToSend:
+					return true;
+			}
+			return false;
 		}
 
 		public static bool IsSendError(DeclarationBizlogStatusEnum s)
 		{
-			return s == DeclarationBizlogStatusEnum.SageSendError || s == DeclarationBizlogStatusEnum.EdiPartnerSendError;
+			switch (s)
+			{
+				case DeclarationBizlogStatusEnum.SageSendError:
+				case DeclarationBizlogStatusEnum.EdiPartnerSendError:
+				case DeclarationBizlogStatusEnum.StatusDeclarationSendError:
+				case DeclarationBizlogStatusEnum.StatusDeclarationReceiptMissing:
+					return true;
+			}
+			return false;
 		}
 
 		/// <summary>Statuses given by the authorization portal.</summary>
@@ -25,11 +41,18 @@ namespace Eai.Services.Declarations.Bizlog.Declaration
 			return s == DeclarationBizlogStatusEnum.AuthorizedBySage || s == DeclarationBizlogStatusEnum.RejectedBySage;
 		}
 
-		/// <summary>Statuses reached after a portal submission.</summary>
+		/// <summary>Statuses reached after a portal submission (the declarations page's list, and the portal's own).</summary>
 		public static bool IsEdiPortal(DeclarationBizlogStatusEnum s)
 		{
 			switch (s)
 			{
+				case DeclarationBizlogStatusEnum.StatusSendToPortal:
+				case DeclarationBizlogStatusEnum.StatusReceivedResult:
+				case DeclarationBizlogStatusEnum.StatusReceivedError:
+				case DeclarationBizlogStatusEnum.StatusReceivedErrorPrev:
+				case DeclarationBizlogStatusEnum.StatusReceivedErrorTech:
+				case DeclarationBizlogStatusEnum.StatusDeclarationCompleted:
+				case DeclarationBizlogStatusEnum.StatusReceivedComplement:
 				case DeclarationBizlogStatusEnum.AuthorizedBySage:
 				case DeclarationBizlogStatusEnum.AcceptedByDestination:
 				case DeclarationBizlogStatusEnum.EdiRejectedByDestination:
@@ -43,13 +66,27 @@ namespace Eai.Services.Declarations.Bizlog.Declaration
 
 		public static bool IsComposite(DeclarationBizlogStatusEnum s)
 		{
-			return s == DeclarationBizlogStatusEnum.CompositeError || s == DeclarationBizlogStatusEnum.InProgress;
+			return s == DeclarationBizlogStatusEnum.StatusReceivedPartialError || s == DeclarationBizlogStatusEnum.StatusReceivedPartial || s == DeclarationBizlogStatusEnum.CompositeError;
 		}
 
 		public static bool IsError(DeclarationBizlogStatusEnum s)
 		{
 			switch (s)
 			{
+				case DeclarationBizlogStatusEnum.StatusReceivedANOError:
+				case DeclarationBizlogStatusEnum.StatusReceivedANOErrorPrev:
+				case DeclarationBizlogStatusEnum.StatusReceivedONUErreur:
+				case DeclarationBizlogStatusEnum.StatusReceivedONUXMLRejet:
+				case DeclarationBizlogStatusEnum.StatusEmailUnreachable:
+				case DeclarationBizlogStatusEnum.StatusEmailRejected:
+				case DeclarationBizlogStatusEnum.StatusINSEEUrlNonValide:
+				case DeclarationBizlogStatusEnum.StatusDeclarationError:
+				case DeclarationBizlogStatusEnum.StatusRemboursementRejete:
+				case DeclarationBizlogStatusEnum.StatusReceivedPartialError:
+				case DeclarationBizlogStatusEnum.StatusReceivedONU:
+				case DeclarationBizlogStatusEnum.StatusReceivedANO:
+				case DeclarationBizlogStatusEnum.StatusReceivedSignatureError:
+				case DeclarationBizlogStatusEnum.StatusReceivedReject:
 				case DeclarationBizlogStatusEnum.NonConformantFormat:
 				case DeclarationBizlogStatusEnum.NonConformantEdi:
 				case DeclarationBizlogStatusEnum.NonConformantXslTransformation:
@@ -80,34 +117,29 @@ namespace Eai.Services.Declarations.Bizlog.Declaration
 			return false;
 		}
 
+		/// <summary>A final status other than a success.</summary>
 		public static bool IsFinalOther(DeclarationBizlogStatusEnum s)
 		{
-			return s == DeclarationBizlogStatusEnum.CanceledByEdiPartner || s == DeclarationBizlogStatusEnum.RedirectTransfert || s == DeclarationBizlogStatusEnum.AcceptedByDestination;
+			switch (s)
+			{
+				case DeclarationBizlogStatusEnum.StatusCancelled:
+				case DeclarationBizlogStatusEnum.StatusForwarded:
+				case DeclarationBizlogStatusEnum.StatusRemboursementValide:
+				case DeclarationBizlogStatusEnum.CanceledByEdiPartner:
+				case DeclarationBizlogStatusEnum.RedirectTransfert:
+					return true;
+			}
+			return false;
 		}
 
 		/// <summary>
-		/// The portal's status, by name; the portal statuses of other services that this program has
-		/// no name for are taken to the nearest one.
+		/// The portal's status, by name; a portal status of other services that this program has no
+		/// member for leaves the status as it was (current).
 		/// </summary>
-		public static DeclarationBizlogStatusEnum FromPortal(Eai.Shell.Model.EdiPortal.StatusEnum status)
+		public static DeclarationBizlogStatusEnum FromPortal(Eai.Shell.Model.EdiPortal.StatusEnum status, DeclarationBizlogStatusEnum current)
 		{
 			DeclarationBizlogStatusEnum s;
-			if (System.Enum.TryParse(status.ToString(), out s))
-				return s;
-			switch (status)
-			{
-				case Eai.Shell.Model.EdiPortal.StatusEnum.AcknowledgedByCustomer:
-					return DeclarationBizlogStatusEnum.AcknowledgedByDestination;
-				case Eai.Shell.Model.EdiPortal.StatusEnum.WaitingForContract:
-					return DeclarationBizlogStatusEnum.InProgress;
-				case Eai.Shell.Model.EdiPortal.StatusEnum.InvoiceRejected:
-				case Eai.Shell.Model.EdiPortal.StatusEnum.FileCheckedError:
-				case Eai.Shell.Model.EdiPortal.StatusEnum.ContractError:
-				case Eai.Shell.Model.EdiPortal.StatusEnum.DocumentCheckedError:
-					return DeclarationBizlogStatusEnum.EdiRejectedByDestination;
-				default:
-					return DeclarationBizlogStatusEnum.AcceptedByDestination;
-			}
+			return System.Enum.TryParse(status.ToString(), out s) ? s : current;
 		}
 	}
 }
