@@ -25,7 +25,7 @@ namespace Eai.Services.Declarations.Bizlog.Declaration
 	/// </summary>
 	public sealed partial class EdiDeclarationManager
 	{
-		/// <summary>EDI portal clients by tracking address, kept between status refreshes.</summary>
+		/// <summary>EDI portal clients by tracking address, each with the operation key of its last status refresh.</summary>
 		[NonSerialized]
 		private Dictionary<string, EdiPortal.EdiPortalService> _trackingServices;
 
@@ -131,10 +131,11 @@ namespace Eai.Services.Declarations.Bizlog.Declaration
 		/// Asks the authorization portal for the send. Authorized: the authorization is stored and the
 		/// declaration gets AuthorizedBySage. Rejected: the declaration gets RejectedBySage (final)
 		/// and error is set. Portal out of reach: error is a connection error and the declaration is
-		/// left as it is. The answer is never null.
+		/// left as it is. The answer is never null; Error is this call's (an error handed in is dropped).
 		/// </summary>
 		public SagePortal.AuthorizationInfo AskPortalAutorization(EdiDeclaration declaration, ref EdiResult Error)
 		{
+			Error = null;
 			SagePortal.AuthorizationInfo info = _askAuthorization(declaration.Type, declaration.SBMId, _product(declaration), declaration.TaxDebtorId, ref Error);
 			if (Error != null && Error.IsConnectionError)
 				return info;
@@ -445,10 +446,7 @@ namespace Eai.Services.Declarations.Bizlog.Declaration
 				_trackingServices = new Dictionary<string, EdiPortal.EdiPortalService>();
 			lock (_trackingServices)
 			{
-				EdiPortal.EdiPortalService service;
-				if (!_trackingServices.TryGetValue(url, out service))
-					_trackingServices[url] = service = _ediService(url, authorization.OperationKey, authorization.TrackingUrl, authorization.AuthenticationMethod.ToString(), null);
-				return service;
+				return _trackingServices[url] = _ediService(url, authorization.OperationKey, authorization.TrackingUrl, authorization.AuthenticationMethod.ToString(), null);
 			}
 		}
 		#endregion

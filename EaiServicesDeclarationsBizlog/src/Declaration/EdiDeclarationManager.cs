@@ -144,7 +144,8 @@ namespace Eai.Services.Declarations.Bizlog.Declaration
 		#region Creation and deletion
 		/// <summary>
 		/// A new declaration, not sent yet (ReceivedBySBM), from the adaptor's information; its
-		/// document is written afterwards (SetDeclarationDocument).
+		/// document is written afterwards (SetDeclarationDocument). A login in the portal info is
+		/// kept as the declaration's portal login.
 		/// </summary>
 		public EdiDeclaration CreateDeclaration(EdiDeclarationDeclarationTypeEnum type, EaiApplicationInfo applicationInfo, EaiPortalInfo portalInfo, bool keepPassword, DeclarationInfo declarationInfo, TaxDebtorInfo taxDebtor, bool isXmlFormat, bool fileResponse, bool isFromImport, DateTime createTime)
 		{
@@ -193,6 +194,8 @@ namespace Eai.Services.Declarations.Bizlog.Declaration
 			_initStatus(d);
 			scope.Commit();
 			}
+			if (portalInfo != null && !string.IsNullOrEmpty(portalInfo.Login))
+				_sharedManager.CreateLogin(DeclarationCapabilities.Instance.AuthorizationPortalName + sbmId, portalInfo.Login, portalInfo.Password, keepPassword);
 			return GetDeclaration(sbmId);
 		}
 
