@@ -59,7 +59,7 @@ namespace DeclarationClient
                 wrapper.AIPeriod = wrapper.CreatePeriodArchive(_form.PeriodDu, _form.PeriodAu);
                 wrapper.AITargetTOC = fileName;
                 wrapper.AICommentaire = "Test direct";
-                wrapper.AISourceArchive=fileName.Substring(0,fileName.LastIndexOf('\\'));
+                wrapper.AISourceArchive=fileName.Substring(0,fileName.LastIndexOf(System.IO.Path.DirectorySeparatorChar));
                 wrapper.PostArchive();
             }
         }

@@ -181,9 +181,9 @@ namespace DeclarationClient
                     wrapper.TaxDebtorInfo = wrapper.CreateTaxDebtorInfo(_form.Siret, _form.Societe);
                 }
                 // This is the folder of the running assembly, found by cutting at the last
-                // backslash.
+                // directory separator.
                 String dllPath = this.GetType().Assembly.Location;
-                dllPath = dllPath.Substring(0, dllPath.LastIndexOf('\\'));
+                dllPath = dllPath.Substring(0, dllPath.LastIndexOf(Path.DirectorySeparatorChar));
                 string strFile = strFileName;
                 // If no service is matched, the type stays Unknown and the file is still loaded as
                 // XML and posted under that name. This happens with "Archives", which has no

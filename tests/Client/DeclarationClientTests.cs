@@ -1,9 +1,16 @@
 using System;
 using System.Collections.Generic;
+using System.IO;
+using System.Reflection;
 using System.Windows.Forms;
 using Backend.Tests.Adaptors;
+using Backend.Tests.FormTva;
+using Eai.Services.Archives.Adaptor;
+using Eai.Services.Archives.Protocol;
 using Eai.Services.BankEbics.Adaptor;
 using Eai.Services.BankEbics.Protocol;
+using Eai.Services.Declarations.Adaptor;
+using Eai.Services.Declarations.Protocol;
 using Eai.Shell.Adaptor;
 using Eai.Shell.Model;
 using Xunit;
@@ -24,6 +31,14 @@ namespace Backend.Tests.Client
             public HistoriquesInfo GetHistoriquesInfo(string guid) { return null; }
             public BanksInfo GetBanques() { return null; }
             public BankInfo GetBanque(string codeBic) { return null; }
+        }
+
+        private sealed class ArchivesAgent : MarshalByRefObject, IArchivesAdaptorAgent
+        {
+            public string Source;
+            public void Initialize(EaiApplicationInfo applicationInfo, EaiPortalInfo portalInfo) { }
+            public void PostArchive(string id, ArchivesInfo archive) { Source = archive.SourceArchive; }
+            public void TestAlive() { }
         }
 
         private static T _find<T>(Control parent, string name) where T : Control
@@ -49,6 +64,35 @@ namespace Backend.Tests.Client
 
                 Assert.Equal(new[] { "Initialize", "WizardBankEbics" }, agent.Calls.ToArray());
             }
+        }
+
+        /// <summary>The declarations and archives tabs' sends of a file that the file dialog gives (under Mono, a path with '/').</summary>
+        [Fact]
+        public void DeclarationsAndArchivesTabsPostTheChosenFileToTheProgramsAgents()
+        {
+            string file = Path.Combine(Path.GetTempPath(), "client-tabs", "tva.xml");
+            Directory.CreateDirectory(Path.GetDirectoryName(file));
+            File.WriteAllText(file, "<EdiTVA><Montant>1250</Montant></EdiTVA>");
+            FormTvaTests.DeclarationAgent declarations = new FormTvaTests.DeclarationAgent();
+            ArchivesAgent archives = new ArchivesAgent();
+            List<string> dialogs;
+            using (new AgentServer().Serve(new ShellAgent(), IEaiShellAdaptorAgentRegistration.Uri).Serve(declarations, IDeclarationAdaptorAgentRegistration.Uri).Serve(archives, IArchivesAdaptorAgentRegistration.Uri))
+                dialogs = FormTvaTests.ClosingDialogs(() =>
+                {
+                    using (DeclarationClient.DeclarationClientForm form = new DeclarationClient.DeclarationClientForm())
+                    {
+                        form.Show();
+                        Control declaratif = _find<Control>(form, "_userControlDeclaratif"), archive = _find<Control>(form, "_userControlArchive");
+                        _find<RadioButton>(declaratif, "_radioButtonTva").Checked = true;
+                        declaratif.GetType().GetMethod("_sendDeclaration", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(declaratif, new object[] { file });
+                        archive.GetType().GetMethod("_sendArchive", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(archive, new object[] { file });
+                    }
+                });
+
+            Assert.Empty(dialogs);
+            Assert.Equal(DeclarationTypeEnum.EdiTva, declarations.Type);
+            Assert.Contains("1250", Assert.Single(declarations.Bodies));
+            Assert.Equal(Path.GetDirectoryName(file), archives.Source);
         }
     }
 }

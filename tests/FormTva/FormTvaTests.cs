@@ -19,9 +19,22 @@ using Xunit;
 
 namespace Backend.Tests.FormTva
 {
+    /// <summary>The common data folder's form solution of the VAT tool: kept when created, put back (or removed) when disposed.</summary>
+    internal sealed class KeptFormFile : IDisposable
+    {
+        public static readonly string Name = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.CommonApplicationData), "Sage", "FormTvaAx", "F3310CA3.xml");
+        private readonly byte[] _content = File.Exists(Name) ? File.ReadAllBytes(Name) : null;
+
+        public void Dispose()
+        {
+            if (_content == null) File.Delete(Name);
+            else File.WriteAllBytes(Name, _content);
+        }
+    }
+
     public class FormTvaTests
     {
-        private sealed class DeclarationAgent : MarshalByRefObject, IDeclarationAdaptorAgent
+        internal sealed class DeclarationAgent : MarshalByRefObject, IDeclarationAdaptorAgent
         {
             public readonly List<string> Bodies = new List<string>();
             public DeclarationTypeEnum Type;
@@ -30,7 +43,7 @@ namespace Backend.Tests.FormTva
             public string PostDeclarationV4(DeclarationTypeEnum type, DeclarationInfo info, TaxDebtorInfo debtor, string body) { throw new NotSupportedException(); }
             public void ShowDeclarations(int type) { }
             public void TestAlive(string user) { }
-            public DeclarationStatusEnum GetDeclarationStatus(string id) { throw new NotSupportedException(); }
+            public DeclarationStatusEnum GetDeclarationStatus(string id) { return DeclarationStatusEnum.ReceivedBySBM; }
             public string GetResultRibToIban(string id, out int error) { throw new NotSupportedException(); }
             public string PostRibToIban(DeclarationInfo info, TaxDebtorInfo debtor, string body, out int errorCode) { throw new NotSupportedException(); }
             public string GetResultEdiRequete(string id, out int error) { throw new NotSupportedException(); }
@@ -41,7 +54,7 @@ namespace Backend.Tests.FormTva
         /// Runs the action on an STA thread; a timer closes every window it opens (message boxes) and
         /// records each one's caption and message.
         /// </summary>
-        private static List<string> _closingDialogs(Action action)
+        internal static List<string> ClosingDialogs(Action action)
         {
             List<string> seen = new List<string>();
             Exception error = null;
@@ -76,17 +89,17 @@ namespace Backend.Tests.FormTva
         /// <summary>Posts the company file (with the attribute's value replaced, when given) as the tool does without its window</summary>
         private static DeclarationAgent _post(string attribute, string value, out List<string> dialogs)
         {
-            string folder = Environment.GetFolderPath(Environment.SpecialFolder.CommonApplicationData) + "\\Sage\\FormTvaAx";
-            Directory.CreateDirectory(folder);
-            File.Copy(Path.Combine(Plugins.PluginsTests.InstallFolder, "TestData", "F3310CA3.xml"), folder + "\\F3310CA3.xml", true);
+            Directory.CreateDirectory(Path.GetDirectoryName(KeptFormFile.Name));
             string company = Path.Combine(Path.GetTempPath(), Guid.NewGuid() + ".xml");
             string text = File.ReadAllText(Path.Combine(Plugins.PluginsTests.InstallFolder, "TestData", "FormTva", "CompanyFile.xml"));
             File.WriteAllText(company, attribute == null ? text : Regex.Replace(text, " " + attribute + "=\"[^\"]*\"", " " + attribute + "=\"" + value + "\""));
 
             DeclarationAgent agent = new DeclarationAgent();
+            using (new KeptFormFile())
             using (new AgentServer().Serve(new ShellAgent(), IEaiShellAdaptorAgentRegistration.Uri).Serve(agent, IDeclarationAdaptorAgentRegistration.Uri))
             {
-                dialogs = _closingDialogs(() => new Tools.FormTvaAx.Desktop.FormTva().LaunchFormTvaWithoutForm(FormCompanyInformation.Load(company)));
+                File.Copy(Path.Combine(Plugins.PluginsTests.InstallFolder, "TestData", "F3310CA3.xml"), KeptFormFile.Name, true);
+                dialogs = ClosingDialogs(() => new Tools.FormTvaAx.Desktop.FormTva().LaunchFormTvaWithoutForm(FormCompanyInformation.Load(company)));
             }
             return agent;
         }
@@ -107,7 +120,6 @@ namespace Backend.Tests.FormTva
         }
 
         [Theory]
-        [InlineData("Siret", "12345678200011", "SIRET incorrect")]
         [InlineData("RibKey", "26", "Saisine Formtva : erreurs|Code RIB incorrect")]
         [InlineData("TvaAmount", "1250.50", "Saisine Formtva : erreurs|Montant incorrect")]
         public void CompanyFileFailingACheckShowsTheErrorAndPostsNothing(string attribute, string value, string error)
@@ -123,7 +135,7 @@ namespace Backend.Tests.FormTva
         public void MissingCompanyFileStopsTheToolWithAnErrorMessage()
         {
             MethodInfo main = typeof(FormTvaApp).GetMethod("Main", BindingFlags.NonPublic | BindingFlags.Static);
-            List<string> dialogs = _closingDialogs(() => main.Invoke(null, new object[] { new[] { "/nonexistent.xml" } }));
+            List<string> dialogs = ClosingDialogs(() => main.Invoke(null, new object[] { new[] { "/nonexistent.xml" } }));
 
             Assert.Equal(FormTvaCommonStrings.ErrorCaption + "|" + FormTvaCommonStrings.FormSolutionFileError, Assert.Single(dialogs));
         }

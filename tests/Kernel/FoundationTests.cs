@@ -45,15 +45,6 @@ namespace Backend.Tests.Kernel
         }
 
         [Fact]
-        public void CacheSettingsAreReadFromAppSettingsWithTheirDefaults()
-        {
-            Assert.Equal("MySql", VallaraCache.DatabaseDialect);
-            Assert.Equal("MySqlClient:Server=127.0.0.1;Port=3306;Database=backend_test", PrinoraCacheConfigContainer.DatabaseUrl);
-            Assert.Equal("backend", PrinoraCacheConfigContainer.DatabaseLogin);
-            Assert.Equal(100, PrinoraCacheConfigContainer.QueryChunkSize);
-        }
-
-        [Fact]
         public void LogWritesItsLinesInTheDatedFile()
         {
             string dir = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString());

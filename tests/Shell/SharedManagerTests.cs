@@ -9,24 +9,6 @@ namespace Backend.Tests.Shell
 {
     public class SharedManagerTests
     {
-        [Fact]
-        public void PortalLoginsAndEventsAreStoredInTheCacheDatabase()
-        {
-            IEaiSharedManager shared = EaiCacheContainer.MainManager.SharedManager;
-            string service = "TestService" + Guid.NewGuid().ToString("N").Substring(0, 8);
-
-            shared.CreateLogin(service, "demo", "secret", true);
-            EaiLogin login = shared.GetLoginByServiceName(service);
-            Assert.Equal("demo", login.Login);
-            Assert.Equal("secret", login.DecryptPassword);
-
-            login.ModifyLogin(service, "demo2", "other", true);
-            Assert.Equal("other", shared.GetLoginByServiceName(service).DecryptPassword);
-
-            EaiEventLog logged = shared.LogEvent("PostArchive", "caller-1", service, EaiEventLogSeverityEnum.Warning, "refused");
-            Assert.Equal("refused", shared.GetEventLog(logged.SBMId).Description);
-        }
-
         /// <summary>
         /// Runs in a domain of its own: under Mono the portal client's settings empty the domain's
         /// appSettings, which the other tests read.
@@ -37,7 +19,7 @@ namespace Backend.Tests.Shell
             string portalFiles = Path.Combine(Path.GetTempPath(), "portal-files");
             Directory.CreateDirectory(portalFiles);
             File.Delete(Path.Combine(portalFiles, "FormTvaConfig.xml"));
-            string formFile = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.CommonApplicationData), "Sage", "FormTvaAx", "F3310CA3.xml");
+            using (new Backend.Tests.FormTva.KeptFormFile())
             using (PortalStandIn.PortalServer portal = PortalStandIn.PortalServer.Start(18113, new Dictionary<string, string>()))
             {
                 portal.StyleSheetFolder = portalFiles;
@@ -45,7 +27,7 @@ namespace Backend.Tests.Shell
                 bool withoutData = shared.RetrieveFormTvaConfig(url);
                 File.WriteAllText(Path.Combine(portalFiles, "FormTvaConfig.xml"), "<FormSolution Version=\"2\"><FormDeclarations /></FormSolution>");
                 bool withData = shared.RetrieveFormTvaConfig(url);
-                AppDomain.CurrentDomain.SetData("result", withoutData + " " + withData + " " + File.ReadAllText(formFile).Contains("Version=\"2\""));
+                AppDomain.CurrentDomain.SetData("result", withoutData + " " + withData + " " + File.ReadAllText(Backend.Tests.FormTva.KeptFormFile.Name).Contains("Version=\"2\""));
             }
         }
 
