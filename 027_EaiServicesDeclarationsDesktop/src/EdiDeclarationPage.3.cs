@@ -743,6 +743,7 @@ namespace Eai.Services.Declarations.Desktop
             }
             try
             {
+                _showRowCount();
                 // When a purge file is shown, the page is read-only: every action button is
                 // disabled and only the toolbar reflects whether rows exist.
                 if (!String.IsNullOrEmpty(_purgeFile))

@@ -329,8 +329,10 @@ namespace Eai.Services.Declarations.Desktop
 					}
 					else
 					{
-						_filter.ConditionOperator = ConditionOperator.Contains;
-						_filter.Value1 = _getStringType(_type);
+						// The type column holds the business layer's label of the row's type; the "all"
+						// page (Unknown) keeps every type.
+						_filter.ConditionOperator = ConditionOperator.Equal;
+						_filter.Value1 = _type == EdiDeclarationDeclarationTypeEnum.Unknown ? null : _declarationManager.ConvertStringDeclarationTypeEnumToLabel(_type);
 					}
 
 					// An empty folder filter selects rows with no save folder, instead of a
@@ -377,6 +379,7 @@ namespace Eai.Services.Declarations.Desktop
 				}
 
 				_gridEXFollowUp.RootTable.ApplyFilter(_filter);
+				_showRowCount();
 			}
 			catch(Exception exc)
 			{
@@ -402,6 +405,14 @@ namespace Eai.Services.Declarations.Desktop
 
 			// Runs after EndUpdateGrid so that selection handlers see the filtered grid.
 			ExecSelectionChanged(_gridEXFollowUp);
+		}
+
+		/// <summary>
+		/// Puts the count of the rows shown into the title's "[0 éléments]" (DeclarationLabel).
+		/// </summary>
+		private void _showRowCount()
+		{
+			TextTitle = System.Text.RegularExpressions.Regex.Replace(TextTitle, @"\[\d+ ", "[" + _gridEXFollowUp.RecordCount + " ");
 		}
 
 		/// <summary>

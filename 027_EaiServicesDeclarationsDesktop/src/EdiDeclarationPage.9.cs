@@ -1,6 +1,7 @@
 using System.IO;
 using Janus.Windows.GridEX;
 using Eai.Shell.Winform;
+using Eai.Services.Declarations.Bizlog.Declaration.Files;
 using Eai.Services.Declarations.Model.Declaration;
 
 namespace Eai.Services.Declarations.Desktop
@@ -28,9 +29,9 @@ namespace Eai.Services.Declarations.Desktop
 		}
 
 		/// <summary>
-		/// Writes the declaration's document, transformed through its XSL view with the given style
-		/// ("bilan" for the statement, "" for the preview), to an HTML file in the pages' temporary
-		/// folder, for example "bilanABC.html"; null when the transform fails.
+		/// Writes the declaration's document ("" for the preview), or the return report that the portal
+		/// gave ("bilan"), transformed through its XSL view with that style, to an HTML file in the pages'
+		/// temporary folder, for example "bilanABC.html"; null when the transform fails.
 		/// </summary>
 		private string _buildHtmlFileName(string style, EdiDeclaration declaration)
 		{
@@ -38,7 +39,7 @@ namespace Eai.Services.Declarations.Desktop
 			string filePath = Path.Combine(TempFolder, style + declaration.SBMId + ".html");
 			using (FileStream output = new FileStream(filePath, FileMode.Create, FileAccess.Write))
 			{
-				if (!declaration.TransformDeclarationTransformByXSLView(output, style, declaration.GetDeclarationDocumentFileName(), declaration.Type))
+				if (!declaration.TransformDeclarationTransformByXSLView(output, style, style == "bilan" ? EaiDeclarationFile.Create(_declarationManager, declaration).BilanFileName : declaration.GetDeclarationDocumentFileName(), declaration.Type))
 					filePath = null;
 			}
 			return filePath;

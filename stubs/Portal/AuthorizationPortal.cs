@@ -1,6 +1,7 @@
 // Stand-in for the declaration portal's web services: the authorization portal (SagePortalService of part 028,
 // namespace http://vendor.example/Portal/V3.0/), the operations that the program calls: TestConnection,
-// GetDeclarationAuthorization, GetPortalXslStyleSheet.
+// GetDeclarationAuthorization, GetPortalXslStyleSheet (the folder's sheets, else a plain sheet of its own per
+// declaration type), GetPortalXmlData.
 using System;
 using System.Collections.Generic;
 using System.Globalization;
@@ -127,16 +128,38 @@ namespace PortalStandIn
 			w.WriteEndElement();
 		}
 
-		/// <summary>The style sheet file of that name in the style sheet folder; no result when there is none.</summary>
+		/// <summary>
+		/// The style sheet file of that name in the style sheet folder, else this portal's own sheet of a
+		/// declaration type ("Xsl&lt;type&gt;.xsl"); no result for other names.
+		/// </summary>
 		private void _styleSheet(string fileName, XmlWriter w)
 		{
 			string name = Path.GetFileName(fileName ?? "");
-			if (_server.StyleSheetFolder == null || name.Length == 0 || !File.Exists(Path.Combine(_server.StyleSheetFolder, name)))
+			string file = _server.StyleSheetFolder == null || name.Length == 0 ? null : Path.Combine(_server.StyleSheetFolder, name);
+			string content = file != null && File.Exists(file) ? File.ReadAllText(file) : _ownStyleSheet(name);
+			if (content == null)
 				return;
 			w.WriteStartElement("GetPortalXslStyleSheetResult", Ns);
 			PortalServer.Element(w, "FileName", Ns, name);
-			PortalServer.Element(w, "Content", Ns, File.ReadAllText(Path.Combine(_server.StyleSheetFolder, name)));
+			PortalServer.Element(w, "Content", Ns, content);
 			w.WriteEndElement();
+		}
+
+		/// <summary>
+		/// A plain sheet for the type of "Xsl&lt;type&gt;.xsl" (null for other names): an HTML page, titled as the
+		/// declaration's preview or, with the parameter style "bilan", as its return report, listing every
+		/// value of the document (its elements' texts and attributes) by path.
+		/// </summary>
+		private static string _ownStyleSheet(string name)
+		{
+			if (!name.StartsWith("Xsl", StringComparison.Ordinal) || !name.EndsWith(".xsl", StringComparison.OrdinalIgnoreCase) || name.Length <= 7)
+				return null;
+			string type = System.Security.SecurityElement.Escape(name.Substring(3, name.Length - 7));
+			return "<xsl:stylesheet version=\"1.0\" xmlns:xsl=\"http://www.w3.org/1999/XSL/Transform\"><xsl:output method=\"html\" encoding=\"utf-8\"/>"
+				+ "<xsl:param name=\"style\"/><xsl:template match=\"/\"><html><body><h1><xsl:choose><xsl:when test=\"$style = 'bilan'\">Bilan de retour</xsl:when>"
+				+ "<xsl:otherwise>Aperçu</xsl:otherwise></xsl:choose> " + type + "</h1><table border=\"1\"><xsl:for-each select=\"//*[not(*)] | //@*\"><tr><td>"
+				+ "<xsl:for-each select=\"ancestor::*\"><xsl:value-of select=\"name()\"/>/</xsl:for-each><xsl:if test=\"count(. | ../@*) = count(../@*)\">@</xsl:if>"
+				+ "<xsl:value-of select=\"name()\"/></td><td><xsl:value-of select=\".\"/></td></tr></xsl:for-each></table></body></html></xsl:template></xsl:stylesheet>";
 		}
 
 		/// <summary>The portal's XML data of that id: the file "id.xml" of the same folder, no result when absent.</summary>

@@ -211,6 +211,22 @@ namespace PortalStandIn
 				w.WriteElementString("DocumentLength", (posted.DocumentElement.FirstChild is XmlElement ? posted.DocumentElement.OuterXml : posted.DocumentElement.InnerText).Length.ToString());
 				w.WriteElementString("ReceivedAt", d.History[0].Substring(0, d.History[0].IndexOf(' ')));
 				w.WriteElementString("AcceptedAt", XmlConvert.ToString(DateTime.Now, XmlDateTimeSerializationMode.Local));
+				// The addressee's status (the addressee of the operation, the tracking number as its facility), in
+				// the form that the program's purge files keep status details.
+				w.WriteStartElement("STATUS");
+				w.WriteAttributeString("DeclarationID", d.DeclarationId);
+				w.WriteAttributeString("TaxDebtorID", d.TaxDebtorId ?? "");
+				w.WriteAttributeString("RecipientID", d.Operation);
+				w.WriteAttributeString("RecipientName", "Addressee of " + d.Operation);
+				w.WriteAttributeString("FacilityId", d.TrackingId);
+				w.WriteAttributeString("FacilityName", "Portal stand-in");
+				w.WriteAttributeString("PeriodBegin", d.PeriodBegin ?? "");
+				w.WriteAttributeString("PeriodEnd", d.PeriodEnd ?? "");
+				w.WriteAttributeString("StatusId", d.TrackingId);
+				w.WriteAttributeString("Status", _steps[_steps.Length - 1]);
+				w.WriteAttributeString("IsFinalStatus", "true");
+				w.WriteAttributeString("TypeDocument", posted.DocumentElement.Name);
+				w.WriteEndElement();
 				w.WriteEndElement();
 			}
 			return text.ToString();

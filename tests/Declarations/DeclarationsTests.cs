@@ -144,6 +144,51 @@ namespace Backend.Tests.Declarations
             }
         }
 
+        /// <summary>In the program: a page chosen as the user does (its group item), "rows title".</summary>
+        private static string _page(Control page, EdiDeclarationDeclarationTypeEnum type)
+        {
+            EaiMainForm.Instance.DesktopManager.InvokeActivatePage(type);
+            return _rows(page) + " " + ((EaiProcessPage)page).TextTitle;
+        }
+
+        public static void PagesStep()
+        {
+            _onWindow(() =>
+            {
+                object service; Control page; IEdiDeclarationManager mgr;
+                _service(out service, out page, out mgr);
+                foreach (EdiDeclarationDeclarationTypeEnum type in new[] { EdiDeclarationDeclarationTypeEnum.EdiTva, EdiDeclarationDeclarationTypeEnum.EdiTdfc, EdiDeclarationDeclarationTypeEnum.EdiDads })
+                {
+                    XmlDocument doc = new XmlDocument();
+                    doc.LoadXml("<Declaration><Montant>10</Montant></Declaration>");
+                    service.GetType().GetMethod("AddDeclaration").Invoke(service, new object[] { doc, type, new DeclarationInfo { Description = type.ToString() }, new TaxDebtorInfo { TaxDebtorId = "12345678200010", TaxDebtorName = "Societe" } });
+                }
+            });
+            _onWindow(() =>
+            {
+                object service; Control page; IEdiDeclarationManager mgr;
+                _service(out service, out page, out mgr);
+                AppDomain.CurrentDomain.SetData("all", _page(page, EdiDeclarationDeclarationTypeEnum.Unknown));
+                AppDomain.CurrentDomain.SetData("tdfc", _page(page, EdiDeclarationDeclarationTypeEnum.EdiTdfc));
+            });
+        }
+
+        [Fact]
+        public void TheAllPageListsTheDeclarationsOfEveryTypeAndATypesPageItsOwnWithTheirCountInTheTitle()
+        {
+            AppDomain domain = _domain();
+            try
+            {
+                _inProgram(domain, PagesStep);
+                Assert.Equal("3 Déclarations [3 éléments] - Tous", domain.GetData("all"));
+                Assert.Equal("1 Déclarations [1 éléments] - TDFC", domain.GetData("tdfc"));
+            }
+            finally
+            {
+                AppDomain.Unload(domain);
+            }
+        }
+
         public static void BackupDeleteImportStep()
         {
             _onWindow(() =>
@@ -202,6 +247,17 @@ namespace Backend.Tests.Declarations
             return dm.GetDeclaration(decl.SBMId);
         }
 
+        /// <summary>The document rendered through the declaration's view of that style, as HTML text.</summary>
+        private static string _render(EdiDeclaration decl, string style, string file)
+        {
+            using (MemoryStream html = new MemoryStream())
+            {
+                if (!decl.TransformDeclarationTransformByXSLView(html, style, file, decl.Type))
+                    throw new InvalidOperationException("not rendered: " + style);
+                return System.Text.RegularExpressions.Regex.Replace(System.Text.Encoding.UTF8.GetString(html.ToArray()), @">\s+<", "><");
+            }
+        }
+
         public static void PortalStep()
         {
             VallaraCapabilitiesManager.RegisterCapabilities(typeof(EaiServiceCapabilities), new EaiWelvirixServiceCapabilities());
@@ -232,6 +288,12 @@ namespace Backend.Tests.Declarations
                     steps.Add(dm.GetDeclaration(decl.SBMId).Status.ToString());
                 }
                 decl = dm.GetDeclaration(decl.SBMId);
+                EdiStatusDetail detail = decl.StatusDetails.Cast<EdiStatusDetail>().Single();
+                string tracking = portal.Find(decl.SBMId).TrackingId;
+                AppDomain.CurrentDomain.SetData("detail", detail.RecipientId + " " + (detail.FacilityId == tracking) + " " + detail.Status + " " + mod.ListStatusDetailAdd.Contains(detail.InstanceId));
+                AppDomain.CurrentDomain.SetData("preview", _render(decl, "", decl.GetDeclarationDocumentFileName()));
+                string bilan = _render(decl, "bilan", Eai.Services.Declarations.Bizlog.Declaration.Files.EaiDeclarationFile.Create(dm, decl).BilanFileName);
+                AppDomain.CurrentDomain.SetData("bilan", bilan.Contains("Bilan de retour Tva") && bilan.Contains("Acknowledgement/TrackingNumber</td><td>" + tracking));
                 AppDomain.CurrentDomain.SetData("steps", string.Join(" ", steps));
                 AppDomain.CurrentDomain.SetData("final", decl.IsFinalStatus && dm.HasBilan(decl));
                 AppDomain.CurrentDomain.SetData("tracked", decl.InformationUrl.EndsWith("/Tracking/" + portal.Find(decl.SBMId).TrackingId));
@@ -255,6 +317,10 @@ namespace Backend.Tests.Declarations
                 Assert.Equal("AuthorizedBySage ReceivedByEdiPartner PostedToDestination AcceptedByDestination", domain.GetData("steps"));
                 Assert.True((bool)domain.GetData("final"), "no final status with its result file");
                 Assert.True((bool)domain.GetData("tracked"), "no tracking number");
+                Assert.Equal("PostTvaDeclaration True AcceptedByDestination True", domain.GetData("detail"));
+                Assert.Contains("Aperçu Tva", (string)domain.GetData("preview"));
+                Assert.Contains("EdiTVA/Montant</td><td>1250", (string)domain.GetData("preview"));
+                Assert.True((bool)domain.GetData("bilan"), "return report not rendered with its tracking number");
                 Assert.Equal("RejectedBySage True", domain.GetData("refused"));
             }
             finally

@@ -323,7 +323,10 @@ namespace Eai.Services.Declarations.Bizlog.Declaration
 		{
 			DeclarationBizlogStatusEnum newStatus = EdiStatusKinds.FromPortal(status.Status);
 			if (status.Document != null)
+			{
 				EaiDeclarationFile.Create(this, declaration).WriteResult(status);
+				_recordStatusDetails(declaration, status.Document, modified);
+			}
 			if (newStatus == declaration.Status && status.IsFinalStatus == declaration.IsFinalStatus && status.InformationUrl == declaration.InformationUrl)
 				return;
 			declaration.Modify(d =>
@@ -333,6 +336,56 @@ namespace Eai.Services.Declarations.Bizlog.Declaration
 			});
 			if (modified != null)
 				modified.ListDeclarationModify.Add(declaration.InstanceId);
+		}
+
+		/// <summary>
+		/// Records the addressees' statuses that the portal's result document holds: its STATUS elements,
+		/// in the form that the purge files keep them (attributes DeclarationID, TaxDebtorID, RecipientID,
+		/// RecipientName, FacilityId, FacilityName, PeriodBegin, PeriodEnd, StatusId, Status, IsFinalStatus,
+		/// TypeDocument, Montant); the status is a portal status name.
+		/// </summary>
+		private void _recordStatusDetails(EdiDeclarationObject declaration, XmlNode document, EdiModifyObject modified)
+		{
+			foreach (XmlElement e in document.SelectNodes("descendant-or-self::STATUS"))
+			{
+				VallaraDate begin = _date(e.GetAttribute("PeriodBegin")), end = _date(e.GetAttribute("PeriodEnd"));
+				EdiStatusDetailObject detail = (EdiStatusDetailObject)GetStatusDetail(e.GetAttribute("DeclarationID"), e.GetAttribute("TaxDebtorID"), e.GetAttribute("RecipientID"), e.GetAttribute("FacilityId"), begin, end, e.GetAttribute("StatusId"));
+				bool added = detail == null;
+				DeclarationBizlogStatusEnum status = EdiStatusKinds.FromPortal((EdiPortal.StatusEnum)Enum.Parse(typeof(EdiPortal.StatusEnum), e.GetAttribute("Status")));
+				using (VallaraTransactionScope scope = new VallaraTransactionScope(VallaraMainManager))
+				{
+					if (added)
+					{
+						detail = (EdiStatusDetailObject)CreateStatusDetail();
+						detail.DeclarationSBMId = declaration.SBMId;
+						detail.DeclarationId = e.GetAttribute("DeclarationID");
+						detail.TaxDebtorId = e.GetAttribute("TaxDebtorID");
+						detail.RecipientId = e.GetAttribute("RecipientID");
+						detail.FacilityId = e.GetAttribute("FacilityId");
+						detail.PeriodBegin = begin;
+						detail.PeriodEnd = end;
+						detail.StatusId = e.GetAttribute("StatusId");
+					}
+					detail.TaxDebtorName = declaration.TaxDebtorName;
+					detail.RecipientName = e.GetAttribute("RecipientName");
+					detail.FacilityName = e.GetAttribute("FacilityName");
+					detail.TypeDocument = e.GetAttribute("TypeDocument");
+					detail.Montant = e.GetAttribute("Montant");
+					detail.Status = status;
+					detail.StatusName = StatusName(status);
+					detail.IsFinalStatus = e.GetAttribute("IsFinalStatus") == "true";
+					detail.LastModificationStamp = new VallaraTimestamp();
+					detail.StoreStatusFlags();
+					scope.Commit();
+				}
+				if (modified != null)
+					(added ? modified.ListStatusDetailAdd : modified.ListStatusDetailModify).Add(detail.InstanceId);
+			}
+		}
+
+		private static VallaraDate _date(string text)
+		{
+			return text.Length == 0 ? null : new VallaraDate(XmlConvert.ToDateTime(text, XmlDateTimeSerializationMode.Unspecified));
 		}
 
 		/// <summary>

@@ -9,6 +9,7 @@ using Valdera.Kernel.Core;
 using Valdera.Kernel.DateTime;
 using Valdera.Kernel.Meta;
 using Eai.Shell.Kernel;
+using Eai.Shell.Model.Shared;
 using Eai.Services.Declarations.Protocol;
 using Eai.Services.Declarations.Model.Declaration;
 using Eai.Services.Declarations.Model.Main;
@@ -289,20 +290,35 @@ namespace Eai.Services.Declarations.Bizlog.Declaration
 		}
 
 		/// <summary>
-		/// Applies the style sheet (a name from the shell's style sheet folder, or a path) to the
-		/// document file and writes the result to the stream; false when it fails.
+		/// Applies the portal's style sheet of the declaration type ("XslTva.xsl" …, from the shell's
+		/// style sheet folder, fetched from the portal and recorded for its refreshes when missing there),
+		/// or the style sheet of a path, to the document file and writes the result to the stream; the
+		/// style ("bilan" for the return report, "" for the preview) is the sheet's parameter "style".
+		/// False when it fails.
 		/// </summary>
 		public bool TransformDeclarationTransformByXSLView(Stream outputFile, string style, string xmlDocFilename, EdiDeclarationDeclarationTypeEnum type)
 		{
 			try
 			{
-				string styleSheet = Path.IsPathRooted(style) ? style : Path.Combine(((IEdiMainManager)MainManager).EaiMainManager.SharedManager.StyleSheetDir(), style);
+				IEaiSharedManager shared = ((IEdiMainManager)MainManager).EaiMainManager.SharedManager;
+				string styleSheet = style;
+				if (!Path.IsPathRooted(style))
+				{
+					EaiXslTransformTransformTypeEnum xslType;
+					if (!Enum.TryParse("Xsl" + (type == EdiDeclarationDeclarationTypeEnum.EdiRequete ? "EdiRequete" : type.ToString().Replace("Edi", "").Replace("_", "")), out xslType))
+						xslType = EaiXslTransformTransformTypeEnum.None;
+					styleSheet = Path.Combine(shared.StyleSheetDir(), xslType + ".xsl");
+					if (!File.Exists(styleSheet))
+						shared.CreateXslTransform(shared.DefaultSagePortalUrl(), xslType + ".xsl", xslType, SBMId);
+				}
 				XslCompiledTransform xsl = new XslCompiledTransform();
 				xsl.Load(styleSheet);
 				XmlDocument doc = new XmlDocument();
 				doc.XmlResolver = null;
 				doc.Load(xmlDocFilename);
-				xsl.Transform(doc, null, outputFile);
+				XsltArgumentList arguments = new XsltArgumentList();
+				arguments.AddParam("style", "", style);
+				xsl.Transform(doc, arguments, outputFile);
 				return true;
 			}
 			catch (Exception e)

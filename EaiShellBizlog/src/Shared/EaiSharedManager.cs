@@ -327,9 +327,11 @@ namespace Eai.Shell.Bizlog.Shared
 			return VallaraApplicationData.CommonFolder + "\\StyleSheets";
 		}
 
+		/// <summary>The authorization portal's address of the connection configuration, else of the program's settings.</summary>
 		public string DefaultSagePortalUrl()
 		{
-			return LoadConnexionConfiguration().DeclarationSageUrl;
+			string url = LoadConnexionConfiguration().DeclarationSageUrl;
+			return string.IsNullOrEmpty(url) ? new SagePortal.SagePortalService().Url : url;
 		}
 		#endregion
 
@@ -383,15 +385,18 @@ namespace Eai.Shell.Bizlog.Shared
 			return service;
 		}
 
+		/// <summary>Records the style sheet of the type (DownloadAllStyleSheet refreshes it once expired) and fetches it from the portal.</summary>
 		public void CreateXslTransform(string authorisationUrl, string fileName, EaiXslTransformTransformTypeEnum xslTransformType, string identificateur)
 		{
-			using (VallaraTransactionScope scope = new VallaraTransactionScope(VallaraMainManager))
-			{
-				EaiXslTransformObject created = (EaiXslTransformObject)CreateInstance(_f.XslTransformModel);
-				created.TransformType = xslTransformType;
-				created.ExpirationDate = new VallaraDate();
-				scope.Commit();
-			}
+			if (GetXslTransform(xslTransformType) == null)
+				using (VallaraTransactionScope scope = new VallaraTransactionScope(VallaraMainManager))
+				{
+					EaiXslTransformObject created = (EaiXslTransformObject)CreateInstance(_f.XslTransformModel);
+					created.TransformType = xslTransformType;
+					created.ExpirationDate = new VallaraDate();
+					scope.Commit();
+				}
+			DownloadStyleSheet(fileName, false);
 		}
 		#endregion
 

@@ -142,7 +142,8 @@ namespace Eai.Services.Declarations.Bizlog.Declaration.Files
 				hasElements |= child.NodeType == XmlNodeType.Element;
 			if (hasElements)
 			{
-				File.WriteAllText(BilanFileName, element.InnerXml, new UTF8Encoding(false));
+				// The portal client hands the answer's own root element, or the Document element around it.
+				File.WriteAllText(BilanFileName, element.LocalName == "Document" ? element.InnerXml : element.OuterXml, new UTF8Encoding(false));
 				return;
 			}
 			byte[] data = Convert.FromBase64String(element.InnerText.Trim());
