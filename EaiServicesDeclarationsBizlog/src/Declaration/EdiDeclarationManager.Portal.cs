@@ -352,7 +352,7 @@ namespace Eai.Services.Declarations.Bizlog.Declaration
 				VallaraDate begin = _date(e.GetAttribute("PeriodBegin")), end = _date(e.GetAttribute("PeriodEnd"));
 				EdiStatusDetailObject detail = (EdiStatusDetailObject)GetStatusDetail(e.GetAttribute("DeclarationID"), e.GetAttribute("TaxDebtorID"), e.GetAttribute("RecipientID"), e.GetAttribute("FacilityId"), begin, end, e.GetAttribute("StatusId"));
 				bool added = detail == null;
-				DeclarationBizlogStatusEnum status = EdiStatusKinds.FromPortal((EdiPortal.StatusEnum)Enum.Parse(typeof(EdiPortal.StatusEnum), e.GetAttribute("Status")));
+				DeclarationBizlogStatusEnum status = EdiStatusKinds.FromPortal((EdiPortal.StatusEnum)Enum.Parse(typeof(EdiPortal.StatusEnum), e.GetAttribute("Status")), added ? DeclarationBizlogStatusEnum.None : detail.Status);
 				using (VallaraTransactionScope scope = new VallaraTransactionScope(VallaraMainManager))
 				{
 					if (added)
