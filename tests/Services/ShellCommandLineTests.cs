@@ -61,10 +61,12 @@ namespace Backend.Tests.Services
             using (VallaraSqlConnection cnx = db.AllocDbConnection())
                 foreach (string table in db.Dialect.GetTableNames(cnx))
                     cnx.ExecuteNonQuery("DROP TABLE " + db.Dialect.BracketName(table));
+            string data = Path.Combine(Path.GetTempPath(), "backend-commandline-data");
+            if (Directory.Exists(data)) Directory.Delete(data, true);
             string config = Path.Combine(Path.GetTempPath(), "Eai.Products.Welvirix.commandline.config");
             File.WriteAllText(config, File.ReadAllText(Bin + "Eai.Products.Welvirix.exe.config")
                 .Replace("Database=backend_cache", "Database=backend_services").Replace("\"8102\"", "\"18124\"")
-                .Replace("<appSettings>", "<appSettings><add key=\"BankEbics.ServerUrl\" value=\"http://127.0.0.1:18121/ebics\" />"));
+                .Replace("<appSettings>", "<appSettings><add key=\"BankEbics.ServerUrl\" value=\"http://127.0.0.1:18121/ebics\" /><add key=\"Application.CommonApplicationDataFolder\" value=\"" + data + "\" />"));
             string file = Path.Combine(Path.GetTempPath(), "virements-" + Guid.NewGuid().ToString("N") + ".xml");
             File.WriteAllText(file, "<Document>virements</Document>");
             EbicsBankServer bank = EbicsBankServer.Start(18121, new[] { "EBIXQUAL/1/demo" }, Path.Combine(Path.GetTempPath(), "EbicsBankOrders-commandline"));
