@@ -813,6 +813,9 @@ namespace Eai.Services.Declarations.Desktop
                 _declDataSource.Add(indexVal);
             else
                 _declDataSource.Update(indexVal);
+            // After the grid's own refresh, which it posts to the window's thread.
+            if (IsHandleCreated)
+                BeginInvoke(new MethodInvoker(_showRowCount));
         }
 
         internal void BindingDeleteDeclaration(EdiDeclaration decl)
@@ -824,6 +827,8 @@ namespace Eai.Services.Declarations.Desktop
                 if (row != null)
                     _declDataSource.Remove(indexVal);
             }
+            if (IsHandleCreated)
+                BeginInvoke(new MethodInvoker(_showRowCount));
         }
 
         /// <summary>
