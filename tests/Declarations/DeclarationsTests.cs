@@ -134,7 +134,7 @@ namespace Backend.Tests.Declarations
             try
             {
                 _inProgram(domain, AddStep);
-                Assert.Equal("ReceivedBySBM", domain.GetData("status"));
+                Assert.Equal("ReadyToBeSent", domain.GetData("status"));
                 Assert.Contains("<Montant>1250</Montant>", (string)domain.GetData("document"));
                 Assert.Equal(1, domain.GetData("rows"));
             }

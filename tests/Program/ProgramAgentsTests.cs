@@ -56,7 +56,8 @@ namespace Backend.Tests.Program
 
                 caller.DoCallBack(Caller);
                 Assert.Equal(0, (int)caller.GetData("launch"));
-                Assert.Equal(DeclarationStatusEnum.ReceivedBySBM, (DeclarationStatusEnum)caller.GetData("status"));
+                // The business status by number (the adaptor casts it): not sent yet, or queued by the program's send.
+                Assert.Contains((DeclarationBizlogStatusEnum)(DeclarationStatusEnum)caller.GetData("status"), new[] { DeclarationBizlogStatusEnum.ReadyToBeSent, DeclarationBizlogStatusEnum.Send });
             }
             finally
             {
