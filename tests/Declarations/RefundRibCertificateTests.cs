@@ -140,7 +140,7 @@ namespace Backend.Tests.Declarations
             {
                 T._inProgram(domain, RefundStep);
                 Assert.Equal("DH=1.00 DateDebut=2026-11-01 DateFin=2026-11-30", domain.GetData("claim"));
-                Assert.Equal("ReceivedBySBM True", domain.GetData("ready"));
+                Assert.Equal("ReadyToBeSent True", domain.GetData("ready"));
             }
             finally
             {

@@ -18,19 +18,19 @@ namespace Backend.Tests.Services
 {
     /// <summary>
     /// The program in its own domain, on a database of its own (backend_services), its agents on port 18122,
-    /// its EBICS banks (BankEbics.ServerUrl) on the bank stand-in (18120, subscriber EBIXQUAL/1/demo) and its
-    /// declaration and archive portals on the portal stand-in (18111, login demo), its data folder the one given
-    /// (else the machine's); the outside caller in a domain of its own.
+    /// its EBICS banks (BankEbics.ServerUrl) on the bank stand-in (8120, the program's default: under Mono its domain may read the exe's own appSettings; subscriber EBIXQUAL/1/demo) and its
+    /// declaration and archive portals on the portal stand-in (18111, login demo), its data folder a temporary
+    /// one; the outside caller in a domain of its own.
     /// </summary>
     public class RunningProgram : IDisposable
     {
-        public readonly EbicsBankServer Bank = EbicsBankServer.Start(18120, new[] { "EBIXQUAL/1/demo" }, Path.Combine(Path.GetTempPath(), "EbicsBankOrders-tests"));
+        public readonly EbicsBankServer Bank = EbicsBankServer.Start(8120, new[] { "EBIXQUAL/1/demo" }, Path.Combine(Path.GetTempPath(), "EbicsBankOrders-tests"));
         public static readonly Dictionary<string, string> PortalLogins = new Dictionary<string, string> { { "demo", "secret" } };
         public PortalServer Portal = PortalServer.Start(18111, PortalLogins);
         public readonly AppDomain Program, Caller;
         private readonly Thread _main;
 
-        public RunningProgram() : this(null)
+        public RunningProgram() : this(Path.Combine(Path.GetTempPath(), "backend-services-program-data"))
         {
         }
 
@@ -45,7 +45,7 @@ namespace Backend.Tests.Services
             string config = Path.Combine(Path.GetTempPath(), "Eai.Products.Welvirix.services.config");
             File.WriteAllText(config, File.ReadAllText(bin + "Eai.Products.Welvirix.exe.config")
                 .Replace("Database=backend_cache", "Database=backend_services").Replace("\"8102\"", "\"18122\"").Replace(":8110/", ":18111/")
-                .Replace("<appSettings>", "<appSettings><add key=\"BankEbics.ServerUrl\" value=\"http://127.0.0.1:18120/ebics\" />" + (data == null ? "" : "<add key=\"Application.CommonApplicationDataFolder\" value=\"" + data + "\" />")));
+                .Replace("<appSettings>", "<appSettings><add key=\"BankEbics.ServerUrl\" value=\"http://127.0.0.1:8120/ebics\" />" + (data == null ? "" : "<add key=\"Application.CommonApplicationDataFolder\" value=\"" + data + "\" />")));
             string callerConfig = Path.Combine(Path.GetTempPath(), "Backend.Tests.services-caller.config");
             File.WriteAllText(callerConfig, File.ReadAllText(AppDomain.CurrentDomain.SetupInformation.ConfigurationFile).Replace("\"18102\"", "\"18122\""));
             Program = AppDomain.CreateDomain("Welvirix", null, new AppDomainSetup { ApplicationBase = bin, ConfigurationFile = config });
