@@ -99,8 +99,9 @@ namespace Backend.Tests.Declarations
             XmlDocument doc = new XmlDocument();
             doc.LoadXml("<EdiTVA><Montant>1250</Montant></EdiTVA>");
             DeclarationInfo info = new DeclarationInfo { Description = "CA3 novembre", Period = new Period("2026-11-01", "2026-11-30") };
+            List<string> before = mgr.GetAllDeclarations().Select(d => d.SBMId).ToList();
             service.GetType().GetMethod("AddDeclaration").Invoke(service, new object[] { doc, EdiDeclarationDeclarationTypeEnum.EdiTva, info, new TaxDebtorInfo { TaxDebtorId = "12345678200010", TaxDebtorName = "Societe" } });
-            return mgr.GetAllDeclarations().Single().SBMId;
+            return mgr.GetAllDeclarations().Single(d => !before.Contains(d.SBMId)).SBMId;
         }
 
         internal static int _rows(Control page)
@@ -230,6 +231,79 @@ namespace Backend.Tests.Declarations
                 Assert.Equal(2, domain.GetData("answered"));
                 Assert.True((bool)domain.GetData("deleted"), "declaration not deleted");
                 Assert.True((bool)domain.GetData("same"), "backup not imported with the same id and document");
+            }
+            finally
+            {
+                AppDomain.Unload(domain);
+            }
+        }
+
+        /// <summary>Clicks the page's send button with the declaration selected.</summary>
+        private static void _clickSend(Control page, string id)
+        {
+            page.GetType().GetMethod("SelectEnregistrementIdentifiant").Invoke(page, new object[] { id });
+            page.GetType().GetMethod("_buttonSentDeclaration_Click", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(page, new object[] { null, EventArgs.Empty });
+        }
+
+        private static string _statusWhenSent(IEdiDeclarationManager mgr, string id)
+        {
+            string s = null;
+            for (DateTime end = DateTime.Now.AddSeconds(60); DateTime.Now < end && (s = mgr.GetDeclaration(id).Status.ToString()) != "ReceivedByEdiPartner"; Thread.Sleep(300)) { }
+            return s;
+        }
+
+        public static void QueueStep()
+        {
+            using (PortalStandIn.PortalServer portal = PortalStandIn.PortalServer.Start(18110, new Dictionary<string, string> { { "user1", "pwd1" } }))
+            {
+                object service = null; Control page = null; IEdiDeclarationManager mgr = null;
+                string id = null;
+                List<string> steps = new List<string>();
+                _onWindow(() =>
+                {
+                    // Every dialog is answered Yes: the checksum error, and the close prompt the sent declarations raise.
+                    System.Windows.Forms.Timer answer = new System.Windows.Forms.Timer { Interval = 300 };
+                    answer.Tick += delegate { foreach (Form f in Application.OpenForms.Cast<Form>().Where(f => f.Modal && f.DialogResult == DialogResult.None).ToList()) f.DialogResult = DialogResult.Yes; };
+                    answer.Start();
+                    _service(out service, out page, out mgr);
+                    IEaiSharedManager shared = ((IEdiMainManager)_field(service, "_mainManager")).EaiMainManager.SharedManager;
+                    EaiConfigurationInfo connection = shared.LoadConnexionConfiguration();
+                    connection.DeclarationSageUrl = "http://127.0.0.1:18110/SagePortal/SagePortalService.Asmx";
+                    shared.SaveConnexionConfiguration(connection);
+                    shared.CreateLogin(ServiceCapabilities.Instance.AuthorizationPortalName, "user1", "pwd1", true);
+                    shared.CreateNotificationEmail(mgr.ConvertServiceTypeFromAdaptor(EdiDeclarationDeclarationTypeEnum.EdiTva), "paie@example.org", true, null);
+                    string broken = _addDeclaration(service, mgr);
+                    mgr.GetDeclaration(broken).SetDeclarationDocument("<EdiTVA><Montant>9999</Montant></EdiTVA>");
+                    _clickSend(page, broken);
+                    EdiDeclaration b = mgr.GetDeclaration(broken);
+                    AppDomain.CurrentDomain.SetData("broken", b.Status + " " + b.IsFinalStatus);
+                    id = _addDeclaration(service, mgr);
+                    _clickSend(page, id);
+                    steps.Add(mgr.GetDeclaration(id).Status.ToString());
+                });
+                steps.Add(_statusWhenSent(mgr, id));
+                _onWindow(() =>
+                {
+                    // Queued again while its status is followed, then the follow-up cancelled.
+                    service.GetType().GetMethod("SendDeclaration").Invoke(service, new object[] { mgr.GetDeclaration(id), true });
+                    steps.Add(mgr.GetDeclaration(id).Status.ToString());
+                    service.GetType().GetMethod("CancelProcessStatus").Invoke(service, null);
+                    steps.Add(mgr.GetDeclaration(id).Status.ToString());
+                });
+                steps.Add(_statusWhenSent(mgr, id));
+                AppDomain.CurrentDomain.SetData("steps", string.Join(", ", steps));
+            }
+        }
+
+        [Fact]
+        public void DeclarationSentFromThePageIsQueuedSentTakenBackByTheCancelAndABrokenChecksumIsAFinalLocalError()
+        {
+            AppDomain domain = _domain();
+            try
+            {
+                _inProgram(domain, QueueStep);
+                Assert.Equal("Send, ReceivedByEdiPartner, Send, ReadyToSend, ReceivedByEdiPartner", domain.GetData("steps"));
+                Assert.Equal("UnBreakable_LocalError True", domain.GetData("broken"));
             }
             finally
             {
