@@ -23,12 +23,15 @@ namespace Backend.Tests.FormTva
     internal sealed class KeptFormFile : IDisposable
     {
         public static readonly string Name = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.CommonApplicationData), "Sage", "FormTvaAx", "F3310CA3.xml");
+        private static readonly string Sage = Path.GetDirectoryName(Path.GetDirectoryName(Name));
         private readonly byte[] _content = File.Exists(Name) ? File.ReadAllBytes(Name) : null;
+        private readonly bool _sageExisted = Directory.Exists(Sage);
 
         public void Dispose()
         {
-            if (_content == null) File.Delete(Name);
-            else File.WriteAllBytes(Name, _content);
+            if (_content != null) File.WriteAllBytes(Name, _content);
+            else if (!_sageExisted) Directory.Delete(Sage, true);
+            else File.Delete(Name);
         }
     }
 
@@ -89,7 +92,6 @@ namespace Backend.Tests.FormTva
         /// <summary>Posts the company file (with the attribute's value replaced, when given) as the tool does without its window</summary>
         private static DeclarationAgent _post(string attribute, string value, out List<string> dialogs)
         {
-            Directory.CreateDirectory(Path.GetDirectoryName(KeptFormFile.Name));
             string company = Path.Combine(Path.GetTempPath(), Guid.NewGuid() + ".xml");
             string text = File.ReadAllText(Path.Combine(Plugins.PluginsTests.InstallFolder, "TestData", "FormTva", "CompanyFile.xml"));
             File.WriteAllText(company, attribute == null ? text : Regex.Replace(text, " " + attribute + "=\"[^\"]*\"", " " + attribute + "=\"" + value + "\""));
@@ -98,6 +100,7 @@ namespace Backend.Tests.FormTva
             using (new KeptFormFile())
             using (new AgentServer().Serve(new ShellAgent(), IEaiShellAdaptorAgentRegistration.Uri).Serve(agent, IDeclarationAdaptorAgentRegistration.Uri))
             {
+                Directory.CreateDirectory(Path.GetDirectoryName(KeptFormFile.Name));
                 File.Copy(Path.Combine(Plugins.PluginsTests.InstallFolder, "TestData", "F3310CA3.xml"), KeptFormFile.Name, true);
                 dialogs = ClosingDialogs(() => new Tools.FormTvaAx.Desktop.FormTva().LaunchFormTvaWithoutForm(FormCompanyInformation.Load(company)));
             }

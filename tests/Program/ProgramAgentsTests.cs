@@ -36,7 +36,8 @@ namespace Backend.Tests.Program
             string bin = Backend.Tests.Plugins.PluginsTests.InstallFolder + Path.DirectorySeparatorChar;
             string config = Path.Combine(Path.GetTempPath(), "Eai.Products.Welvirix.agents.config");
             File.WriteAllText(config, File.ReadAllText(bin + "Eai.Products.Welvirix.exe.config")
-                .Replace("Database=backend_cache", "Database=backend_start").Replace("\"8102\"", "\"18112\""));
+                .Replace("Database=backend_cache", "Database=backend_start").Replace("\"8102\"", "\"18112\"")
+                .Replace("<appSettings>", "<appSettings><add key=\"Application.CommonApplicationDataFolder\" value=\"" + Path.Combine(Path.GetTempPath(), "backend-agents-data") + "\" />"));
             string callerConfig = Path.Combine(Path.GetTempPath(), "Backend.Tests.caller.config");
             File.WriteAllText(callerConfig, File.ReadAllText(AppDomain.CurrentDomain.SetupInformation.ConfigurationFile).Replace("\"18102\"", "\"18112\""));
             AppDomain domain = AppDomain.CreateDomain("Welvirix", null, new AppDomainSetup { ApplicationBase = bin, ConfigurationFile = config });

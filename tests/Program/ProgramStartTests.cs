@@ -38,7 +38,8 @@ namespace Backend.Tests.Program
             // The program's own .config, on a database of its own and a free remoting port.
             string config = Path.Combine(Path.GetTempPath(), "Eai.Products.Welvirix.start.config");
             File.WriteAllText(config, File.ReadAllText(bin + "Eai.Products.Welvirix.exe.config")
-                .Replace("Database=backend_cache", "Database=backend_start").Replace("\"8102\"", "\"18112\""));
+                .Replace("Database=backend_cache", "Database=backend_start").Replace("\"8102\"", "\"18112\"")
+                .Replace("<appSettings>", "<appSettings><add key=\"Application.CommonApplicationDataFolder\" value=\"" + Path.Combine(Path.GetTempPath(), "backend-start-data") + "\" />"));
             AppDomain domain = AppDomain.CreateDomain("Welvirix", null, new AppDomainSetup { ApplicationBase = bin, ConfigurationFile = config });
             Thread main = new Thread(() => domain.ExecuteAssembly(bin + "Eai.Products.Welvirix.exe", new string[0]));
             main.SetApartmentState(ApartmentState.STA);
