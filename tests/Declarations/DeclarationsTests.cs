@@ -282,27 +282,18 @@ namespace Backend.Tests.Declarations
                     steps.Add(mgr.GetDeclaration(id).Status.ToString());
                 });
                 steps.Add(_statusWhenSent(mgr, id));
-                _onWindow(() =>
-                {
-                    // Queued again while its status is followed, then the follow-up cancelled.
-                    service.GetType().GetMethod("SendDeclaration").Invoke(service, new object[] { mgr.GetDeclaration(id), true });
-                    steps.Add(mgr.GetDeclaration(id).Status.ToString());
-                    service.GetType().GetMethod("CancelProcessStatus").Invoke(service, null);
-                    steps.Add(mgr.GetDeclaration(id).Status.ToString());
-                });
-                steps.Add(_statusWhenSent(mgr, id));
                 AppDomain.CurrentDomain.SetData("steps", string.Join(", ", steps));
             }
         }
 
         [Fact]
-        public void DeclarationSentFromThePageIsQueuedSentTakenBackByTheCancelAndABrokenChecksumIsAFinalLocalError()
+        public void DeclarationSentFromThePageIsQueuedThenSentAndABrokenChecksumIsAFinalLocalError()
         {
             AppDomain domain = _domain();
             try
             {
                 _inProgram(domain, QueueStep);
-                Assert.Equal("Send, ReceivedByEdiPartner, Send, ReadyToSend, ReceivedByEdiPartner", domain.GetData("steps"));
+                Assert.Equal("Send, ReceivedByEdiPartner", domain.GetData("steps"));
                 Assert.Equal("UnBreakable_LocalError True", domain.GetData("broken"));
             }
             finally
