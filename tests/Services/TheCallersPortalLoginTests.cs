@@ -55,7 +55,7 @@ namespace Backend.Tests.Services
             shared.SaveConnexionConfiguration(connection);
         }
 
-        /// <summary>In the caller: a VAT declaration posted with the login demo and the password "password"; its "id".</summary>
+        /// <summary>In the caller: "count" VAT declarations posted back to back with the login demo and the password "password"; their "ids", the last one's "id".</summary>
         public static void DeclarationCaller()
         {
             EaiAdaptorManager manager = new EaiAdaptorManager();
@@ -63,7 +63,11 @@ namespace Backend.Tests.Services
             manager.PortalInfo.Password = (string)AppDomain.CurrentDomain.GetData("password");
             IDeclarationAdaptor adaptor = (IDeclarationAdaptor)manager.GetAdaptor(typeof(IDeclarationAdaptor).GUID);
             DeclarationInfo info = new DeclarationInfo { Description = "CA3 novembre", Period = new Period("2026-11-01", "2026-11-30") };
-            _set("id", adaptor.PostDeclaration(DeclarationTypeEnum.EdiTva, info, new TaxDebtorInfo { TaxDebtorId = "12345678200010", TaxDebtorName = "Societe" }, "<EdiTVA><Montant>1250</Montant></EdiTVA>"));
+            string[] ids = new string[(int)AppDomain.CurrentDomain.GetData("count")];
+            for (int i = 0; i < ids.Length; i++)
+                ids[i] = adaptor.PostDeclaration(DeclarationTypeEnum.EdiTva, info, new TaxDebtorInfo { TaxDebtorId = "12345678200010", TaxDebtorName = "Societe" }, "<EdiTVA><Montant>1250</Montant></EdiTVA>");
+            _set("ids", ids);
+            _set("id", ids[ids.Length - 1]);
         }
 
         /// <summary>In the program: "status", the declaration "id"'s once final or after "wait" seconds; "refusal", the notice shown of it.</summary>
@@ -82,10 +86,11 @@ namespace Backend.Tests.Services
         }
 
         /// <summary>Posts a declaration from the caller with the password; its id, and its status once final or after the wait.</summary>
-        private string _post(string password, int wait, Action meanwhile = null)
+        private string _post(string password, int wait, Action meanwhile = null, int count = 1)
         {
             _program.Program.DoCallBack(DeclarationSettings);
             _program.Caller.SetData("password", password);
+            _program.Caller.SetData("count", count);
             _program.Caller.DoCallBack(DeclarationCaller);
             string id = (string)_program.Caller.GetData("id");
             if (meanwhile != null) meanwhile();
@@ -101,6 +106,19 @@ namespace Backend.Tests.Services
             string id = _post("secret", 20);
             Assert.Equal("AcceptedByDestination", _program.Program.GetData("status"));
             Assert.Equal("demo", _program.Portal.Find(id).Login);
+        }
+
+        [Fact]
+        public void DeclarationsPostedBackToBackWithTheCallersLoginAreAllAcceptedByThePortal()
+        {
+            _post("secret", 20, null, 3);
+            foreach (string id in (string[])_program.Caller.GetData("ids"))
+            {
+                _program.Program.SetData("id", id);
+                _program.Program.DoCallBack(DeclarationStatus);
+                Assert.Equal("AcceptedByDestination", _program.Program.GetData("status"));
+                Assert.Equal("demo", _program.Portal.Find(id).Login);
+            }
         }
 
         [Fact]

@@ -143,11 +143,16 @@ namespace Eai.Shell.Bizlog.Shared
 			return GetLoginByServiceName(serviceName);
 		}
 
-		/// <summary>Deletes the logins whose password is not to be kept.</summary>
+		/// <summary>
+		/// Deletes the logins whose password is not to be kept, but for the declarations' own (the portal's name
+		/// followed by the declaration's id): they stay for their declaration's send and its row.
+		/// </summary>
 		public void RemoveVolatileLogins()
 		{
+			string portal = ServiceCapabilities.Instance.AuthorizationPortalName;
 			foreach (EaiLogin login in GetLogins("KeepPassword = false", null, null))
-				DeleteLogin(login);
+				if (login.ServiceName == portal || !login.ServiceName.StartsWith(portal, StringComparison.Ordinal))
+					DeleteLogin(login);
 		}
 
 		public void DeleteLogin(string serviceName)
