@@ -843,7 +843,7 @@ namespace Eai.Services.Declarations.Desktop
                         }
 
                         // Chargement declaration csv
-                        if (currentDecl.Type == EdiDeclarationDeclarationTypeEnum.csv
+                        if (currentDecl.Type == EdiDeclarationDeclarationTypeEnum.EdiRibToIban
                             && currentDecl.IsCSV
                             && currentDecl.IsFinalStatus
                             && !currentDecl.IsErrorStatus)//la 54 est un fichier d'erreur
@@ -851,7 +851,7 @@ namespace Eai.Services.Declarations.Desktop
                             showgetCSV = true;
                         }
 
-                        if (currentDecl.Type == EdiDeclarationDeclarationTypeEnum.e2ads)
+                        if (currentDecl.Type == EdiDeclarationDeclarationTypeEnum.EdiAttestationEmployeur)
                         {
                             aedEnabled = true;
                         }
@@ -923,7 +923,7 @@ namespace Eai.Services.Declarations.Desktop
                         _cmdExportCsv.Visible = showgetCSV ? Janus.Windows.UI.InheritableBoolean.True : Janus.Windows.UI.InheritableBoolean.False;
                     }
 
-                    bool showCsv = _type == EdiDeclarationDeclarationTypeEnum.csv || _type == EdiDeclarationDeclarationTypeEnum.Unknown;
+                    bool showCsv = _type == EdiDeclarationDeclarationTypeEnum.EdiRibToIban || _type == EdiDeclarationDeclarationTypeEnum.Unknown;
 
                     if (null != _cmdImportCsv)
                     {
@@ -959,7 +959,7 @@ namespace Eai.Services.Declarations.Desktop
                         }
                     }
 
-                    if (_type == EdiDeclarationDeclarationTypeEnum.e2ads)
+                    if (_type == EdiDeclarationDeclarationTypeEnum.EdiAttestationEmployeur)
                     {
                         AedVisible = true;
                     }
