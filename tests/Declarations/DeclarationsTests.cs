@@ -265,6 +265,8 @@ namespace Backend.Tests.Declarations
                     System.Windows.Forms.Timer answer = new System.Windows.Forms.Timer { Interval = 300 };
                     answer.Tick += delegate { foreach (Form f in Application.OpenForms.Cast<Form>().Where(f => f.Modal && f.DialogResult == DialogResult.None).ToList()) f.DialogResult = DialogResult.Yes; };
                     answer.Start();
+                    // The follow-up keeps a sent declaration without asking the portal during the test.
+                    EaiPreferences.TimerDeclarationStatusRefresh = 600000;
                     _service(out service, out page, out mgr);
                     IEaiSharedManager shared = ((IEdiMainManager)_field(service, "_mainManager")).EaiMainManager.SharedManager;
                     EaiConfigurationInfo connection = shared.LoadConnexionConfiguration();
@@ -282,18 +284,28 @@ namespace Backend.Tests.Declarations
                     steps.Add(mgr.GetDeclaration(id).Status.ToString());
                 });
                 steps.Add(_statusWhenSent(mgr, id));
+                // Once in the follow-up, queued again and cancelled: the queued send waits for the window's thread.
+                for (DateTime end = DateTime.Now.AddSeconds(60); !(bool)service.GetType().GetMethod("IsDeclarationUpdating").Invoke(service, new object[] { id }) && DateTime.Now < end; Thread.Sleep(200)) { }
+                _onWindow(() =>
+                {
+                    service.GetType().GetMethod("SendDeclaration").Invoke(service, new object[] { mgr.GetDeclaration(id), true });
+                    steps.Add(mgr.GetDeclaration(id).Status.ToString());
+                    service.GetType().GetMethod("CancelProcessStatus").Invoke(service, null);
+                    steps.Add(mgr.GetDeclaration(id).Status.ToString());
+                });
+                steps.Add(_statusWhenSent(mgr, id));
                 AppDomain.CurrentDomain.SetData("steps", string.Join(", ", steps));
             }
         }
 
         [Fact]
-        public void DeclarationSentFromThePageIsQueuedThenSentAndABrokenChecksumIsAFinalLocalError()
+        public void DeclarationSentFromThePageIsQueuedSentTakenBackByTheCancelAndABrokenChecksumIsAFinalLocalError()
         {
             AppDomain domain = _domain();
             try
             {
                 _inProgram(domain, QueueStep);
-                Assert.Equal("Send, ReceivedByEdiPartner", domain.GetData("steps"));
+                Assert.Equal("Send, ReceivedByEdiPartner, Send, ReadyToSend, ReceivedByEdiPartner", domain.GetData("steps"));
                 Assert.Equal("UnBreakable_LocalError True", domain.GetData("broken"));
             }
             finally

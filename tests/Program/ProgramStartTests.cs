@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Linq;
 using System.Threading;
 using System.Windows.Forms;
 using Eai.Shell.Desktop.Main;
@@ -23,7 +24,11 @@ namespace Backend.Tests.Program
         public static void Close()
         {
             EaiMainForm form = EaiMainForm.Instance;
-            form.Invoke(new MethodInvoker(form.Close));
+            // A question or notice shown while closing (work in progress, a follow-up's error) is answered Yes/OK.
+            System.Windows.Forms.Timer answer = null;
+            form.Invoke(new MethodInvoker(() => answer = new System.Windows.Forms.Timer { Interval = 300 }));
+            answer.Tick += delegate { foreach (Form f in Application.OpenForms.Cast<Form>().Where(f => f.Modal && f.DialogResult == DialogResult.None).ToList()) f.DialogResult = DialogResult.Yes; };
+            form.BeginInvoke(new MethodInvoker(() => { answer.Start(); form.Close(); }));
         }
 
         [Fact]
