@@ -171,11 +171,16 @@ namespace Backend.Tests.Declarations
                 _service(out service, out page, out mgr);
                 AppDomain.CurrentDomain.SetData("all", _page(page, EdiDeclarationDeclarationTypeEnum.Unknown));
                 AppDomain.CurrentDomain.SetData("tdfc", _page(page, EdiDeclarationDeclarationTypeEnum.EdiTdfc));
+                // The RIB page offers the RIB list's CSV import, the employer certificates' page its Attestations button.
+                _page(page, EdiDeclarationDeclarationTypeEnum.EdiRibToIban);
+                string commands = ((Janus.Windows.UI.CommandBars.UICommand)_field(page, "_cmdImportCsv")).Visible.ToString();
+                _page(page, EdiDeclarationDeclarationTypeEnum.EdiAttestationEmployeur);
+                AppDomain.CurrentDomain.SetData("commands", commands + " " + ((Control)_field(page, "_btnShowAed")).Visible);
             });
         }
 
         [Fact]
-        public void TheAllPageListsTheDeclarationsOfEveryTypeAndATypesPageItsOwnWithTheirCountInTheTitle()
+        public void TheAllPageListsTheDeclarationsOfEveryTypeAndATypesPageItsOwnWithTheirCountInTheTitleAndItsOwnCommands()
         {
             AppDomain domain = _domain();
             try
@@ -183,6 +188,7 @@ namespace Backend.Tests.Declarations
                 _inProgram(domain, PagesStep);
                 Assert.Equal("3 Déclarations [3 éléments] - Tous", domain.GetData("all"));
                 Assert.Equal("1 Déclarations [1 éléments] - TDFC", domain.GetData("tdfc"));
+                Assert.Equal("True True", domain.GetData("commands"));
             }
             finally
             {
