@@ -105,7 +105,7 @@ namespace Eai.Services.Declarations.Desktop
 					{
 						object type = GetField("Type");
 						// A missing type returns the enum value itself, not a label string.
-						if (type == null) return EdiDeclarationDeclarationTypeEnum.Unknown;
+						if (type == null) return EdiDeclarationDeclarationTypeEnum.UnknownDeclaration;
 						return ((IEdiDeclarationManager)_ds.VallaraManager).ConvertStringDeclarationTypeEnumToLabel((EdiDeclarationDeclarationTypeEnum)type);
 					}
 					if (propName == "HasStatusDetails")

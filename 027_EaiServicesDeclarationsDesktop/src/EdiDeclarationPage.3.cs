@@ -113,8 +113,8 @@ namespace Eai.Services.Declarations.Desktop
             if (instance.NotificationActive)
             {
                 Console.WriteLine("NotificationServer : STOP");
-                _notificationServer.StopNotificationServer(TypeNotificationServerEdi.declaration);
-                _notificationServer.StopNotificationServer(TypeNotificationServerEdi.statusDetail);
+                _notificationServer.StopNotificationServer(TypeNotificationServerEdi.ange);
+                _notificationServer.StopNotificationServer(TypeNotificationServerEdi.server);
             }
         }
 

@@ -63,7 +63,7 @@ namespace Eai.Services.Declarations.Desktop
             // cast throws.
             if (Tag != null && Tag is List<EdiDeclarationNatureEnum>)
             {
-                type = EdiDeclarationDeclarationTypeEnum.EdiDsn;
+                type = EdiDeclarationDeclarationTypeEnum.AllNature;
                 list = (List<EdiDeclarationNatureEnum>)Tag;
             }
             else

@@ -193,7 +193,7 @@ namespace Eai.Services.Declarations.Desktop
 						if (loginDialog.ShowDialog() == DialogResult.OK)
 						{
 							//Permet de charger le repertoire 'Declaration' dans le FilterSaveFile afin que les déclarations ajoutés par import y soient présents
-							MainForm.SelectItemTreeByType("Déclarations", EdiDeclarationDeclarationTypeEnum.EdiAffacturage.ToString());
+							MainForm.SelectItemTreeByType("Déclarations", EdiDeclarationDeclarationTypeEnum.EdiDeclarationTypeIndirect.ToString());
 
 							bool indirectDecralationWithSendNow = false;
 							bool alreadyExist;
@@ -221,7 +221,7 @@ namespace Eai.Services.Declarations.Desktop
 											_declarationManager.DeleteDeclarationWithVisuel(declaration);
 										}
 										else
-											if (declaration.Type == EdiDeclarationDeclarationTypeEnum.EdiTva)
+											if (declaration.Type == EdiDeclarationDeclarationTypeEnum.EdiDeclarationTypeDirect)
 											{
 												// For a direct declaration with the VAT form
 												// preference set, the form is opened for editing
@@ -322,7 +322,7 @@ namespace Eai.Services.Declarations.Desktop
 					_folderFilter = new GridEXFilterCondition(_gridEXFollowUp.RootTable.Columns[COLUMNNAME_SAVEFOLDER], ConditionOperator.Contains, _filterSaveFile);
 					_filter.AddCondition(_folderFilter);
 
-					if (_type == EdiDeclarationDeclarationTypeEnum.EdiAffacturage)
+					if (_type == EdiDeclarationDeclarationTypeEnum.EdiDeclarationTypeIndirect)
 					{
 						_filter.ConditionOperator = ConditionOperator.Equal;
 						_filter.Value1 = EdiDesktopStringsBase.AffacturageText;
@@ -330,9 +330,9 @@ namespace Eai.Services.Declarations.Desktop
 					else
 					{
 						// The type column holds the business layer's label of the row's type; the "all"
-						// page (Unknown) keeps every type.
+						// page (Unknown) and the nature pages (AllNature) keep every type.
 						_filter.ConditionOperator = ConditionOperator.Equal;
-						_filter.Value1 = _type == EdiDeclarationDeclarationTypeEnum.Unknown ? null : _declarationManager.ConvertStringDeclarationTypeEnumToLabel(_type);
+						_filter.Value1 = _type == EdiDeclarationDeclarationTypeEnum.Unknown || _type == EdiDeclarationDeclarationTypeEnum.AllNature ? null : _declarationManager.ConvertStringDeclarationTypeEnumToLabel(_type);
 					}
 
 					// An empty folder filter selects rows with no save folder, instead of a
@@ -476,8 +476,8 @@ namespace Eai.Services.Declarations.Desktop
 			{
 				// Both the client and workstation notification servers start only when
 				// notifications are turned on.
-				_notificationServer.StartNotificationServer(TypeNotificationServerEdi.declaration);
-				_notificationServer.StartNotificationServer(TypeNotificationServerEdi.statusDetail);
+				_notificationServer.StartNotificationServer(TypeNotificationServerEdi.Client);
+				_notificationServer.StartNotificationServer(TypeNotificationServerEdi.WorkstationInformations);
 			}
 
 			ManageTreeViewTypeDeclaration();

@@ -414,7 +414,7 @@ namespace Eai.Services.Declarations.Desktop
                         visibleColumns.Remove(COLUMNNAME_TYPEDOCUMENT);
                     }
                     break;
-                case EdiDeclarationDeclarationTypeEnum.EdiIjssInscription:
+                case EdiDeclarationDeclarationTypeEnum.Ijsr:
                     if (bDetail)
                     {
                         visibleColumns.Remove("FacilityName");
@@ -564,7 +564,7 @@ namespace Eai.Services.Declarations.Desktop
 
                 if (type == EdiDeclarationDeclarationTypeEnum.EdiPaiement && !ServiceCapabilities.Instance.IsUsabledEdiPmt()) continue;
 
-                if ((type == EdiDeclarationDeclarationTypeEnum.EdiIjssInscription || type == EdiDeclarationDeclarationTypeEnum.EdiIjss) && !ServiceCapabilities.Instance.IsUsabledIjss()) continue;
+                if ((type == EdiDeclarationDeclarationTypeEnum.Ijsr || type == EdiDeclarationDeclarationTypeEnum.EdiIjss) && !ServiceCapabilities.Instance.IsUsabledIjss()) continue;
 
                 // The type is compared by its integer value, e.g. a member with value 3 gives
                 // "Type = 3 AND SaveFolder=''".
@@ -588,7 +588,7 @@ namespace Eai.Services.Declarations.Desktop
 
                 // Ijss and Ijsr need the Dsij contract bar, so it is shown and the preference is
                 // set as a side effect.
-                if (treeType == EdiDeclarationDeclarationTypeEnum.EdiIjss || treeType == EdiDeclarationDeclarationTypeEnum.EdiIjssInscription)
+                if (treeType == EdiDeclarationDeclarationTypeEnum.EdiIjss || treeType == EdiDeclarationDeclarationTypeEnum.Ijsr)
                 {
                     this.MainForm.BarContratDsij.Visible = Janus.Windows.UI.InheritableBoolean.True;
                     EaiPreferences.ContratDsij = true;

@@ -1821,7 +1821,7 @@ namespace Eai.Services.Declarations.Desktop
                 bool bContratDsij = EaiPreferences.ContratDsij ||
 		            _mainManager.DeclarationManager.GetDeclarations(
 		                string.Format("Type = {0} or Type = {1}",
-                            Convert.ToInt32(EdiDeclarationDeclarationTypeEnum.EdiIjss),
+                            Convert.ToInt32(EdiDeclarationDeclarationTypeEnum.Ijss_Validation),
                             Convert.ToInt32(EdiDeclarationDeclarationTypeEnum.EdiIjssInscription)), null, null).Count > 0;
 
                 _contratPage = new EaiNavigationPage(DesktopManager.MainForm, imgDefaultPortal, "", "", "Contrats DSIJ");

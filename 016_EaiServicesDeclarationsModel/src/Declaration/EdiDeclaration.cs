@@ -651,6 +651,18 @@ namespace Eai.Services.Declarations.Model.Declaration
 		user = 27,
 		[EnumMemberPosition( 28 )]
 		TypeDEB = 28,
+		[EnumMemberPosition( 29 )]
+		UnknownDeclaration = 29,
+		[EnumMemberPosition( 30 )]
+		EdiDeclarationTypeIndirect = 30,
+		[EnumMemberPosition( 31 )]
+		EdiDeclarationTypeDirect = 31,
+		[EnumMemberPosition( 32 )]
+		Ijsr = 32,
+		[EnumMemberPosition( 33 )]
+		Ijss_Validation = 33,
+		[EnumMemberPosition( 34 )]
+		AllNature = 34,
 	}
 
 	#endregion
@@ -1749,7 +1761,14 @@ namespace Eai.Services.Declarations.Model.Declaration
         /// <summary>
         /// Selects the server that handles status details rather than whole declarations.
         /// </summary>
-        statusDetail
+        statusDetail,
+        /// <summary>
+        /// Kinds the declarations desktop names.
+        /// </summary>
+        Client,
+        WorkstationInformations,
+        ange,
+        server,
     }
 
 }

@@ -211,7 +211,7 @@ namespace Eai.Services.Declarations.Bizlog.Declaration
 	/// </summary>
 	public class EdiNotificationServerObject : IEdiNotificationServerObject
 	{
-		private readonly bool[] _started = new bool[2];
+		private readonly bool[] _started = new bool[Enum.GetValues(typeof(TypeNotificationServerEdi)).Length];
 
 		public void StartNotificationServer(TypeNotificationServerEdi type)
 		{
