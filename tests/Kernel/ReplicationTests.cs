@@ -37,8 +37,8 @@ namespace Backend.Tests.Kernel
             using (VallaraSqlConnection cnx = source.AllocDbConnection())
             {
                 cnx.ExecuteNonQuery("DROP TABLE IF EXISTS Animal");
-                cnx.ExecuteNonQuery("CREATE TABLE Animal (Id INT NOT NULL PRIMARY KEY, Label VARCHAR(40) NULL, Legs INT NOT NULL)");
-                cnx.ExecuteNonQuery("INSERT INTO Animal VALUES (1, 'cat', 4), (2, NULL, 2)");
+                cnx.ExecuteNonQuery("CREATE TABLE Animal (Id INT NOT NULL PRIMARY KEY, Label VARCHAR(40) NULL, Legs INT NOT NULL, Born DATETIME NULL)");
+                cnx.ExecuteNonQuery("INSERT INTO Animal VALUES (1, 'cat', 4, '2020-05-17 10:30:00'), (2, NULL, 2, NULL)");
             }
 
             VallaraErrorContainer errors = new VallaraErrorContainer();
@@ -47,10 +47,10 @@ namespace Backend.Tests.Kernel
 
             List<string> rows = new List<string>();
             using (VallaraSqlConnection cnx = target.AllocDbConnection())
-            using (VallaraSqlResultSet rs = cnx.ExecuteQuery("SELECT Id, Label, Legs FROM Animal ORDER BY Id"))
+            using (VallaraSqlResultSet rs = cnx.ExecuteQuery("SELECT Id, Label, Legs, Born FROM Animal ORDER BY Id"))
                 while (rs.MoveNext())
-                    rows.Add(rs.GetInt(0) + " " + (rs.IsNull(1) ? "null" : rs.GetString(1)) + " " + rs.GetInt(2));
-            Assert.Equal(new[] { "1 CAT 4", "2 null 2" }, rows);
+                    rows.Add(rs.GetInt(0) + " " + (rs.IsNull(1) ? "null" : rs.GetString(1)) + " " + rs.GetInt(2) + " " + (rs.IsNull(3) ? "null" : rs.GetDateTime(3).ToString("yyyy-MM-dd HH:mm")));
+            Assert.Equal(new[] { "1 CAT 4 2020-05-17 10:30", "2 null 2 null" }, rows);
         }
     }
 }

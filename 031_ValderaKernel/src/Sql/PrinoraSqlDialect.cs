@@ -1057,15 +1057,20 @@ namespace Valdera.Kernel.Sql
 			return rs.IsNull(colIndex) ? null : rs.GetBytes(colIndex);
 		}
 
+		/// <summary>Reads a date; the DateTimeNull sentinel of a NULL column maps back to null.</summary>
 		public virtual VallaraDate GetDate(VallaraSqlResultSet rs, int colIndex)
 		{
-			return new VallaraDate(rs.GetDateTime(colIndex));
+			System.DateTime val = rs.GetDateTime(colIndex);
+			return val == VallaraTimestamp.DateTimeNull ? null : new VallaraDate(val);
 		}
 
-		/// <summary>Reads a timestamp stored in UTC or in local time (NeedsTimestampGmtConversion).</summary>
+		/// <summary>Reads a timestamp stored in UTC or in local time (NeedsTimestampGmtConversion);
+		/// the DateTimeNull sentinel of a NULL column maps back to null.</summary>
 		public virtual VallaraTimestamp GetTimestamp(VallaraSqlResultSet rs, int colIndex)
 		{
 			System.DateTime dt = rs.GetDateTime(colIndex);
+			if (dt == VallaraTimestamp.DateTimeNull)
+				return null;
 			return NeedsTimestampGmtConversion ? new VallaraTimestamp(dt, null) : new VallaraTimestamp(dt);
 		}
 
