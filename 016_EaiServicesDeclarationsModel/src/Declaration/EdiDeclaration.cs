@@ -627,7 +627,8 @@ namespace Eai.Services.Declarations.Model.Declaration
 		[EnumMemberPosition( 17 )]
 		EdiDsn = 17,
 		/// <summary>
-		/// Types the declarations desktop names; stored values 18 on. Keep them fixed.
+		/// Types the declarations desktop names; stored values 18 on (25 and 26 unused). Keep them
+		/// fixed. Display positions run on without a gap, as the enum domain needs 0..Count-1.
 		/// </summary>
 		[EnumMemberPosition( 18 )]
 		Dva = 18,
@@ -644,24 +645,20 @@ namespace Eai.Services.Declarations.Model.Declaration
 		[EnumMemberPosition( 24 )]
 		dadsu = 24,
 		[EnumMemberPosition( 25 )]
-		csv = 25,
-		[EnumMemberPosition( 26 )]
-		e2ads = 26,
-		[EnumMemberPosition( 27 )]
 		user = 27,
-		[EnumMemberPosition( 28 )]
+		[EnumMemberPosition( 26 )]
 		TypeDEB = 28,
-		[EnumMemberPosition( 29 )]
+		[EnumMemberPosition( 27 )]
 		UnknownDeclaration = 29,
-		[EnumMemberPosition( 30 )]
+		[EnumMemberPosition( 28 )]
 		EdiDeclarationTypeIndirect = 30,
-		[EnumMemberPosition( 31 )]
+		[EnumMemberPosition( 29 )]
 		EdiDeclarationTypeDirect = 31,
-		[EnumMemberPosition( 32 )]
+		[EnumMemberPosition( 30 )]
 		Ijsr = 32,
-		[EnumMemberPosition( 33 )]
+		[EnumMemberPosition( 31 )]
 		Ijss_Validation = 33,
-		[EnumMemberPosition( 34 )]
+		[EnumMemberPosition( 32 )]
 		AllNature = 34,
 	}
 
