@@ -25,16 +25,9 @@ namespace Eai.Services.Declarations.Bizlog.Declaration
 	/// </summary>
 	public sealed partial class EdiDeclarationManager
 	{
-		/// <summary>EDI portal clients by tracking address, each with the operation key of its last status refresh.</summary>
-		[NonSerialized]
-		private Dictionary<string, EdiPortal.EdiPortalService> _trackingServices;
-
-		/// <summary>Forgets the EDI portal clients of the status refreshes; the next refresh makes new ones.</summary>
+		/// <summary>Nothing is kept between status refreshes: each refresh makes its own EDI portal clients.</summary>
 		public void DeleteTrackingInfo()
 		{
-			if (_trackingServices != null)
-				lock (_trackingServices)
-					_trackingServices.Clear();
 		}
 
 		#region Authorization
@@ -474,10 +467,11 @@ namespace Eai.Services.Declarations.Bizlog.Declaration
 				List<string> ids = new List<string>();
 				foreach (EdiDeclarationObject d in tracking.Value)
 					ids.Add(d.SBMId);
+				EdiAuthorization authorization = authorizations[tracking.Key];
 				EdiPortal.DeclarationStatusInfo[] statuses;
 				try
 				{
-					statuses = _trackingService(tracking.Key, authorizations[tracking.Key]).GetDeclarationStatuses(ids.ToArray(), EdiPortal.DocumentFormatEnum.Xml);
+					statuses = _ediService(tracking.Key, authorization.OperationKey, authorization.TrackingUrl, authorization.AuthenticationMethod.ToString(), null).GetDeclarationStatuses(ids.ToArray(), EdiPortal.DocumentFormatEnum.Xml);
 				}
 				catch (WebException e)
 				{
@@ -491,16 +485,6 @@ namespace Eai.Services.Declarations.Bizlog.Declaration
 							_applyStatus(d, status, declarationsModified);
 			}
 			return new EdiResult(true, null, false, false);
-		}
-
-		private EdiPortal.EdiPortalService _trackingService(string url, EdiAuthorization authorization)
-		{
-			if (_trackingServices == null)
-				_trackingServices = new Dictionary<string, EdiPortal.EdiPortalService>();
-			lock (_trackingServices)
-			{
-				return _trackingServices[url] = _ediService(url, authorization.OperationKey, authorization.TrackingUrl, authorization.AuthenticationMethod.ToString(), null);
-			}
 		}
 		#endregion
 	}

@@ -183,15 +183,17 @@ namespace Eai.Services.Declarations.Bizlog.Declaration.Files
 		public override void WriteDocument(string document)
 		{
 			if (!Declaration.IsCSV)
-			try
 			{
-				XmlDocument doc = new XmlDocument();
-				doc.XmlResolver = null;
-				doc.LoadXml(document);
-			}
-			catch (XmlException)
-			{
-				throw new RibToIbanException(RibToIbanErrorCodeEnum.ErrorProcessRibToIban);
+				try
+				{
+					XmlDocument doc = new XmlDocument();
+					doc.XmlResolver = null;
+					doc.LoadXml(document);
+				}
+				catch (XmlException)
+				{
+					throw new RibToIbanException(RibToIbanErrorCodeEnum.ErrorProcessRibToIban);
+				}
 			}
 			base.WriteDocument(document);
 		}
