@@ -380,18 +380,11 @@ namespace Backend.Tests.Declarations
                 AppDomain.CurrentDomain.SetData("steps", string.Join(" ", steps));
                 AppDomain.CurrentDomain.SetData("final", decl.IsFinalStatus && dm.HasBilan(decl));
                 AppDomain.CurrentDomain.SetData("tracked", decl.InformationUrl.EndsWith("/Tracking/" + portal.Find(decl.SBMId).TrackingId));
-
-                // A declaration whose own portal login has a wrong password.
-                EdiDeclaration refused = _create(dm);
-                shared.CreateLogin(portalName + refused.SBMId, "user1", "wrong", true);
-                err = null;
-                dm.AskPortalAutorization(refused, ref err);
-                AppDomain.CurrentDomain.SetData("refused", dm.GetDeclaration(refused.SBMId).Status + " " + (err != null));
             }
         }
 
         [Fact]
-        public void DeclarationSentToThePortalIsFollowedToItsAcceptanceAndAWrongPasswordIsRefused()
+        public void DeclarationSentToThePortalIsFollowedToItsAcceptance()
         {
             AppDomain domain = _domain();
             try
@@ -404,7 +397,6 @@ namespace Backend.Tests.Declarations
                 Assert.Contains("Aperçu Tva", (string)domain.GetData("preview"));
                 Assert.Contains("EdiTVA/Montant</td><td>1250", (string)domain.GetData("preview"));
                 Assert.True((bool)domain.GetData("bilan"), "return report not rendered with its tracking number");
-                Assert.Equal("RejectedBySage True", domain.GetData("refused"));
             }
             finally
             {

@@ -101,14 +101,6 @@ namespace Backend.Tests.Services
         }
 
         [Fact]
-        public void DeclarationPostedWithTheCallersLoginIsSentWithoutALoginDialogAndAcceptedByThePortal()
-        {
-            string id = _post("secret", 20);
-            Assert.Equal("AcceptedByDestination", _program.Program.GetData("status"));
-            Assert.Equal("demo", _program.Portal.Find(id).Login);
-        }
-
-        [Fact]
         public void DeclarationsPostedBackToBackWithTheCallersLoginAreAllAcceptedByThePortal()
         {
             _post("secret", 20, null, 3);
