@@ -401,7 +401,7 @@ namespace Eai.Services.Declarations.Desktop
                         }
 						
 						// Volatile logins are dropped after every send, whether it worked or not.
-						_desktopService._sharedManager.RemoveVolatileLogins();
+						_desktopService._sharedManager.RemoveVolatileLogins(decl.SBMId);
                         if (res != null)
                         {
                             // Connection or portal errors that carry a message end the background

@@ -1,8 +1,11 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using Eai.Products.Welvirix;
 using Eai.Shell.Bizlog.Main;
+using Eai.Shell.Model.Services;
 using Eai.Shell.Model.Shared;
+using Valdera.Kernel.Core;
 using Xunit;
 
 namespace Backend.Tests.Shell
@@ -28,6 +31,38 @@ namespace Backend.Tests.Shell
                 File.WriteAllText(Path.Combine(portalFiles, "FormTvaConfig.xml"), "<FormSolution Version=\"2\"><FormDeclarations /></FormSolution>");
                 bool withData = shared.RetrieveFormTvaConfig(url);
                 AppDomain.CurrentDomain.SetData("result", withoutData + " " + withData + " " + File.ReadAllText(Backend.Tests.FormTva.KeptFormFile.Name).Contains("Version=\"2\""));
+            }
+        }
+
+        /// <summary>
+        /// In a domain of its own (the program's capabilities): the volatile logins of two declarations, one whose
+        /// send is done, one still queued that was given an empty password; "result": the first's gone, the second's
+        /// there, its password asked.
+        /// </summary>
+        public static void VolatileLogins()
+        {
+            VallaraCapabilitiesManager.RegisterCapabilities(typeof(EaiServiceCapabilities), new EaiWelvirixServiceCapabilities());
+            IEaiSharedManager shared = EaiCacheContainer.MainManager.SharedManager;
+            string portal = ServiceCapabilities.Instance.AuthorizationPortalName, sent = Guid.NewGuid().ToString(), queued = Guid.NewGuid().ToString();
+            shared.CreateLogin(portal + sent, "demo", "secret", false);
+            shared.CreateLogin(portal + queued, "demo", "", false);
+            shared.RemoveVolatileLogins(sent);
+            AppDomain.CurrentDomain.SetData("result", (shared.GetLoginByServiceName(portal + sent) == null) + " " + (shared.GetLoginByServiceName(portal + queued) != null) + " " + shared.NeedVerifyLoginPassword(queued, portal));
+            shared.DeleteLogin(portal + queued);
+        }
+
+        [Fact]
+        public void ADeclarationsVolatileLoginGoesOnceItsSendIsDoneTheQueuedOnesStayAndAnEmptyPasswordIsAsked()
+        {
+            AppDomain domain = AppDomain.CreateDomain("Logins", null, AppDomain.CurrentDomain.SetupInformation);
+            try
+            {
+                domain.DoCallBack(VolatileLogins);
+                Assert.Equal("True True True", domain.GetData("result"));
+            }
+            finally
+            {
+                AppDomain.Unload(domain);
             }
         }
 

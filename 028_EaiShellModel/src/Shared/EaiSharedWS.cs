@@ -166,7 +166,7 @@ namespace Eai.Shell.Model.Shared
 		global::System.Xml.XPath.IXPathNavigable TransformByXSL (System.Xml.XPath.IXPathNavigable doc, string stylesheet);
 		global::Eai.Shell.Model.Main.IEaiMainManager MainManager { get; }
 		global::Eai.Shell.Model.Shared.IEaiPortailSage PortailSage { get; }
-		void RemoveVolatileLogins ();
+		void RemoveVolatileLogins (string identifiant);
 		string GetNotificationEMails (global::Eai.Shell.Kernel.ServiceTypeEnum type, string reference);
 		bool VerifyLogin ();
 		string GetProductName ();

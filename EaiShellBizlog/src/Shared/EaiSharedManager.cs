@@ -144,14 +144,15 @@ namespace Eai.Shell.Bizlog.Shared
 		}
 
 		/// <summary>
-		/// Deletes the logins whose password is not to be kept, but for the declarations' own (the portal's name
-		/// followed by the declaration's id): they stay for their declaration's send and its row.
+		/// Deletes the logins whose password is not to be kept once the send of the declaration identifiant is done,
+		/// its own (the portal's name followed by the declaration's id) with them; the other declarations' own stay
+		/// for their send.
 		/// </summary>
-		public void RemoveVolatileLogins()
+		public void RemoveVolatileLogins(string identifiant)
 		{
 			string portal = ServiceCapabilities.Instance.AuthorizationPortalName;
 			foreach (EaiLogin login in GetLogins("KeepPassword = false", null, null))
-				if (login.ServiceName == portal || !login.ServiceName.StartsWith(portal, StringComparison.Ordinal))
+				if (login.ServiceName == portal || login.ServiceName == portal + identifiant || !login.ServiceName.StartsWith(portal, StringComparison.Ordinal))
 					DeleteLogin(login);
 		}
 

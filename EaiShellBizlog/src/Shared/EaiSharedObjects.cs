@@ -120,13 +120,13 @@ namespace Eai.Shell.Bizlog.Shared
 		public string Password { get { return StringPropertyValue(_f.PasswordProperty); } set { SetStringPropertyValue(_f.PasswordProperty, value); } }
 		public string User { get { return StringPropertyValue(_f.UserProperty); } set { SetStringPropertyValue(_f.UserProperty, value); } }
 
-		/// <summary>The password in clear, decrypted from Password and Seed; setting it encrypts it with a new seed.</summary>
+		/// <summary>The password in clear, decrypted from Password and Seed; setting it encrypts it with a new seed, an empty one stays empty.</summary>
 		public string DecryptPassword
 		{
 			get { return string.IsNullOrEmpty(Password) ? Password : EaiPasswordCipher.Decrypt(Password, Seed); }
 			set
 			{
-				string[] encrypted = EaiPasswordCipher.Encrypt(value ?? "");
+				string[] encrypted = string.IsNullOrEmpty(value) ? new string[] { "", "" } : EaiPasswordCipher.Encrypt(value);
 				Password = encrypted[0];
 				Seed = encrypted[1];
 			}
