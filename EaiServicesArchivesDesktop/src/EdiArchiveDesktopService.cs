@@ -60,8 +60,8 @@ namespace Eai.Services.Archives.Desktop
 		}
 
 		/// <summary>
-		/// Logs in to the archive portal with the archive portal's login, which the caller's login
-		/// (portal info) replaces when it gives one (its post data to
+		/// Logs in to the archive portal with the caller's login (portal info) when it gives one, else
+		/// with the login saved for the archive portal, which stays as it is (its post data to
 		/// AuthorizationArchivePortalUrl, which answers with the archive page), posts the archive to
 		/// that page, and records it in the event log; a failure is recorded, then thrown.
 		/// </summary>
@@ -70,11 +70,10 @@ namespace Eai.Services.Archives.Desktop
 			EdiArchiveCapabilities capabilities = (EdiArchiveCapabilities)VallaraCapabilitiesManager.GetCapabilities(typeof(EdiArchiveCapabilities));
 			try
 			{
-				if (_portalInfo != null && !string.IsNullOrEmpty(_portalInfo.Login))
-					SharedManager.CreateLogin(capabilities.AuthorizationPortalArchiveName, _portalInfo.Login, _portalInfo.Password, false);
 				EaiLogin login = SharedManager.GetLoginByServiceName(capabilities.AuthorizationPortalArchiveName);
 				CookieContainer session = new CookieContainer();
-				string postData = capabilities.GetAuthorizationPostData(login == null ? "" : login.Login, login == null ? "" : login.DecryptPassword);
+				string postData = _portalInfo != null && !string.IsNullOrEmpty(_portalInfo.Login) ? capabilities.GetAuthorizationPostData(_portalInfo.Login, _portalInfo.Password)
+					: capabilities.GetAuthorizationPostData(login == null ? "" : login.Login, login == null ? "" : login.DecryptPassword);
 				Uri archivePage;
 				using (HttpWebResponse response = _post(new Uri(capabilities.AuthorizationArchivePortalUrl), postData, session))
 					archivePage = response.ResponseUri;

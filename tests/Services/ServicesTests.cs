@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.IO;
 using System.Threading;
 using Eai.Services.Archives.Adaptor;
+using Eai.Services.Archives.Model.Archive;
 using Eai.Services.Archives.Protocol;
 using Eai.Services.BankEbics.Adaptor;
 using Eai.Services.BankEbics.Protocol;
@@ -11,6 +12,7 @@ using Eai.Shell.Bizlog.Main;
 using Eai.Shell.Model.Shared;
 using EbicsBankStandIn;
 using PortalStandIn;
+using Valdera.Kernel.Core;
 using Valdera.Kernel.Sql;
 using Xunit;
 
@@ -131,6 +133,17 @@ namespace Backend.Tests.Services
             _set("events", events.ToArray());
         }
 
+        /// <summary>In the program: "saved", the login that its user saved (kept) for the archive portal, saved at the first call.</summary>
+        public static void SavedArchiveLogin()
+        {
+            IEaiSharedManager shared = EaiCacheContainer.MainManager.SharedManager;
+            string name = ((EdiArchiveCapabilities)VallaraCapabilitiesManager.GetCapabilities(typeof(EdiArchiveCapabilities))).AuthorizationPortalArchiveName;
+            if (AppDomain.CurrentDomain.GetData("saved") == null)
+                shared.CreateLogin(name, "saved", "kept", true);
+            EaiLogin login = shared.GetLoginByServiceName(name);
+            _set("saved", login.Login + " " + login.DecryptPassword + " " + login.KeepPassword);
+        }
+
         /// <summary>In the caller: an archive posted with the login demo and the password "password", as "archive-1", then as "archive-2"; "posted" names the last one taken.</summary>
         public static void ArchiveCaller()
         {
@@ -148,6 +161,7 @@ namespace Backend.Tests.Services
         [Fact]
         public void ArchivesAgentPostsTheArchiveWithTheCallersLoginToTheArchivePortalAndLogsItAWrongPasswordRaisesAndIsLogged()
         {
+            _program.Program.DoCallBack(SavedArchiveLogin);
             _program.Caller.SetData("password", "secret");
             _program.Caller.DoCallBack(ArchiveCaller);
             Assert.Equal("archive-1", _program.Caller.GetData("posted"));
@@ -162,6 +176,8 @@ namespace Backend.Tests.Services
 
             _program.Program.DoCallBack(ReadEvents);
             Assert.Equal(new[] { "archive-1 " + EaiEventLogSeverityEnum.ArchiveInformation, "archive-2 " + EaiEventLogSeverityEnum.ArchiveError }, (string[])_program.Program.GetData("events"));
+            _program.Program.DoCallBack(SavedArchiveLogin);
+            Assert.Equal("saved kept True", _program.Program.GetData("saved"));
         }
     }
 }
