@@ -1,7 +1,7 @@
 // Stand-in for the declaration portal's web services: the EDI portal (EdiPortalService of part 028, namespace
 // http://edi-portal.example/EdiPortal/V3.0/), the operations that the program calls: the Post*Declaration
 // operations (PostRibToIban, PostDadsuInscription too) and GetDeclarationStatuses; a RIB list posted as text is
-// answered by RibToIban.cs.
+// answered by RibToIban.cs, an employer certificate (AED) by EmployerCertificate.cs.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -36,7 +36,7 @@ namespace PortalStandIn
 		public bool IsFinal { get; internal set; }
 		public DateTime StatusDate { get; internal set; }
 		public string Message { get; internal set; }
-		/// <summary>The addressee's acknowledgement (XML), once accepted.</summary>
+		/// <summary>The addressee's acknowledgement (XML, a text, or a PDF as ISO 8859-1 text), once accepted.</summary>
 		public string Acknowledgement { get; internal set; }
 		/// <summary>"date status: message" of each status, oldest first.</summary>
 		public List<string> History { get; private set; }
@@ -183,7 +183,7 @@ namespace PortalStandIn
 		{
 			int step = Array.IndexOf(_steps, d.Status) + 1;
 			if (step == _steps.Length - 1)
-				d.Acknowledgement = _ribList(d) != null ? RibToIban.Answer(_ribList(d)) : _acknowledgement(d);
+				d.Acknowledgement = _ribList(d) != null ? RibToIban.Answer(_ribList(d)) : d.Operation == "PostAEDeclaration" ? EmployerCertificate.Answer(d) : _acknowledgement(d);
 			d.Set(_steps[step], step == _steps.Length - 1, _stepMessages[step] + d.TrackingId);
 		}
 
@@ -244,7 +244,7 @@ namespace PortalStandIn
 			return text.ToString();
 		}
 
-		/// <summary>The children of a DeclarationStatusInfo; the acknowledgement in the asked format once accepted (a text one in base 64).</summary>
+		/// <summary>The children of a DeclarationStatusInfo; the acknowledgement in the asked format once accepted (a text one or a PDF in base 64).</summary>
 		private static void _write(PostedDeclaration d, string format, string baseUrl, XmlWriter w)
 		{
 			PortalServer.Element(w, "DeclarationId", Ns, d.DeclarationId);
@@ -265,7 +265,7 @@ namespace PortalStandIn
 			}
 			else
 			{
-				byte[] data = new UTF8Encoding(false).GetBytes(d.Acknowledgement);
+				byte[] data = (d.Acknowledgement.StartsWith("%PDF") ? Encoding.GetEncoding("ISO-8859-1") : new UTF8Encoding(false)).GetBytes(d.Acknowledgement);
 				if (format == "ZipXml" || format == "ZipEdi")
 					using (MemoryStream zipped = new MemoryStream())
 					{

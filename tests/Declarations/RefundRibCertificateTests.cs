@@ -81,13 +81,14 @@ namespace Backend.Tests.Declarations
             {
                 DeclarationInfo info = new DeclarationInfo { Description = "AED Martin", Period = new Period("2026-11-01", "2026-11-30") };
                 EdiDeclaration d = dm.CreateDeclaration(EdiDeclarationDeclarationTypeEnum.EdiAttestationEmployeur, null, null, false, info, new TaxDebtorInfo { TaxDebtorId = "12345678200010", TaxDebtorName = "Societe" }, true, true, false, DateTime.Now);
-                d.SetDeclarationDocument("<AttestationEmployeur><Salarie>Claire MARTIN</Salarie></AttestationEmployeur>");
+                d.SetDeclarationDocument("<AttestationEmployeur><Salarie>Claire MARTIN</Salarie><Motif>Démission</Motif></AttestationEmployeur>");
                 d.WriteChecksumDeclaration();
                 return d;
             });
-            // The folder that the AED page's "Attestations" button opens.
+            // The folder that the AED page's "Attestations" button opens: a PDF with the declaration's values.
             string folder = Path.Combine(VallaraApplicationData.CommonFolder, "Pdf", "AttestationEmployeur", decl.CreationStamp.ToString("yyyy-MM", null));
-            AppDomain.CurrentDomain.SetData("certificates", Directory.Exists(folder) ? string.Join(" ", Directory.GetFiles(folder).Select(f => File.ReadAllText(f).Contains(decl.SBMId))) : "none");
+            AppDomain.CurrentDomain.SetData("certificates", Directory.Exists(folder) ? string.Join(" ", Directory.GetFiles(folder).Select(f => File.ReadAllText(f, VallaraCore.EncodingIso88591))
+                .Select(pdf => pdf.StartsWith("%PDF") && new[] { decl.SBMId, "Societe", "12345678200010", "2026-11-01", "2026-11-30", "Claire MARTIN", "Démission" }.All(pdf.Contains))) : "none");
         }
 
         [Fact]

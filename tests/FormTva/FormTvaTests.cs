@@ -11,6 +11,7 @@ using Backend.Tests.Adaptors;
 using Eai.Services.Declarations.Adaptor;
 using Eai.Services.Declarations.Protocol;
 using Eai.Shell.Adaptor;
+using Eai.Shell.Bizlog.Main;
 using Eai.Shell.Model;
 using Tools.FormTvaAx.App;
 using Tools.FormTvaAx.Desktop;
@@ -30,8 +31,8 @@ namespace Backend.Tests.FormTva
         public void Dispose()
         {
             if (_content != null) File.WriteAllBytes(Name, _content);
-            else if (!_sageExisted) Directory.Delete(Sage, true);
-            else File.Delete(Name);
+            else if (_sageExisted) File.Delete(Name);
+            else if (Directory.Exists(Sage)) Directory.Delete(Sage, true);
         }
     }
 
@@ -89,6 +90,20 @@ namespace Backend.Tests.FormTva
             return seen;
         }
 
+        /// <summary>
+        /// In a domain of its own (under Mono the portal client empties the domain's appSettings): the tool's form
+        /// solution fetched as on a fresh install, by the program's shared manager from the portal stand-in with
+        /// the folder it is installed with (Portal.StyleSheetFolder).
+        /// </summary>
+        public static void FetchFormSolution()
+        {
+            using (PortalStandIn.PortalServer portal = PortalStandIn.PortalServer.Start(18114, new Dictionary<string, string>()))
+            {
+                portal.StyleSheetFolder = Path.Combine(Plugins.PluginsTests.InstallFolder, "PortalStyleSheets");
+                AppDomain.CurrentDomain.SetData("fetched", EaiCacheContainer.MainManager.SharedManager.RetrieveFormTvaConfig("http://127.0.0.1:18114/SagePortal/SagePortalService.Asmx"));
+            }
+        }
+
         /// <summary>Posts the company file (with the attribute's value replaced, when given) as the tool does without its window</summary>
         private static DeclarationAgent _post(string attribute, string value, out List<string> dialogs)
         {
@@ -100,8 +115,16 @@ namespace Backend.Tests.FormTva
             using (new KeptFormFile())
             using (new AgentServer().Serve(new ShellAgent(), IEaiShellAdaptorAgentRegistration.Uri).Serve(agent, IDeclarationAdaptorAgentRegistration.Uri))
             {
-                Directory.CreateDirectory(Path.GetDirectoryName(KeptFormFile.Name));
-                File.Copy(Path.Combine(Plugins.PluginsTests.InstallFolder, "TestData", "F3310CA3.xml"), KeptFormFile.Name, true);
+                AppDomain domain = AppDomain.CreateDomain("Portal", null, AppDomain.CurrentDomain.SetupInformation);
+                try
+                {
+                    domain.DoCallBack(FetchFormSolution);
+                    Assert.True((bool)domain.GetData("fetched"), "no form solution from the portal");
+                }
+                finally
+                {
+                    AppDomain.Unload(domain);
+                }
                 dialogs = ClosingDialogs(() => new Tools.FormTvaAx.Desktop.FormTva().LaunchFormTvaWithoutForm(FormCompanyInformation.Load(company)));
             }
             return agent;
