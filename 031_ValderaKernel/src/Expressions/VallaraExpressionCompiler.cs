@@ -996,8 +996,9 @@ namespace Valdera.Kernel.Expressions {
 			}
 
 
-			// check here for "like this", which means the return type is the target type
-			VallaraDomain domain = (methodInfo.ReturnTypeCustomAttributes.GetCustomAttributes(typeof(LikeThisAttribute), true).Length > 0)
+			// check here for "like this", which means the return type is the target type (.NET ignores inherit on a
+			// parameter; Mono throws when asked to inherit on an override's return, e.g. Enum.ToString())
+			VallaraDomain domain = (methodInfo.ReturnTypeCustomAttributes.GetCustomAttributes(typeof(LikeThisAttribute), false).Length > 0)
 												? target.Domain
 												: GetDomainForType(methodInfo.ReturnType);
 
