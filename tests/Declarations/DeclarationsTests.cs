@@ -244,6 +244,52 @@ namespace Backend.Tests.Declarations
             }
         }
 
+        /// <summary>On the VAT page, Fichier → Archiver then Désarchiver on a declaration, then Outils → Rétablir la vue par défaut: after each, whether the declaration is archived and the page shown; then its rows.</summary>
+        public static void ArchiveStep()
+        {
+            string id = null;
+            List<string> steps = new List<string>();
+            object service = null; Control page = null; IEdiDeclarationManager mgr = null;
+            System.Windows.Forms.Timer answer = null;
+            _onWindow(() =>
+            {
+                _service(out service, out page, out mgr);
+                id = _addDeclaration(service, mgr);
+                _page(page, EdiDeclarationDeclarationTypeEnum.EdiTva);
+                // Archiver's report is answered OK.
+                answer = new System.Windows.Forms.Timer { Interval = 300 };
+                answer.Tick += delegate { foreach (Form f in Application.OpenForms.Cast<Form>().Where(f => f.Modal && f.DialogResult == DialogResult.None).ToList()) f.DialogResult = DialogResult.OK; };
+            });
+            foreach (string item in new[] { "_itemArchive", "_itemUnarchive", "_itemDefaultView" })
+            {
+                _onWindow(() =>
+                {
+                    answer.Start();
+                    page.GetType().GetMethod("SelectEnregistrementIdentifiant").Invoke(page, new object[] { id });
+                    ((ToolStripMenuItem)_field(EaiMainForm.Instance, item)).PerformClick();
+                    answer.Stop();
+                });
+                _onWindow(() => steps.Add(mgr.GetDeclaration(id).IsArchive + " " + page.Visible));
+            }
+            _onWindow(() => steps.Add(_rows(page) + " rows"));
+            AppDomain.CurrentDomain.SetData("steps", string.Join(", ", steps));
+        }
+
+        [Fact]
+        public void DeclarationArchivedFromThePageComesBackByUnarchiveAndTheDefaultViewIsRestoredWithThePageUp()
+        {
+            AppDomain domain = _domain();
+            try
+            {
+                _inProgram(domain, ArchiveStep);
+                Assert.Equal("True True, False True, False True, 1 rows", domain.GetData("steps"));
+            }
+            finally
+            {
+                AppDomain.Unload(domain);
+            }
+        }
+
         /// <summary>Clicks the page's send button with the declaration selected.</summary>
         private static void _clickSend(Control page, string id)
         {
