@@ -1,6 +1,8 @@
 // Stand-in for Janus.Windows.GridEX.GridEX: a grid bound to a list (IList / IListSource, items read
 // through their property descriptors), shown in a plain WinForms DataGridView with the table's
-// visible columns, its filter and sort keys applied. Rows, cells and the selection follow the data.
+// visible columns, its filter and sort keys applied. Rows, cells and the selection follow the data; the view shows
+// the selection and alternating colours set, and the columns take the widths and order (a header dragged onto
+// another) the user gives them.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -113,7 +115,16 @@ namespace Janus.Windows.GridEX
 		private GridEX _grid;
 		internal GridEXSelectedItemCollection(GridEX grid) { _grid = grid; }
 		public GridEXSelectedItem this[int index] { get { return (GridEXSelectedItem)List[index]; } }
-		public int Add(int position) { GridEXRow r = _grid.GetRow(position); return r == null ? -1 : List.Add(new GridEXSelectedItem(r)); }
+		public int Add(int position)
+		{
+			GridEXRow r = _grid.GetRow(position);
+			if (r == null)
+				return -1;
+			_grid._select(position);
+			if (!_contains(r))
+				_add(r);
+			return Count - 1;
+		}
 		internal void _add(GridEXRow row) { List.Add(new GridEXSelectedItem(row)); }
 		internal bool _contains(GridEXRow row) { foreach (GridEXSelectedItem i in List) if (i.GetRow() == row) return true; return false; }
 		public new void Clear() { base.Clear(); _grid._selectionCleared(); }
@@ -160,15 +171,17 @@ namespace Janus.Windows.GridEX
 			_view.CellMouseClick += delegate(object s, DataGridViewCellMouseEventArgs e) { _lastHit = e.RowIndex < 0 ? GridArea.ColumnHeader : GridArea.Cell; };
 			_view.Click += delegate(object s, EventArgs e) { OnClick(e); };
 			_view.DoubleClick += delegate(object s, EventArgs e) { OnDoubleClick(e); };
-			_view.MouseDown += delegate(object s, MouseEventArgs e) { OnMouseDown(e); };
+			_view.MouseDown += delegate(object s, MouseEventArgs e) { _pressedColumn = ColumnFromPoint(e.X, e.Y); OnMouseDown(e); };
 			_view.MouseUp += delegate(object s, MouseEventArgs e) { OnMouseUp(e); };
 			_view.MouseMove += delegate(object s, MouseEventArgs e) { OnMouseMove(e); };
 			_view.KeyDown += delegate(object s, KeyEventArgs e) { OnKeyDown(e); };
 			_view.ColumnHeaderMouseClick += _viewColumnHeaderClick;
+			_view.ColumnWidthChanged += delegate(object s, DataGridViewColumnEventArgs e) { if (!_filling && e.Column.Tag is GridEXColumn) ((GridEXColumn)e.Column.Tag).Width = e.Column.Width; };
 			Controls.Add(_view);
 		}
 
 		private GridArea _lastHit = GridArea.Nowhere;
+		private GridEXColumn _pressedColumn;
 
 		#region Appearance properties (kept for the callers)
 		public bool AllowCardSizing { get; set; }
@@ -508,6 +521,7 @@ namespace Janus.Windows.GridEX
 						if (f.Enabled && f.Matches(r) && f.FormatStyle.ForeColor != Color.Empty)
 							_view.Rows[index].DefaultCellStyle.ForeColor = f.FormatStyle.ForeColor;
 				}
+				_view.AlternatingRowsDefaultCellStyle.BackColor = AlternatingColors ? SystemColors.ControlLight : Color.Empty;
 				_view.ClearSelection();
 			}
 			finally { _filling = false; }
@@ -534,6 +548,11 @@ namespace Janus.Windows.GridEX
 					_selected._add(_rows[r.Index]);
 		}
 
+		internal void _select(int position)
+		{
+			_view.Rows[position].Selected = true;
+		}
+
 		internal void _selectionCleared()
 		{
 			if (!_filling)
@@ -545,12 +564,39 @@ namespace Janus.Windows.GridEX
 			GridEXColumn column = _view.Columns[e.ColumnIndex].Tag as GridEXColumn;
 			if (column == null)
 				return;
+			if (_pressedColumn != null && _pressedColumn != column)
+			{
+				_moveColumn(_pressedColumn, column);
+				return;
+			}
 			if (ColumnHeaderClick != null)
 				ColumnHeaderClick(this, new ColumnActionEventArgs(column));
 			SortOrder order = column.SortOrder == SortOrder.Ascending ? SortOrder.Descending : SortOrder.Ascending;
 			_rootTable.SortKeys.Clear();
 			_rootTable.SortKeys.Add(new GridEXSortKey(column, order));
 			Refetch();
+		}
+
+		/// <summary>A column dragged onto another takes its place; then a position the handlers of ColumnMoved give it.</summary>
+		private void _moveColumn(GridEXColumn column, GridEXColumn target)
+		{
+			List<GridEXColumn> order = new List<GridEXColumn>();
+			foreach (GridEXColumn c in _rootTable.Columns)
+				order.Add(c);
+			order.Sort(delegate(GridEXColumn a, GridEXColumn b) { int p = a.Position.CompareTo(b.Position); return p != 0 ? p : a.Index.CompareTo(b.Index); });
+			_place(order, column, order.IndexOf(target));
+			if (ColumnMoved != null)
+				ColumnMoved(this, new ColumnActionEventArgs(column));
+			_place(order, column, Math.Min(Math.Max(column.Position, 0), order.Count - 1));
+			_fillView();
+		}
+
+		private static void _place(List<GridEXColumn> order, GridEXColumn column, int index)
+		{
+			order.Remove(column);
+			order.Insert(index, column);
+			for (int i = 0; i < order.Count; i++)
+				order[i].Position = i;
 		}
 
 		private IList _list()
