@@ -21,6 +21,24 @@ namespace Backend.Tests.Program
             if (shown) AppDomain.CurrentDomain.SetData("groups", (string[])form.Invoke(new Func<string[]>(() => form.Groups)));
         }
 
+        /// <summary>Runs in the program's domain: a handler of the window's menu fails once; "error", whether the error dialog showed it (answered).</summary>
+        public static void HandlerFails()
+        {
+            EaiMainForm form = EaiMainForm.Instance;
+            form.Invoke(new MethodInvoker(() =>
+            {
+                PaintEventHandler fails = null;
+                fails = delegate { form.MainMenuStrip.Paint -= fails; throw new InvalidOperationException("handler failed"); };
+                form.MainMenuStrip.Paint += fails;
+                form.MainMenuStrip.Invalidate();
+            }));
+            Form dialog = null;
+            for (DateTime end = DateTime.Now.AddSeconds(30); dialog == null && DateTime.Now < end; Thread.Sleep(200))
+                dialog = (Form)form.Invoke(new Func<Form>(() => Application.OpenForms.OfType<Valdera.Desktop.Forms.VallaraErrorDialog>().FirstOrDefault()));
+            AppDomain.CurrentDomain.SetData("error", dialog != null);
+            if (dialog != null) form.Invoke(new MethodInvoker(() => dialog.DialogResult = DialogResult.OK));
+        }
+
         public static void Close()
         {
             EaiMainForm form = EaiMainForm.Instance;
@@ -65,6 +83,12 @@ namespace Backend.Tests.Program
                     foreach (string table in db.Dialect.GetTableNames(cnx)) tables.Add(table.ToLowerInvariant());
                 foreach (string table in new[] { "eailogin", "eaieventlog", "eaisetting", "eaixsltransform", "edinotificationemail" })
                     Assert.Contains(tables, t => t.EndsWith(table));
+
+                // An error in a handler of the window is shown, and the program goes on.
+                domain.DoCallBack(HandlerFails);
+                Assert.True((bool)domain.GetData("error"), "error not shown");
+                domain.DoCallBack(Probe);
+                Assert.True((bool)domain.GetData("shown"), "window gone after a command's error");
 
                 domain.DoCallBack(Close);
                 Assert.True(main.Join(60000), "Main did not return");

@@ -172,10 +172,11 @@ namespace Eai.Shell.Desktop.Main
 
 		/// <summary>
 		/// Opens the main window: the cache database, then the services of the install folder, and
-		/// runs it until it is closed.
+		/// runs it until it is closed. An error of a command of the window is shown, and the window goes on.
 		/// </summary>
 		public static void RunApplication(string[] args)
 		{
+			Application.ThreadException += delegate(object sender, System.Threading.ThreadExceptionEventArgs e) { VallaraErrorDialog.ShowException(e.Exception); };
 			using (EaiMainForm form = new EaiMainForm(args))
 			{
 				form.Initialize();
