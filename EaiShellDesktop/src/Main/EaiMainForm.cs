@@ -221,7 +221,7 @@ namespace Eai.Shell.Desktop.Main
 				catch (Exception ex)
 				{
 					VallaraLog.Exception(ex);
-					BeginInvoke(new MethodInvoker(delegate { VallaraAlert.Error(ServiceCapabilities.Instance.FullApplicationName, order + "\n" + ex.Message); }));
+					BeginInvoke(new MethodInvoker(delegate { VallaraAlert.Error(ServiceCapabilities.Instance.FullApplicationName, order + "\n" + ex.GetBaseException().Message); }));
 				}
 			}
 		}
