@@ -692,12 +692,13 @@ namespace Eai.Shell.Desktop.Main
 		}
 
 		/// <summary>
-		/// A refresh of all declarations ended; only a failure's message is shown. The status follow-up raises it
-		/// once for all the sends it followed: their work has ended.
+		/// A refresh of all declarations or of a declaration's status ended (its own work); only a failure's message is
+		/// shown. The status follow-up raises it without a message once for all the sends it followed: their work has ended.
 		/// </summary>
 		private void _backgroundThreadRefreshAllEnd(bool result, string message, string title)
 		{
-			_backgroundThreads = 0;
+			if (message == null)
+				_backgroundThreads = 0;
 			_backgroundThreadEndWithoutMessage(result, message);
 			if (!result && !string.IsNullOrEmpty(message))
 				VallaraAlert.Error(title, message);
