@@ -544,11 +544,11 @@ namespace Eai.Shell.Desktop.Main
 				nodes.Add(text);
 		}
 
-		/// <summary>Removes the type tree's node of that text.</summary>
+		/// <summary>Removes the type tree's node of that text that AddTreeNodeStandard added; a page removes its type's node itself.</summary>
 		public void DetruitNoeudDansTableau(string text)
 		{
 			TreeNode node = _findNodeByText(_tvHead.Nodes, text);
-			if (node != null)
+			if (node != null && node.Tag == null)
 				node.Remove();
 		}
 
