@@ -172,10 +172,11 @@ namespace Eai.Shell.Desktop.Main
 
 		/// <summary>
 		/// Opens the main window: the cache database, then the services of the install folder, and
-		/// runs it until it is closed.
+		/// runs it until it is closed. An error of a command of the window is shown, and the window goes on.
 		/// </summary>
 		public static void RunApplication(string[] args)
 		{
+			Application.ThreadException += delegate(object sender, System.Threading.ThreadExceptionEventArgs e) { VallaraErrorDialog.ShowException(e.Exception); };
 			using (EaiMainForm form = new EaiMainForm(args))
 			{
 				form.Initialize();
@@ -220,7 +221,7 @@ namespace Eai.Shell.Desktop.Main
 				catch (Exception ex)
 				{
 					VallaraLog.Exception(ex);
-					BeginInvoke(new MethodInvoker(delegate { VallaraAlert.Error(ServiceCapabilities.Instance.FullApplicationName, order + "\n" + ex.Message); }));
+					BeginInvoke(new MethodInvoker(delegate { VallaraAlert.Error(ServiceCapabilities.Instance.FullApplicationName, order + "\n" + ex.GetBaseException().Message); }));
 				}
 			}
 		}
@@ -543,11 +544,11 @@ namespace Eai.Shell.Desktop.Main
 				nodes.Add(text);
 		}
 
-		/// <summary>Removes the type tree's node of that text.</summary>
+		/// <summary>Removes the type tree's node of that text that AddTreeNodeStandard added; a page removes its type's node itself.</summary>
 		public void DetruitNoeudDansTableau(string text)
 		{
 			TreeNode node = _findNodeByText(_tvHead.Nodes, text);
-			if (node != null)
+			if (node != null && node.Tag == null)
 				node.Remove();
 		}
 
@@ -691,12 +692,13 @@ namespace Eai.Shell.Desktop.Main
 		}
 
 		/// <summary>
-		/// A refresh of all declarations ended; only a failure's message is shown. The status follow-up raises it
-		/// once for all the sends it followed: their work has ended.
+		/// A refresh of all declarations or of a declaration's status ended (its own work); only a failure's message is
+		/// shown. The status follow-up raises it without a message once for all the sends it followed: their work has ended.
 		/// </summary>
 		private void _backgroundThreadRefreshAllEnd(bool result, string message, string title)
 		{
-			_backgroundThreads = 0;
+			if (message == null)
+				_backgroundThreads = 0;
 			_backgroundThreadEndWithoutMessage(result, message);
 			if (!result && !string.IsNullOrEmpty(message))
 				VallaraAlert.Error(title, message);
