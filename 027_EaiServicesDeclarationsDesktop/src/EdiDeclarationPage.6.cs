@@ -603,7 +603,7 @@ namespace Eai.Services.Declarations.Desktop
 
             if (confirm)
                 foreach (EdiDeclaration ec in itemsSelected)
-                    if ((ec.Status == DeclarationBizlogStatusEnum.None || ec.Status == DeclarationBizlogStatusEnum.ReadyToBeSent) && (!_isSending(ec.SBMId)))
+                    if ((ec.Status == DeclarationBizlogStatusEnum.None || ec.Status == DeclarationBizlogStatusEnum.ReadyToBeSent || ec.Status == DeclarationBizlogStatusEnum.ReadyToSend) && (!_isSending(ec.SBMId)))
                     {
                         EaiLogin login = _sharedManager.GetLoginByServiceName(DeclarationCapabilities.Instance.AuthorizationPortalName + ec.SBMId);
                         if (login != null)

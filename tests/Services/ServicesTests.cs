@@ -1,13 +1,22 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Linq;
+using System.Reflection;
 using System.Threading;
+using System.Windows.Forms;
+using System.Xml;
+using Backend.Tests.Declarations;
 using Eai.Services.Archives.Adaptor;
 using Eai.Services.Archives.Protocol;
 using Eai.Services.BankEbics.Adaptor;
 using Eai.Services.BankEbics.Protocol;
+using Eai.Services.Declarations.Model.Declaration;
+using Eai.Services.Declarations.Protocol;
 using Eai.Shell.Adaptor;
 using Eai.Shell.Bizlog.Main;
+using Eai.Shell.Desktop.Main;
+using Eai.Shell.Model.Services;
 using Eai.Shell.Model.Shared;
 using EbicsBankStandIn;
 using PortalStandIn;
@@ -162,6 +171,173 @@ namespace Backend.Tests.Services
 
             _program.Program.DoCallBack(ReadEvents);
             Assert.Equal(new[] { "archive-1 " + EaiEventLogSeverityEnum.ArchiveInformation, "archive-2 " + EaiEventLogSeverityEnum.ArchiveError }, (string[])_program.Program.GetData("events"));
+        }
+    }
+
+    /// <summary>
+    /// The declarations page of a running program of its own (one that has called the portal: see
+    /// TheCallersPortalLoginTests), its user's portal login demo kept, the portal stand-in away for longer than the
+    /// send's one retry.
+    /// </summary>
+    public class TheDeclarationsPageTests : IClassFixture<SendingProgram>
+    {
+        private readonly RunningProgram _program;
+
+        public TheDeclarationsPageTests(SendingProgram program)
+        {
+            _program = program;
+        }
+
+        private static void _set(string name, object value) { AppDomain.CurrentDomain.SetData(name, value); }
+
+        /// <summary>
+        /// In the program, on its window's thread: the declaration "id" (without one, the user's settings, the statuses
+        /// asked each "timer" ms, and a new VAT declaration added through the service) selected on the page, and its
+        /// Envoyer clicked; "enabled", whether it was enabled and could be clicked.
+        /// </summary>
+        public static void ClickSend()
+        {
+            DeclarationsTests._onWindow(() =>
+            {
+                object service; Control page; IEdiDeclarationManager mgr;
+                DeclarationsTests._service(out service, out page, out mgr);
+                if (AppDomain.CurrentDomain.GetData("id") == null)
+                {
+                    TheCallersPortalLoginTests.DeclarationSettings();
+                    EaiCacheContainer.MainManager.SharedManager.CreateLogin(ServiceCapabilities.Instance.AuthorizationPortalName, "demo", "secret", true);
+                    XmlDocument doc = new XmlDocument();
+                    doc.LoadXml("<EdiTVA><Montant>1250</Montant></EdiTVA>");
+                    List<string> before = mgr.GetAllDeclarations().Select(d => d.SBMId).ToList();
+                    service.GetType().GetMethod("AddDeclaration").Invoke(service, new object[] { doc, EdiDeclarationDeclarationTypeEnum.EdiTva, new DeclarationInfo { Description = "CA3 novembre", Period = new Period("2026-11-01", "2026-11-30") }, new TaxDebtorInfo { TaxDebtorId = "12345678200010", TaxDebtorName = "Societe" } });
+                    _set("id", mgr.GetAllDeclarations().Single(d => !before.Contains(d.SBMId)).SBMId);
+                }
+                EaiPreferences.TimerDeclarationStatusRefresh = (int)AppDomain.CurrentDomain.GetData("timer");
+                EaiMainForm.Instance.DesktopManager.InvokeActivatePage(EdiDeclarationDeclarationTypeEnum.EdiTva);
+            });
+            // The page's posted work runs first.
+            DeclarationsTests._onWindow(() =>
+            {
+                object service; Control page; IEdiDeclarationManager mgr;
+                DeclarationsTests._service(out service, out page, out mgr);
+                page.GetType().GetMethod("SelectEnregistrementIdentifiant").Invoke(page, new object[] { AppDomain.CurrentDomain.GetData("id") });
+                // The selection changed, as the user's click on the row tells it (a selection by program tells none).
+                typeof(EaiGridPage).GetMethod("OnGridSelectionChanged", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(page, new object[] { DeclarationsTests._field(page, "_gridEXFollowUp"), EventArgs.Empty });
+                Button send = (Button)DeclarationsTests._field(page, "_buttonSentDeclaration");
+                _set("enabled", send.Enabled + " " + send.CanSelect);
+                send.PerformClick();
+            });
+        }
+
+        /// <summary>
+        /// In the program, its statuses asked each "timer" ms from the next follow-up on: "status", the declaration
+        /// "id"'s once its send has ended (and, with "followed", once it is in the status follow-up) or after "wait"
+        /// seconds; a notice shown meanwhile is answered.
+        /// </summary>
+        public static void Settle()
+        {
+            object service; Control page; IEdiDeclarationManager mgr;
+            DeclarationsTests._service(out service, out page, out mgr);
+            EaiPreferences.TimerDeclarationStatusRefresh = (int)AppDomain.CurrentDomain.GetData("timer");
+            string id = (string)AppDomain.CurrentDomain.GetData("id");
+            bool followed = AppDomain.CurrentDomain.GetData("followed") != null;
+            Func<string, bool> ask = name => (bool)service.GetType().GetMethod(name).Invoke(service, new object[] { id });
+            for (DateTime end = DateTime.Now.AddSeconds((int)AppDomain.CurrentDomain.GetData("wait")); DateTime.Now < end; Thread.Sleep(300))
+            {
+                EaiMainForm.Instance.Invoke(new MethodInvoker(() => { foreach (Form f in Application.OpenForms.Cast<Form>().Where(f => f.Modal && f.DialogResult == DialogResult.None).ToList()) f.DialogResult = DialogResult.OK; }));
+                if (!ask("IsDeclarationSending") && mgr.GetDeclaration(id).Status != DeclarationBizlogStatusEnum.Send && (!followed || ask("IsDeclarationUpdating")))
+                    break;
+            }
+            _set("status", mgr.GetDeclaration(id).Status.ToString());
+        }
+
+        /// <summary>
+        /// In the program, on its window's thread: the followed declaration "id" queued again, and the window closed;
+        /// the wait dialog's Annuler is clicked, the question then asked answered No. "steps": the status in the
+        /// dialog, then after it, whether sends stay queued and the window open.
+        /// </summary>
+        public static void QuitWithTheSendQueued()
+        {
+            DeclarationsTests._onWindow(() =>
+            {
+                object service; Control page; IEdiDeclarationManager mgr;
+                DeclarationsTests._service(out service, out page, out mgr);
+                string id = (string)AppDomain.CurrentDomain.GetData("id");
+                List<string> steps = new List<string>();
+                System.Windows.Forms.Timer answer = new System.Windows.Forms.Timer { Interval = 300 };
+                answer.Tick += delegate
+                {
+                    foreach (Form f in Application.OpenForms.Cast<Form>().Where(f => f.Modal && f.DialogResult == DialogResult.None).ToList())
+                    {
+                        Button cancel = f.Controls.OfType<Button>().FirstOrDefault(b => b.Text == "Annuler");
+                        if (f.GetType().Name != "EdiFormWaitEnd")
+                            f.DialogResult = DialogResult.No;
+                        else if (cancel != null && !steps.Any())
+                        {
+                            steps.Add(mgr.GetDeclaration(id).Status.ToString());
+                            cancel.PerformClick();
+                        }
+                    }
+                };
+                answer.Start();
+                service.GetType().GetMethod("SendDeclaration").Invoke(service, new object[] { mgr.GetDeclaration(id), true });
+                EaiMainForm.Instance.Close();
+                answer.Stop();
+                steps.Add(mgr.GetDeclaration(id).Status.ToString());
+                steps.Add(service.GetType().GetMethod("IsDeclarationInQueue").Invoke(service, null) + " " + EaiMainForm.Instance.Visible);
+                _set("steps", string.Join(", ", steps));
+            });
+        }
+
+        [Fact]
+        public void DeclarationLeftReadyToSendByAPortalAwayLongerThanTheRetryIsSentAgainWithEnvoyer()
+        {
+            _program.Portal.Stop();
+            _program.Program.SetData("id", null);
+            _program.Program.SetData("followed", null);
+            _program.Program.SetData("timer", 300);
+            _program.Program.DoCallBack(ClickSend);
+            Assert.Equal("True True", _program.Program.GetData("enabled"));
+            // The first try and the retry a minute later find no portal.
+            _program.Program.SetData("wait", 90);
+            _program.Program.DoCallBack(Settle);
+            Assert.Equal("ReadyToSend", _program.Program.GetData("status"));
+
+            _program.Portal = PortalServer.Start(18111, RunningProgram.PortalLogins);
+            _program.Program.DoCallBack(ClickSend);
+            Assert.Equal("True True", _program.Program.GetData("enabled"));
+            _program.Program.SetData("wait", 30);
+            _program.Program.DoCallBack(Settle);
+            _program.Program.DoCallBack(TheCallersPortalLoginTests.DeclarationStatus);
+            Assert.Equal("AcceptedByDestination", _program.Program.GetData("status"));
+            Assert.Equal("demo", _program.Portal.Find((string)_program.Program.GetData("id")).Login);
+        }
+
+        [Fact]
+        public void QuittingWithASendQueuedShowsTheWaitDialogWhoseAnnulerTakesTheSendBackToReadyToSend()
+        {
+            // A declaration sent and followed, its statuses asked each ten minutes.
+            _program.Program.SetData("id", null);
+            _program.Program.SetData("followed", true);
+            _program.Program.SetData("timer", 600000);
+            _program.Program.DoCallBack(ClickSend);
+            Assert.Equal("True True", _program.Program.GetData("enabled"));
+            _program.Program.SetData("wait", 30);
+            _program.Program.DoCallBack(Settle);
+            Assert.Equal("ReceivedByEdiPartner", _program.Program.GetData("status"));
+
+            // Sent again while the portal is away: the send waits for its retry.
+            _program.Portal.Stop();
+            _program.Program.DoCallBack(QuitWithTheSendQueued);
+            Assert.Equal("Send, ReadyToSend, False True", _program.Program.GetData("steps"));
+
+            // The queued send ends (its retry finds the portal back) and its follow-up with it, before the next test.
+            _program.Portal = PortalServer.Start(18111, RunningProgram.PortalLogins);
+            _program.Program.SetData("followed", null);
+            _program.Program.SetData("timer", 300);
+            _program.Program.SetData("wait", 90);
+            _program.Program.DoCallBack(Settle);
+            _program.Program.SetData("wait", 20);
+            _program.Program.DoCallBack(TheCallersPortalLoginTests.DeclarationStatus);
         }
     }
 }
