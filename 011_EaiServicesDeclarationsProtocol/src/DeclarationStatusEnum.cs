@@ -3,8 +3,9 @@ using System.Xml.Serialization;
 namespace Eai.Services.Declarations.Protocol
 {
 	/// <summary>
-	/// The first twenty members share names and positions with DeclarationBizlogStatusEnum, so
-	/// equal names map to equal numbers; CanceledByEdiPartner differs, 19 here.
+	/// Every member but Invalide has a namesake in DeclarationBizlogStatusEnum, and equal names map
+	/// to equal members, not equal numbers: from RejectedBySage on the positions differ. Invalide,
+	/// a status that no member names, has a number that no status has.
 	/// </summary>
 	public enum DeclarationStatusEnum
 	{
@@ -28,6 +29,6 @@ namespace Eai.Services.Declarations.Protocol
 		UnexpectedDeclaration,
 		CommunicationWithDestinationFailed,
 		CanceledByEdiPartner,
-		Invalide,
+		Invalide = -1,
 	}
 }

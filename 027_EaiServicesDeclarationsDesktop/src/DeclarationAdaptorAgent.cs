@@ -67,16 +67,14 @@ namespace Eai.Services.Declarations.Desktop
 
         public DeclarationStatusEnum GetDeclarationStatus(string id)
         {
-            // Returned when the lookup or the enum conversion fails, so a caller gets Invalide
-            // instead of an exception.
+            // Returned when the lookup fails or DeclarationStatusEnum has no member of the
+            // status's name, so a caller gets Invalide instead of an exception.
             DeclarationStatusEnum status = DeclarationStatusEnum.Invalide;
             try
             {
                 EdiDeclaration declaration = _desktopService.GetDeclaration(id);
-                // The status name is parsed as a DeclarationBizlogStatusEnum and then cast by
-                // numeric value to DeclarationStatusEnum. The two enums must keep matching values,
-                // or the status changes silently.
-                status = (DeclarationStatusEnum)Enum.Parse(typeof(DeclarationBizlogStatusEnum),declaration.Status.ToString(),true) ;
+                // The status maps by name to the member of the same name.
+                status = (DeclarationStatusEnum)Enum.Parse(typeof(DeclarationStatusEnum),declaration.Status.ToString(),true) ;
             }
             catch
             {

@@ -80,9 +80,9 @@ namespace Eai.Services.Declarations.Desktop
             try
             {
                 EdiDeclaration declaration = _desktopService.GetDeclaration(id);
-                // Maps the status by name through DeclarationBizlogStatusEnum and then by value,
-                // so the two enums must stay aligned. Any failure returns Invalide.
-                status = (DeclarationStatusEnum)Enum.Parse(typeof(DeclarationBizlogStatusEnum), declaration.Status.ToString(), true);
+                // Maps the status by name to the member of the same name. Any failure, a status
+                // that DeclarationStatusEnum lacks too, returns Invalide.
+                status = (DeclarationStatusEnum)Enum.Parse(typeof(DeclarationStatusEnum), declaration.Status.ToString(), true);
             }
             catch
             {

@@ -57,8 +57,8 @@ namespace Backend.Tests.Program
 
                 caller.DoCallBack(Caller);
                 Assert.Equal(0, (int)caller.GetData("launch"));
-                // The business status by number (the adaptor casts it): not sent yet, or queued by the program's send.
-                Assert.Contains((DeclarationBizlogStatusEnum)(DeclarationStatusEnum)caller.GetData("status"), new[] { DeclarationBizlogStatusEnum.ReadyToBeSent, DeclarationBizlogStatusEnum.Send });
+                // Not sent yet (ReadyToBeSent), or queued by the program's send (Send): statuses the adaptor's enum lacks.
+                Assert.Equal(DeclarationStatusEnum.Invalide, caller.GetData("status"));
             }
             finally
             {

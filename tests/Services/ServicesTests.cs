@@ -11,6 +11,7 @@ using Eai.Services.Archives.Adaptor;
 using Eai.Services.Archives.Protocol;
 using Eai.Services.BankEbics.Adaptor;
 using Eai.Services.BankEbics.Protocol;
+using Eai.Services.Declarations.Adaptor;
 using Eai.Services.Declarations.Model.Declaration;
 using Eai.Services.Declarations.Protocol;
 using Eai.Shell.Adaptor;
@@ -189,6 +190,16 @@ namespace Backend.Tests.Services
         }
 
         private static void _set(string name, object value) { AppDomain.CurrentDomain.SetData(name, value); }
+
+        /// <summary>In the caller: "adaptorStatus", the declaration adaptor's status of the declaration "id".</summary>
+        public static void AdaptorStatusCaller()
+        {
+            EaiAdaptorManager manager = new EaiAdaptorManager();
+            manager.PortalInfo.Login = "demo";
+            manager.PortalInfo.Password = (string)AppDomain.CurrentDomain.GetData("password");
+            IDeclarationAdaptor adaptor = (IDeclarationAdaptor)manager.GetAdaptor(typeof(IDeclarationAdaptor).GUID);
+            _set("adaptorStatus", adaptor.GetDeclarationStatus((string)AppDomain.CurrentDomain.GetData("id")));
+        }
 
         /// <summary>
         /// In the program, on its window's thread: the declaration "id" (without one, the user's settings, the statuses

@@ -128,6 +128,8 @@ namespace Backend.Tests.Services
             Assert.Equal("RejectedBySage", _program.Program.GetData("status"));
             Assert.NotNull(_program.Program.GetData("refusal"));
             Assert.Null(_program.Portal.Find(id));
+            _program.Caller.DoCallBack(TheDeclarationsPageTests.AdaptorStatusCaller);
+            Assert.Equal(DeclarationStatusEnum.RejectedBySage, _program.Caller.GetData("adaptorStatus"));
         }
 
         [Fact]
