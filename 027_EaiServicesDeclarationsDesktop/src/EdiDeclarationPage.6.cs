@@ -321,6 +321,8 @@ namespace Eai.Services.Declarations.Desktop
 				{
 					_folderFilter = new GridEXFilterCondition(_gridEXFollowUp.RootTable.Columns[COLUMNNAME_SAVEFOLDER], ConditionOperator.Contains, _filterSaveFile);
 					_filter.AddCondition(_folderFilter);
+					// Archived declarations leave the page; Désarchiver brings them back.
+					_filter.AddCondition(new GridEXFilterCondition(_gridEXFollowUp.RootTable.Columns[COLUMNNAME_ISARCHIVE], ConditionOperator.Equal, false));
 
 					if (_type == EdiDeclarationDeclarationTypeEnum.EdiDeclarationTypeIndirect)
 					{

@@ -244,7 +244,7 @@ namespace Backend.Tests.Declarations
             }
         }
 
-        /// <summary>On the VAT page, Fichier → Archiver then Désarchiver on a declaration, then Outils → Rétablir la vue par défaut: after each, whether the declaration is archived and the page shown; then its rows.</summary>
+        /// <summary>On the VAT page, Fichier → Archiver then Désarchiver on a declaration, then Outils → Rétablir la vue par défaut: after each, the page's rows, whether the declaration is archived and the page shown.</summary>
         public static void ArchiveStep()
         {
             string id = null;
@@ -269,9 +269,8 @@ namespace Backend.Tests.Declarations
                     ((ToolStripMenuItem)_field(EaiMainForm.Instance, item)).PerformClick();
                     answer.Stop();
                 });
-                _onWindow(() => steps.Add(mgr.GetDeclaration(id).IsArchive + " " + page.Visible));
+                _onWindow(() => steps.Add(_rows(page) + " " + mgr.GetDeclaration(id).IsArchive + " " + page.Visible));
             }
-            _onWindow(() => steps.Add(_rows(page) + " rows"));
             AppDomain.CurrentDomain.SetData("steps", string.Join(", ", steps));
         }
 
@@ -282,7 +281,7 @@ namespace Backend.Tests.Declarations
             try
             {
                 _inProgram(domain, ArchiveStep);
-                Assert.Equal("True True, False True, False True, 1 rows", domain.GetData("steps"));
+                Assert.Equal("0 True True, 1 False True, 1 False True", domain.GetData("steps"));
             }
             finally
             {
