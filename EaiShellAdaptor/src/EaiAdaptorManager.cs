@@ -89,7 +89,7 @@ namespace Eai.Shell.Adaptor
 		/// </summary>
 		public int LaunchEaiApplication()
 		{
-			if (_agentsAnswer())
+			if (AgentsAnswer())
 				return 0;
 			string path = Path.Combine(this._folder, ApplicationFileName);
 			if (!File.Exists(path))
@@ -101,7 +101,7 @@ namespace Eai.Shell.Adaptor
 			for (int waited = 0; waited < LaunchTimeOut; waited += LaunchPollPeriod)
 			{
 				Thread.Sleep(LaunchPollPeriod);
-				if (_agentsAnswer())
+				if (AgentsAnswer())
 					return 0;
 				if (process.HasExited)
 					break;
@@ -111,9 +111,9 @@ namespace Eai.Shell.Adaptor
 
 		/// <summary>
 		/// The program registers the shell utility agent once its agents are served: its answer tells
-		/// the program is up.
+		/// the program is up (the program's own start asks it too).
 		/// </summary>
-		private static bool _agentsAnswer()
+		public static bool AgentsAnswer()
 		{
 			RegisterClientChannel();
 			try

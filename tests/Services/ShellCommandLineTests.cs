@@ -12,7 +12,8 @@ namespace Backend.Tests.Services
 {
     /// <summary>
     /// The shell's command line: the program started with an EBICS order /F_file hands it, once its agents are
-    /// served, to the capabilities' ByCommandLine, which sends the file by the bank service that names it.
+    /// served, to the capabilities' ByCommandLine, which sends the file by the bank service that names it; a second
+    /// start with the order while the program runs hands it to the running program the same way and ends.
     /// </summary>
     public class ShellCommandLineTests
     {
@@ -78,8 +79,13 @@ namespace Backend.Tests.Services
                 _run(config, new[] { "/F_" + file }, domain =>
                 {
                     for (DateTime end = DateTime.Now.AddSeconds(60); bank.Orders.Length < 2 && DateTime.Now < end; Thread.Sleep(500)) { }
+                    // A second start with the order, while this program serves the agents, hands it to this program and ends.
+                    Thread second = new Thread(() => AppDomain.CreateDomain("Second", null, new AppDomainSetup { ApplicationBase = Bin, ConfigurationFile = config }).ExecuteAssembly(Bin + "Eai.Products.Welvirix.exe", new[] { "/F_" + file }));
+                    second.SetApartmentState(ApartmentState.STA);
+                    second.Start();
+                    Assert.True(second.Join(60000), "second start not ended");
                 });
-                Assert.Equal(2, bank.Orders.Length);
+                Assert.Equal(3, bank.Orders.Length);
                 string order = bank.Orders[1];
                 Assert.StartsWith("EBIXQUAL/1/demo ", order);
                 Assert.Equal(File.ReadAllText(file), File.ReadAllText(order.Substring(order.LastIndexOf(' ') + 1)));

@@ -173,10 +173,18 @@ namespace Eai.Shell.Desktop.Main
 		/// <summary>
 		/// Opens the main window: the cache database, then the services of the install folder, and
 		/// runs it until it is closed. An error of a command of the window is shown, and the window goes on.
+		/// With EBICS orders on its command line while a program already serves the agents, hands
+		/// them to that program through the agents and ends, without a window.
 		/// </summary>
 		public static void RunApplication(string[] args)
 		{
 			Application.ThreadException += delegate(object sender, System.Threading.ThreadExceptionEventArgs e) { VallaraErrorDialog.ShowException(e.Exception); };
+			List<string> orders = _orders(args);
+			if (orders.Count > 0 && Eai.Shell.Adaptor.EaiAdaptorManager.AgentsAnswer())
+			{
+				_byCommandLine(orders);
+				return;
+			}
 			using (EaiMainForm form = new EaiMainForm(args))
 			{
 				form.Initialize();
@@ -202,15 +210,21 @@ namespace Eai.Shell.Desktop.Main
 			_groupBar.ExpandAll();
 			// An EBICS order of the command line (/A_ service name, /S_ session, /T_ service type,
 			// /F_ file) goes through the agents now served, off the window's thread.
-			List<string> orders = new List<string>();
-			foreach (string arg in _args ?? new string[0])
-				if (arg.StartsWith("/A_") || arg.StartsWith("/S_") || arg.StartsWith("/T_") || arg.StartsWith("/F_"))
-					orders.Add(arg);
+			List<string> orders = _orders(_args);
 			if (orders.Count > 0)
 				new System.Threading.Thread(delegate() { _byCommandLine(orders); }) { IsBackground = true }.Start();
 		}
 
-		private void _byCommandLine(List<string> orders)
+		private static List<string> _orders(string[] args)
+		{
+			List<string> orders = new List<string>();
+			foreach (string arg in args ?? new string[0])
+				if (arg.StartsWith("/A_") || arg.StartsWith("/S_") || arg.StartsWith("/T_") || arg.StartsWith("/F_"))
+					orders.Add(arg);
+			return orders;
+		}
+
+		private static void _byCommandLine(List<string> orders)
 		{
 			foreach (string order in orders)
 			{
@@ -221,7 +235,8 @@ namespace Eai.Shell.Desktop.Main
 				catch (Exception ex)
 				{
 					VallaraLog.Exception(ex);
-					BeginInvoke(new MethodInvoker(delegate { VallaraAlert.Error(ServiceCapabilities.Instance.FullApplicationName, order + "\n" + ex.GetBaseException().Message); }));
+					MethodInvoker alert = delegate { VallaraAlert.Error(ServiceCapabilities.Instance.FullApplicationName, order + "\n" + ex.GetBaseException().Message); };
+					if (_instance == null) alert(); else _instance.BeginInvoke(alert);
 				}
 			}
 		}
