@@ -244,7 +244,7 @@ namespace Backend.Tests.Declarations
             }
         }
 
-        /// <summary>On the VAT page, Fichier → Archiver then Désarchiver on a declaration, then Outils → Rétablir la vue par défaut: after each, the page's rows, whether the declaration is archived and the page shown.</summary>
+        /// <summary>On the VAT page (a DUCS declaration beside), Fichier → Archiver then Désarchiver on a declaration, then Outils → Rétablir la vue par défaut: after each, the page's rows, whether the declaration is archived, the page shown and its type; then "Tout" and its Type column.</summary>
         public static void ArchiveStep()
         {
             string id = null;
@@ -255,6 +255,9 @@ namespace Backend.Tests.Declarations
             {
                 _service(out service, out page, out mgr);
                 id = _addDeclaration(service, mgr);
+                XmlDocument doc = new XmlDocument();
+                doc.LoadXml("<Declaration><Montant>10</Montant></Declaration>");
+                service.GetType().GetMethod("AddDeclaration").Invoke(service, new object[] { doc, EdiDeclarationDeclarationTypeEnum.EdiDucs, new DeclarationInfo { Description = "DUCS" }, new TaxDebtorInfo { TaxDebtorId = "12345678200010", TaxDebtorName = "Societe" } });
                 _page(page, EdiDeclarationDeclarationTypeEnum.EdiTva);
                 // Archiver's report is answered OK.
                 answer = new System.Windows.Forms.Timer { Interval = 300 };
@@ -269,8 +272,10 @@ namespace Backend.Tests.Declarations
                     ((ToolStripMenuItem)_field(EaiMainForm.Instance, item)).PerformClick();
                     answer.Stop();
                 });
-                _onWindow(() => steps.Add(_rows(page) + " " + mgr.GetDeclaration(id).IsArchive + " " + page.Visible));
+                _onWindow(() => steps.Add(_rows(page) + " " + mgr.GetDeclaration(id).IsArchive + " " + page.Visible + " " + page.Tag));
             }
+            // "Tout" then shows the Type column that the VAT page hides.
+            _onWindow(() => steps.Add(_page(page, EdiDeclarationDeclarationTypeEnum.Unknown) + " " + ((Janus.Windows.GridEX.GridEX)_field(page, "_gridEXFollowUp")).RootTable.Columns["Type"].Visible));
             AppDomain.CurrentDomain.SetData("steps", string.Join(", ", steps));
         }
 
@@ -281,7 +286,7 @@ namespace Backend.Tests.Declarations
             try
             {
                 _inProgram(domain, ArchiveStep);
-                Assert.Equal("0 True True, 1 False True, 1 False True", domain.GetData("steps"));
+                Assert.Equal("0 True True EdiTva, 1 False True EdiTva, 1 False True EdiTva, 2 Déclarations [2 éléments] - Tous True", domain.GetData("steps"));
             }
             finally
             {

@@ -295,11 +295,11 @@ namespace Eai.Shell.Desktop.Main
 				grid.FilterRow.Cells[i].Value = null;
 		}
 
-		/// <summary>The page's view follows the grid's.</summary>
+		/// <summary>The page's view follows the grid's, through TypeView: the page formats its columns for the view.</summary>
 		protected void ManageViewFromGrid(GridEX grid)
 		{
 			if (grid.View == View.TableView)
-				_typeView = EaiGridTypeView.BOUND;
+				TypeView = EaiGridTypeView.BOUND;
 		}
 		#endregion
 

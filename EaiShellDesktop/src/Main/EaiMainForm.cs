@@ -102,7 +102,7 @@ namespace Eai.Shell.Desktop.Main
 			_itemCustomize.Text = EaiShellDesktopBaseStrings.ApparenceTitle + "...";
 			_itemCustomize.Click += delegate { if (CurrentProcessPage != null) CurrentProcessPage.CustomizePage(); };
 			_itemDefaultView.Text = EaiShellDesktopBaseStrings.DefaultViewText;
-			_itemDefaultView.Click += delegate { if (CurrentProcessPage != null) CurrentProcessPage.RestoreDefaultView(); };
+			_itemDefaultView.Click += delegate { if (CurrentProcessPage != null) CurrentProcessPage.RestoreDefaultView(); RefreshAllPages(); };
 			_itemFieldChooser.Text = EaiShellDesktopBaseStrings.FieldChooserTitle + "...";
 			_itemFieldChooser.Click += delegate { if (CurrentProcessPage != null) CurrentProcessPage.ShowFieldChooser(); };
 			_menuFichier.DropDownOpening += delegate { _buildMenus(); };
@@ -398,8 +398,8 @@ namespace Eai.Shell.Desktop.Main
 			}
 		}
 
-		/// <summary>Selects, in the named group, the item whose tag is named type, and shows its page.</summary>
-		public void SelectGroupPanel(string panelName, string type)
+		/// <summary>The named group's item whose tag is named type (or null), its group opened; the page shown stays, its callers fill the type tree.</summary>
+		public TreeNode SelectGroupPanel(string panelName, string type)
 		{
 			foreach (TreeNode group in _groups)
 			{
@@ -407,19 +407,18 @@ namespace Eai.Shell.Desktop.Main
 					continue;
 				TreeNode node = _findNodeByTagName(group.Nodes, type);
 				if (node != null)
-				{
 					group.Expand();
-					_groupBarAfterSelect(_groupBar, new TreeViewEventArgs(node));
-					_select(node);
-				}
-				return;
+				return node;
 			}
+			return null;
 		}
 
-		/// <summary>As SelectGroupPanel, and selects the type's node of the type tree.</summary>
+		/// <summary>Shows the page of the named group's item whose tag is named type, and selects the type's node of the type tree.</summary>
 		public void SelectItemTreeByType(string panelName, string type)
 		{
-			SelectGroupPanel(panelName, type);
+			TreeNode item = SelectGroupPanel(panelName, type);
+			if (item != null)
+				_groupBarAfterSelect(_groupBar, new TreeViewEventArgs(item));
 			foreach (TreeNode node in _tvHead.Nodes)
 			{
 				EaiTagObject tag = node.Tag as EaiTagObject;
@@ -595,16 +594,16 @@ namespace Eai.Shell.Desktop.Main
 			SelectGroupItem(info);
 		}
 
-		/// <summary>Shows the page in the page area, with the item's tag, and refreshes it.</summary>
+		/// <summary>Shows the page in the page area, with the item's tag, and refreshes it; the page shown saves its layout first (items of one page share it).</summary>
 		public void ShowPage(Control page, object tag, string title)
 		{
 			if (page == null)
 				return;
+			if (_currentPage is EaiProcessPage)
+				((EaiProcessPage)_currentPage).SaveConfiguration();
 			page.Tag = tag;
 			if (_currentPage != page)
 			{
-				if (_currentPage is EaiProcessPage)
-					((EaiProcessPage)_currentPage).SaveConfiguration();
 				if (_currentPage != null)
 					_currentPage.Visible = false;
 				page.Dock = DockStyle.Fill;
