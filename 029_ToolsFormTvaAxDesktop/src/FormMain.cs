@@ -1806,7 +1806,6 @@ namespace Tools.FormTvaAx.Desktop
 
 		private void FormMain_Closing(object sender, System.ComponentModel.CancelEventArgs e)
 		{
-			Application.Exit();
 			SctThread.StopAll();
 		}
 	}

@@ -143,6 +143,9 @@ namespace Backend.Tests.FormTva
             Assert.Equal("12345678200010", body.SelectSingleNode("/EdiTVA/Identif/Redevable/@SIRET").Value);
             Assert.Equal("2026-11-01..2026-11-30", body.SelectSingleNode("//Declaration/@Debut").Value + ".." + body.SelectSingleNode("//Declaration/@Fin").Value);
             Assert.Equal("1250.00", body.SelectSingleNode("/EdiTVA/Formulaires/Formulaire[@Code='3310CA3']/Zone[@Nom='MontantAPayer']").InnerText);
+
+            // The company's window, closed: it ends (its Closing called Application.Exit, which under Mono closes it again, without end)
+            Assert.Equal(new[] { "Formulaire EDI - TVA|" }, ClosingDialogs(() => new Tools.FormTvaAx.Desktop.FormTva().LaunchFormTva(FormCompanyInformation.Load(Path.Combine(Plugins.PluginsTests.InstallFolder, "TestData", "FormTva", "CompanyFile.xml")))));
         }
 
         [Theory]
