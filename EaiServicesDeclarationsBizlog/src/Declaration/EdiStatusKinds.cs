@@ -54,6 +54,10 @@ namespace Eai.Services.Declarations.Bizlog.Declaration
 				case DeclarationBizlogStatusEnum.StatusDeclarationCompleted:
 				case DeclarationBizlogStatusEnum.StatusReceivedComplement:
 				case DeclarationBizlogStatusEnum.AuthorizedBySage:
+				case DeclarationBizlogStatusEnum.ReceivedByEdiPartner:
+				case DeclarationBizlogStatusEnum.TransformedByEdiPartner:
+				case DeclarationBizlogStatusEnum.VerifiedByEdiPartner:
+				case DeclarationBizlogStatusEnum.PostedToDestination:
 				case DeclarationBizlogStatusEnum.AcceptedByDestination:
 				case DeclarationBizlogStatusEnum.EdiRejectedByDestination:
 				case DeclarationBizlogStatusEnum.NonConformantAuthorization:

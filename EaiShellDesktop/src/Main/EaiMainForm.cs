@@ -86,6 +86,8 @@ namespace Eai.Shell.Desktop.Main
 			_menuOutils.Text = EaiShellDesktopBaseStrings.MenuOutilsText;
 			_itemToutActualiser.Text = EaiShellDesktopBaseStrings.RefreshAllText;
 			_itemToutActualiser.Click += delegate { if (CurrentProcessPage != null) CurrentProcessPage.UpdateAllDeclarationFromWeek(false); };
+			// Once the window is up, the page the start shows refreshes the declarations left not final (its start's refresh).
+			Shown += delegate { if (CurrentProcessPage != null) CurrentProcessPage.UpdateAllDeclarationFromWeek(true); };
 			_itemActualiserList.Text = EaiShellDesktopBaseStrings.RefreshText;
 			_itemActualiserList.Click += delegate { if (CurrentProcessPage != null) CurrentProcessPage.RefreshList(); };
 			_itemArchive.Text = EaiShellDesktopBaseStrings.ArchiveText;
@@ -714,7 +716,7 @@ namespace Eai.Shell.Desktop.Main
 		#region Portal login and notifications
 		/// <summary>
 		/// Asks the user the portal login (for the serial number's product) and saves it; false
-		/// when the user gives none.
+		/// when the user gives none (no login or no password).
 		/// </summary>
 		public bool CreatePortalLogin(string serialNumber)
 		{
@@ -724,7 +726,7 @@ namespace Eai.Shell.Desktop.Main
 			EaiLogin login = sharedManager.GetAuthorizationPortalLogin();
 			using (EaiConnexionDialog dialog = new EaiConnexionDialog(login == null ? null : login.Login, null, serialNumber, false, true, false))
 			{
-				if (dialog.ShowDialog(this) != DialogResult.OK || string.IsNullOrEmpty(dialog.SagePortalLoginName))
+				if (dialog.ShowDialog(this) != DialogResult.OK || string.IsNullOrEmpty(dialog.SagePortalLoginName) || string.IsNullOrEmpty(dialog.SagePortalPassword))
 					return false;
 				sharedManager.CreatePortalLogin(ServiceCapabilities.Instance.AuthorizationPortalName, dialog.SagePortalLoginName, dialog.SagePortalPassword, dialog.KeepPassword);
 				return true;
