@@ -124,9 +124,17 @@ namespace Eai.Products.Welvirix
                                     File.Move(accessDataBasePath, toname);
                                     flag = false;
                                 }
-                                catch
+                                catch (Exception ex)
                                 {
-                                    toname = toname + ".sav";
+                                    if (!File.Exists(toname))
+                                    {
+                                        VallaraLog.Debug(ex);
+                                        flag = false;
+                                    }
+                                    else
+                                    {
+                                        toname = toname + ".sav";
+                                    }
                                 }
                             }
                         }
