@@ -385,12 +385,12 @@ namespace Eai.Products.Welvirix {
 
         public string ContratDsijPortalUrl
         {
-            get { return "http://test-ediw.portal.example/Screen/Commun/EspaceClientDeclarationList.aspx"; }
+            get { return "https://test-ediw.portal.example/Screen/Commun/EspaceClientDeclarationList.aspx"; }
         }
 
         public string DefaultContratDsijPortalUrl
         {
-            get { return "http://test-ediw.portal.example/Screen/Commun/EspaceClientDeclarationList.aspx"; }
+            get { return "https://test-ediw.portal.example/Screen/Commun/EspaceClientDeclarationList.aspx"; }
         }
 
         public string GetContratDsijPostData(string login, string password)
