@@ -64,6 +64,7 @@ namespace Valdera.Desktop.Forms
 				return;
 			
 			TreeNode parent = thisNode.Parent;
+			TreeNodeCollection siblings = parent == null ? Nodes : parent.Nodes;
 			
 			int newIndex = thisNode.Index - 1;
 			if(newIndex < 0)
@@ -71,8 +72,8 @@ namespace Valdera.Desktop.Forms
 			
 			// The node is removed before Insert because a TreeNode can belong to only one
 			// collection at a time.
-			parent.Nodes.Remove(thisNode);
-			parent.Nodes.Insert(newIndex, thisNode);
+			siblings.Remove(thisNode);
+			siblings.Insert(newIndex, thisNode);
 			
 			SelectedNode = thisNode;
 		}
@@ -114,6 +115,8 @@ namespace Valdera.Desktop.Forms
 				targetNode = targetNode.Parent;
 				targetContainer = targetNode.Tag as IVallaraObjectContainer;
 				if(targetContainer != null && targetContainer.AcceptsChildObject(sourceNode.Tag)) {
+					if(sourceNode.Parent == targetNode && sourceNode.Index < index1)
+						index1--;
 					sourceNode.Parent.Nodes.Remove(sourceNode);
 					if(useShift)
 						targetNode.Nodes.Insert(index1, sourceNode);
@@ -127,6 +130,8 @@ namespace Valdera.Desktop.Forms
 				targetNode = targetNode.Parent;
 				IVallaraObjectContainer targetContainer2 = targetNode.Tag as IVallaraObjectContainer;
 				if(targetContainer2 != null && targetContainer2.AcceptsChildObject(sourceNode.Tag)) {
+					if(sourceNode.Parent == targetNode && sourceNode.Index < index2)
+						index2--;
 					sourceNode.Parent.Nodes.Remove(sourceNode);
 					if(useShift)
 						targetNode.Nodes.Insert(index2, sourceNode);
