@@ -80,10 +80,10 @@ namespace Valdera.Desktop
 				return;
 			}
 
-			MessageBox.Show(_indexEnum.GetType().FullName);
+			System.Diagnostics.Debug.WriteLine(_indexEnum.GetType().FullName);
 			Type type = _indexEnum.GetType();
 			VallaraDomain dom = VallaraDomain.Lookup(type);
-			MessageBox.Show("dom:"+dom);
+			System.Diagnostics.Debug.WriteLine("dom:"+dom);
 
 			try
 			{
