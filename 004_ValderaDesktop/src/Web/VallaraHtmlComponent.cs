@@ -199,7 +199,7 @@ namespace Valdera.Desktop.Web
 
       System.IntPtr hDummy=System.IntPtr.Zero;
     
-      int lSize = Marshal.SizeOf(hDummy);
+      int lSize = Marshal.SizeOf(typeof(Int64));
       hDummy=Marshal.AllocHGlobal(lSize);
       if (hDummy==System.IntPtr.Zero)
       {
@@ -207,8 +207,8 @@ namespace Valdera.Desktop.Web
       }
 
       // Seeking to the end writes the new 64-bit position into hDummy; that position is the
-      // current stream length. The buffer is pointer-sized, so on a 32-bit process ReadInt64 reads
-      // past a 4-byte allocation.
+      // current stream length. The buffer holds 64 bits, so ReadInt64 stays within the
+      // allocation.
       pStream.Seek(0, 2 /*STREAM_SEEK_END*/, hDummy);
       liSize=(UInt64)Marshal.ReadInt64(hDummy);
       Marshal.FreeHGlobal(hDummy);
@@ -346,10 +346,10 @@ namespace Valdera.Desktop.Web
 
     public void CallJS( string funcName, object[] argValues, bool disableJSCall )
     {      
-      // Script calls are made only when a PDF shim is present. While _disableJSCall is set,
+      // Script calls are made only when a PDF shim and an HTML document are present. While _disableJSCall is set,
       // further calls are dropped until the next DocumentComplete clears the flag, so with the
       // default overload at most one call goes through per loaded document.
-      if (this.GetAcroDocShim()==null) return;
+      if (this.GetAcroDocShim()==null || _htmDocument2==null) return;
 
       if (_disableJSCall)
       {
@@ -558,6 +558,7 @@ namespace Valdera.Desktop.Web
         _disconnectFromWebBrowser();
         _disconnectFromWebDocument();
       }
+      base.Dispose(disposing);
     }
     #endregion
 
@@ -831,7 +832,7 @@ namespace Valdera.Desktop.Web
 
     /// <summary>
     /// Returning S_OK marks a key as consumed by the host, S_FALSE lets the browser process it.
-    /// Alt, F and F5 are always consumed, and every key is consumed in edit mode.
+    /// Alt, Ctrl+F and F5 are always consumed, and every key is consumed in edit mode.
     /// </summary>
     public void TranslateAccelerator( ref MsHtmlInterop.tagMSG lpMsg, ref Guid pguidCmdGroup, uint nCmdID)
     {
@@ -842,7 +843,7 @@ namespace Valdera.Desktop.Web
       }
 
       // for a hook on cntrl+f
-      if (lpMsg.wParam==VK_F) 
+      if (lpMsg.wParam==VK_F && (System.Windows.Forms.Control.ModifierKeys & System.Windows.Forms.Keys.Control) == System.Windows.Forms.Keys.Control) 
       {
         throw new COMException("",S_OK);        
       }
