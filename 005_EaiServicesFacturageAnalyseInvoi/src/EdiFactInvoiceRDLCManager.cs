@@ -44,6 +44,8 @@ namespace Eai.Services.Facturage.AnalyseInvoiceAll
 			// The name always comes first, followed by a newline. The street/postal/city form is
 			// used only when all three are non-empty.
 			string retour = raisonSocial + "\n";
+			if (null == addresse)
+				return retour;
 			bool rueOK = false;
 			bool codePostalOK = false;
 			bool VilleOK =false ;
@@ -136,11 +138,11 @@ namespace Eai.Services.Facturage.AnalyseInvoiceAll
 			InvoiceType invoiceType = null;
 		  try
 		  {
-			// Reads the invoice directly when it is the document's first node; otherwise it
+			// Reads the invoice directly when it is the document's root element; otherwise it
 			// descends through the envelope as the last child of the root, then its first child,
 			// then that node's first child. The whole structure must match this shape.
-			if (doc.FirstChild.Name == "Invoice")
-				xmlNdRdr = new XmlNodeReader(doc.FirstChild);
+			if (doc.DocumentElement.Name == "Invoice")
+				xmlNdRdr = new XmlNodeReader(doc.DocumentElement);
 			else
 				xmlNdRdr = new XmlNodeReader(doc.DocumentElement.LastChild.FirstChild.FirstChild);
 			XmlSerializer xmlSerializer = new XmlSerializer(typeof(InvoiceType));
@@ -318,9 +320,8 @@ namespace Eai.Services.Facturage.AnalyseInvoiceAll
 					intituleBoiteReference = "Commande n°\nLivraison n°";
 					break;
 			}
-			// These _par fields live on the instance and are only overwritten when the matching
-			// data exists. A value from an earlier call on the same instance stays if the current
-			// invoice lacks it.
+			// These _par fields live on the instance and are set or reset on every call, so no
+			// value from an earlier invoice is carried over.
 			_parReference = intituleBoiteReference;
 			// The second reference line is appended only for invoices and their duplicates,
 			// matching the two-line "Commande n°\nLivraison n°" label.
@@ -430,6 +431,8 @@ namespace Eai.Services.Facturage.AnalyseInvoiceAll
 							_parCommentaire += "\nTaux de pénalité de retard de paiement : " + invoiceType.PaymentTerms[0].PenaltySurchargePercent.Value;
 					}
 				}
+				else
+					_parCommentaire = null != invoiceType.Note && invoiceType.Note.Length > 0 ? invoiceType.Note[0].Value : "";
 			}
 			catch
 			{
@@ -445,6 +448,7 @@ namespace Eai.Services.Facturage.AnalyseInvoiceAll
 				{
 					if (null != taxTot.TaxAmount)
 						taxSum += taxTot.TaxAmount.Value;
+					if (null != taxTot.TaxSubtotal)
 					foreach (TaxSubtotalType tsTotal in taxTot.TaxSubtotal)
                     {
                         if (null != tsTotal.TaxCategory && null != tsTotal.TaxCategory.TaxScheme && null != tsTotal.TaxCategory.TaxScheme.ID)
@@ -461,6 +465,7 @@ namespace Eai.Services.Facturage.AnalyseInvoiceAll
 				taxSumAutre = taxSum - taxTvaSum;
 			}
 
+			_parTotalHT = _parPort = _parEscompte = _parTotalTTC = _parAcomptes = _parNetAPayer = null;
 		  if (null != invoiceType.LegalMonetaryTotal)
 		  {
 			if (null != invoiceType.LegalMonetaryTotal.TaxExclusiveAmount)
@@ -570,6 +575,7 @@ namespace Eai.Services.Facturage.AnalyseInvoiceAll
 			{
 				foreach (TaxTotalType taxTotal in invoiceType.TaxTotal)
 				{
+					if (null != taxTotal.TaxSubtotal)
 					foreach (TaxSubtotalType tSub in taxTotal.TaxSubtotal)
 					{
 						InvoiceLineDataReportTaxe linEnCours = new InvoiceLineDataReportTaxe(invoiceDR);
