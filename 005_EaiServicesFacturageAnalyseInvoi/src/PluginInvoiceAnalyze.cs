@@ -57,9 +57,9 @@ namespace Eai.Services.Facturage.AnalyseInvoiceAll
                 // An Invoice element at the top level is deserialized directly. Otherwise the
                 // invoice is expected three levels down under the last child of the root, as in an
                 // envelope. Any failure is written to the console and gives null.
-                if (doc.FirstChild.Name == "Invoice")
+                if (doc.DocumentElement.Name == "Invoice")
                 {
-                    nodeReader = new XmlNodeReader(doc.FirstChild);
+                    nodeReader = new XmlNodeReader(doc.DocumentElement);
                 }
                 else
                 {
@@ -327,10 +327,11 @@ namespace Eai.Services.Facturage.AnalyseInvoiceAll
         {
             ArrayList list = new ArrayList();
 
-            // The invoice element is taken as the first child of the first child of the document
-            // element's last child, which is the same path _getInvoiceType uses for wrapped
-            // documents. All XPath lookups below are relative to this element.
-            XmlElement root = (XmlElement)doc.DocumentElement.LastChild.FirstChild.FirstChild;
+            // A top-level Invoice element is used directly. Otherwise the invoice element is taken
+            // as the first child of the first child of the document element's last child, which
+            // is the same path _getInvoiceType uses for wrapped documents. All XPath lookups below
+            // are relative to this element.
+            XmlElement root = doc.DocumentElement.Name == "Invoice" ? doc.DocumentElement : (XmlElement)doc.DocumentElement.LastChild.FirstChild.FirstChild;
 
             string idFacture = "";
             string dateFacture = "";
@@ -599,7 +600,7 @@ namespace Eai.Services.Facturage.AnalyseInvoiceAll
                                 _logError("Erreur", "Avoir n° " + idFacture + " : date de la facture initiale non renseignée", "DateFactureInitialeManquante");
                             }
 
-                            if (br.InvoiceDocumentReference.ID == null || string.IsNullOrEmpty(br.InvoiceDocumentReference.ID.Value))
+                            if (br.InvoiceDocumentReference == null || br.InvoiceDocumentReference.ID == null || string.IsNullOrEmpty(br.InvoiceDocumentReference.ID.Value))
                             {
                                 _logError("Erreur", "Avoir n° " + idFacture + " : numéro de la facture initiale non renseignée", "NumeroFactureInitialManquant");
                             }
@@ -871,7 +872,7 @@ namespace Eai.Services.Facturage.AnalyseInvoiceAll
                                 // The out text is an empty string when nothing matches, so ToUpper
                                 // below never sees null. Only subtotals whose scheme ID reads VAT
                                 // or TVA, in any case, get the amount and rate checks.
-                                bool isId = _checkNodeValue((XmlElement)invoiceTaxSST_Nodes[nbTaxSubTotal], m, "cac:Sheme/cbc:ID", out taxScheme);
+                                bool isId = _checkNodeValue((XmlElement)invoiceTaxSST_Nodes[nbTaxSubTotal], m, "cac:TaxCategory/cac:TaxScheme/cbc:ID", out taxScheme);
                                 taxScheme = taxScheme.ToUpper();
                                 if (isId)
                                 {
@@ -1124,7 +1125,7 @@ namespace Eai.Services.Facturage.AnalyseInvoiceAll
                                             bool isPer2 = _checkNodeValue((XmlElement)subTaxNode, m, "cbc:Percent");
 
                                             string taxScheme = null;
-                                            bool isId = _checkNodeValue((XmlElement)subTaxNode, m, "cac:Sheme/cbc:ID", out taxScheme);
+                                            bool isId = _checkNodeValue((XmlElement)subTaxNode, m, "cac:TaxCategory/cac:TaxScheme/cbc:ID", out taxScheme);
 
                                             taxScheme = taxScheme.ToUpper();
                                             if (isId)
