@@ -198,7 +198,7 @@ namespace Eai.Services.Facturage.AnalyseInvoiceAll.Rdlc
             }
             catch (Exception)
             {
-
+                throw;
             }
             return renderedBytes;
         }
@@ -214,7 +214,7 @@ namespace Eai.Services.Facturage.AnalyseInvoiceAll.Rdlc
             string deviceInfo = _deviceInfoExcel;
             Microsoft.Reporting.WinForms.Warning[] warnings;
             string[] streams;
-            // Unlike PrintToPdf, render errors here propagate to the caller.
+            // As in PrintToPdf, render errors here propagate to the caller.
             return Report.Render(formatSortie, deviceInfo, out type, out encoding, out filenameExtension, out streams, out warnings);
         }
         /// <summary>
