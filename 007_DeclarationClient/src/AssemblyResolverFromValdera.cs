@@ -63,7 +63,14 @@ namespace DeclarationClient
                 return null;
 
             _currentlyLookedUpAssemblyName = assemblyName;
-            assembly = _lookupMatchingAssembly(assemblyName);
+            try
+            {
+                assembly = _lookupMatchingAssembly(assemblyName);
+            }
+            finally
+            {
+                _currentlyLookedUpAssemblyName = null;
+            }
 
             // Only successes are cached, so a name that was not found is searched again on its
             // next request.
