@@ -1212,6 +1212,7 @@ namespace Eai.Sage.Wrapper
                     param[2] = strDecl;
                     param[3] = errorCode;
                     m.Invoke(this._declarationAdaptor, param);
+                    errorCode = (int)param[3];
                 }
                 catch (Exception)
                 {
