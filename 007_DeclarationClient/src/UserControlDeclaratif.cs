@@ -370,10 +370,10 @@ namespace DeclarationClient
                                     // clock at each iteration, so repeated sends can differ.
                                     strXmlDeclaration = strXmlDeclaration.Replace("{AAMMJJ}", now.ToString("yyMMdd"));
                                     strXmlDeclaration = strXmlDeclaration.Replace("{HHMM}", now.ToString("HHmm"));
-                                    // "{i}" becomes the loop index padded on the right to 14
-                                    // characters, so iteration 3 gives "30000000000000". This lets
+                                    // "{i}" becomes the loop index padded on the left to 14
+                                    // characters, so iteration 3 gives "00000000000003". This lets
                                     // each resend of the same template carry a different value.
-                                    strXmlDeclaration = strXmlDeclaration.Replace("{i}", i.ToString().PadRight(14, '0'));
+                                    strXmlDeclaration = strXmlDeclaration.Replace("{i}", i.ToString().PadLeft(14, '0'));
 
                                 }
                             }
