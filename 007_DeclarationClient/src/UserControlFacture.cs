@@ -121,6 +121,7 @@ namespace DeclarationClient
         private EnvironnementConstantes _environnement;
         private DeclarationClientForm _form;
         private MonDico _tableIteration;
+        private string _dossierIncrement;
 
         protected override void Dispose(bool disposing)
         {
@@ -468,6 +469,7 @@ namespace DeclarationClient
         public void Initialisation(EnvironnementConstantes envi, DeclarationClientForm form)
         {
             _tableIteration = new MonDico();
+            _dossierIncrement = System.Environment.CurrentDirectory;
             _deserialiseHashTable();
             _environnement = envi;
             _form = form;
@@ -1052,10 +1054,10 @@ namespace DeclarationClient
                   int lastone = num.LastIndexOf("-");
                   if (lastone == -1)
                   {
-                      // With no dash, "-0001" is appended. This branch does not add the file to
-                      // the table, so every later send of the same file recomputes from the body
-                      // again.
+                      // With no dash, "-0001" is appended and the value is stored for the next
+                      // send of the same file.
                       num += "-0001";
+                      _tableIteration.Add(fileName, num);
                   }
                   else
                   {
@@ -1089,8 +1091,8 @@ namespace DeclarationClient
         {
           
 
-            // The path depends on the process working directory, not on the executable location.
-            string fileName =System.Environment.CurrentDirectory +"\\incrementFacture.xml";
+            // The path depends on the process working directory captured at initialisation, not on the executable location.
+            string fileName =_dossierIncrement +"\\incrementFacture.xml";
 
             using (FileStream filestream =new FileStream(fileName, FileMode.Create))
             {
