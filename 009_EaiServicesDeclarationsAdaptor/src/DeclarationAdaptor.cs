@@ -151,10 +151,19 @@ namespace Eai.Services.Declarations.Adaptor
                 catch (Exception e)
                 {
                     VallaraLog.Exception(e);
-                    // Unlike _initAgent, this call has no guard. If the channel is null or not
-                    // registered, the exception escapes to the caller's catch and _agentTdfc is
-                    // never reset.
-                    ChannelServices.UnregisterChannel(DeclarationAdaptor._clientChannel);
+                    // As in _initAgent, a null or unregistered channel is tolerated, so
+                    // _agentTdfc is always reset.
+                    try
+                    {
+                        if (DeclarationAdaptor._clientChannel != null)
+                        {
+                            ChannelServices.UnregisterChannel(DeclarationAdaptor._clientChannel);
+                        }
+                    }
+                    catch (Exception exc)
+                    {
+                        VallaraLog.Exception(exc);
+                    }
                     DeclarationAdaptor._agentTdfc = null;
                 }
             }
