@@ -118,11 +118,12 @@ namespace Valdaza.Kernel.Core.Connector {
 		}
 		override public void Write(byte[] data) {
 			_initStream();
+			_writer.Flush();
 			_writer.BaseStream.Write(data,0,data.Length);
 		}
 		/// <summary>
-		/// Only the current writer is closed, and the sub writer stays cached, so a later sub
-		/// render reuses a closed writer.
+		/// Only the current writer is closed, and the cached writers are dropped, so a later
+		/// render opens a new writer.
 		/// </summary>
 		override public void Close() {
 			if (_writer != null) {
@@ -130,6 +131,7 @@ namespace Valdaza.Kernel.Core.Connector {
 			}
 			_writer=null;
 			_mainWriter=null;
+			_subWriter=null;
 		}
 		override public void Flush() {
 			if (_writer != null) {
