@@ -215,15 +215,24 @@ namespace Valdaza.Kernel.Core.Connector
 			// Byte output chooses its target stream on each call, so a change in SubRenderMode
 			// takes effect on the next write.
 			_initStream();
+			if (SubRenderMode)
+				_subWriter.Flush();
 			_currentStream.Write(data, 0, data.Length);
 			if (_debugStream != null)
+			{
+				_debugStream.Flush();
 				_debugStream.BaseStream.Write(data, 0, data.Length);
+			}
 		}
 
 		public override void Close()
 		{
 			if (SubRenderMode == true)
-				_subStream.Close();
+			{
+				if (_subWriter != null)
+					_subWriter.Close();
+				_subWriter = null;
+			}
 			else
 				_context.Close();
 			
@@ -538,10 +547,10 @@ namespace Valdaza.Kernel.Core.Connector
 
 		public override void BeginRendering()
 		{
-			// A debugMode query argument can turn debugging on for one request, but it cannot turn
-			// off the environment setting.
+			// A debugMode query argument on a local request can turn debugging on for one request,
+			// but it cannot turn off the environment setting.
 			if (_debugMode == false)
-				_debugMode = _context.StringArg("debugMode", null) != null;
+				_debugMode = _context.Request.IsLocal && _context.StringArg("debugMode", null) != null;
 			if (_debugMode)
 				_debugStream = new System.IO.StreamWriter(LocalSitePath + "\\debugValdaza.txt", false);
 		}
