@@ -142,6 +142,7 @@ namespace Valdaza.Kernel.Core.Connector {
 		}
 		override public void Write(byte[] data) {
 			_initStream();
+			_writer.Flush();
 			_writer.BaseStream.Write(data,0,data.Length);
 		}
 		override public void Close() {
