@@ -253,12 +253,13 @@ namespace Valdaza.Kernel.Core.Converter
 				if (newPos == -1)
 					newPos = styVal.Length;
 				// Each "name:value" piece becomes its own attribute. A piece without ":" gives pos
-				// -1, so the whole piece becomes the value under an empty name.
+				// -1 and an empty name, so it is skipped.
 				string subStyle = VallaraString.SubString(styVal, index, newPos);
 				int pos = subStyle.IndexOf(":");
-				string style01 = VallaraString.SubString(subStyle, 0, pos).Trim();
+				string style01 = pos < 0 ? "" : VallaraString.SubString(subStyle, 0, pos).Trim();
 				string style02 = VallaraString.SubString(subStyle, pos + 1).Trim();
-				element.SetAttribute(style01, style02);
+				if (style01.Length > 0)
+					element.SetAttribute(style01, style02);
 				index = newPos + 1;
 			}
 			element.RemoveAttribute("style");
