@@ -302,6 +302,13 @@ namespace Valdaza.Kernel.Core.Converter
 				string array = VallaraString.SubString (value, pos, end);
 				
 				int pos2 = array.IndexOf (":");
+
+				// A pair with no ':' (empty, blank or malformed) carries nothing to copy.
+				if (pos2 == -1)
+				{
+					pos = end + 1;
+					continue;
+				}
 				
 				// Key and value are trimmed, so spaces around ':' and ';' do not end up in
 				// attribute names or values.
