@@ -231,7 +231,11 @@ namespace Valdaza.Kernel.Core.Debuger
                                 try
                                 {
                                     VallaraExpression exp = _context.CompileContext.Compile(param);
-                                    object result = exp.GetValue(context, _context.EvalContext.ThisObj);
+                                    object result;
+                                    using(PrinoraContext evalContext = (null != context) ? null : PrinoraContext.FromExpressionContext(_context.EvalContext))
+                                    {
+                                        result = exp.GetValue((null != context) ? context : evalContext, _context.EvalContext.ThisObj);
+                                    }
                                     if (result != null)
                                     {
                                         _sendToClient("result ( " + param + " )= " + result.ToString());
@@ -350,6 +354,11 @@ namespace Valdaza.Kernel.Core.Debuger
                 }
             }
             
+            if (_getRunMode() != _RT_STOP)
+            {
+                return;
+            }
+
             _sendToClient(_RESP_RET);
 
             String retVal2 = " ";
