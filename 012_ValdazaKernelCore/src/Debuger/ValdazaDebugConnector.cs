@@ -204,6 +204,7 @@ namespace Valdaza.Kernel.Core.Debuger
         public override void Write(byte[] data)
         {
             _initStream();
+            _writer.Flush();
             _writer.BaseStream.Write(data, 0, data.Length);
         }
 
@@ -216,6 +217,10 @@ namespace Valdaza.Kernel.Core.Debuger
             if (_writer != null)
             {
                 _writer.Close();
+                if (_writer == _subWriter)
+                {
+                    _subWriter = null;
+                }
             }
 
             _writer     = null;
