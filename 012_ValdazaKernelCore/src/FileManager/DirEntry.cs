@@ -128,9 +128,14 @@ namespace Valdaza.Kernel.Core.FileManager
         /// <returns>The <see cref="DirEntry"/> corresponding to the specified directory, or null if not found.</returns>
         public DirEntry SearchDir(string projectPath)
         {
+            return _searchDir(projectPath, true);
+        }
+
+        private DirEntry _searchDir(string projectPath, bool matchSelf)
+        {
             // The caller must pass projectPath already lower-cased, as GetDirEntry does; the path
             // is split on backslashes only.
-            if (ProjectPath.ToLower().Equals(projectPath))
+            if (matchSelf && ProjectPath.ToLower().Equals(projectPath))
             {
                 return this;
             }
@@ -163,7 +168,7 @@ namespace Valdaza.Kernel.Core.FileManager
                 {
                     return (DirEntry)entry;
                 }
-                return ((DirEntry)entry).SearchDir(newProjectPath);
+                return ((DirEntry)entry)._searchDir(newProjectPath, false);
             }
             return null;
         }
@@ -438,7 +443,12 @@ namespace Valdaza.Kernel.Core.FileManager
             DirEntry subEntry = AddSubDir(newPath, newLocalPath2);
             // Each level is created or reused before moving down, so calling this on a path that
             // already exists adds nothing new.
-            return subEntry.CreateDirs(VallaraString.SubString(projectPath, index + 1));
+            string restPath = VallaraString.SubString(projectPath, index + 1);
+            if (restPath.Length == 0)
+            {
+                return subEntry;
+            }
+            return subEntry.CreateDirs(restPath);
         }
 
         /// <summary>
