@@ -68,11 +68,11 @@ namespace Valdaza.Kernel.Core.FileManager
 
             if (IsNeedMapping)
             {
-                return "/sgxdemo/ValdazaFileHandler.axd?path=" + LocalPath + "&mode=mapped";
+                return "/sgxdemo/ValdazaFileHandler.axd?path=" + Uri.EscapeDataString(LocalPath) + "&mode=mapped";
             }
             else if (IsEmbeddedResource)
             {
-                return "/sgxdemo/ValdazaFileHandler.axd?path=" + urlPath  + "&mode=ressource";
+                return "/sgxdemo/ValdazaFileHandler.axd?path=" + Uri.EscapeDataString(urlPath)  + "&mode=ressource";
             }
             else
             {
