@@ -340,7 +340,7 @@ namespace Valdaza.Kernel.Core.FileManager
                 return _siteName + "#" +
 					_language + "#" + _languageCountry + "#" + _languageVariant + "#" +
 					_device + "#" + _version + "#" +
-					_themeName + "#" + _themeColor;
+					_themeName + "#" + _themeColor + "#" + _versionSecKey;
             }
         }
 
