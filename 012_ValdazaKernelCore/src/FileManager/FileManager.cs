@@ -1174,6 +1174,12 @@ namespace Valdaza.Kernel.Core.FileManager
 								: (FileSystemInfo)new FileInfo(oldchgFilePath);
 							oldchgFilePath = foi.FullName;
 							fileEntry2 = (FileEntry)_filePathCache[oldchgFilePath.ToLower()];
+							// A renamed path with no cached file is handled as a directory
+							// removal, as for deletes.
+							if (fileEntry2 == null)
+							{
+								isDir2 = true;
+							}
 						}
 						catch (Exception ex)
 						{
@@ -1228,7 +1234,11 @@ namespace Valdaza.Kernel.Core.FileManager
 						// A rename is handled as removing the old path and adding the new one. The
 						// old entry is looked up before the remove.
 						RemoveEntryFromCache(foi, fileEntry2, isDir2);
-						AddEntryToCache(fsi, isDir1);
+						Entry rne = AddEntryToCache(fsi, isDir1);
+						if (rne is FileEntry)
+						{
+							fileEntry1 = (FileEntry)rne;
+						}
 					}
 
 					if (ct == WatcherChangeTypes.Created)
@@ -1256,7 +1266,7 @@ namespace Valdaza.Kernel.Core.FileManager
 					{
 						if (_fileManagerCb != null)
 						{
-							_fileManagerCb.RemoveFile(fileEntry1);
+							_fileManagerCb.RemoveFile(fileEntry2);
 							_fileManagerCb.AddFile(fileEntry1);
 						}
 					}
