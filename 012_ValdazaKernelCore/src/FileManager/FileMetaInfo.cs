@@ -186,8 +186,9 @@ namespace Valdaza.Kernel.Core.FileManager
 			}
 
 			int pos = fileName.LastIndexOf(".");
+			int sep = Math.Max(fileName.LastIndexOf('\\'), fileName.LastIndexOf('/'));
 			string str = fileName;
-			if(pos >= 0)
+			if(pos > sep)
 			{
 				str = VallaraString.SubString(fileName, 0, pos);
 				str += ".xml";
