@@ -748,7 +748,7 @@ namespace Valdaza.Kernel.Core.Render
         if (elm.ChildrenCount > 0)
         {
           // changing the HostContainer if the element has a container control.
-          HostContainer childParentHostContainer = (HostContainer)hostControl;
+          HostContainer childParentHostContainer = hostControl as HostContainer;
           if (childParentHostContainer == null)
             childParentHostContainer = parentHostContainer;
 
