@@ -1634,6 +1634,7 @@ namespace Valdaza.Kernel.Core.Render
             {
                 action = fullAction.Replace('_', '~').Replace('.', '_');
                 ipos = fullAction.Length;
+                localAction = "";
             }
             
             bool needThisMap = false;
