@@ -455,9 +455,8 @@ namespace Valdaza.Kernel.Core.ResourceManager
 				resource = (ValdazaResource) _resCache.GetObject(key,siteName);
 				if (resource == null)
 				{
-					// prefix is used here without a null check, although a null prefix is allowed
-					// higher up.
-					if (prefix.Equals(ValdazaResourceStrings.RESOURCE_INTERNAL))
+					// A null prefix is allowed here and means the name has no location prefix.
+					if (prefix != null && prefix.Equals(ValdazaResourceStrings.RESOURCE_INTERNAL))
 						return null;
 					if (!searchExternal)
 						return null;
@@ -664,7 +663,7 @@ namespace Valdaza.Kernel.Core.ResourceManager
 				{
 					initialCount = (int) tmp;
 				}
-				if (val > initialCount)
+				if (val >= initialCount)
 				{
 					_autoCountTable[offset] = val + 1;
 				}
