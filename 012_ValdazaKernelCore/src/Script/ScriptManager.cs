@@ -1150,13 +1150,13 @@ namespace Valdaza.Kernel.Core.Script
             buf.Append("   return false;\t\t\t\t\t\t\t\t\t\t\t\t");
           }
 
-          buf.Append(RenderStrings.CRLF);
+          buf.Append(";" + RenderStrings.CRLF);
           buf.Append(RenderStrings.CRLF);
         }
       }
 
-      // For async and Ajax submits, the form fields are serialised as "name=value&". The values
-      // are not URL-encoded, and the request is sent to htmlAction instead of submitting the form.
+      // For async and Ajax submits, the form fields are serialised as "name=value&". The names and
+      // values are URL-encoded, and the request is sent to htmlAction instead of submitting the form.
       buf.Append("if (isAsync || isAjax)" + RenderStrings.CRLF);
       buf.Append("{" + RenderStrings.CRLF);
       // Control When Valdaza uses Ajax or Async  
@@ -1170,7 +1170,7 @@ namespace Valdaza.Kernel.Core.Script
       buf.Append("          elm = col[i];" + RenderStrings.CRLF);
       buf.Append("          if (elm.type!='' && elm.name!=undefined)" + RenderStrings.CRLF);
       buf.Append("          {" + RenderStrings.CRLF);
-      buf.Append("              postVar = postVar + elm.name + '=' + elm.value + '&';" + RenderStrings.CRLF);
+      buf.Append("              postVar = postVar + encodeURIComponent(elm.name) + '=' + encodeURIComponent(elm.value) + '&';" + RenderStrings.CRLF);
       buf.Append("          }" + RenderStrings.CRLF);
       buf.Append("    }" + RenderStrings.CRLF);
       buf.Append(RenderStrings.CRLF);
