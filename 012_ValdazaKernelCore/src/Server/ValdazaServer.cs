@@ -1015,7 +1015,6 @@ namespace Valdaza.Kernel.Core.Server
 					catch (Exception ex)
 					{
 						VallaraLog.Exception(ex);
-						_setException(masterKey, siteName, new VallaraException(ex, "An error occurs during site registration for :"+siteName));
 
 						// site cannot be initiated so this site is invalidate		
 						try
@@ -1028,6 +1027,8 @@ namespace Valdaza.Kernel.Core.Server
 							VallaraLog.Exception(exx);
 							// expect exception here
 						}
+
+						_setException(masterKey, siteName, new VallaraException(ex, "An error occurs during site registration for :"+siteName));
 					}
 				}
 				return site;
@@ -2031,7 +2032,8 @@ namespace Valdaza.Kernel.Core.Server
 					{
 						session.Counters.RemoveObject(session);
 					}
-					_eventHandler.EndSession(session.Site, session, sessionKey);
+					if (_eventHandler != null)
+						_eventHandler.EndSession(session.Site, session, sessionKey);
 					session.Clean();
 				}
 			}
@@ -2094,25 +2096,28 @@ namespace Valdaza.Kernel.Core.Server
 			if (_maxSessions < 0)
 				return 1;
 
-			IEnumerator keys = _sessions.Values.GetEnumerator();
-			int count = 0;
-
-			if (_maxSessions == 0)
-				return 0;
-
-			while (keys.MoveNext())
+			lock (_sessions.SyncRoot)
 			{
-				ValdazaSession session = (ValdazaSession)keys.Current;
+				IEnumerator keys = _sessions.Values.GetEnumerator();
+				int count = 0;
 
-				if (session.IsAuthorized)
+				if (_maxSessions == 0)
+					return 0;
+
+				while (keys.MoveNext())
 				{
-					count++;
+					ValdazaSession session = (ValdazaSession)keys.Current;
 
-					if (count >= _maxSessions)
-						return -1;
+					if (session.IsAuthorized)
+					{
+						count++;
+
+						if (count >= _maxSessions)
+							return -1;
+					}
 				}
+				return 1;
 			}
-			return 1;
 		}
 
 		public void InvalidateSite(String siteName)
@@ -2563,7 +2568,7 @@ namespace Valdaza.Kernel.Core.Server
 		{
 			get
 			{
-				lock (_sessions)
+				lock (_sessions.SyncRoot)
 				{
 					VallaraList<ISession> list = new VallaraList<ISession> ();
 
