@@ -834,8 +834,12 @@ namespace Valdaza.Kernel.Core.Server
 
             if (!VallaraString.IsBlankOrEmpty(actionArg))
             {
+                if (!actionArg.Equals("$"))
+                {
+                    actionArg = Valdaza.Kernel.Tools.StringHelpers.ValdazaStringHelper.Decode64(actionArg);
+                }
                 _valdazaAction.Clear();
-                AddAction(actionArg);
+                AddAction(Valdaza.Kernel.Tools.StringHelpers.StringEncoder.DecodeUrlParam(actionArg));
             }
 
             string actionMode = connector.StringArg("__valdaza_action_mode", null);
