@@ -50,6 +50,7 @@ namespace Valdaza.Kernel.Core.Server
                 _methodName = _actionDatasource.Substring(_actionDatasource.IndexOf("."));
             }
 
+            _actionParams.Clear();
             foreach (String key in req.QueryStringValues.AllKeys)
             {
                 _actionParams.Add(key, req.QueryStringValues[key]);
