@@ -100,7 +100,7 @@ namespace Valdaza.Kernel.Core.State
                 while (it.MoveNext())
                 {
                     String key = (String)it.Current;
-                    if (key.IndexOf(widgetName) >= 0)
+                    if (key == widgetName || key.StartsWith(widgetName + "_", StringComparison.Ordinal))
                         return (ValdazaState)pageState[key];
                 }
                 return null;
