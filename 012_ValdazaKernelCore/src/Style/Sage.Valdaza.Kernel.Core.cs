@@ -427,7 +427,7 @@ namespace Valdaza.Kernel.Core.Variable
 					
 					if (pos >= 0)
 					{
-						key = VallaraString.SubString(key, pos);
+						key = VallaraString.SubString(key, pos + 1);
 					}
 					
 					object val = this._values[rawKey];
@@ -501,7 +501,7 @@ namespace Valdaza.Kernel.Core.Variable
 			{
 				if (!isInitialAssign)
 				{
-					evalContext.Session.ValdazaConnector.WriteCookie("Valdaza", metaKey, val.ToString());
+					evalContext.Session.ValdazaConnector.WriteCookie("Valdaza", metaKey, val == null ? null : val.ToString());
 				}
 			}	
 			else if (this._scopeType == ValdazaVariableScopeEnum.Thread)
