@@ -99,7 +99,8 @@ namespace AlteTra.CalculsDADSU.Cahier
             }
             foreach (SxxGroupe enfant in GroupesEnfants)
             {
-                return enfant.EstParent(numeroEnfant);
+                if (enfant.EstParent(numeroEnfant))
+                    return true;
             }
             return false;
         }
@@ -191,7 +192,7 @@ namespace AlteTra.CalculsDADSU.Cahier
             RubriqueGroupe rubriqueGroupe = rubrique as RubriqueGroupe; 
             if (rubriqueGroupe != null)
             {
-                if (cardinalite.IsForbidden())
+                if (cardinalite != null && cardinalite.IsForbidden())
                     return false;
                 if (action == Action.Controle || action == Action.Envoi)
                 {
@@ -408,7 +409,7 @@ namespace AlteTra.CalculsDADSU.Cahier
         }
         /// <summary>
         /// Only data items write the flag, and only when it differs from the parent's value. When
-        /// it does differ, only true is written, because an absent attribute reads back as
+        /// it does differ, "1" or "0" is written, because an absent attribute reads back as
         /// inherited.
         /// </summary>
         private void _setVisibleResumeSageToXml(XmlElement element)
@@ -419,8 +420,7 @@ namespace AlteTra.CalculsDADSU.Cahier
             if (Parent != null && Parent.VisibleResumeSage == VisibleResumeSage)
                 return;
 
-            if (VisibleResumeSage)
-                element.SetAttribute("VisibleResume", "1");
+            element.SetAttribute("VisibleResume", VisibleResumeSage ? "1" : "0");
         }
 
         /// <summary>
@@ -1111,6 +1111,9 @@ namespace AlteTra.CalculsDADSU.Cahier
 
             if (NbDecimales != null)
                 element.SetAttribute("NbDecimales", NbDecimales.Value.ToString());
+
+            if (ExpressionMontant != null)
+                element.SetAttribute("ExpressionMontant", ExpressionMontant.Value.ToString());
 
             if (LectureSeule)
                 element.SetAttribute("LectureSeule", LectureSeule.ToString());
