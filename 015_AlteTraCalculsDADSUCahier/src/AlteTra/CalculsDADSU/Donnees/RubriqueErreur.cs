@@ -134,7 +134,7 @@ namespace AlteTra.CalculsDADSU.Donnees
                 if (args != null)
                 {
                     foreach (object arg in args)
-                        _messageErreurRtf = _formatArgument(_messageErreurRtf, ind++, arg.ToString());
+                        _messageErreurRtf = _formatArgument(_messageErreurRtf, ind++, arg != null ? arg.ToString() : string.Empty);
                 }
             }
         }
