@@ -2109,10 +2109,10 @@ namespace AlteTra.CalculsDADSU.Main
                     {
                         // Recursion happens first so the subgroup's EnfantsAffichage is known
                         // before deciding whether to keep it.
-                        _getEnfantsAffichage(message, rg, erreursSeules, arbre);
+                        ListeRubriquesBases enfantsRg = _getEnfantsAffichage(message, rg, erreursSeules, arbre);
                         if (!arbre)
                         {
-                            res.AddRange(rg.EnfantsAffichage);
+                            res.AddRange(enfantsRg);
                         }
                         if (rg.EnfantsAffichage.Count > 0)
                         {
