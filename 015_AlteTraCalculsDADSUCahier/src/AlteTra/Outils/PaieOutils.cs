@@ -654,10 +654,10 @@ namespace AlteTra.Outils
         /// <returns>la comparaison de 2 objets nullables</returns>
         public static Boolean NullablePropertEquality(object obj1, object obj2)
         {
-            // Returns true only when both objects are non-null and Equals holds.
+            // Returns true when both objects are null, or both are non-null and Equals holds.
             if (obj1 == null && obj2 == null)
             {
-                return false;
+                return true;
             }
             else if (obj1 == null && obj2 != null)
             {
