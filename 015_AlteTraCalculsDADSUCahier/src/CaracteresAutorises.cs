@@ -89,9 +89,9 @@ namespace AlteTra.CalculsDADSU.Cahier
                     _instance._addRange(38, 47); // & ' ( ) * + , - . /
                     _instance._addRange(58, 58); // :
                     _instance._addRange(61, 61); // =
-                    // Only the lowercase letters a to j fall in this range; the remaining letters
+                    // Only the underscore and the backquote fall in this range; the letters
                     // and the digits still count as meaningful content.
-                    _instance._addRange(95, 106); // _ ` a b c d e f g h i j
+                    _instance._addRange(95, 96); // _ `
                     _instance._addRange(171, 171); // «
                     _instance._addRange(176, 176); // °
                     _instance._addRange(187, 187); // »
