@@ -54,8 +54,9 @@ namespace AlteTra.CalculsDADSU.Cahier
 
         public static string StringToDateLibre(String date, string regExp)
         {
-            // Unlike DateLibreToString, slashes are not removed first, and a null date is passed
-            // straight to Regex.
+            // Unlike DateLibreToString, slashes are not removed first.
+            if (date == null)
+                return null;
             if (Regex.Match(date, regExp).Success == false)
                 return null;
             return AfficheDate(date);
