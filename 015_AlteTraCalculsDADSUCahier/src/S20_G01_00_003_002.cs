@@ -161,10 +161,10 @@ namespace AlteTra.CalculsDADSU.Cahier
 					// and the check passes.
 					if (dateDebut.HasValue && dateFin.HasValue)
 					{
-						// The limit is the start date plus 14 months minus 1 day. For example, a
-						// start of 2020-01-15 gives a limit of 2021-03-14. An end on that day
+						// The limit is the start date plus 13 months minus 1 day. For example, a
+						// start of 2020-01-15 gives a limit of 2021-02-14. An end on that day
 						// passes, and an end one day later fails.
-						DateTime treizeMoisMax = dateDebut.Value.AddMonths(14).AddDays(-1);
+						DateTime treizeMoisMax = dateDebut.Value.AddMonths(13).AddDays(-1);
 						if (dateFin.Value > treizeMoisMax)
 						{
 							rubriqueErreur = CreateRubriqueErreur(rubrique, "Pour une attestation employeur, la période de déclaration doit être limitée à 13 mois.");
