@@ -163,7 +163,7 @@ namespace AlteTra.CalculsDADSU.Cahier
             protected override bool Validation(string valeur, ref RubriqueErreur rubriqueErreur,
                                                RubriqueBase rubrique, MessageDADSU_Cahier message, Action action, bool pourEclatement)
             {
-                if (string.IsNullOrEmpty(valeur) && message == MessageDADSU_Cahier.AttestationEmployeur)
+                if (!string.IsNullOrEmpty(valeur) && message == MessageDADSU_Cahier.AttestationEmployeur)
                 {
                     DateTime? date = DADSUDateHelper.StringToNullableDateTime(valeur);
                     DateTime? debutDate = rubrique.FindValeurDonneeSoeur_AsDateTime("S40.G01.00.001", message, null, action);
