@@ -148,11 +148,9 @@ namespace AlteTra.CalculsDADSU.Cahier
 						// If either date is missing, the rule is skipped.
 						if (dateDebut.HasValue && dateFin.HasValue)
 						{
-							// Both dates must fall in December of the same year. For example,
-							// 2023-12-01 to 2023-12-31 passes, but 2023-11-01 to 2023-12-31 fails.
-							if (   dateDebut.Value.Month == 12
-							    && dateFin.Value.Month   == 12
-							    && dateDebut.Value.Year  == dateFin.Value.Year)
+							// Both dates must fall in the same calendar year. For example,
+							// 2023-11-01 to 2023-12-31 passes, but 2023-12-01 to 2024-01-31 fails.
+							if (dateDebut.Value.Year == dateFin.Value.Year)
 							    ; // OK
 							else
 							{
