@@ -27,14 +27,14 @@ namespace AlteTra.CalculsDADSU.Cahier
 
 			protected override bool Validation(string valeur, ref RubriqueErreur rubriqueErreur, RubriqueBase rubrique, MessageDADSU_Cahier message, SxxBase.Action action, bool pourEclatement)
 			{
-				// The whole check applies only when this field's own value is "90".
-				if (valeur == "90")
+				// The whole check applies only when sibling field S40.G10.10.002.001 is "90".
+				string typeRemu = rubrique.FindValeurDonneeSoeur_AsString("S40.G10.10.002.001", message, null, action);
+				if (typeRemu == "90")
 				{
-					string typeRemu = rubrique.FindValeurDonneeSoeur_AsString("S40.G10.10.002.002", message, null, action);
-					if ((typeRemu != "401") && (typeRemu != "403") && (typeRemu != "404") && (typeRemu != "405"))
+					if ((valeur == "401") || (valeur == "403") || (valeur == "404") || (valeur == "405"))
 					{
 						RubriqueGroupe unEmployeur = rubrique.FindAncetre("S40.G01.00");
-						if ((unEmployeur != null) && unEmployeur.ExistsGroupeDescendantContenantValeur("S43.G05.05", "S43.G05.05.001.001", "01", message, null, action))
+						if ((unEmployeur != null) && !unEmployeur.ExistsGroupeDescendantContenantValeur("S43.G05.05", "S43.G05.05.001.001", "01", message, null, action))
 						{
 							// The error reports the field as not allowed, rather than using the
 							// default control message.
