@@ -64,7 +64,7 @@ namespace AlteTra.CalculsDADSU.Cahier
 						RubriqueGroupe rubriqueG28 = rubrique.FindAncetre( "S40.G01.00" );
 						if ( rubriqueG28 != null )
 						{
-							dateDebut = rubrique.FindValeurDonneeSoeur_AsDateTime( "S40.G01.00.001", message, null, action );
+							dateDebut = rubriqueG28.FindValeurDonneeDescendant_AsDateTime( "S40.G01.00.001", message, null, action );
 						}
 					}
 					// With no start date found at all, the date passes unchecked.
