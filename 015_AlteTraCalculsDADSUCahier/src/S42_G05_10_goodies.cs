@@ -118,7 +118,8 @@ public class S42_G05_10_004_001 : SxxDonnee
             if (decimal.TryParse(valeur, out valeurDecimal) && valeurDecimal == 0)
             {
                 // On identifie la nature de la prestation
-                decimal nature = rubrique.FindValeurDonneeDescendant_AsDecimal("S42.G05.10.003.001", message, null, action).Value;
+                AlteTra.CalculsDADSU.Donnees.RubriqueGroupe groupePrestation = rubrique.FindAncetre("S42.G05.10");
+                decimal? nature = groupePrestation != null ? groupePrestation.FindValeurDonneeDescendant_AsDecimal("S42.G05.10.003.001", message, null, action) : null;
                 if (nature == 0)
                 {
                     rubriqueErreur = CreateRubriqueErreur(rubrique);
