@@ -60,7 +60,7 @@ namespace AlteTra.CalculsDADSU.Cahier
                             {
                                 // S.3044 Dans le cas d'un ES-IC associatif seul le toplet 300 est rempli : 290+300
                                 // Régle : S44.G03.TOP300 suppose S44.G03.00.001
-                                String n = groupe.FindValeurDonneeSoeur_AsString("S44.G03.00.001", message, rubriquesFiltrees, action);
+                                String n = rubrique.FindValeurDonneeSoeur_AsString("S44.G03.00.001", message, rubriquesFiltrees, action);
                                 if (n == "01")
                                     return true;
                             }
