@@ -75,11 +75,11 @@ namespace AlteTra.CalculsDADSU.Cahier
                             // not compared with itself.
                             if ((object)groupe != (object)rubrique.Parent)
                             {
-                                string currentCutNatPrelevement = rubrique.FindValeurDonneeDescendant_AsString("S45.G05.00.001", message, rubrique, action);
-                                string currentCutDateDebutPeriodeRef = rubrique.FindValeurDonneeDescendant_AsString("S45.G05.00.002", message, rubrique, action);
-                                string currentCutDateFinPeriodeRef = rubrique.FindValeurDonneeDescendant_AsString("S45.G05.00.003", message, rubrique, action);
-                                string currentcutRefEmplOrPublic = rubrique.FindValeurDonneeDescendant_AsString("S45.G05.00.004", message, rubrique, action);
-                                string currentCutNir = rubrique.FindValeurDonneeDescendant_AsString("S45.G05.00.005", message, rubrique, action);
+                                string currentCutNatPrelevement = groupe.FindValeurDonneeDescendant_AsString("S45.G05.00.001", message, (List<RubriqueBase>)null, action);
+                                string currentCutDateDebutPeriodeRef = groupe.FindValeurDonneeDescendant_AsString("S45.G05.00.002", message, (List<RubriqueBase>)null, action);
+                                string currentCutDateFinPeriodeRef = groupe.FindValeurDonneeDescendant_AsString("S45.G05.00.003", message, (List<RubriqueBase>)null, action);
+                                string currentcutRefEmplOrPublic = groupe.FindValeurDonneeDescendant_AsString("S45.G05.00.004", message, (List<RubriqueBase>)null, action);
+                                string currentCutNir = groupe.FindValeurDonneeDescendant_AsString("S45.G05.00.005", message, (List<RubriqueBase>)null, action);
                                 // A duplicate needs all five key fields equal under string
                                 // comparison; two null values count as equal.
                                 if ((cutNatPrelevement == currentCutNatPrelevement) && (cutDateDebutPeriodeRef == currentCutDateDebutPeriodeRef)
