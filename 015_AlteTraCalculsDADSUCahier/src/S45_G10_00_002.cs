@@ -38,7 +38,7 @@ namespace AlteTra.CalculsDADSU.Cahier
                     System.DateTime? dateNaissance = rubrique.FindValeurDonneeSoeur_AsDateTime("S45.G10.00.006", message, null, action);
                     // Without a birth date, the code check is skipped, but the date check further
                     // down still runs.
-                    if (dateNaissance.HasValue)
+                    if (dateNaissance.HasValue && valeur.Length >= 7)
                     {
                         // The value must have at least seven characters here, or Substring throws.
                         switch (valeur.Substring(5, 2))
