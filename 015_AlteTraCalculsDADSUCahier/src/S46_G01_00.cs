@@ -44,10 +44,9 @@ namespace AlteTra.CalculsDADSU.Cahier
                 // Date début S41.G01.00.003
                 String dateDebutPeriodeActivite = periodeActivite.FindValeurDonneeDescendant_AsString("S41.G01.00.003", message, rubriquesFiltrees, action);
 
-                // Dates are compared as strings, and CompareTo returns -1, 0 or 1, so "> 1" never
-                // holds. Only the first period is kept, and a later one with a null date would not
-                // replace it.
-                if (dateDebutSave == null || dateDebutSave.CompareTo(dateDebutPeriodeActivite) > 1)
+                // Dates are compared as dates; the period with the earliest start date is kept,
+                // and a later one with a null date does not replace it.
+                if (dateDebutSave == null || (dateDebutPeriodeActivite != null && DADSUDateHelper.DateX_GreaterThan_DateY(dateDebutSave, dateDebutPeriodeActivite)))
                 {
                     dateDebutSave = dateDebutPeriodeActivite;
 
