@@ -133,7 +133,7 @@ namespace AlteTra.CalculsDADSU.Cahier
 				if ( DADSUDateHelper.StringToNullableDateTime( valeur ).HasValue )
 				{
 					Fiches.FSalariePeriodeInactivite fiche = rubrique.Dadsu.FindSalariePeriodeInactivite( rubrique );
-					if ( fiche.EstAnterieurPremiereActivite() )
+					if ( fiche != null && fiche.EstAnterieurPremiereActivite() )
 					{
 						string motif = rubrique.FindValeurDonneeSoeur_AsString( "S60.G05.00.004", message, null, action );
 						if ( string.IsNullOrEmpty( motif ) )
