@@ -287,7 +287,7 @@ namespace AlteTra.CalculsDADSU.Cahier
                 // A value that cannot be parsed skips the ceiling comparison and is accepted.
                 if (Decimal.TryParse(valeur, out montantIndemnitePlafonnee))
                 {
-                    Decimal? montantPlafondSecurite = rubrique.FindValeurDonneeSoeur_AsDecimal("S40.G15.10.025.003", message, null, action);
+                    Decimal? montantPlafondSecurite = rubrique.FindValeurDonneeSoeur_AsDecimal("S40.G15.10.025.004", message, null, action);
                     // With no ceiling amount available, any parsed value is accepted.
                     if (montantPlafondSecurite != null)
                     {
@@ -785,10 +785,11 @@ namespace AlteTra.CalculsDADSU.Cahier
                         {
                             List<RubriqueGroupe> contratsSoustrats;
                             // The collection holds every S49.G61.10 group whose code is "40" or
-                            // "41". The Count test below counts groups, not distinct codes.
+                            // "41". The test below looks for each code separately.
                             contratsSoustrats = rubriqueG01.FindGroupesDescendantsContenantValeurs("S49.G61.10", "S49.G61.10.001", new String[] { "40", "41" }, message, null, action);
-                            // Contrôle de la présence d'un S49.G61.10.001='40' ou '41'
-                            if (contratsSoustrats.Count < 2)
+                            // Contrôle de la présence d'un S49.G61.10.001='40' et d'un '41'
+                            if (!rubriqueG01.ExistsGroupeDescendantContenantValeur("S49.G61.10", "S49.G61.10.001", "40", message, null, action)
+                                || !rubriqueG01.ExistsGroupeDescendantContenantValeur("S49.G61.10", "S49.G61.10.001", "41", message, null, action))
                             {
                                 rubriqueErreur = CreateRubriqueErreur(rubrique);
                                 return false;
