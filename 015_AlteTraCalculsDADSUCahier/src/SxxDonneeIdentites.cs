@@ -64,6 +64,9 @@ namespace AlteTra.CalculsDADSU.Cahier
             listeSeparateurs.Add('-');
             listeSeparateurs.Add('\'');
             
+            if (!base.ValideChaineSpecifique(valeur, ref rubriqueErreur, rubrique, message))
+                return false;
+
             // In double-name mode "--" is exempted from the consecutive-separator rule, so
             // "DUPONT--MARTIN" passes while "DUPONT  MARTIN" or "DUPONT-'MARTIN" does not.
             if (this.doubleNom)
@@ -152,6 +155,8 @@ namespace AlteTra.CalculsDADSU.Cahier
             listeSeparateurs.Add(' ');
             listeSeparateurs.Add('-');
             listeSeparateurs.Add('\'');
+            if (!base.ValideChaineSpecifique(valeur, ref rubriqueErreur, rubrique, message))
+                return false;
             if (DADSUChaineHelper.DeuxCaracteresInterditsConsecutifs(valeur, listeSeparateurs))
             {
                 rubriqueErreur = new RubriqueErreur(rubrique, null, DADSUMessages.CodeErreurIdentiteNomCaracteresConsecutifsInvalide);
