@@ -422,21 +422,19 @@ namespace AlteTra.CalculsDADSU.Cahier
         internal void RemplitCodesPopulation(RubriqueGroupe groupe, List<string> codesPopulation, MessageDADSU_Cahier message, List<RubriqueBase> rubriquesFiltrees, Action action)
         {
             List<string> codes = groupe.Dadsu.GetCodesPopulation(groupe);
-            if (codes != null)
+            if (codes == null)
             {
-                foreach (string code in codes)
-                {
-                    if (!codesPopulation.Contains(code))
-                        codesPopulation.Add(code);
-                }
-                return;
+                // The group's own codes are gathered in a list of their own and cached, without
+                // the codes the caller had already put in.
+                codes = new List<string>();
+                _remplitCodesPopulation(groupe, codes, message, rubriquesFiltrees, action);
+                groupe.Dadsu.SetCodesPopulation(groupe, codes);
             }
-
-            _remplitCodesPopulation(groupe, codesPopulation, message, rubriquesFiltrees, action);
-
-            // The whole accumulated list is cached, including codes the caller had already put in.
-            // So a caller should pass in an empty list.
-            groupe.Dadsu.SetCodesPopulation(groupe, codesPopulation);
+            foreach (string code in codes)
+            {
+                if (!codesPopulation.Contains(code))
+                    codesPopulation.Add(code);
+            }
         }
 
         public string RubriqueNature
