@@ -146,7 +146,7 @@ namespace AlteTra.CalculsDADSU.Cahier
         {
             get
             {
-                if (_motifDefaut == null)
+                if (_motifDefaut == null && !string.IsNullOrEmpty(_codeMotifDefaut))
                     _motifDefaut = FindMotifByCode(_codeMotifDefaut);
                 return _motifDefaut;
             }
