@@ -282,7 +282,7 @@ namespace Eai.Shell.Winform
             // The hash entry is removed first, while the row is still in the list to read its key
             // from.
             _innerList.Remove(GetHashKey(GetIndexValue(List[index])));
-            base.RemoveAt(index);
+            List.RemoveAt(index);
             OnListChanged(new ListChangedEventArgs(ListChangedType.ItemDeleted, index));
         }
 
