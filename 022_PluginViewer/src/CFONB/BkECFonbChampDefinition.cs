@@ -49,7 +49,7 @@ namespace PluginViewer.CFONB
 
 		/// <summary>
 		/// Deep copy: the list and each Entree are new objects, so edits to the copy never reach
-		/// this definition. Needs _liste to be set, or the loop throws.
+		/// this definition. An unset list gives an empty list in the copy.
 		/// </summary>
 		public BkECFonbChampDefinition Clone()
 		{
@@ -61,7 +61,7 @@ namespace PluginViewer.CFONB
 			champ._posDep	= _posDep;
 			champ._type		= _type;
 
-			for (int i = 0; i < _liste.Count; i++)
+			for (int i = 0; _liste != null && i < _liste.Count; i++)
 				champ._liste.Add(new Entree(_liste[i].Cle, _liste[i].Valeur));
 	
 			return champ;
