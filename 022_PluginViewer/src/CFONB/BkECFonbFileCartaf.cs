@@ -226,7 +226,7 @@ namespace PluginViewer.CFONB
 				s += "\n";
 
 				//DeuxiemeEvenement
-				if (line.SourceLine[138] != ' ' && line.SourceLine[138] != '0')
+				if (line.SourceLine.Length > 138 && line.SourceLine[138] != ' ' && line.SourceLine[138] != '0')
 				{
 					// Deuxieme date
 					def.PositionDepart = 138;
@@ -265,7 +265,7 @@ namespace PluginViewer.CFONB
 					s += "\n";
 
 					//Troisième événement
-					if (line.SourceLine[189] != ' ' && line.SourceLine[189] != '0')
+					if (line.SourceLine.Length > 189 && line.SourceLine[189] != ' ' && line.SourceLine[189] != '0')
 					{
 						//Troisieme date
 						def.PositionDepart = 189;
