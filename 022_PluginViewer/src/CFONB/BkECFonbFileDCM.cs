@@ -188,13 +188,15 @@ namespace PluginViewer.CFONB
         }
 
         /// <summary>
-        /// Same stripping as _convertToInt; the digits are parsed as they are, so no decimal point
-        /// is inserted here.
+        /// Same stripping as _convertToInt, but an all-zero or blank field gives 0; the digits are
+        /// parsed as they are, so no decimal point is inserted here.
         /// </summary>
         private Decimal _convertToDecimal(string s)
         {
             int i = 0;
             for (; i < s.Length && (s[i] == '0' || s[i] == ' '); i++) { }
+            if (i == s.Length)
+                return 0;
             return Decimal.Parse(s.Substring(i, s.Length - i));
         }
 
@@ -313,6 +315,8 @@ namespace PluginViewer.CFONB
                         _currentGroup = _previousGroup;
                         _updateLine(_currentGroup, _currentBlock);
                         _updateFooter(_currentGroup, _currentBlock);
+                        _currentBlock.Header[0].SetRawField(1, _formatDate(_currentGroup.DebutPeriod));
+                        _currentBlock.Header[0].SetRawField(2, _formatDate(_currentGroup.FinPeriod));
                     }
                     else
                     {
