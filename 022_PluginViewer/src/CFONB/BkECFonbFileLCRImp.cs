@@ -116,6 +116,7 @@ namespace PluginViewer.CFONB
             int o = Convert.ToInt32(s[0] - '0') * 10;
             o += Convert.ToInt32(s[1] - '0') + 1100;
             o = _perms[o] - 1;
+            if (o < 0) return "";
             return _labels[o];
         }
 
@@ -207,6 +208,7 @@ namespace PluginViewer.CFONB
             }
             if (def.Nom == "MotifRejet")
             {
+                if (line.SourceLine[226] == ' ' && line.SourceLine[227] == ' ') return "";
                 return _traduitCodeErreur(line.SourceLine.Substring(226, 2));
             }
             if (def.Nom == "TypeEffet")
