@@ -71,7 +71,7 @@ namespace PluginViewer.CFONB
 
 			// Bit 2 of _iRetour is set when all integer zeros were blanked and the last three
 			// characters are '0'.
-			if (i == (_nbDigit+1) && res[14] == '0' && res[13] == '0' && res[12] == '0')
+			if (i == nLength && res[14] == '0' && res[13] == '0' && res[12] == '0')
 			{
 				_iRetour += 2;
 			}
@@ -95,7 +95,7 @@ namespace PluginViewer.CFONB
 		{
 			if (def.Nom == "RIBHeader")
 			{
-				return line.SourceLine.Substring(2, 5) + " " + line.SourceLine.Substring(11, 5) + " " + line.SourceLine.Substring(20, 11);
+				return line.SourceLine.Substring(2, 5) + " " + line.SourceLine.Substring(11, 5) + " " + line.SourceLine.Substring(21, 11);
 			}
 			else if (def.Nom == "Heure")
 			{
