@@ -130,9 +130,11 @@ namespace PluginViewer.CFONB
             {
                 // Reads the reject code at the field's own position. An unknown pair throws
                 // KeyNotFoundException.
+                if (line.SourceLine[def.PositionDepart] == ' ' && line.SourceLine[def.PositionDepart + 1] == ' ') return "";
                 int o = (Convert.ToInt32(line.SourceLine[def.PositionDepart] - '0')) * 10;
                 o += Convert.ToInt32(line.SourceLine[def.PositionDepart + 1] - '0') + 1100;
                 o = _perms[o] - 1;
+                if (o < 0) return "";
                 return _labels[o];                
             }
             return base.ComputeCustomData(line, def);
