@@ -111,6 +111,14 @@ namespace PluginViewer.CFONB
 			if (montant[13 - i] == ' ')
 				montant[13 - i] = '0';
 
+			for (int j = 15 - i; j < 14; j++)
+			{
+				if (montant[j] == ' ' && montant[14] != ' ')
+				{
+					montant[j] = '0';
+				}
+			}
+
 
 
 			// A zero amount leaves both debit and credit empty; negative amounts go to credit,
