@@ -114,7 +114,7 @@ namespace PluginViewer.CFONB
 		/// </summary>
 		private string _computeAmount(BkECFonbLine line, BkECFonbChampDefinition def)
 		{
-			if (line.SourceLine.Length < def.PositionDepart + 14)	return "";
+			if (line.SourceLine.Length < def.PositionDepart + 16)	return "";
 			
 			StringBuilder	s	= new StringBuilder(line.SourceLine.Substring(def.PositionDepart, 14) + "   ");
 
