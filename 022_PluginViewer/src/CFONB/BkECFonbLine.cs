@@ -65,14 +65,14 @@ namespace PluginViewer.CFONB
 
         /// <summary>
         /// Top-level lines encode group and position. Example: group 2, position 3 gives
-        /// (2&lt;&lt;14)+(3&lt;&lt;10) = 35840. A subline adds its index to its parent's Id.
+        /// (2&lt;&lt;14)+(3&lt;&lt;10) = 35840. A subline adds its index plus one to its parent's Id.
         /// </summary>
         public int Id
         {
             get
             {
                 if (_parentLine != null)
-                    return _parentLine.Id + _posInParentLine;
+                    return _parentLine.Id + _posInParentLine + 1;
                 return (_parentGroup.Id << 14) + (PositionInParentGroup << 10);
             }
         }
@@ -167,7 +167,7 @@ namespace PluginViewer.CFONB
 
         public BkECFonbLine AddLine(BkECFonbLigneDefinition def)
         {
-            // The new line's index is its position in _subLines. That position is also its Id
+            // The new line's index is its position in _subLines. That position plus one is its Id
             // offset from the parent.
             BkECFonbLine line = new BkECFonbLine(def, this, _subLines.Count);
             _subLines.Add(line);
