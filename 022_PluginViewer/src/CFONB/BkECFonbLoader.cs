@@ -26,7 +26,7 @@ namespace PluginViewer.CFONB
 
 		public void LoadModele(string fileModele)
 		{
-			using (FileStream FileStream = new FileStream(fileModele, System.IO.FileMode.Open))
+			using (FileStream FileStream = new FileStream(fileModele, System.IO.FileMode.Open, FileAccess.Read))
 			{	
 				// XmlResolver is null so no external entities or DTDs referenced by the definition
 				// file are fetched.
