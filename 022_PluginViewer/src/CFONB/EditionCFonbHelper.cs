@@ -73,8 +73,7 @@ namespace PluginViewer.CFONB
 
 		private static Byte[] GetEditionExcel(string currentApplicationFolder)
 		{
-			// Built with null data, so the constructor's catch swallows the load failure and the
-			// Excel output comes from a report with nothing loaded.
+			// Built with null data, so the constructor throws before any export.
 			var Edition = new EditionFichierCFonb(currentApplicationFolder, null, null, null, null, null, null, null, null, System.Drawing.Color.Transparent, System.Drawing.Color.Transparent, System.Drawing.Color.Transparent);
 			return Edition.PrintToExcel();
 		}

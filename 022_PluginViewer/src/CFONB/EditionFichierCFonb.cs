@@ -21,8 +21,7 @@ namespace PluginViewer.CFONB
 			// Chargement du modèle de validation CFONB
 			loader.LoadModele(service1.FileName);
 
-			// Any loading or parsing error is swallowed, leaving the report without data or
-			// parameters.
+			// Any loading or parsing error is passed on to the caller.
 			try
 			{
 				BkECFonbFile file = loader.LoadFile(Path.Combine(path, fileData), title, typeMDP);
@@ -47,6 +46,7 @@ namespace PluginViewer.CFONB
 			}
 			catch (Exception)
 			{
+				throw;
 			}
 		}
 	}
