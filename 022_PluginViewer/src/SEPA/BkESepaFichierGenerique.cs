@@ -30,7 +30,7 @@ namespace PluginViewer.SEPA
             try
             {
                 Document fichier;
-                using (System.IO.FileStream streamReader = new System.IO.FileStream(fileName, System.IO.FileMode.Open))
+                using (System.IO.FileStream streamReader = new System.IO.FileStream(fileName, System.IO.FileMode.Open, System.IO.FileAccess.Read, System.IO.FileShare.ReadWrite))
                 {
                     // DTD processing is prohibited and no resolver is set, so the XML cannot pull
                     // in external entities.
