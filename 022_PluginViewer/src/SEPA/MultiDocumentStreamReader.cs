@@ -45,13 +45,12 @@ namespace PluginViewer.SEPA
 
             while (!this.EndOfStream && si < count)
             {
-                // Reads one byte at a time and decodes it alone, so this only works for single
-                // byte encodings.
-                var ch = (char)this.CurrentEncoding.GetChars(new[] { (byte)this.Read() })[0];
+                // Reads one already decoded character at a time.
+                var ch = (char)this.Read();
 
                 if (ch == '<')
                 {
-                    var ch2 = (char)this.CurrentEncoding.GetChars(new[] { (byte)this.Peek() })[0];
+                    var ch2 = (char)this.Peek();
 
                     // A "<?" after the document has begun is the next declaration: the '<' is
                     // saved for the next document and this read stops.
