@@ -205,6 +205,7 @@ namespace PluginViewer.SEPA.Xsd.pain00100102 {
             }
         }
 
+        [System.Xml.Serialization.XmlIgnoreAttribute()]
         public string MyNom
         {
             get { return this.InitgPty.Nm; }
