@@ -144,7 +144,7 @@ namespace PluginViewer.SWIFT.Extend
                                 if (montant.Length > 0)
                                     montant += '\n';
                                 montant += "Cours de change : ";
-                                string m1 = ma1.Groups[2].Value;
+                                string m1 = ma1.Groups[3].Value;
                                 montant += _formatMontant(m1, true);
                             }
                         }
@@ -260,7 +260,7 @@ namespace PluginViewer.SWIFT.Extend
                 SetField(BkESwiftGroupType.Body, 8, bc ? "" : montant);
                 SetField(BkESwiftGroupType.Body, 9, bc ? montant : "");
             }
-            else if (_bAnnexe || sLine.StartsWith(":86:"))
+            else if ((_bAnnexe && !sLine.StartsWith(":")) || sLine.StartsWith(":86:"))
             {
                 _sbAnnexe.Append(sLine.TrimEnd());
                 _bAnnexe = true;
@@ -269,13 +269,15 @@ namespace PluginViewer.SWIFT.Extend
             {
                 // ":20:" opens a new statement block; header tags before it have no block to write
                 // into.
+                _sbAnnexe.Length = 0;
+                _bAnnexe = false;
                 AddBlock();
             }
             else if (sLine.StartsWith(":25:"))
             {
                 int i = sLine.IndexOf('/');
-                string note = sLine.Substring(4, i - 4);
-                string banque = sLine.Substring(i + 1).Trim();
+                string note = i != -1 ? sLine.Substring(4, i - 4) : "";
+                string banque = sLine.Substring(i != -1 ? i + 1 : 4).Trim();
                 SetField(BkESwiftGroupType.Header, 2, note);
                 SetField(BkESwiftGroupType.Header, 4, banque);
             }
