@@ -25,10 +25,10 @@ namespace PluginViewer.Signature
                 BkESignatureRens r = new BkESignatureRens();
                 r.NombreVirement = blk.Body.Count.ToString();
 
-                float max = 0.0f;
+                decimal max = 0.0m;
                 // Start value above any expected amount; with no body lines it is printed
                 // unchanged.
-                float min = 100000000000000.0f;
+                decimal min = 100000000000000.0m;
 
                 // A parse failure stops the scan for this block silently; min and max keep only
                 // what was read before it.
@@ -37,9 +37,9 @@ namespace PluginViewer.Signature
                     foreach (PluginViewer.CFONB.BkECFonbLine line in blk.Body)
                     {
                         string[] sLines = line.Champ12.Split(splitLine);
-                        // float.Parse uses the current culture, so decimals with a comma parse
+                        // decimal.Parse uses the current culture, so decimals with a comma parse
                         // only where the comma is the decimal separator.
-                        float montant = float.Parse(sLines[0].Trim());
+                        decimal montant = decimal.Parse(sLines[0].Trim());
                         if (max < montant)
                             max = montant;
 
@@ -64,9 +64,9 @@ namespace PluginViewer.Signature
                 {
                     BkECFonbLine lineFooter = blk.Footer[0];
 
-                    float totalGeneral = 0.0f;
+                    decimal totalGeneral = 0.0m;
 
-                    if (float.TryParse(lineFooter.Champ3.Trim(), out totalGeneral))
+                    if (decimal.TryParse(lineFooter.Champ3.Trim(), out totalGeneral))
                     {
                         r.MontantTotal = (totalGeneral.ToString("f2"));
                     }
