@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using PluginViewer.CFONB;
 
 namespace PluginViewer.Signature
@@ -20,16 +21,16 @@ namespace PluginViewer.Signature
 				ren.NombreVirement = block.Body.Count.ToString();
 
 				#region Valeur des MONTANT
-				float max = 0.0f;
+				decimal max = 0.0m;
 				// If no line parses, min and max keep their starting values and are shown as such.
-				float min = 100000000000000.0f;
+				decimal min = 100000000000000.0m;
 				foreach (BkECFonbLine line in block.Body)
 				{
 					try
 					{
-						// float.Parse uses the current culture, so the comma decimal written by
+						// decimal.Parse uses the current culture, so the comma decimal written by
 						// the amount formatting only parses under a comma-decimal culture.
-						float montant = float.Parse(line.Champ8.Trim());
+						decimal montant = decimal.Parse(line.Champ8.Trim());
 						if (max < montant)
 							max = montant;
 						if (min > montant)
@@ -55,8 +56,8 @@ namespace PluginViewer.Signature
 				if (block.Footer.Count == 1)
 				{
 					BkECFonbLine footer = block.Footer[0];
-					float total = 0;
-					if (float.TryParse(footer.Champ2.Trim(), out total))
+					decimal total = 0;
+					if (decimal.TryParse(footer.Champ2.Trim(), NumberStyles.Float | NumberStyles.AllowThousands, CultureInfo.CurrentCulture, out total))
 						ren.MontantTotal = total.ToString("f2");
 				}
 				#endregion
