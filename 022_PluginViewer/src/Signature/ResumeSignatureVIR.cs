@@ -25,14 +25,14 @@ namespace PluginViewer.Signature
 
 				// Starting values for the min/max search; an empty block shows these as the
 				// smallest and largest amounts.
-				float	min		= 99999999999999;
-				float	max		= 0;
+				decimal	min		= 99999999999999;
+				decimal	max		= 0;
 
 				foreach (BkECFonbLine line in block.Body)
 				{
 					// Needs each amount in Champ7 to parse under the current culture, or this
 					// throws.
-					float	montant	= float.Parse(line.Champ7.Trim());
+					decimal	montant	= decimal.Parse(line.Champ7.Trim());
 
 					if (max < montant)
 						max	= montant;
@@ -52,8 +52,8 @@ namespace PluginViewer.Signature
 				if (block.Footer.Count == 1)
 				{
 					BkECFonbLine	pied = block.Footer[0];
-					float value;
-					if (float.TryParse(pied.Champ1.Trim(), out value))
+					decimal value;
+					if (decimal.TryParse(pied.Champ1.Trim(), out value))
 					{
 						rensBlock.MontantTotal = value.ToString("f2");
 					}
