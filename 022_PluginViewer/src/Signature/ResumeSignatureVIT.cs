@@ -22,14 +22,14 @@ namespace PluginViewer.Signature
                     BkESignatureRens r = new BkESignatureRens();
                     r.NombreVirement = blk.Body.Count.ToString();
 
-                    float max = 0.0f;
+                    decimal max = 0.0m;
                     // Printed as is when the block has no body lines.
-                    float min = 100000000000000.0f;
+                    decimal min = 100000000000000.0m;
 
                     // No try block here: one unparsable amount throws out of the whole analysis.
                     foreach (PluginViewer.CFONB.BkECFonbLine line in blk.Body)
                     {
-                        float montant = float.Parse(line.Champ7.Trim());
+                        decimal montant = decimal.Parse(line.Champ7.Trim());
                         if (max < montant)
                             max = montant;
 
@@ -48,9 +48,9 @@ namespace PluginViewer.Signature
                     {
                         BkECFonbLine lineFooter = blk.Footer[0];
 
-                        float totalGeneral = 0.0f;
+                        decimal totalGeneral = 0.0m;
 
-                        if (float.TryParse(lineFooter.Champ1.Trim(), out totalGeneral))
+                        if (decimal.TryParse(lineFooter.Champ1.Trim(), out totalGeneral))
                         {
                             r.MontantTotal = (totalGeneral.ToString("f2"));
                         }
