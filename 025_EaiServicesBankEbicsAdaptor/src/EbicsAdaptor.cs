@@ -54,8 +54,9 @@ namespace Eai.Services.BankEbics.Adaptor
 				try { _agent.TestAlive(); }
 				catch (Exception ex) {
 					Valdera.Kernel.Core.VallaraLog.Exception(ex);
-					ChannelServices.UnregisterChannel(_clientChannel);
 					_agent = null;
+					if (ChannelServices.GetChannel(_clientChannel.ChannelName) == _clientChannel)
+						ChannelServices.UnregisterChannel(_clientChannel);
 				}
 			}
 
