@@ -568,8 +568,10 @@ namespace Eai.Services.Declarations.Desktop
                     }
                 }
             }
-            catch
+            catch (Exception ex)
             {
+                VallaraLog.Exception(ex);
+                VallaraAlert.Error(ex.Message);
             }
             finally
             {
