@@ -684,6 +684,8 @@ namespace Eai.Services.Declarations.Desktop
         private void _btnShowAed_Click(object sender, EventArgs e)
         {
             EdiDeclaration declaration = _getDeclaration(_gridEXFollowUp.GetRow());
+            if (declaration == null)
+                return;
             // Attestations are looked for in a year-month folder named from the creation date, for
             // example "2024-03"; when that folder is missing, the parent folder is used.
             string folder = EaiPreferences.CommonFolder + "\\Pdf\\AttestationEmployeur\\" + declaration.CreationStamp.ToString("yyyy-MM", null);
