@@ -93,7 +93,7 @@ namespace Eai.Services.Declarations.Desktop
                                 tabStatus[i1] = statsToUnArchive;
 
                                 // Declaration un-archive
-                                stat.IsArchive = false;
+                                statsToUnArchive.IsArchive = false;
 
                                 ++i1;
                             }
@@ -155,7 +155,7 @@ namespace Eai.Services.Declarations.Desktop
 
 
                     //Meme Chose sur le status
-                    IList<EdiStatusDetail> status = _declarationManager.GetStatusDetails(string.Format("IsArchive = true AND  SaveFolder = '' AND Declaration.Type.ToString() = {0}", VallaraString.Quote(_type.ToString())), null, null);
+                    IList<EdiStatusDetail> status = _declarationManager.GetStatusDetails(_type == EdiDeclarationDeclarationTypeEnum.Unknown ? "IsArchive = true AND  SaveFolder = ''" : string.Format("IsArchive = true AND  SaveFolder = '' AND Declaration.Type.ToString() = {0}", VallaraString.Quote(_type.ToString())), null, null);
 
                     if (status.Count > 0)
                     {
@@ -173,7 +173,7 @@ namespace Eai.Services.Declarations.Desktop
                                 tabStatus[i] = statusToUnArchive;
 
                                 // Declaration un-archive
-                                stat.IsArchive = false;
+                                statusToUnArchive.IsArchive = false;
 
                                 ++i;
                             }
