@@ -258,6 +258,10 @@ namespace Eai.Services.Declarations.Desktop
 						prelevement.Montant = _paiments[i].Montant;
 						prelevement.Rib.IBAN = _paiments[i].RibIban;
 						prelevement.Rib.BIC =  _paiments[i].RibCodeBic;
+						prelevement.Rib.Banque = _paiments[i].RibBanque;
+						prelevement.Rib.Guichet = _paiments[i].RibGuichet;
+						prelevement.Rib.Compte = _paiments[i].RibCompte;
+						prelevement.Rib.Cle = _paiments[i].RibCle;
 
 						break;
 					}
