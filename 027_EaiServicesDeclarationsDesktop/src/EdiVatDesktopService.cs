@@ -179,6 +179,7 @@ namespace Eai.Services.Declarations.Desktop
 			public bool IsDeclarationInQueue()
 			{
 				if (_listDeclarationTimer != null)
+				lock (_listDeclarationTimer)
 					foreach (string id in _listDeclarationTimer)
 					{
 						EdiDeclaration d = _declarationManager.GetDeclaration(id);
@@ -196,6 +197,7 @@ namespace Eai.Services.Declarations.Desktop
                 if (_nSendIjssInscription > 0)
                     return true;
                 if (_listDeclarationTimer != null)
+                lock (_listDeclarationTimer)
                     foreach (string id in _listDeclarationTimer)
                     {
                         EdiDeclaration d = _declarationManager.GetDeclaration(id);
@@ -214,6 +216,7 @@ namespace Eai.Services.Declarations.Desktop
 			/// </summary>
 			public bool IsDeclarationUpdating(string id)
 			{
+				lock (_listDeclarationTimer)
 				foreach (string decId in _listDeclarationTimer)
 				{
 					if (string.Equals(id, decId) == true)
@@ -439,7 +442,8 @@ namespace Eai.Services.Declarations.Desktop
 							}
 							else
 							{
-								_listDeclarationTimer.Add(decl.SBMId);
+								lock (_listDeclarationTimer)
+									_listDeclarationTimer.Add(decl.SBMId);
 								_setTimer();
 							}
 						}
@@ -582,8 +586,11 @@ namespace Eai.Services.Declarations.Desktop
 			public void CancelProcessStatus()
 			{
 				ArrayList listDelete = new ArrayList();
-				listDelete.AddRange(_listDeclarationTimer);
-				_listDeclarationTimer.Clear();
+				lock (_listDeclarationTimer)
+				{
+					listDelete.AddRange(_listDeclarationTimer);
+					_listDeclarationTimer.Clear();
+				}
 				foreach (string s in listDelete)
 				{
 					try
@@ -616,7 +623,8 @@ namespace Eai.Services.Declarations.Desktop
 				{
 					// Works on a copy so the shared list can change while the pass runs.
 					List<string> localeList = new List<string>();
-					localeList.AddRange(_listDeclarationTimer);
+					lock (_listDeclarationTimer)
+						localeList.AddRange(_listDeclarationTimer);
 					// Walks backwards so RemoveAt does not shift entries that are still to be
 					// visited.
 					for (int index = localeList.Count; index > 0; index--)
@@ -626,7 +634,8 @@ namespace Eai.Services.Declarations.Desktop
 						if (declaration == null || declaration.IsStatusTimer == false)
 						{
 							localeList.RemoveAt(index - 1);
-							_listDeclarationTimer.Remove(id);
+							lock (_listDeclarationTimer)
+								_listDeclarationTimer.Remove(id);
 						}
 					}
 					// With nothing left to poll, the page is refreshed and polling stops, which
@@ -2173,11 +2182,16 @@ namespace Eai.Services.Declarations.Desktop
 				{
 					((IEaiMainManager)EaiCacheContainer.MainManager).SharedManager.LogEvent("Exception", decId, decManager.GetDeclarationTypeName(type), EaiEventLogSeverityEnum.Error, EdiDesktopStringsBase.SendDeclarationFailure, x.Message, new VallaraTimestamp());
 				}
-				// Rethrown with the code only, so PostRibToIban can map it to its errorCode. Every
-				// other exception ends here, and the current id is returned.
+				// Rethrown with the code only, so PostRibToIban can map it to its errorCode. Request
+				// exceptions are rethrown for PostEdiRequete. Every other exception ends here, and
+				// the current id is returned.
 				if (x is RibToIbanException)
 				{
 					throw new RibToIbanException(((RibToIbanException)x).Code);
+				}
+				else if (x is EaiEdiRequeteDeclarationFile.EdiRequeteException)
+				{
+					throw;
 				}
 			}
 			return decId;
