@@ -719,6 +719,7 @@ namespace Eai.Shell.Model.Shared
 				this._ebicsFluxUrl = new VallaraProperty(this, "EbicsFluxUrl", VallaraString.DefaultDomain);
 				this._ebicsUpsellUrl = new VallaraProperty(this, "EbicsUpsellUrl", VallaraString.DefaultDomain);
 				this._ebicsValidationCGU = new VallaraProperty(this, "EbicsValidationCGU", VallaraString.DefaultDomain);
+				this._ebicsValidationCGUStatus = new VallaraProperty(this, "EbicsValidationCGUStatus", VallaraBoolean.DefaultDomain);
 
 				this._formAdhesionEdiPaiement = new VallaraProperty(this, "FormAdhesionEdiPaiement", VallaraString.DefaultDomain);
 			}
