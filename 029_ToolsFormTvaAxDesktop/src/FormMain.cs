@@ -1392,20 +1392,23 @@ namespace Tools.FormTvaAx.Desktop
 			edi.Identif.Redevable.NomSociete =	_information != null ? _information.CompanyCode : _txtCompanyCode.Text;
 
 			// .Nom / Prénom du représentant
-			IFormLegalCompanyRepresentant rep = this._findFirstRep();
-			edi.Identif.Redevable.Representant = rep.LastName + " " + rep.FirstName;
+			IFormLegalCompanyRepresentant rep = _cmbRepresentant.SelectedIndex >= 0 ? this._findRep(_cmbRepresentant.Text) : this._findFirstRep();
+			if (rep != null)
+			{
+				edi.Identif.Redevable.Representant = rep.LastName + " " + rep.FirstName;
 
-			// .Fonction du signataire
-			edi.Identif.Redevable.Fonction = rep.Fonction;
+				// .Fonction du signataire
+				edi.Identif.Redevable.Fonction = rep.Fonction;
 
-			// .Numéro de téléphone
-			edi.Identif.Redevable.Telephone = rep.Phone;
+				// .Numéro de téléphone
+				edi.Identif.Redevable.Telephone = rep.Phone;
 
-			// .Email du représentant
-			edi.Identif.Redevable.EMail = rep.Email;
+				// .Email du représentant
+				edi.Identif.Redevable.EMail = rep.Email;
+			}
 
 			// .Numéro FRP de l'entreprise
-			edi.Identif.Redevable.FRP = _information.FrpNumber != null ? _information.FrpNumber : "";
+			edi.Identif.Redevable.FRP = _information != null && _information.FrpNumber != null ? _information.FrpNumber : "";
 
 			// .Numéro SIRET de l'entreprise
 			edi.Identif.Redevable.SIRET = _information != null ? _information.Siret : "";
@@ -1416,8 +1419,9 @@ namespace Tools.FormTvaAx.Desktop
 			if (_information != null)
 			{
 				// .Adresse de l'entreprise
-				if (!VallaraString.IsBlankOrEmpty(_information.StreetNumber))
-					edi.Identif.Redevable.Adresse.Numero = Int16.Parse(_information.StreetNumber);
+				short streetNumber;
+				if (!VallaraString.IsBlankOrEmpty(_information.StreetNumber) && Int16.TryParse(_information.StreetNumber.Trim(), out streetNumber))
+					edi.Identif.Redevable.Adresse.Numero = streetNumber;
 				
 				edi.Identif.Redevable.Adresse.Voie = _information.Street;
 
@@ -1571,15 +1575,15 @@ namespace Tools.FormTvaAx.Desktop
 			Period period = null;
 
 			period = itf.CreatePeriod(
-				"2004-01-01",
-				"2004-12-01"
+				_dateFrom.Value.ToString("yyyy-MM-dd", System.Globalization.CultureInfo.InvariantCulture),
+				_dateTo.Value.ToString("yyyy-MM-dd", System.Globalization.CultureInfo.InvariantCulture)
 				);
 
 			info.Period = period;
 
 			debtorInfo = itf.CreateTaxDebtorInfo();
 
-			debtorInfo.TaxDebtorId = "32508458907015";
+			debtorInfo.TaxDebtorId = _information != null && _information.Siret != null ? _information.Siret : "";
 			debtorInfo.TaxDebtorName = _information != null ? _information.CompanyCode : "";
 
 			try
@@ -1594,6 +1598,7 @@ namespace Tools.FormTvaAx.Desktop
 			catch (Exception e)
 			{
 				VallaraLog.Exception(e);
+				VallaraErrorDialog.ShowException(e);
 			}
 			finally
 			{
@@ -1645,7 +1650,7 @@ namespace Tools.FormTvaAx.Desktop
 		private IFormLegalCompanyRepresentant _findFirstRep()
 		{
 			// Returns null when the company has no representative.
-			if (_information.FormLegalCompanyRepresentants.Count > 0)
+			if (_information != null && _information.FormLegalCompanyRepresentants.Count > 0)
 				return (IFormLegalCompanyRepresentant) _information.FormLegalCompanyRepresentants[0];
 			return null;
 		}
