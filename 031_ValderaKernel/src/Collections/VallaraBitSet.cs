@@ -93,7 +93,7 @@ namespace Valdera.Kernel.Collections
         {
                 if (_ints[_ints.Length - 1] == (val ? -1 : 0)) throw new VallaraException("invalid call VallaraBitSet.LastIndex: bitset contains is extended with " + val + " values towards infinity");
                 int idx = _ints.Length*BitsPerInt - 1;
-                while (idx >= 0 && this[idx] == false)
+                while (idx >= 0 && this[idx] != val)
                     idx--;
                 return idx;
         }
