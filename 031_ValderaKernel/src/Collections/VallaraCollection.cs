@@ -663,8 +663,8 @@ namespace Valdera.Kernel.Collections {
                 // Null elements are skipped and not copied, so the target may hold fewer entries
                 // than _count. Reading each element also resolves any marker in it.
                 int lenn = Math.Min(_count, array.Length - index);
-                int j = 0;
-                int i = index;
+                int j = index;
+                int i = 0;
                 while (lenn > 0) {
                     if (i >= Count)
                         break;
@@ -1109,7 +1109,7 @@ namespace Valdera.Kernel.Collections {
                             cmp = valueString.CompareTo(key);
                         }
                         else
-                            cmp = domain.CompareValues(testValue, value);
+                            cmp = domain.CompareValues(value, testValue);
                         if (cmp > 0)
                             cmp = +1;
                         else if (cmp < 0)
