@@ -43,12 +43,13 @@ namespace Valdera.Kernel.Collections
 		}
 
 		/// <summary>
-		/// Only base state is restored: _syncRoot stays null and _threadId stays zero until
-		/// OnDeserialization, so SyncRoot returns null on a deserialized instance.
+		/// Only base state is restored, so the read-only and checking flags start unset; the table
+		/// uses itself as lock and _threadId stays zero until OnDeserialization.
 		/// </summary>
 		public VallaraHashtable(System.Runtime.Serialization.SerializationInfo info, System.Runtime.Serialization.StreamingContext context)
 			: base(info, context)
 		{
+			_syncRoot = this;
 		}
 
 		#region SyncRoot et IsReadOnly
