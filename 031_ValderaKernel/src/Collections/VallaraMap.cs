@@ -65,8 +65,9 @@ namespace Valdera.Kernel.Collections
 			/// </summary>
 			/// <param name="key"> key for the value to remove</param>
 			public void Remove(object key) {
-				// Remove does not call Unalias, so removing after Snapshot acts on the hashtable
-				// shared with the snapshot.
+				// Clone the storage first when a snapshot shares it, so the snapshot keeps its
+				// contents.
+				Unalias();
 				_hash.Remove(_in(key));
 			}
 
@@ -131,7 +132,7 @@ namespace Valdera.Kernel.Collections
 						
 						// Hashtable enumeration order is arbitrary, so each value is placed by its
 						// key rather than by its position in the enumeration.
-						strings[index] = (string)valObj;
+						strings[index] = (string)_out(valObj);
 					}
 					return strings;
 				}
@@ -215,8 +216,9 @@ namespace Valdera.Kernel.Collections
 			/// Removes all key value mappings from the Map.
 			/// </summary>
 			public virtual void Clear() {
-				// Clear skips Unalias, so clearing after Snapshot empties the shared hashtable,
-				// and the snapshot with it.
+				// Clone the storage first when a snapshot shares it, so the snapshot keeps its
+				// contents.
+				Unalias();
 				_hash.Clear();
 			}
 
