@@ -29,6 +29,7 @@ namespace Valdera.Kernel.Collections
 			public void Remove(string key) {
 				// The vector is searched by value, so when values are duplicated an equal value at
 				// another position may be removed instead.
+				Unalias();
 				_vector.Remove(Lookup(key));
 				base.Remove(key);
 			}
@@ -114,6 +115,7 @@ namespace Valdera.Kernel.Collections
 			}
 
 			public override void Clear() {
+				Unalias();
 				_vector.Clear();
 				base.Clear();
 			}
