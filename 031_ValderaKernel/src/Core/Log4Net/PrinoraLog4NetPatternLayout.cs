@@ -52,14 +52,19 @@ namespace Valdera.Kernel.Core.Log4Net
         }
 
         /// <summary>
-        /// Reads the "thread" property rather than the built-in thread converter, because
-        /// registering under that name overrides it; the wrapper never sets this property.
+        /// Prints the event's thread name, because registering under "thread" overrides the
+        /// built-in thread converter; the wrapper never sets a "thread" property.
         /// </summary>
         internal sealed class CurrentThreadNamePatternConverter : AbstractPropertyPatternConverter
         {
             public CurrentThreadNamePatternConverter()
                 : base(Pattern_ThreadName)
             { }
+
+            protected override void Convert(TextWriter writer, LoggingEvent loggingEvent)
+            {
+                writer.Write(loggingEvent.ThreadName);
+            }
         }
 
         internal sealed class ExceptionFullStackTracePatternConverter : AbstractPropertyPatternConverter
