@@ -76,7 +76,8 @@ namespace Valdera.Kernel.Core
         {
             // Double-checked locking means that after first use, calls skip the lock. The second
             // check stops two threads that race here from each building a generator.
-            if (_generator == null)
+            PrinoraGuidFactory.GuidGenerator generator = _generator;
+            if (generator == null)
             {
                 lock (_lockForInit)
                 {
@@ -98,11 +99,12 @@ namespace Valdera.Kernel.Core
                                 break;
                         }
                     }
+                    generator = _generator;
                 }
             }
-            // The generator is read again here, so a concurrent Algorithm change may reset it in
-            // the meantime.
-            return _generator.NewGuid();
+            // The generator is used through a local copy, so a concurrent Algorithm change that
+            // resets the field does not affect this call.
+            return generator.NewGuid();
         }
         #endregion
 
@@ -143,10 +145,9 @@ namespace Valdera.Kernel.Core
                 _stopwatch.Start();
 
                 _startTime = DateTime.UtcNow.Ticks;
-                // Both operands are long, so the division is integer. With a Frequency of
-                // 10,000,000 the factor is 10, and with 3,579,545 it truncates to 27 before being
-                // stored as a double.
-                _frequencyFactor = (10000000L * 10) / Stopwatch.Frequency;
+                // The division is done in floating point and gives the number of DateTime ticks
+                // per stopwatch tick.
+                _frequencyFactor = (double)TimeSpan.TicksPerSecond / Stopwatch.Frequency;
             }
 
             /// <summary>
