@@ -61,6 +61,23 @@ namespace Valdera.Kernel.Core
       #endregion
 
       /// <summary>
+      /// Releases the handle of a distributed lock whose acquisition could not complete.
+      /// </summary>
+      private void _releaseHandleOnFailedAcquire()
+      {
+        if (_distributedLockHandle == null) return;
+        try
+        {
+          PrinoraAppFabricHelper.Driver.Unlock(_distributedSyncObject, _distributedLockHandle, false, "PrinoraLocker._releaseDistributedLock");
+        }
+        catch (System.Exception ex)
+        {
+          VallaraLog.Error(VallaraLog.LogDomains.Locks, "dist_lock#" + this._locker._logId, "Could not release distributed lock, reason = " + VallaraException.GetFullMessage(ex));
+        }
+        _distributedLockHandle = null;
+      }
+
+      /// <summary>
       /// Acquires the distributed lock over <see cref="_distributedSyncObject"/>
       /// </summary>
       /// <param name="forceDistributedLock">if <paramref name="forceDistributedLock"/> is true, the lock will be set even if it won't be propagated, because it's required to be sure to release it.</param>
@@ -119,6 +136,7 @@ namespace Valdera.Kernel.Core
           catch (System.Exception ex)
           {
             exception = ex;
+            _releaseHandleOnFailedAcquire();
             throw new VallaraException(ex, "Could not acquire a distributed lock");
           }
           finally
@@ -131,6 +149,7 @@ namespace Valdera.Kernel.Core
             }
             catch (System.Exception ex)
             {
+              _releaseHandleOnFailedAcquire();
               throw new VallaraException(ex, "Could not release the intent for distributed lock");
             }
 
@@ -184,12 +203,13 @@ namespace Valdera.Kernel.Core
         try
         {
           PrinoraAppFabricHelper.Driver.Unlock(_distributedSyncObject, _distributedLockHandle, false, "PrinoraLocker._releaseDistributedLock");
-          // Cleared only after a successful unlock; if Unlock throws, the parent handle stays set.
+          // Cleared after the unlock; the catch below also clears it when Unlock throws.
           _localSyncObject.DistributedLockHandle = null;
         }
         catch (System.Exception exTh)
         {
           exception = exTh;
+          if (_localSyncObject != null) _localSyncObject.DistributedLockHandle = null;
           throw new VallaraException(exTh, "Could not release the distributed lock for " + _distributedSyncObject.LockDistributedKey);
         }
         finally
@@ -451,11 +471,17 @@ namespace Valdera.Kernel.Core
       // The service is looked up once per process; later configuration changes are not seen.
       if (!_monitorServiceInitialized)
       {
-        _monitorServiceInitialized = true;
-
-        if (PrinoraCacheConfigContainer.MonitorLockRequests)
+        lock (_lockObject)
         {
-          _monitorService = PrinoraServiceContainer.Instance.GetService<PrinoraLockerMonitorService>();
+          if (!_monitorServiceInitialized)
+          {
+            if (PrinoraCacheConfigContainer.MonitorLockRequests)
+            {
+              _monitorService = PrinoraServiceContainer.Instance.GetService<PrinoraLockerMonitorService>();
+            }
+
+            _monitorServiceInitialized = true;
+          }
         }
       }
 
@@ -480,7 +506,7 @@ namespace Valdera.Kernel.Core
       // named lock.
       if (!string.IsNullOrEmpty(this.UserLockId))
       {
-        lock (_acquiredLocalUserLocks)
+        lock (_localUserLocksById)
         {
           _acquiredLocalUserLocks.Add(_localSyncObject);
         }
@@ -580,7 +606,7 @@ namespace Valdera.Kernel.Core
 
         if (!string.IsNullOrEmpty(this.UserLockId))
         {
-          lock (_acquiredLocalUserLocks)
+          lock (_localUserLocksById)
           {
             // List.Remove drops one entry only; the named lock is removed from the map only when
             // the last holder releases it, so a busy id keeps the same VallaraLock.
@@ -771,6 +797,7 @@ namespace Valdera.Kernel.Core
       // An id registered through GetSyncRoot reuses that root, so both APIs lock the same object
       // for that id.
       VallaraLock retval = null;
+      bool reserved = false;
       lock (_syncRootById)
       {
         if (_syncRootById.TryGetValue(id, out retval))
@@ -791,6 +818,10 @@ namespace Valdera.Kernel.Core
             retval = new VallaraLock("user lock # " + id);
             _localUserLocksById[id] = retval;
           }
+          // The entry is held in the list until the locker registers itself, so the id keeps
+          // this VallaraLock in between.
+          _acquiredLocalUserLocks.Add(retval);
+          reserved = true;
         }
       }
 
@@ -799,7 +830,22 @@ namespace Valdera.Kernel.Core
       else distributedSyncRoot = null;
       // The distributed flag is also passed as forceDistributedLock, so a requested user lock is
       // always taken on the cache.
-      var locker = new PrinoraLocker(retval, distributedSyncRoot, distributed, id);
+      PrinoraLocker locker;
+      try
+      {
+        locker = new PrinoraLocker(retval, distributedSyncRoot, distributed, id);
+      }
+      finally
+      {
+        if (reserved)
+        {
+          lock (_localUserLocksById)
+          {
+            _acquiredLocalUserLocks.Remove(retval);
+            if (!_acquiredLocalUserLocks.Contains(retval)) _localUserLocksById.Remove(id);
+          }
+        }
+      }
       return locker;
     }
 
