@@ -352,11 +352,16 @@ namespace Valdera.Kernel.Core
                 // is set, so the file is written once at the end instead of once per change.
                 _bulkModeActive = true;
                 _bulkModeModifiedCount = 0;
-                // If the delegate throws, the flag stays set and the counted changes are not
-                // saved; later SetStringValue calls on this instance will then keep counting
-                // instead of saving.
-                updateDelegate();
-                _bulkModeActive = false;
+                // If the delegate throws, the flag is cleared and the counted changes are not
+                // saved until the next save on this instance.
+                try
+                {
+                    updateDelegate();
+                }
+                finally
+                {
+                    _bulkModeActive = false;
+                }
                 // A batch that changes nothing, or only sets values equal to the stored ones, does
                 // not rewrite the file.
                 if (_bulkModeModifiedCount > 0)
