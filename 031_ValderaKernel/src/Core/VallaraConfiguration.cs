@@ -21,6 +21,7 @@ namespace Valdera.Kernel.Core
         private NameValueCollection _appSettings;
 	    private static VallaraConfiguration _instance;
 	    private bool _supportDynamicReload;
+	    private bool _forcedFromFile;
 
         private Dictionary<string, string> _forcedKeys = new Dictionary<string, string>();
 
@@ -107,6 +108,7 @@ namespace Valdera.Kernel.Core
             inst._appSettings = new NameValueCollection();
             foreach (string key in config.AppSettings.Settings.AllKeys)
                 inst._appSettings.Add(key, config.AppSettings.Settings[key].Value);
+            inst._forcedFromFile = true;
             inst._setSupportDynamicReloadValue();
             // Without dynamic reload, the timestamp is only the time of loading, because no file
             // is checked later.
@@ -217,7 +219,7 @@ namespace Valdera.Kernel.Core
 
         private void _loadAppSettings()
         {
-            _appSettings = ConfigurationManager.AppSettings;
+            _appSettings = new NameValueCollection(ConfigurationManager.AppSettings);
 
             // Keys in _forcedKeys are applied again on every load so that a reload does not lose
             // them.
@@ -268,8 +270,21 @@ namespace Valdera.Kernel.Core
 		                _lastLoadTs = _configLTW + TimeSpan.FromSeconds(2); // on ajoute 2s pour éviter les boucles infinies
 		                _configVersion++;
 		                VallaraLog.Info(VallaraLog.LogDomains.Config, "CONFIG", "reload config : " + _fullConfigPath);
-		                ConfigurationManager.RefreshSection("appSettings");
-		                _loadAppSettings();
+		                if (_forcedFromFile)
+		                {
+		                    ExeConfigurationFileMap map = new ExeConfigurationFileMap();
+		                    map.ExeConfigFilename = _fullConfigPath;
+		                    System.Configuration.Configuration config = ConfigurationManager.OpenMappedExeConfiguration(map, ConfigurationUserLevel.None);
+		                    NameValueCollection settings = new NameValueCollection();
+		                    foreach (string key in config.AppSettings.Settings.AllKeys)
+		                        settings.Add(key, config.AppSettings.Settings[key].Value);
+		                    _appSettings = settings;
+		                }
+		                else
+		                {
+		                    ConfigurationManager.RefreshSection("appSettings");
+		                    _loadAppSettings();
+		                }
 		                _setSupportDynamicReloadValue();
 
 		                // Observers run inside the lock, after the new settings have been loaded.
