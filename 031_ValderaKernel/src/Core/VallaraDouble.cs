@@ -77,7 +77,7 @@ namespace Valdera.Kernel.Core
             StringBuilder buf = new StringBuilder("");
             // NaN is handled before the sign test because every comparison with NaN is false and
             // it would otherwise reach the rounding code.
-            if (IsNaN(val))
+            if (IsNaN(val) || Double.IsInfinity(val))
                 return val.ToString();
             else if (val < 0)
                 return ("-" + Format(-val, prec, unit));
