@@ -432,6 +432,8 @@ namespace Valdera.Kernel.Core {
 					else return VallaraInteger.Box(rs.GetInt(colIndex));
 				}
 				object obj=_sqlType.GetSqlValue(cache,dialect,rs,colIndex);
+				if (obj==null)
+					return null;
 				// A stored value with no matching enum becomes a MissingEnum rather than an error.
 				// It is logged once per distinct value.
 				VallaraEnum enm=(VallaraEnum)_sqlValuesToValues[obj];
@@ -517,10 +519,11 @@ namespace Valdera.Kernel.Core {
 			public override Object ParseValue (String s) {
                 if (IsNullable && string.IsNullOrEmpty(s))
                     return null;
-				// Input that starts with a digit is parsed and returned as a boxed integer. It is
-				// not mapped to an enum instance.
+				// Input that starts with a digit is parsed as an integer. In a strongly typed
+				// domain it is mapped to the enum instance with that I.
 				if (char.IsDigit(s[0])) {
-					return VallaraInteger.Box(VallaraInteger.Parse(s));
+					object boxed=VallaraInteger.Box(VallaraInteger.Parse(s));
+					return _stronglyTyped ? _intsToValues[boxed] : boxed;
 				}
 				else {
 					Object val=_namesToValues[s];
