@@ -348,6 +348,8 @@ namespace Valdera.Kernel.Core
         public //
             VallaraError Lookup(VallaraPropertyContainer obj, string property)
         {
+            // No error is tied to a missing property name.
+            if (property == null) return null;
             #region Attempt to resolve with most recent business object by removing name prefix (may help if the property to query is a computed one)
 
             {
