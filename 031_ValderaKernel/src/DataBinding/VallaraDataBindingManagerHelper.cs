@@ -31,8 +31,8 @@ namespace Valdera.Kernel.DataBinding
             lock (_cache)
             {
                 VallaraInterface ret = null;
-                // A null result from an earlier lookup is never reused, yet it was still added
-                // under this key, so a second miss reaches Add and throws on the duplicate key.
+                // A null result from an earlier lookup is never reused; a second miss looks the
+                // name up again and overwrites the entry stored under this key.
                 _cache.TryGetValue(t, out ret);
                 if (ret != null)
                     return ret;
@@ -62,7 +62,7 @@ namespace Valdera.Kernel.DataBinding
                         name = name.Substring(0, i);
                 }
                 ret = world.LookupInterface(name);
-                _cache.Add(t, ret);
+                _cache[t] = ret;
                 return ret;
             }
         }
