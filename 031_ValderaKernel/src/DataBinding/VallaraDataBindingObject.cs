@@ -367,16 +367,16 @@ namespace Valdera.Kernel.DataBinding
                 }
                 else if (typeof(VallaraDate).IsAssignableFrom(propertyType))
                 {
-                    // VallaraDate and VallaraTime targets need a string value, and an empty string becomes
-                    // null. The text is parsed with the current culture.
-                    if (valueAsString.Length > 0)
+                    // VallaraDate and VallaraTime targets take a string value; null and an empty
+                    // string become null. The text is parsed with the current culture.
+                    if (value != null && valueAsString.Length > 0)
                         newValue = new VallaraDate(System.Convert.ToDateTime(valueAsString));
                     else
                         newValue = null;
                 }
                 else if (typeof(VallaraTime).IsAssignableFrom(propertyType))
                 {
-                    if (valueAsString.Length > 0)
+                    if (value != null && valueAsString.Length > 0)
                         newValue = new VallaraTime(System.Convert.ToDateTime(valueAsString));
                     else
                         newValue = null;
