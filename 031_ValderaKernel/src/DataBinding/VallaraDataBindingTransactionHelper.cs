@@ -91,6 +91,8 @@ namespace Valdera.Kernel.DataBinding
                 _beginTransaction(dataBindingManager, dataBindingObject, false);
                 dataBindingObject.Transactable.Delete();
                 _commitTransaction(dataBindingManager, dataBindingObject, errorContainer);
+                if (dataBindingManager.TransactionScope != null)
+                    _endTransaction(dataBindingManager, dataBindingObject);
             }
             else
             {
