@@ -64,7 +64,7 @@ namespace Valdera.Kernel.DateTime
 		/// </summary>
 		public void RemoveRange(DateTime firstDay, DateTime lastDay)
 		{
-			VallaraBitSet etchASketch = new VallaraBitSet(_index(firstDay), (lastDay - firstDay).Days + 1);
+			VallaraBitSet etchASketch = new VallaraBitSet(_index(firstDay), _index(lastDay) - _index(firstDay) + 1);
 			_map = _map.Minus(etchASketch);
 		}
 
@@ -74,7 +74,7 @@ namespace Valdera.Kernel.DateTime
 		/// </summary>
 		public void RemoveBetween(DateTime startDay, DateTime endDay)
 		{
-			VallaraBitSet etchASketch = new VallaraBitSet(_index(startDay), (endDay - startDay).Days);
+			VallaraBitSet etchASketch = new VallaraBitSet(_index(startDay), _index(endDay) - _index(startDay));
 			_map = _map.Minus(etchASketch);
 		}
 
@@ -123,7 +123,7 @@ namespace Valdera.Kernel.DateTime
 			if (lastDay < firstDay)
 				return 0;
 
-			VallaraBitSet etchASketch = new VallaraBitSet(_index(firstDay), (lastDay - firstDay).Days + 1);
+			VallaraBitSet etchASketch = new VallaraBitSet(_index(firstDay), _index(lastDay) - _index(firstDay) + 1);
 			return _map.Inter(etchASketch).GetBitCount(true);
 		}
 
@@ -143,7 +143,7 @@ namespace Valdera.Kernel.DateTime
 			if (endDay <= startDay)
 				return 0;
 
-			VallaraBitSet etchASketch = new VallaraBitSet(_index(startDay), (endDay - startDay).Days);
+			VallaraBitSet etchASketch = new VallaraBitSet(_index(startDay), _index(endDay) - _index(startDay));
 			return _map.Inter(etchASketch).GetBitCount(true);
 		}
 
