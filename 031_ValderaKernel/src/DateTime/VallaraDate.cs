@@ -165,8 +165,8 @@ namespace Valdera.Kernel.DateTime {
         public int Weekday { get {
             // 1970-01-01 has DayOffset 0 and gives 5, so the result runs 1 to 7 in the WeekdayEnum
             // order, Sunday = 1. For dates before 1970 DayOffset is negative and C# % keeps the
-            // sign, so the result can fall outside 1..7.
-            return (DayOffset + 5 - 1) % 7 + 1;
+            // sign, so 7 is added before a second % to keep the result in 1..7.
+            return ((DayOffset + 5 - 1) % 7 + 7) % 7 + 1;
         }}
 
         public int MonthOffset {
@@ -273,7 +273,7 @@ namespace Valdera.Kernel.DateTime {
         }
 
         public string ToSqlString() {
-            return ToDateTime().ToString ("yyyy-MMM-dd", CultureInfo.InvariantCulture);
+            return ToDateTime().ToString ("yyyy-MM-dd", CultureInfo.InvariantCulture);
         }
 
         public string FormatUtc() {
@@ -569,7 +569,7 @@ namespace Valdera.Kernel.DateTime {
             public override object SDataParse (string str) {
                 // The fixed yyyy-MM-dd format uses the invariant culture, so results do not depend
                 // on the user's settings.
-                return str == null ? null : new VallaraDate (System.DateTime.ParseExact(str, Domain._sdataFormat, CultureInfo.InvariantCulture, System.Globalization.DateTimeStyles.AssumeUniversal));
+                return str == null ? null : new VallaraDate (System.DateTime.ParseExact(str, Domain._sdataFormat, CultureInfo.InvariantCulture, System.Globalization.DateTimeStyles.None));
             }
 
             public override string EditFormat (object val) {
@@ -578,7 +578,10 @@ namespace Valdera.Kernel.DateTime {
 
             public override object EditParse (VallaraPropertyContainer obj, string  propertyName, string val, VallaraErrorContainer errors) {
                 try {
-                    return VallaraDate.FromEditString (val);
+                    VallaraDate d = VallaraDate.FromEditString (val);
+                    if (d == null && !string.IsNullOrEmpty(val))
+                        throw new VallaraException ("Invalid date: " + val);
+                    return d;
                 } catch (Exception e) {
                     AddParseError (obj, propertyName, val, e, errors);
                     return null;
