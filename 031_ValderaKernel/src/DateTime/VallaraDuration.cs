@@ -93,7 +93,7 @@ namespace Valdera.Kernel.DateTime
             }
             else
             {
-                long remainder = Millis;
+                long remainder = Math.Abs(Millis);
                 long years = remainder / MillisPerYear;
                 remainder -= years * MillisPerYear;
                 long months = remainder / MillisPerMonth;
@@ -123,7 +123,7 @@ namespace Valdera.Kernel.DateTime
                 if (days + hours + min > 0 && min + sec > 0) res += " " + min + " " + DurationUnitName(UnitEnum.Minute, min != 1);
                 if (days + hours + min + sec > 0 && sec + (millis) > 0) res += " " + sec + " " + DurationUnitName(UnitEnum.Second, sec != 1);
                 if (millis > 0) res += " " + millis + " " + DurationUnitName(UnitEnum.Millisecond, millis != 1);
-                return res.Trim();
+                return (Millis < 0 ? "-" : "") + res.Trim();
             }
         }
 
