@@ -422,7 +422,7 @@ namespace Valdera.Kernel.DateTime {
 
       public override object DefaultValue { get {
         // Each call builds a new instance.
-        return IsNullable ? null : new VallaraTimestamp(DateTime.UtcNow);
+        return IsNullable ? null : new VallaraTimestamp(DateTime.UtcNow, null);
       } }
 
       public override int CompareValues(object val1, object val2) {
@@ -507,9 +507,11 @@ namespace Valdera.Kernel.DateTime {
 
       public override object EditParse(VallaraPropertyContainer obj, string propertyName,
                                        string val, VallaraErrorContainer errors) {
-        // val must not be null. Text not matching EditFormat yields null rather than an error.
+        // val must not be null. Text not matching EditFormat yields null and a parse error.
         if (val.Length == 0) return DefaultValue;
-        return VallaraTimestamp.FromEditString(val);
+        VallaraTimestamp ts = VallaraTimestamp.FromEditString(val);
+        if (ts == null) AddParseError(obj, propertyName, val, new VallaraException("Invalid timestamp: " + val), errors);
+        return ts;
       }
 
       public override void AddPropertyConstraints(VallaraEvaluationContext evalContext, object obj,
