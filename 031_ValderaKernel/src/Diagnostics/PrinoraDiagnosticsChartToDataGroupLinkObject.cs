@@ -75,9 +75,9 @@ namespace Valdera.Kernel.Diagnostics
 				this.DataGroupIdProperty = new VallaraProperty (this, "DataGroupId", "DataGroupId", VallaraGuid.DefaultDomain, VallaraProperty.Flags.Mandatory);
 				// The lazy domain thunk names its type by a full string, so renaming the type or
 				// namespace breaks it only when it is resolved.
-				this.LinkToChartProperty = new VallaraProperty (this, "LinkToChart", new VallaraDomainThunk ("Valdera.Kernel.Dialognostics.PrinoraDiagnosticsChartObject"),
+				this.LinkToChartProperty = new VallaraProperty (this, "LinkToChart", new VallaraDomainThunk ("Valdera.Kernel.Diagnostics.PrinoraDiagnosticsChartObject"),
 					"PrinoraDiagnosticsChart.IdxPrimaryKey(ChartId)", VallaraProperty.Flags.Mandatory | VallaraProperty.Flags.ReadOnly);
-				this.LinkToDataGroupProperty = new VallaraProperty (this, "LinkToDataGroup", new VallaraDomainThunk ("Valdera.Kernel.Dialognostics.PrinoraDiagnosticsDataGroupObject"),
+				this.LinkToDataGroupProperty = new VallaraProperty (this, "LinkToDataGroup", new VallaraDomainThunk ("Valdera.Kernel.Diagnostics.PrinoraDiagnosticsDataGroupObject"),
 					"PrinoraDiagnosticsDataGroup.IdxPrimaryKey(DataGroupId)", VallaraProperty.Flags.Mandatory | VallaraProperty.Flags.ReadOnly);
 				// This index is ordered DataGroupId first, so links can be looked up by data group
 				// as well as by chart.
