@@ -206,8 +206,11 @@ namespace Valdera.Kernel.Diagnostics
             QueryPerformanceCounter(ref ticksCourussElapsed);
             long ticksDiff = 0;
             // With no Enter recorded on this thread, the duration is 0.
-            if (_enterTicksByThreadId.ContainsKey(VallaraCurrentThread.ThreadId))
-                ticksDiff = ticksCourussElapsed - _enterTicksByThreadId[VallaraCurrentThread.ThreadId];
+            lock (_enterTicksByThreadId)
+            {
+                if (_enterTicksByThreadId.ContainsKey(VallaraCurrentThread.ThreadId))
+                    ticksDiff = ticksCourussElapsed - _enterTicksByThreadId[VallaraCurrentThread.ThreadId];
+            }
             QueryPerformanceFrequency(ref frequency);
             // Integer division truncates, e.g. 35,000 ticks at 10,000,000 ticks per second gives 3
             // ms.
@@ -243,6 +246,9 @@ namespace Valdera.Kernel.Diagnostics
                     _callLast[i].Increment(instanceName);
             }
 
+            long frequency = 0;
+            QueryPerformanceFrequency(ref frequency);
+            _averageTime.IncrementBy(milliSeconds * frequency / 1000, instanceName);
             _averageTimeBase.Increment(instanceName);
             for (int i = 0; i < VallaraBasePerfMonitor.MAX_AGREGAT; i++)
             {
