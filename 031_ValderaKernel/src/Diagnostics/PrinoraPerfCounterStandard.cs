@@ -137,7 +137,7 @@ namespace Valdera.Kernel.Diagnostics
                 {
                     // The total instance is always updated first, whatever the filter says.
                     _perfCounter.InstanceName = VallaraBasePerfMonitor.TOTAL_INSTANCE_NAME;
-                    _perfCounter.Increment();
+                    _perfCounter.IncrementBy(countStep);
                     // The named instance is updated only when the monitor enables it.
                     if (BasePerf.enabledInstance(instanceName))
                     {
@@ -161,6 +161,8 @@ namespace Valdera.Kernel.Diagnostics
         /// <param name="instanceName">le nom de l'instance à agreger</param>
         internal void IncrementBy(long val, string instanceName)
         {
+            if (_perfCounter == null) return;
+
             lock (_lock)
             {
                 try
@@ -186,6 +188,8 @@ namespace Valdera.Kernel.Diagnostics
         /// <param name="instanceName">le nom de l'instance à agreger</param>
         internal void Decrement(string instanceName)
         {
+            if (_perfCounter == null) return;
+
             lock (_lock)
             {
                 try
@@ -212,12 +216,15 @@ namespace Valdera.Kernel.Diagnostics
         /// <param name="instanceName">le nom de l'instance à agreger</param>
         internal long GetRawValue(string instanceName)
         {
-            // A null or empty name reads the total instance.
-            if (!string.IsNullOrEmpty(instanceName))
-                _perfCounter.InstanceName = instanceName;
-            else
-                _perfCounter.InstanceName = VallaraBasePerfMonitor.TOTAL_INSTANCE_NAME;
-            return _perfCounter.RawValue;
+            lock (_lock)
+            {
+                // A null or empty name reads the total instance.
+                if (!string.IsNullOrEmpty(instanceName))
+                    _perfCounter.InstanceName = instanceName;
+                else
+                    _perfCounter.InstanceName = VallaraBasePerfMonitor.TOTAL_INSTANCE_NAME;
+                return _perfCounter.RawValue;
+            }
         }
 
         /// <summary>
