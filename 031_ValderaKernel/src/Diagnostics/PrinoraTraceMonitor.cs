@@ -65,6 +65,11 @@ namespace Valdera.Kernel.Diagnostics
         /// </summary>
         private PrinoraTraceMonitorInfo _traceRootNode = null;
 
+        /// <summary>
+        /// Noeuds courants des sections appelantes, restaurés à chaque sortie de section.
+        /// </summary>
+        private Stack<PrinoraTraceMonitorInfo> _callerStack = new Stack<PrinoraTraceMonitorInfo>();
+
 
         /// <summary>
         /// Output pour la trace. 
@@ -133,6 +138,7 @@ namespace Valdera.Kernel.Diagnostics
             }
 
             node.IncrementCallCount();
+            monitor._callerStack.Push(monitor._traceCurrentNode);
             monitor._traceCurrentNode = node;
             // Only the first top-level section becomes the root; later top-level sections are not
             // flushed.
@@ -167,7 +173,7 @@ namespace Valdera.Kernel.Diagnostics
             // not to match the entered section.
             node.StopTimer();
             node.RecordEndMemory();
-            monitor._traceCurrentNode = node.ParentNode;
+            monitor._traceCurrentNode = monitor._callerStack.Count > 0 ? monitor._callerStack.Pop() : node.ParentNode;
 
             // Under consolidation the last call's result overwrites earlier ones.
             node.SectionResult = sectionResult;
@@ -180,6 +186,7 @@ namespace Valdera.Kernel.Diagnostics
             // flag survive a flush.
             monitor._flush();
             monitor._traceMonitorInfo.Clear();
+            monitor._callerStack.Clear();
             monitor._traceCurrentNode = null;
             monitor._traceRootNode = null;
             // The current level is not reset, so flushing inside an open section leaves it
