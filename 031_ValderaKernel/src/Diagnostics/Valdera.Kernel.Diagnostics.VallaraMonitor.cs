@@ -117,6 +117,8 @@ namespace Valdera.Kernel.Diagnostics
 		{
 			if (!PrinoraDiagnosticsConfigContainer.EnableMonitoring) return;
 
+			_verifyStart();
+
 			UpdateTime();
 
 			Section section;
