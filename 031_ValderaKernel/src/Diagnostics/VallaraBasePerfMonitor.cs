@@ -315,6 +315,7 @@ namespace Valdera.Kernel.Diagnostics
                     catch (Exception e)
                     {
                         VallaraLog.Exception(e);
+                        VallaraCore.Sleep(5000);
                     }
                 }
             }
