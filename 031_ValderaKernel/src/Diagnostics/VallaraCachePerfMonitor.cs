@@ -225,6 +225,7 @@ namespace Valdera.Kernel.Diagnostics
                     if (typeof(IPrinoraMonitor).IsAssignableFrom(type))
                     {
                         IPrinoraMonitor monitor = (IPrinoraMonitor)PrinoraServiceContainer.Instance.GetService(type);
+                        if (monitor == null) continue;
                         _createCountersForMonitor(monitor);
                         stack.AddStep();
                         VallaraLog.Info(VallaraLog.Category.COUNTERS, "Performance counters for monitor " + monitor.MonitorDisplayName + " created in " + stack.LastStepDurationInMillis + " ms");
