@@ -122,7 +122,7 @@ namespace Valdera.Kernel.Domains
           // Flags members are parsed from the value's text, not looked up in _memberBySqlValue, so
           // combined values such as 3 still map to a member set; only single members carry
           // per-member SQL values.
-          return Enum.Parse(this.Type,inputVal+"");
+          return Enum.Parse(this._getNotNullableType(),inputVal+"");
         }
         else
         {
@@ -450,7 +450,7 @@ namespace Valdera.Kernel.Domains
           object member = values.GetValue(i);
           // GetMember goes by name; a value with no single name, such as an undeclared flags
           // combination, returns nothing and is skipped.
-          MemberInfo[] memberInfos = Type.GetMember(member.ToString());
+          MemberInfo[] memberInfos = enumType.GetMember(member.ToString());
           if (memberInfos.Length == 0)
           {
             //An Xml Enum that is defined but has a unspecified value
@@ -500,8 +500,8 @@ namespace Valdera.Kernel.Domains
       {
         // Converts a member of another enum type by name, so the names must exist in this domain's
         // type or Enum.Parse throws.
-        if (enumeration.GetType() != this.Type)
-          return (Enum)Enum.Parse(this.Type,enumeration.ToString());
+        if (enumeration.GetType() != this._getNotNullableType())
+          return (Enum)Enum.Parse(this._getNotNullableType(),enumeration.ToString());
         return enumeration;
       }
 
@@ -908,9 +908,8 @@ namespace Valdera.Kernel.Domains
       {
         get
         {
-          // Reads names on Type; for a nullable domain that type may be Nullable<T>, unlike the
-          // other members, which use _getNotNullableType.
-          return Enum.GetNames(Type).Length;
+          // Reads names on _getNotNullableType, like the other members.
+          return Enum.GetNames(_getNotNullableType()).Length;
         }
       }
 
