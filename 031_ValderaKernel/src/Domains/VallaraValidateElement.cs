@@ -135,7 +135,7 @@ namespace Valdera.Kernel.Domains
             /// <summary>Uppercase.<summary>
             public const int Uppercase_I = 9;
             /// <summary>Type.<summary>
-            public const int Type_I = 9;
+            public const int Type_I = 10;
 
  
 
