@@ -118,6 +118,7 @@ namespace Valdera.Kernel.Drawing
                 imgGraphic.PixelOffsetMode = PixelOffsetMode.HighQuality;
                 imgGraphic.CompositingQuality = CompositingQuality.HighQuality;
                 imgGraphic.DrawImage(convImage, 0, 0, finalWidth, finalHeight);
+                imgGraphic.Dispose();
 
                 //MUST RELEASE FILE STREAM TO ALLOW FURTHER IO OPERATION ON SRC FILE
                 convImage.Dispose();
@@ -131,6 +132,7 @@ namespace Valdera.Kernel.Drawing
                 enParams.Param[0] = new EncoderParameter(Encoder.Compression, 2L);
                 enParams.Param[1] = new EncoderParameter(Encoder.Quality, 100L);
                 dest.Save(destFile, encoder, enParams);
+                dest.Dispose();
 
                 //reset the last access time of the file so it doesn't use cache.
                 File.SetLastAccessTime(destFile, DateTime.Now);
@@ -157,11 +159,14 @@ namespace Valdera.Kernel.Drawing
         /// <param name="height">maximum value of the height</param>
        public static void ResizeImageFamily(string sourceFile, string destFile, int width, int height)
         {
+            Image convImage = null;
+            Image dest = null;
+            Graphics imgGraphic = null;
             try
             {
                 // An unreadable source becomes a 1x1 placeholder, which then gets scaled up to the
                 // height limit.
-                Image convImage = ImageFromFile(sourceFile);
+                convImage = ImageFromFile(sourceFile);
                 int h = height;
                 int w = width;
                 // get source image dimension
@@ -211,6 +216,16 @@ namespace Valdera.Kernel.Drawing
                     iH = h;
                     // adjust width
                     iW = iW * num;
+
+                    // width is still greater than maximum width
+                    if (iW > w)
+                    {
+                        num = w / iW;
+                        // adjust width
+                        iW = w;
+                        // adjust height
+                        iH = iH * num;
+                    }
                 }
 
                 // The sizes are truncated, not rounded. A dimension below 1 makes the Bitmap
@@ -218,8 +233,8 @@ namespace Valdera.Kernel.Drawing
                 width = (int)iW;
                 height = (int)iH;
 
-                Image dest = new Bitmap(width, height);
-                Graphics imgGraphic = Graphics.FromImage(dest);
+                dest = new Bitmap(width, height);
+                imgGraphic = Graphics.FromImage(dest);
                 imgGraphic.InterpolationMode = InterpolationMode.HighQualityBicubic;
                 imgGraphic.SmoothingMode = SmoothingMode.HighQuality;
                 imgGraphic.PixelOffsetMode = PixelOffsetMode.HighQuality;
@@ -243,6 +258,12 @@ namespace Valdera.Kernel.Drawing
                 VallaraException ex = new VallaraException
                     (ee, "Error while resizing image file : " + sourceFile);
                 throw ex;
+            }
+            finally
+            {
+                if (imgGraphic != null) imgGraphic.Dispose();
+                if (dest != null) dest.Dispose();
+                if (convImage != null) convImage.Dispose();
             }
         }
 
@@ -307,6 +328,7 @@ namespace Valdera.Kernel.Drawing
                 imgGraphic.PixelOffsetMode = PixelOffsetMode.HighQuality;
                 imgGraphic.CompositingQuality = CompositingQuality.HighQuality;
                 imgGraphic.DrawImage(image, 0, 0, width, height);
+                imgGraphic.Dispose();
 
                 ImageCodecInfo[] encoders = ImageCodecInfo.GetImageEncoders();
                 // The encoder is chosen by its position in the list returned by the system; the
@@ -331,6 +353,7 @@ namespace Valdera.Kernel.Drawing
 
                 //WARNING: le stream doit aussi etre Dispose()...
                 dest.Save(stream, encoder, enParams);
+                dest.Dispose();
             }
             catch (Exception ee)
             {
@@ -392,12 +415,10 @@ namespace Valdera.Kernel.Drawing
             if (bytes == null || bytes.Length == 0)
                 return null;
 
-            // GDI+ expects the stream to stay open for the life of the image, but this stream is
-            // disposed as soon as the method returns.
-            using (MemoryStream ms = new MemoryStream(bytes))
-            {
-                return Image.FromStream(ms);
-            }
+            // GDI+ expects the stream to stay open for the life of the image, so this stream is
+            // left open for as long as the image is used.
+            MemoryStream ms = new MemoryStream(bytes);
+            return Image.FromStream(ms);
         }
 
         /// <summary> Create a byte[] from an Image object.</summary>
