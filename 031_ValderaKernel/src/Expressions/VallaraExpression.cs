@@ -104,13 +104,12 @@ namespace Valdera.Kernel.Expressions
 
 
 		/// <summary>
-		/// The isInitialAssign argument is not passed on; this behaves like the three-argument
-		/// overload.
+		/// The isInitialAssign argument is passed on to the initial-assign overload.
 		/// </summary>
 		public void SetValue(VallaraEvaluationContext evalContext, object thisObj, object val, bool isInitialAssign)
 		{
 			using (PrinoraContext context = PrinoraContext.FromExpressionContext(evalContext))
-				SetValue(context, thisObj, val);
+				SetValue(context, thisObj, val, isInitialAssign);
 		}
 
 		public object GetValue(VallaraEvaluationContext evalContext, object thisObj)
