@@ -86,7 +86,7 @@ namespace Valdera.Kernel.Expressions {
         VallaraExpression arg = _args[i];
         // Each value is converted to its index form through the argument's own domain before
         // querying.
-        values[i] = arg.Domain.ToSqlIndexValue(arg.GetValue(context, thisObj));
+        values[i] = arg == null ? null : arg.Domain.ToSqlIndexValue(arg.GetValue(context, thisObj));
       }
 
       return values;
