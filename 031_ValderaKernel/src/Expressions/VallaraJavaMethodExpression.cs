@@ -194,9 +194,9 @@ namespace Valdera.Kernel.Expressions
 				int start=Convert.ToInt32(_args[0].ToSql(sqlEvaluator))+1;
 				sqlArgs[1]=start.ToString();
 				// With one argument the length is taken as the length function applied to the
-				// start argument's SQL.
+				// target string's SQL.
 				if (_args.Length==1)
-					sqlArgs[2]=sqlEvaluator.CnxInfo.Dialect.GetStringFunction(PrinoraSqlDialect.StringFunctionEnum.Length)+"("+_args[0].ToSql(sqlEvaluator)+")";
+					sqlArgs[2]=sqlEvaluator.CnxInfo.Dialect.GetStringFunction(PrinoraSqlDialect.StringFunctionEnum.Length)+"("+sqlArgs[0]+")";
 				else
 					sqlArgs[2]=_args[1].ToSql(sqlEvaluator);
 				return _sqlFuncCall(sqlEvaluator,sqlEvaluator.CnxInfo.Dialect.GetStringFunction(PrinoraSqlDialect.StringFunctionEnum.Substring),sqlArgs,null);
