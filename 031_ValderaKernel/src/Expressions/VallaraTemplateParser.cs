@@ -104,8 +104,8 @@ namespace Valdera.Kernel.Expressions
 
 			while ((clsIdx = textToParse.IndexOf(_tagStartDelimiter, bgnIdx)) != -1)
 			{
-				// The end delimiter is searched from the start delimiter, so tags do not nest.
-				int endIdx = textToParse.IndexOf(_tagEndDelimiter, clsIdx);
+				// The end delimiter is searched after the start delimiter, so tags do not nest.
+				int endIdx = textToParse.IndexOf(_tagEndDelimiter, clsIdx + _tagStartDelimiter.Length);
 				if (endIdx == -1)
 					throw new VallaraException("Malformed pattern : missing closing " + _tagEndDelimiter);
 
