@@ -284,7 +284,7 @@ namespace Valdera.Kernel.Globalization
             {
                 // Falls back to the resource string for the iso2 code when there is no label for
                 // the current locale country, including when the locale country is empty.
-                if (_labelByCountry.ContainsKey(VallaraCurrentThread.Locale.Country.ToLower())) return _labelByCountry[VallaraCurrentThread.Locale.Country.ToLower()];
+                if (_labelByCountry != null && _labelByCountry.ContainsKey(VallaraCurrentThread.Locale.Country.ToLower())) return _labelByCountry[VallaraCurrentThread.Locale.Country.ToLower()];
                 return VallaraGlobalizationStrings.CountryName(_iso2Letter);
             }
         }
