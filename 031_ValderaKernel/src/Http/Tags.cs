@@ -672,7 +672,7 @@ namespace Valdera.Kernel.Http
 				if (UserAgent != null)	session	= (VallaraHttpSession)VallaraHttpApplication.GetSession (UserAgent);
 				else					session	= (VallaraHttpSession)VallaraHttpApplication.GetSession ("default");
 
-				if (session != null)
+				if (session != null && _session != null)
 				{
 					_session [_SESSION_KEY]	= session;
 					if (siteName != null)	_session [SPIDER_CONTEXT_KEY]	= siteName;
@@ -701,10 +701,10 @@ namespace Valdera.Kernel.Http
 				if (caps.UserAgent != null)	VallaraHttpApplication.StoreSession (caps.UserAgent, session);
 				else						VallaraHttpApplication.StoreSession ("default", session);
 
-				_session [SPIDER_CONTEXT_KEY]	= siteName;
+				if (_session != null)	_session [SPIDER_CONTEXT_KEY]	= siteName;
 			}
 
-			_session [_SESSION_KEY]	= session;
+			if (_session != null)	_session [_SESSION_KEY]	= session;
 			return session;
 		}
 		
@@ -768,10 +768,12 @@ namespace Valdera.Kernel.Http
 		{
 			HttpWebRequest req_hit	= (HttpWebRequest)HttpWebRequest.Create(url + "?" + RequestQueryString);
 			req_hit.Method			= _request.HttpMethod;
-			req_hit.ContentLength	= _request.ContentLength;
+			bool hasBody			= string.Compare (req_hit.Method, "GET", true) != 0 && string.Compare (req_hit.Method, "HEAD", true) != 0;
+			if (hasBody) req_hit.ContentLength	= _request.ContentLength;
 			req_hit.ContentType		= _request.ContentType;
 
 			// transfer request
+			if (hasBody)
 			using (Stream istr	= _request.InputStream)
 			{
 				using (Stream ostr	= req_hit.GetRequestStream())
