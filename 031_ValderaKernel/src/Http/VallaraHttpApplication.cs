@@ -205,9 +205,13 @@ namespace Valdera.Kernel.Http
 
 		protected virtual void Application_BeginRequest(object sender, EventArgs e)
 		{
-			// On a match the request still goes on through the pipeline; returning here only skips
-			// setting the source access and running the filters.
-			if (_detectCodeInjection(Context)) return;
+			// On a match the request is completed here, without setting the source access or
+			// running the filters.
+			if (_detectCodeInjection(Context))
+			{
+				CompleteRequest();
+				return;
+			}
 
 			// Every request starts with an empty principal id and the client address as the thread
 			// source access.
