@@ -38,7 +38,7 @@ public static class VallaraXmlHttp
 
 		using (HttpWebResponse resp = (HttpWebResponse)req.GetResponse())
 		{
-			string respCharSet = resp.CharacterSet;
+			string respCharSet = resp.CharacterSet ?? String.Empty;
 			// A charset such as "utf-8" selects UTF-8; any other charset is read as ASCII.
 			Encoding enc	= (respCharSet.StartsWith("utf", StringComparison.InvariantCultureIgnoreCase) &&
 							   respCharSet.IndexOf("8") > 0)
@@ -77,7 +77,7 @@ public static class VallaraXmlHttp
 
 		using (HttpWebResponse resp = (HttpWebResponse)req.GetResponse())
 		{
-			string respCharSet = resp.CharacterSet;
+			string respCharSet = resp.CharacterSet ?? String.Empty;
 			Encoding enc	= (respCharSet.StartsWith("utf", StringComparison.InvariantCultureIgnoreCase) &&
 							   respCharSet.IndexOf("8") > 0)
 								? Encoding.UTF8 : Encoding.ASCII;
