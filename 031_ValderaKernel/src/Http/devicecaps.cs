@@ -302,6 +302,16 @@ namespace Valdera.Kernel.Http
             _isFirefoxNavigator = false;
             _isMozillaNavigator = false;
             _isSpider = false;
+            _isLynxEngine = false;
+            _isLinksEngine = false;
+            _spiderEngine = null;
+            _engine = null;
+            _shortEngine = null;
+            _software = null;
+            _shortSoftware = null;
+            _navigatorBrand = null;
+            _navigatorVersion = null;
+            _osName = null;
             //navigators
             _minorNavigatorVersion = 0;
             _majorNavigatorVersion = 0;
@@ -552,7 +562,13 @@ namespace Valdera.Kernel.Http
             {
                 _device = DEVICE_HTML;
                 _isLynxEngine = true;
-                Version version = new Version(VallaraString.SubString(userAgent, i + 5, userAgent.IndexOf(" ", i + 5)));
+                try
+                {
+                    Version version = new Version(VallaraString.SubString(userAgent, i + 5, userAgent.IndexOf(" ", i + 5)));
+                }
+                catch (Exception)
+                {
+                }
                 _shortEngine = DeviceCaps.SHORT_ENGINE_LYNX;
                 _shortSoftware = DeviceCaps.SHORT_SOFTWARE_LYNX;
                 _hasDHTMLSupport = false;
@@ -1174,7 +1190,7 @@ namespace Valdera.Kernel.Http
         ///<returns>true, if software</returns>
         public bool IsSoftware(string software)
         {
-            return (this._software.StartsWith(software));
+            return (this._software != null && this._software.StartsWith(software));
         }
 
         /// <summary>
