@@ -242,7 +242,7 @@ namespace Valdera.Kernel.IO
                     // "jpeg:jpg:jpe" gives three keys; RemoveEmptyEntries skips a doubled ':'.
                     foreach (string extension in descriptor.Extensions.Split(extensionsSeparator, System.StringSplitOptions.RemoveEmptyEntries))
                     {
-                        if(firstExtension)
+                        if(firstExtension && !_defaultExtensionByMimeType.ContainsKey(descriptor.MimeType))
                             _defaultExtensionByMimeType[descriptor.MimeType] = extension;
 
                         // Extensions are stored exactly as written in the table, which is all
