@@ -244,7 +244,9 @@ namespace Valdera.Kernel.IO
 			VallaraGDiff.Writer gdiff = new VallaraGDiff.Writer (diffOutput);
 			
 			byte[] bytes = new byte[READ_SIZE];
-			int max = dataInput.Read(bytes, 0, bytes.Length);
+			int max = 0, n;
+			while (max < bytes.Length && (n = dataInput.Read(bytes, max, bytes.Length-max)) > 0)
+				max += n;
 
 			// The first window is checksummed without checking that 256 bytes were read.
 			int checksum = _newRollingChecksum (bytes, 0, BLOCK_SIZE);
@@ -340,14 +342,13 @@ namespace Valdera.Kernel.IO
 					}
 
 					// SHIFT BUFFER
-					Buffer.BlockCopy (bytes, offset, bytes, 0, READ_SIZE-offset);
+					Buffer.BlockCopy (bytes, offset, bytes, 0, max-offset);
 					// Refills the space freed by the shift; when the input is exhausted max
 					// shrinks by the shift amount.
-					int rlen = dataInput.Read (bytes, READ_SIZE-offset, offset);
-					if (rlen > 0)
-						max = READ_SIZE-offset + rlen;
-					else
-						max -= offset;
+					max -= offset;
+					int rlen;
+					while (max < READ_SIZE && (rlen = dataInput.Read (bytes, max, READ_SIZE-max)) > 0)
+						max += rlen;
 					offset = 0;
 				}
 			}
