@@ -206,9 +206,9 @@ namespace Valdera.Kernel.IO
 			for (int i=0; i<dstDirs.Length; i++)
 			{
 				DirectoryInfo childDstDir = dstDirs[i];
-				// Name lookup uses the default case-sensitive Hashtable, so an entry whose name
-				// differs from the source only in case is deleted with deleteMissing.
-				if ((processedDirNames[childDstDir.Name] == null) && deleteMissing)
+				// An entry whose name differs from the source only in case is kept with deleteMissing
+				// where the file system ignores case, since the source then holds it under that name.
+				if ((processedDirNames[childDstDir.Name] == null) && !Directory.Exists(srcDir.FullName+"\\"+childDstDir.Name) && deleteMissing)
 				{
 					stat.IncrementDirectoriesDeleted();
 					childDstDir.Delete (true);
@@ -237,7 +237,7 @@ namespace Valdera.Kernel.IO
 			for (int i=0; i<dstFiles.Length; i++)
 			{
 				FileInfo dstFile = dstFiles[i];
-				if ((processedFileNames[dstFile.Name] == null) && deleteMissing)
+				if ((processedFileNames[dstFile.Name] == null) && !File.Exists(srcDir.FullName+"\\"+dstFile.Name) && deleteMissing)
 				{
 					stat.IncrementFilesDeleted();
 					dstFile.Delete();
