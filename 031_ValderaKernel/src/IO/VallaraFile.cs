@@ -131,8 +131,11 @@ namespace Valdera.Kernel.IO
 				// Each pass climbs the root one level and adds one "..\" until the root is a
 				// prefix of the target. Example: root "D:\work\data\1" and target
 				// "D:\work\result\output.txt" take two passes and give "..\..\result\output.txt".
-				// The match is a plain string prefix test that ignores case.
-				if (root.StartsWith(r.FullName, StringComparison.InvariantCultureIgnoreCase))
+				// The match is a prefix test that ignores case and must end on a folder boundary.
+				if (root.StartsWith(r.FullName, StringComparison.InvariantCultureIgnoreCase)
+					&& (root.Length == r.FullName.Length
+						|| r.FullName.EndsWith(Path.DirectorySeparatorChar + "")
+						|| root[r.FullName.Length] == Path.DirectorySeparatorChar))
 				{
 					relative = p.FullName.Remove(0, r.FullName.Length);
 					// When the walk has added "..\" segments and the remainder still starts with a
