@@ -146,9 +146,9 @@ namespace Valdera.Kernel.IO
             case COPY_S_B: offset = _readShort(); _processBlock( offset, _readByte() ); break;
             case COPY_S_S: offset = _readShort(); _processBlock( offset, _readShort() ); break;
             case COPY_S_I: offset = _readShort(); _processBlock( offset, _readInt() ); break;
-            case COPY_I_B: offset = _readInt(); _processBlock( offset, _readByte() ); break;
-            case COPY_I_S: offset = _readInt(); _processBlock( offset, _readShort() ); break;
-            case COPY_I_I: offset = _readInt(); _processBlock( offset, _readInt() ); break;
+            case COPY_I_B: offset = (uint)_readInt(); _processBlock( offset, _readByte() ); break;
+            case COPY_I_S: offset = (uint)_readInt(); _processBlock( offset, _readShort() ); break;
+            case COPY_I_I: offset = (uint)_readInt(); _processBlock( offset, _readInt() ); break;
             case COPY_L_I: offset = _readLong(); _processBlock( offset, _readInt()); break;
             // Opcodes 1 to 246 are themselves the data length.
             default: _processData( b ); break;
@@ -198,11 +198,11 @@ namespace Valdera.Kernel.IO
               v.Add( new MergeEntry( dstOffset, prevFileNum, off, len ) ); srcOffset += 4; break;
             case COPY_S_I: off = _readShort(); len = _readInt(); // block, copy
               v.Add( new MergeEntry( dstOffset, prevFileNum, off, len ) ); srcOffset += 6; break;
-            case COPY_I_B: off = _readInt(); len = _readByte(); // block, copy
+            case COPY_I_B: off = (uint)_readInt(); len = _readByte(); // block, copy
               v.Add( new MergeEntry( dstOffset, prevFileNum, off, len ) ); srcOffset += 5; break;
-            case COPY_I_S: off = _readInt(); len = _readShort(); // block, copy
+            case COPY_I_S: off = (uint)_readInt(); len = _readShort(); // block, copy
               v.Add( new MergeEntry( dstOffset, prevFileNum, off, len ) ); srcOffset += 6; break;
-            case COPY_I_I: off = _readInt(); len = _readInt(); // block, copy
+            case COPY_I_I: off = (uint)_readInt(); len = _readInt(); // block, copy
               v.Add( new MergeEntry( dstOffset, prevFileNum, off, len ) ); srcOffset += 8; break;
             case COPY_L_I: off = _readLong(); len = _readInt(); // block, copy
               v.Add ( new MergeEntry( dstOffset, prevFileNum, off, len ) ); srcOffset += 12; break;
@@ -251,12 +251,22 @@ namespace Valdera.Kernel.IO
         // The test is strictly greater, so the final chunk of 1 to BUF_SIZE bytes is handled after
         // the loop. A zero length writes nothing.
         while ( remain > BUF_SIZE ) {
-          _diffs.Read( _dataBuf, 0, BUF_SIZE );
+          _readDiffs( BUF_SIZE );
           _dst.Write( _dataBuf, 0, BUF_SIZE );
           remain -= BUF_SIZE;
         }
-        _diffs.Read( _dataBuf, 0, remain );
+        _readDiffs( remain );
         _dst.Write( _dataBuf, 0, remain );
+      }
+
+      /** Read 'len' bytes from the instruction stream into the data buffer, until filled or at end of stream */
+      private void _readDiffs( int len ) {
+        int got = 0;
+        while ( got < len ) {
+          int r = _diffs.Read( _dataBuf, got, len - got );
+          if ( r <= 0 ) break;
+          got += r;
+        }
       }
       
       /** Copy 'len' bytes from the source file into the destination, beginning at 'offset' in the src */
