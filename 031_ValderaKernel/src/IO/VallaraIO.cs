@@ -51,6 +51,8 @@ namespace Valdera.Kernel.IO
                 string fileName = dstDirName + entryName.Replace( '/', '\\' );
                 if ( !_isInsideDir( dstDirName, fileName ) )
                   throw new VallaraException( "Zip entry outside of destination directory: " + ze.Name );
+                string parentDir = Path.GetDirectoryName( fileName );
+                if ( !string.IsNullOrEmpty( parentDir ) ) Directory.CreateDirectory( parentDir );
                 // An existing read-only file would make File.Create fail, so its attributes are
                 // reset before it is deleted.
                 if ( File.Exists( fileName ) ) {
