@@ -432,7 +432,7 @@ static class VallaraZipDiff {
             _zipStream.Flush();
         }
         public override void Close() {
-            while (_beg < _end) _processBuffer();
+            while (_beg < _end - 1) _processBuffer();
             _zipStream.Close();
         }
     }
