@@ -98,9 +98,9 @@ namespace Valdera.Kernel.Meta.Marker
 			for (int i = 0; i < PropertyContainer.Properties.Length; ++i)
 			{
 				var prop = PropertyContainer.Properties[i];
-			    // The object's value is the first argument, so this result has the opposite sign
-			    // of the marker-to-marker comparison.
-			    var res = prop.Domain.CompareValues(vallaraObj.GetPropertyValue(prop), Values[i]);
+			    // The marker's value is the first argument, so this result has the same sign
+			    // as the marker-to-marker comparison.
+			    var res = prop.Domain.CompareValues(Values[i], vallaraObj.GetPropertyValue(prop));
 				if (res != 0)
 					return res;
 			}
