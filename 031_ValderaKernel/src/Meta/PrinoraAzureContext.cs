@@ -42,9 +42,17 @@ namespace Valdera.Kernel.Meta
                // The root factory must produce a PrinoraBaseMainManager, since the cast after Init
                // throws otherwise; Init runs before InitMainManager so the context is attached
                // first.
-               _rootObject = (VallaraBaseObject)_world.RootFactory.NewInstance();
-               _rootObject.Init(this);
-               ((PrinoraBaseMainManager)_rootObject).InitMainManager(); 
+               try
+               {
+                  _rootObject = (VallaraBaseObject)_world.RootFactory.NewInstance();
+                  _rootObject.Init(this);
+                  ((PrinoraBaseMainManager)_rootObject).InitMainManager(); 
+               }
+               catch
+               {
+                  _rootObject = null;
+                  throw;
+               }
             }
             return _rootObject; 
          }
