@@ -157,7 +157,7 @@ internal class PrinoraQueryCache
         /// </summary>
         internal NodeLink Add(VallaraCollectionReference colRef)
             {
-            while(_count >=  PrinoraCacheConfigContainer.QueryCacheSize)
+            while(_count > 0 && _count >=  PrinoraCacheConfigContainer.QueryCacheSize)
                 {
                 Remove(_first);
                 }
