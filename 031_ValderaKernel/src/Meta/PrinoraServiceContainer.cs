@@ -1,3 +1,5 @@
+using System.Runtime.CompilerServices;
+
 using Sage.Common.Tools.Configuration;
 using Sage.Common.Tools.Log;
 using Sage.Common.Tools.Services;
@@ -25,6 +27,7 @@ namespace Valdera.Kernel.Meta
         /// <summary>
         /// Initialize the container components for PRINORA
         /// </summary>
+        [MethodImpl(MethodImplOptions.Synchronized)]
         public static void InitPrinoraServiceContainer()
         {
             // A second call returns here so the container is not rebuilt and its registrations are
@@ -44,30 +47,31 @@ namespace Valdera.Kernel.Meta
 
             // Each registration supplies a factory delegate. The service object is built by the
             // container, not here.
-            _serviceContainer = new SctServiceContainer("CacheContainer");
-            _serviceContainer.RegisterWellKnownService<IPrinoraVFileManagerService>(() => new PrinoraVFileManager());
-            _serviceContainer.RegisterWellKnownService<ISctConfigurationService>(() => new VallaraConfiguration());
-            _serviceContainer.RegisterWellKnownService<ISctLogService>(() => new PrinoraLogService());
-            _serviceContainer.RegisterWellKnownService<IPrinoraRelayProviderService>(() => new PrinoraCacheContainer.RelayProviderService());
-            _serviceContainer.RegisterWellKnownService<IPrinoraMainManagerProviderService>(() => new PrinoraCacheContainer.MainManagerProviderService());
+            ISctServiceContainer container = new SctServiceContainer("CacheContainer");
+            container.RegisterWellKnownService<IPrinoraVFileManagerService>(() => new PrinoraVFileManager());
+            container.RegisterWellKnownService<ISctConfigurationService>(() => new VallaraConfiguration());
+            container.RegisterWellKnownService<ISctLogService>(() => new PrinoraLogService());
+            container.RegisterWellKnownService<IPrinoraRelayProviderService>(() => new PrinoraCacheContainer.RelayProviderService());
+            container.RegisterWellKnownService<IPrinoraMainManagerProviderService>(() => new PrinoraCacheContainer.MainManagerProviderService());
 
             // Register de monitor services
-            _serviceContainer.RegisterWellKnownService<PrinoraSqlMonitorService>(() => new PrinoraSqlMonitorService());
-            _serviceContainer.RegisterWellKnownService<PrinoraCacheMonitorService>(() => new PrinoraCacheMonitorService());
+            container.RegisterWellKnownService<PrinoraSqlMonitorService>(() => new PrinoraSqlMonitorService());
+            container.RegisterWellKnownService<PrinoraCacheMonitorService>(() => new PrinoraCacheMonitorService());
             // The AppFabric monitor is registered under its interface, unlike the other monitors,
             // so callers must ask for IPrinoraAppFabricMonitorService.
-            _serviceContainer.RegisterWellKnownService<IPrinoraAppFabricMonitorService>(() => new PrinoraAppFabricMonitorService());
-            _serviceContainer.RegisterWellKnownService<PrinoraLockerMonitorService>(() => new PrinoraLockerMonitorService());
-            _serviceContainer.RegisterWellKnownService<PrinoraUserMonitorService>(() => new PrinoraUserMonitorService());
+            container.RegisterWellKnownService<IPrinoraAppFabricMonitorService>(() => new PrinoraAppFabricMonitorService());
+            container.RegisterWellKnownService<PrinoraLockerMonitorService>(() => new PrinoraLockerMonitorService());
+            container.RegisterWellKnownService<PrinoraUserMonitorService>(() => new PrinoraUserMonitorService());
+            _serviceContainer = container;
         }
 
-        private static ISctServiceContainer _serviceContainer;
+        private static volatile ISctServiceContainer _serviceContainer;
         public static ISctServiceContainer Instance
         {
             get
             {
-                // The first access initializes the container. This check-then-create is not
-                // guarded by a lock.
+                // The first access initializes the container. The creation itself runs under
+                // the initialization lock.
                 if (_serviceContainer == null)
                 {
                     InitPrinoraServiceContainer();
