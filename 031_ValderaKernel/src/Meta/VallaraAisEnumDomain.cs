@@ -59,10 +59,10 @@ namespace Valdera.Kernel.Meta
 
 		internal override object WrapValue(object val)
 		{
-			// An empty string becomes a space before the SQL conversion, so "" never reaches the
+			// An empty string becomes a space after the SQL conversion, so "" never reaches the
 			// client as empty.
-			val = "".Equals(val) ? _emptyValue : val;
-			return _domain.ToSqlValue(val);
+			val = _domain.ToSqlValue(val);
+			return "".Equals(val) ? _emptyValue : val;
 		}
 
 		internal override object UnwrapValue(object val)
