@@ -138,10 +138,10 @@ namespace Valdera.Kernel.Meta
 				{
 					if (SkipColumn(Cache, prop, dialect))
 						continue;
-					if (prop.IsFlatIndex)
+					if (!prop.IsFlatIndex)
 						i += prop.SqlColumnCount;
 				}
-				// The first loop summed the column width of the flat-index properties; each flat
+				// The first loop summed the column width of the non-flat-index properties; each flat
 				// row is that wide, so row flatI starts at (flatI - 1) * width. With a width of 3
 				// and flatI = 2, reading starts at column 3.
 				i = (flatI - 1) * i;
@@ -175,14 +175,15 @@ namespace Valdera.Kernel.Meta
 			{
 				Debug.Assert((classMap == null && Cache == null) || Cache.GetClassMap(Factory) == classMap, "wrong class map");
 				object[] primaryKey = GetPrimaryKeyValues(context);
-				VallaraBaseObject uniqueInstance = classMap.BizlogGetObjectAtKey(primaryKey);
+				VallaraBaseObject uniqueInstance = classMap == null ? null : classMap.BizlogGetObjectAtKey(primaryKey);
 				// A deleted instance replaces any instance already mapped at its key and is never
 				// returned. Callers get null and must not use it as a live object.
 				if (Instance.ECommerceIsDeleted)
 				{
 					if (uniqueInstance != null)
 						classMap.TryRemoveObject(uniqueInstance);
-					classMap.AddInstance(Instance);
+					if (classMap != null)
+						classMap.AddInstance(Instance);
 					return null;
 				}
 				else
@@ -435,7 +436,7 @@ namespace Valdera.Kernel.Meta
 						factory = (VallaraBaseObject.Factory)prop.Domain;
 					// The target tick is that of the class map of the actual referenced object's
 					// factory, or of the declared factory when the result is null.
-					targetTick = Cache.GetClassMap(factory).TransactionTick;
+					targetTick = Cache == null ? 0 : Cache.GetClassMap(factory).TransactionTick;
 				}
 				else
 				{
