@@ -230,10 +230,10 @@ namespace Valdera.Kernel.Meta
                     }
                     else if (prop.Domain is Factory)
                     {
-                        // A null vital reference would fail on the next line. The cascade assumes
-                        // every vital single reference is set.
+                        // An unset vital reference has nothing to cascade to and is skipped.
                         VallaraBaseObject obj = (VallaraBaseObject) Instance.GetPropertyValue(prop);
-                        obj.BizlogContext._markDeleted(context, builder);
+                        if (obj != null)
+                            obj.BizlogContext._markDeleted(context, builder);
                     }
                 }
             }
