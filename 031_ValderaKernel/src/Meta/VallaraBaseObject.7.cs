@@ -310,7 +310,7 @@ public sealed partial class ProxyContextClass: VallaraBaseObject.AbstractContext
 			useMappingContext.AddIfNew(RemoteKey, Factory);
 		}
 		// The update is registered with the primary-key flag, so a key change is recorded as such.
-		MappingContext.AutoAddUpdate(Instance, property.BelongsToPrimaryKey);
+		if(MappingContext != null) MappingContext.AutoAddUpdate(Instance, property.BelongsToPrimaryKey);
 	}
 
 	private void _fixVitalRelations(PrinoraContext context, VallaraProperty keyProp, Object newKeyValue){
@@ -542,8 +542,8 @@ public sealed partial class ProxyContextClass: VallaraBaseObject.AbstractContext
 						if(remoteCol == null){
 							string[] sortStrings = new string[sortExpressions.Length];
 							for(int i = 0; i < sortExpressions.Length; i++) sortStrings[i] = sortExpressions[i].Format(true);
-							remoteCol = new VallaraRemoteCollection(property.IndexExpression.Index.Name, 
-								((VallaraCollection.Domain)property.Domain).ElementDomain.Name, 
+							remoteCol = new VallaraRemoteCollection(((VallaraCollection.Domain)property.Domain).ElementDomain.Name, 
+								property.IndexExpression.Index.Name, 
 								new object[]{}, sortStrings, 0, restrictingValues);
 						}
 						// Update all the builders in the stack
@@ -733,7 +733,7 @@ public abstract partial class Factory: VallaraInterface {
 		objToClone.AssertBizlogLayer();
 		VallaraCache cache = objToClone.BizlogContext.Cache;
 		
-		if(cache.UseDistributedCache)
+		if(cache != null && cache.UseDistributedCache)
 		{
 			objToClone.BizlogContext.PatchFromDistributedCache();
 			
@@ -746,7 +746,7 @@ public abstract partial class Factory: VallaraInterface {
 					+ objToClone.BizlogContext.PrimaryKey + ")");
 			}
 		}
-		long classTick = cache.GetClassMap(this).TransactionTick;
+		long classTick = cache != null? cache.GetClassMap(this).TransactionTick: -1;
 		long cloninTick = objToClone.BizlogContext.TransactionTick;
 		VallaraBaseObject returnValue = null;
 		if(cache == null){
