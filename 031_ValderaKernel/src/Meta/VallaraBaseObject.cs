@@ -305,7 +305,7 @@ namespace Valdera.Kernel.Meta
             if (builder.IsRealTransaction)
                 fillBaseObject = false;
 
-            if (txnScope.IsForRemoteOperations)
+            if (txnScope != null && txnScope.IsForRemoteOperations)
             {
                 fillBaseObject = false; // WARNING : fill default value has a problem
                 // with remote transaction !!!
