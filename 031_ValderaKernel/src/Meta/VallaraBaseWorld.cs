@@ -575,7 +575,7 @@ namespace Valdera.Kernel.Meta
       // when no such interface exists.
       if (name.EndsWith("Collection"))
       {
-        VallaraDomain refDomain = _lookupDomain(name.Substring(0, name.Length - "Collection".Length) + "Interface", processedWorlds);
+        VallaraDomain refDomain = _lookupDomain(name.Substring(0, name.Length - "Collection".Length) + "Interface", new List<VallaraBaseWorld>());
         if (refDomain != null)
           return VallaraCollection.MakeDomain(refDomain);
       }
@@ -1089,9 +1089,9 @@ namespace Valdera.Kernel.Meta
       try
       {
       #region Test if conversion is necessary
-      // Any exception in the conversion is logged and swallowed by the outer catch, but the
-      // restart exception below is still thrown when at least one table was converted (cnt > 0),
-      // because cnt is incremented before the table work starts.
+      // Any exception in the conversion is logged and rethrown by the outer catch; the restart
+      // exception below is thrown only when the conversion ends normally and at least one table
+      // was converted (cnt > 0).
       using (VallaraSqlConnection cnx = new VallaraSqlConnection(cache.ConnectionInfo))
       {
 
@@ -1281,6 +1281,7 @@ namespace Valdera.Kernel.Meta
       catch (Exception ex)
       {
         VallaraLog.Exception(ex);
+        throw;
       }
       // Throwing here forces a restart because the in-memory schema no longer matches the
       // converted tables.
