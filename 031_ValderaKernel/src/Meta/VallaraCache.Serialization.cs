@@ -77,7 +77,7 @@ namespace Valdera.Kernel.Meta
         internal VallaraBaseObject BizlogLookupObject(PrinoraContext context, VallaraBaseObject.Factory factory, Object[] values, bool bypassHistoryManagement)
         {
             return BizlogLookupObject(context.QueryContext.SetMainManager(MainManager).SetMainFactory(factory).SetIndexToQuery(
-                   factory.PrimaryKey).SetValuesForIndex(values).Context, bypassHistoryManagement);
+                   factory.PrimaryKey).SetValuesForIndex(values).Context, true, bypassHistoryManagement);
         }
         internal VallaraBaseObject BizlogLookupObject(PrinoraContext context, bool unique)
         {
