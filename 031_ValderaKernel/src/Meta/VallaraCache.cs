@@ -743,12 +743,15 @@ namespace Valdera.Kernel.Meta
                 if (_domainDescriptorManager != null)
                     ((VallaraBaseObject)_domainDescriptorManager).ReleaseMemory();
 
-                // Invalidate query dependencies and referencies.
-                VallaraCollectionReference.InvalidateCollectionReferences(_collectionReferences.Keys, sequencesClassMap);
-                // Invalidated above, then dropped. Entries queued in
-                // _collectionReferencesToUnregister before this point are still removed by the
-                // next purge; Remove on a missing key does nothing.
-                _collectionReferences.Clear();
+                using (new PrinoraLocker(MemorySyncRoot))
+                {
+                    // Invalidate query dependencies and referencies.
+                    VallaraCollectionReference.InvalidateCollectionReferences(_collectionReferences.Keys, sequencesClassMap);
+                    // Invalidated above, then dropped. Entries queued in
+                    // _collectionReferencesToUnregister before this point are still removed by the
+                    // next purge; Remove on a missing key does nothing.
+                    _collectionReferences.Clear();
+                }
 
                 ((VallaraBaseObject)MainManager).ReleaseMemory();
 
@@ -841,7 +844,8 @@ namespace Valdera.Kernel.Meta
                 ((VallaraBaseObject)MainManager).CacheActivated();
             }
 
-            VallaraClassMap classMap = _syncGetClassMap(factory);
+            VallaraClassMap classMap;
+            using (new PrinoraLocker(MemorySyncRoot, false)) classMap = _syncGetClassMap(factory);
             if (classMap == null)
             {
                 using (new PrinoraLocker(MemorySyncRoot))
@@ -1361,6 +1365,7 @@ namespace Valdera.Kernel.Meta
                 // Example: 10 results, start 8, count 5 gives count 2 and rows 8 to 9. A negative
                 // start is treated as 0.
                 int actualStart = (start < 0) ? 0 : start;
+                if (actualStart > result.Count) actualStart = result.Count;
                 if (count != -1 && result.Count < (actualStart + count))
                 {
                     count = result.Count - actualStart;
@@ -1379,10 +1384,10 @@ namespace Valdera.Kernel.Meta
                             result.PagingTotalCount = totalCount;
                     }
                 }
-                else if (start > 0 && start < result.Count)
+                else if (start > 0)
                 {
                     int totalCount = result.Count;
-                    result = result.ExtractRange(start, result.Count - start);
+                    result = result.ExtractRange(actualStart, result.Count - actualStart);
                     if (originalContext.QueryContext.ComputePagingTotalCount)
                         result.PagingTotalCount = totalCount;
                 }
@@ -1781,7 +1786,7 @@ namespace Valdera.Kernel.Meta
 		/// <summary>
 		/// Start value for a sequence: the largest value already stored in the sequence column. For
 		/// an abstract class it is the maximum over its subclasses. Example: subclasses at 120 and
-		/// 45 give 120. No subclasses, an empty table or any query error give 0.
+		/// 45 give 120. No subclasses, an empty table or a missing table give 0.
 		/// </summary>
 		private long _getSequenceInitialValue(VallaraBaseObject.Factory factory, VallaraSequenceObject.SequenceContext sequenceContext)
 		{
@@ -1817,8 +1822,9 @@ namespace Valdera.Kernel.Meta
 					}
 					catch (Exception)
 					{
-						// Any failure, including a table that does not exist yet, makes the
-						// sequence start from 0.
+						// A table that does not exist yet makes the sequence start from 0; other
+						// failures are rethrown.
+						if (l_tmpCnx.HasTable(GetTableName(factory, ConnectionInfo.Dialect.HasExtraColumns()))) throw;
 						return 0;
 					}
 				}
@@ -1898,9 +1904,9 @@ namespace Valdera.Kernel.Meta
 
 			if (cnx == null)
 			{
-				using (cnx = AllocDbConnection())
+				using (VallaraSqlConnection l_cnx = AllocDbConnection())
 				{
-					PrinoraSqlSchemaUpgrader.ConfigureTable(cnx, this,
+					PrinoraSqlSchemaUpgrader.ConfigureTable(l_cnx, this,
 														_world.SequenceManagerFactory.SequenceFactory, false,null,
 														offLineCommandsLauncher, onLineCommandsLauncher);
 				}
