@@ -62,8 +62,9 @@ namespace Eai.Services.Archives.Adaptor{
 					VallaraLog.Exception(e);
 					// Drops the old channel so a fresh one can be created and registered below;
 					// the null agent then forces a reconnect.
-					ChannelServices.UnregisterChannel(_clientChannel);
 					_agent=null;
+					if (ChannelServices.GetChannel(_clientChannel.ChannelName) == _clientChannel)
+						ChannelServices.UnregisterChannel(_clientChannel);
 				}
 			}
 
