@@ -1,5 +1,7 @@
 using System;
 using System.Windows.Forms;
+using System.Xml;
+using Valdaza.Kernel.Core.Converter;
 using Valdaza.Kernel.Core.Compiler;
 using Valdaza.Kernel.Core.Server;
 using Valdera.Desktop.Forms;
@@ -34,6 +36,31 @@ namespace Backend.Tests.Engine
             server.CleanAll();
 
             Assert.Null(server.LookupSession("k1"));
+        }
+
+        [Fact]
+        public void AnEndedSessionIsRemovedWithoutAnEventHandler()
+        {
+            ValdazaServer server = ValdazaServer.Server;
+            server.GetSession("k2", new ValdazaSite(server, "demo"));
+
+            server.RemoveSession("k2");
+
+            Assert.Null(server.LookupSession("k2"));
+        }
+
+        [Fact]
+        public void OldPagesStylesEndingWithASemicolonAndASpaceAreConverted()
+        {
+            XmlDocument doc = new XmlDocument();
+            doc.LoadXml("<page><element style='color: red; ' /><element style='width: 2;; ' /></page>");
+            XmlElement first = (XmlElement)doc.DocumentElement.ChildNodes[0], second = (XmlElement)doc.DocumentElement.ChildNodes[1];
+
+            new ValdazaConverterV1toV2().Convert(first);
+            new ValdazaConverterV2toV2b().Convert(second);
+
+            Assert.Equal("red", first.GetAttribute("color"));
+            Assert.Equal("2", second.GetAttribute("width"));
         }
 
         private static string _closeFirstFormWhileShowing(Action show)
