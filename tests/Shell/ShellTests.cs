@@ -61,5 +61,19 @@ namespace Backend.Tests.Shell
             Assert.Equal("Anna #1", columns["Label"].GetValue(row));
             Assert.True(columns["Label"].IsReadOnly);
         }
+
+        [Fact]
+        public void RemovingARowByItsIndexTellsTheGridOnce()
+        {
+            PersonSource source = new PersonSource(new List<Person> { new Person { Id = "1", Name = "Ann" }, new Person { Id = "2", Name = "Bob" } });
+            List<string> changes = new List<string>();
+            source.ListChanged += (s, e) => changes.Add(e.ListChangedType + " " + e.NewIndex);
+
+            source.RemoveAt(0);
+
+            Assert.Equal(new[] { "ItemDeleted 0" }, changes);
+            Assert.Null(source.GetGridRow(new object[] { "1" }));
+            Assert.Equal("Bob", ((Person)source.GetGridRow(new object[] { "2" }).UnderlyingObject).Name);
+        }
     }
 }
