@@ -42,8 +42,10 @@ namespace Backend.Tests.FormTva
         {
             public readonly List<string> Bodies = new List<string>();
             public DeclarationTypeEnum Type;
+            public DeclarationInfo Info;
+            public TaxDebtorInfo Debtor;
             public void Initialize(EaiApplicationInfo applicationInfo, EaiPortalInfo portalInfo) { }
-            public string PostDeclaration(DeclarationTypeEnum type, DeclarationInfo info, TaxDebtorInfo debtor, string body) { Type = type; Bodies.Add(body); return "ID-1"; }
+            public string PostDeclaration(DeclarationTypeEnum type, DeclarationInfo info, TaxDebtorInfo debtor, string body) { Type = type; Info = info; Debtor = debtor; Bodies.Add(body); return "ID-1"; }
             public string PostDeclarationV4(DeclarationTypeEnum type, DeclarationInfo info, TaxDebtorInfo debtor, string body) { throw new NotSupportedException(); }
             public void ShowDeclarations(int type) { }
             public void TestAlive(string user) { }
@@ -146,6 +148,16 @@ namespace Backend.Tests.FormTva
 
             // The company's window, closed: it ends (its Closing called Application.Exit, which under Mono closes it again, without end)
             Assert.Equal(new[] { "Formulaire EDI - TVA|" }, ClosingDialogs(() => new Tools.FormTvaAx.Desktop.FormTva().LaunchFormTva(FormCompanyInformation.Load(Path.Combine(Plugins.PluginsTests.InstallFolder, "TestData", "FormTva", "CompanyFile.xml")))));
+        }
+
+        [Fact]
+        public void TheReturnIsPostedForTheFormsPeriodUnderTheCompanysSiret()
+        {
+            List<string> dialogs;
+            DeclarationAgent agent = _post(null, null, out dialogs);
+
+            Assert.Equal("2026-11-01..2026-11-30", agent.Info.Period.Begin.ToString("yyyy-MM-dd") + ".." + agent.Info.Period.End.ToString("yyyy-MM-dd"));
+            Assert.Equal("12345678200010", agent.Debtor.TaxDebtorId);
         }
 
         [Theory]
