@@ -15,6 +15,7 @@ using Eai.Shell.Desktop.Main;
 using Eai.Shell.Model.Services;
 using Eai.Shell.Model.Shared;
 using Valdera.Kernel.Core;
+using Valdera.Kernel.Meta;
 using Valdera.Kernel.Sql;
 using Xunit;
 using SagePortal = Eai.Shell.Model.SagePortal;
@@ -287,6 +288,52 @@ namespace Backend.Tests.Declarations
             {
                 _inProgram(domain, ArchiveStep);
                 Assert.Equal("0 True True EdiTva, 1 False True EdiTva, 1 False True EdiTva, 2 Déclarations [2 éléments] - Tous True", domain.GetData("steps"));
+            }
+            finally
+            {
+                AppDomain.Unload(domain);
+            }
+        }
+
+        /// <summary>On "Tous", Fichier → Désarchiver with an archived declaration and its archived status detail: "archived", whether each still is.</summary>
+        public static void UnarchiveStatusStep()
+        {
+            _onWindow(() =>
+            {
+                object service; Control page; IEdiDeclarationManager mgr;
+                _service(out service, out page, out mgr);
+                string id = _addDeclaration(service, mgr);
+                EdiStatusDetail detail;
+                using (VallaraTransactionScope scope = new VallaraTransactionScope((VallaraMainManager)mgr.MainManager))
+                {
+                    detail = mgr.CreateStatusDetail();
+                    detail.DeclarationSBMId = detail.DeclarationId = id;
+                    detail.RecipientId = detail.RecipientName = "PostTvaDeclaration";
+                    detail.FacilityId = detail.StatusId = "00000001";
+                    detail.Status = DeclarationBizlogStatusEnum.AcceptedByDestination;
+                    detail.StatusName = "AcceptedByDestination";
+                    detail.IsArchive = true;
+                    mgr.GetDeclaration(id).IsArchive = true;
+                    scope.Commit();
+                }
+                _page(page, EdiDeclarationDeclarationTypeEnum.Unknown);
+                System.Windows.Forms.Timer answer = new System.Windows.Forms.Timer { Interval = 300 };
+                answer.Tick += delegate { foreach (Form f in Application.OpenForms.Cast<Form>().Where(f => f.Modal && f.DialogResult == DialogResult.None).ToList()) f.DialogResult = DialogResult.OK; };
+                answer.Start();
+                ((ToolStripMenuItem)_field(EaiMainForm.Instance, "_itemUnarchive")).PerformClick();
+                answer.Stop();
+                AppDomain.CurrentDomain.SetData("archived", mgr.GetDeclaration(id).IsArchive + " " + mgr.GetStatusDetail(detail.InstanceId).IsArchive);
+            });
+        }
+
+        [Fact]
+        public void DeclarationUnarchivedFromTheAllPageComesBackWithItsStatusDetails()
+        {
+            AppDomain domain = _domain();
+            try
+            {
+                _inProgram(domain, UnarchiveStatusStep);
+                Assert.Equal("False False", domain.GetData("archived"));
             }
             finally
             {
