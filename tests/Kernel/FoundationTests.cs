@@ -3,6 +3,7 @@ using System.IO;
 using Valdera.Kernel;
 using Valdera.Kernel.Collections;
 using Valdera.Kernel.Core;
+using Valdera.Kernel.IO;
 using Valdera.Kernel.Meta;
 using Valdera.Kernel.Util;
 using Xunit;
@@ -67,6 +68,63 @@ namespace Backend.Tests.Kernel
             Assert.EndsWith("\tfirst line", lines[0]);
             Assert.Contains("\tX\tEXCEPTION\t", lines[1]);
             Assert.Contains("System.InvalidOperationException: broken", lines[1]);
+        }
+
+        /// <summary>A stream that gives at most 100 bytes a read, as a pipe or network stream does.</summary>
+        private sealed class TricklingStream : MemoryStream
+        {
+            public TricklingStream(byte[] data) : base(data) { }
+            public override int Read(byte[] buffer, int offset, int count) { return base.Read(buffer, offset, Math.Min(count, 100)); }
+        }
+
+        [Fact]
+        public void BinaryDiffMadeAndAppliedThroughTricklingStreamsRebuildsTheNewFile()
+        {
+            byte[] old = new byte[20000];
+            new Random(7).NextBytes(old);
+            byte[] changed = (byte[])old.Clone();
+            for (int i = 10000; i < 10300; i++) changed[i] ^= 0xFF;
+            string source = Path.GetTempFileName();
+            File.WriteAllBytes(source, old);
+            VallaraBinDiff binDiff = new VallaraBinDiff();
+            binDiff.GenerateDigest(new MemoryStream(old), new MemoryStream(), true);
+            MemoryStream diff = new MemoryStream();
+            binDiff.GenerateDifferences(new TricklingStream(changed), diff);
+            MemoryStream rebuilt = new MemoryStream();
+            VallaraBinDiff.ApplyDifferences(source, new TricklingStream(diff.ToArray()), rebuilt);
+            File.Delete(source);
+            Assert.Equal(changed, rebuilt.ToArray());
+        }
+
+        [Fact]
+        public void ZipFileInASubfolderWithoutItsFolderEntryIsExtracted()
+        {
+            string dir = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString());
+            Directory.CreateDirectory(dir);
+            string zip = Path.Combine(dir, "a.zip");
+            using (ICSharpCode.SharpZipLib.Zip.ZipOutputStream output = new ICSharpCode.SharpZipLib.Zip.ZipOutputStream(File.Create(zip)))
+            {
+                output.PutNextEntry(new ICSharpCode.SharpZipLib.Zip.ZipEntry("sub/a.txt"));
+                byte[] text = System.Text.Encoding.ASCII.GetBytes("text");
+                output.Write(text, 0, text.Length);
+            }
+            VallaraIO.ExtractZipFile(zip, Path.Combine(dir, "out"));
+            Assert.Equal("text", File.ReadAllText(Path.Combine(dir, "out", "sub", "a.txt")));
+        }
+
+        private sealed class Bindable : VallaraBindable
+        {
+            public object BindingKey { get; set; }
+        }
+
+        [Fact]
+        public void ObjectBoundAgainAfterItsUnbindIsFoundByItsNewKey()
+        {
+            Bindable bindable = new Bindable();
+            VallaraBindingManager.Bind(null, bindable);
+            VallaraBindingManager.Unbind(null, bindable);
+            string second = VallaraBindingManager.Bind(null, bindable);
+            Assert.Same(bindable, VallaraBindingManager.Find(second));
         }
     }
 }

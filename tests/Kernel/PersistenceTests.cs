@@ -129,6 +129,27 @@ namespace Backend.Tests.Kernel
         }
 
         [Fact]
+        public void CacheQueryPagedPastItsLastRowGivesAnEmptyPage()
+        {
+            PrinoraBaseMainManager mm = MainManager;
+            Item.Factory f = TestWorld.Instance.ItemFactory;
+            _commit(scope =>
+            {
+                if (f.PrimaryKey.EvalObject(mm, 101) != null) return;
+                Item item = (Item)f.NewInstance(mm);
+                item.Init(mm.Cache, scope.Builder);
+                scope.Builder.Add(item);
+                item.Id = 101;
+                item.Name = "paged";
+            });
+            Func<PrinoraQueryContext> query = () => mm.CreateQueryContext().SetMainFactory(f).SetQueryTarget(PrinoraQueryContext.QueryTargetEnum.Cache);
+            Assert.NotEmpty(query().Query());
+            Assert.Empty(query().SetStartResultPos(50).SetMaxResultCount(5).Query());
+            Assert.Empty(query().SetStartResultPos(50).Query());
+            mm.Cache.TryToInvalidate();
+        }
+
+        [Fact]
         public void SelectWithAConditionIsWrittenInTheMySqlForm()
         {
             Item.Factory f = TestWorld.Instance.ItemFactory;
