@@ -71,6 +71,7 @@ namespace Backend.Tests.Plugins
         private class Declaration : DADSUBase
         {
             private readonly Dictionary<string, string> _values;
+            public string Twice;
 
             public Declaration(Dictionary<string, string> values)
             {
@@ -91,6 +92,7 @@ namespace Backend.Tests.Plugins
                 foreach (SxxBase child in group.Enfants)
                 {
                     if (child is SxxDonnee) new Field(node, child); else _add((SxxGroupe)child, node);
+                    if (child.Numero == Twice) _add((SxxGroupe)child, node);
                 }
             }
 
@@ -130,6 +132,66 @@ namespace Backend.Tests.Plugins
             }
             Assert.Single(inError);
             Assert.StartsWith("S30.G01.00.002 La rubrique [Nom de famille:S30.G01.00.002] est obligatoire", inError[0]);
+        }
+
+        private static Dictionary<string, string> _values()
+        {
+            Dictionary<string, string> values = new Dictionary<string, string>();
+            foreach (string line in File.ReadAllLines(_data("dadsu-01.txt"), Iso))
+            {
+                string[] parts = line.Split(new[] { ',' }, 2);
+                values[parts[0]] = parts[1].Substring(1, parts[1].Length - 2);
+            }
+            return values;
+        }
+
+        private static List<string> _inError(Declaration declaration)
+        {
+            declaration.Charger(null, MessageDADSU_Cahier.Complete);
+            declaration.Valider(null, null, MessageDADSU_Cahier.Complete);
+            List<string> inError = new List<string>();
+            foreach (RubriqueBase field in DADSUBaseHelper.GetListeRubriques_PourAffichage_APlat(declaration, MessageDADSU_Cahier.Complete, true))
+            {
+                if (field is RubriqueDonnee && field.NbErreurs > 0) inError.Add(field.Numero);
+            }
+            return inError;
+        }
+
+        [Fact]
+        public void ChecksReportASurnameEndingWithAHyphen()
+        {
+            Dictionary<string, string> values = _values();
+            values["S30.G01.00.002"] = "DUPONT-";
+            Assert.Equal(new[] { "S30.G01.00.002" }, _inError(new Declaration(values)));
+        }
+
+        [Fact]
+        public void ChecksReportTwoContributionsWithTheSameKeys()
+        {
+            Dictionary<string, string> values = _values();
+            values["S45.G05.00.001"] = "01";
+            Assert.Equal(new[] { "S45.G05.00.001", "S45.G05.00.001" }, _inError(new Declaration(values) { Twice = "S45.G05.00" }));
+        }
+
+        [Fact]
+        public void ChecksTakeTheNirIndicatorBesideAnEmptyPlaceOfBirth()
+        {
+            Dictionary<string, string> values = _values();
+            values.Remove("S30.G01.00.010");
+            values["S30.G01.00.011"] = "99";
+            Assert.Empty(_inError(new Declaration(values)));
+        }
+
+        [Fact]
+        public void FlatDisplayHoldsTheFieldsOfNestedGroups()
+        {
+            Declaration declaration = new Declaration(_values());
+            declaration.Charger(null, MessageDADSU_Cahier.Complete);
+            List<string> shown = new List<string>();
+            foreach (RubriqueBase field in declaration.Affichage_APlat(MessageDADSU_Cahier.Complete, false)) shown.Add(field.Numero);
+            Assert.Contains("S30.G01.00.002", shown);
+            Assert.Contains("S44.G03.05.002", shown);
+            Assert.DoesNotContain("S30.G01.00", shown);
         }
     }
 }
