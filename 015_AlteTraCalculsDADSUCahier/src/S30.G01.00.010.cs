@@ -117,7 +117,7 @@ namespace AlteTra.CalculsDADSU.Cahier
                 if (string.IsNullOrEmpty(valeur))
                 {
                     // Pas d'erreur si l'indicateur S30.G01.00.011 = 99
-                    string indicateurNIR = rubrique.FindValeurDonneeDescendant_AsString("S30.G01.00.011", message, rubrique, action);
+                    string indicateurNIR = rubrique.FindValeurDonneeSoeur_AsString("S30.G01.00.011", message, null, action);
                     if (indicateurNIR != "99")
                     {
                         rubriqueErreur = CreateRubriqueErreur(rubrique, DADSUMessages.CodeErreurValeurObligatoire, DADSUMessages.ValeurObligatoire);
