@@ -66,5 +66,58 @@ namespace Backend.Tests.Plugins
             byte[] report = (byte[])((IPlugInInvoiceBuildRdlc)loader.GetPlugin(typeof(IPlugInInvoiceBuildRdlc))).BuildRapport(doc, true, "Facture.rdlc", Path.Combine(InstallFolder, "rdlc"));
             Assert.Equal("%PDF", Encoding.ASCII.GetString(report, 0, 4));
         }
+
+        private static XmlNamespaceManager _invoiceNamespaces(XmlDocument doc)
+        {
+            XmlNamespaceManager m = new XmlNamespaceManager(doc.NameTable);
+            m.AddNamespace("cac", "urn:oasis:names:specification:ubl:schema:xsd:CommonAggregateComponents-2");
+            m.AddNamespace("cbc", "urn:oasis:names:specification:ubl:schema:xsd:CommonBasicComponents-2");
+            return m;
+        }
+
+        /// <summary>The invoice of invoice-errors.xml alone, as a document of its own with its XML declaration.</summary>
+        private static XmlDocument _invoiceAlone()
+        {
+            XmlDocument envelope = new XmlDocument();
+            envelope.Load(Path.Combine(InstallFolder, "TestData", "invoice-errors.xml"));
+            XmlDocument doc = new XmlDocument();
+            doc.LoadXml("<?xml version=\"1.0\" encoding=\"utf-8\"?>\n" + envelope.GetElementsByTagName("Invoice")[0].OuterXml);
+            return doc;
+        }
+
+        [Fact]
+        public void InvoiceCheckAndReportReadAnInvoiceDocumentWithItsXmlDeclaration()
+        {
+            EaiPluginsLoader loader = new EaiPluginsLoader(InstallFolder);
+            XmlDocument doc = _invoiceAlone();
+            IPluginInvoiceResult result = ((IPlugInInvoiceAnalyze)loader.GetPlugin(typeof(IPlugInInvoiceAnalyze))).AnalyzeInvoiceMandatory(doc, _invoiceNamespaces(doc), "Facture ");
+            Assert.Contains(result.LogEnumError.ToArray(), e => e.ToString().Contains("DocumentCurrencyCode"));
+
+            byte[] report = (byte[])((IPlugInInvoiceBuildRdlc)loader.GetPlugin(typeof(IPlugInInvoiceBuildRdlc))).BuildRapport(doc, true, "Facture.rdlc", Path.Combine(InstallFolder, "rdlc"));
+            Assert.Contains("parNumFacture: F2026-001", Encoding.GetEncoding("ISO-8859-1").GetString(report));
+        }
+
+        [Fact]
+        public void InvoiceCheckReportsVatSubtotalsThatDoNotAddUpToTheTaxTotal()
+        {
+            XmlDocument doc = _invoiceAlone();
+            XmlNamespaceManager m = _invoiceNamespaces(doc);
+            doc.DocumentElement.SelectSingleNode("cac:TaxTotal/cac:TaxSubtotal/cbc:TaxAmount", m).InnerText = "15.00";
+            IPlugInInvoiceAnalyze analyze = (IPlugInInvoiceAnalyze)new EaiPluginsLoader(InstallFolder).GetPlugin(typeof(IPlugInInvoiceAnalyze));
+            Assert.Contains(analyze.AnalyzeInvoiceMandatory(doc, m, "Facture ").LogEnumError.ToArray(), e => e.ToString() == "ErreurSousTaxeArticle");
+        }
+
+        [Fact]
+        public void InvoiceReportOfASecondInvoiceWithoutTotalsShowsNoneOfTheFirstOnesTotals()
+        {
+            IPlugInInvoiceBuildRdlc build = (IPlugInInvoiceBuildRdlc)new EaiPluginsLoader(InstallFolder).GetPlugin(typeof(IPlugInInvoiceBuildRdlc));
+            build.BuildRapport(_invoiceAlone(), true, "Facture.rdlc", Path.Combine(InstallFolder, "rdlc"));
+            XmlDocument second = _invoiceAlone();
+            XmlNode totals = second.DocumentElement.SelectSingleNode("cac:LegalMonetaryTotal", _invoiceNamespaces(second));
+            totals.ParentNode.RemoveChild(totals);
+
+            string report = Encoding.GetEncoding("ISO-8859-1").GetString((byte[])build.BuildRapport(second, true, "Facture.rdlc", Path.Combine(InstallFolder, "rdlc")));
+            Assert.Contains("parNetAPayer: )", report);
+        }
     }
 }
