@@ -94,5 +94,21 @@ namespace Backend.Tests.Client
             Assert.Contains("1250", Assert.Single(declarations.Bodies));
             Assert.Equal(Path.GetDirectoryName(file), archives.Source);
         }
+
+        /// <summary>The invoice tab's auto-increment, for an invoice file whose number has no dash, sent twice.</summary>
+        [Fact]
+        public void InvoiceNumberWithoutADashCountsUpAtEachSendOfTheSameFile()
+        {
+            using (DeclarationClient.DeclarationClientForm form = new DeclarationClient.DeclarationClientForm())
+            {
+                form.Show();
+                Control facture = _find<Control>(form, "_userControlFacture");
+                _find<CheckBox>(facture, "_chkAutoIncrement").Checked = true;
+                MethodInfo itere = facture.GetType().GetMethod("_itereFacture", BindingFlags.NonPublic | BindingFlags.Instance);
+                object[] send = { Path.Combine(Path.GetTempPath(), Guid.NewGuid() + ".xml"), "<Invoice><cbc:ID>F2026</cbc:ID></Invoice>" };
+                Assert.Equal("<Invoice><cbc:ID>F2026-0001</cbc:ID></Invoice>", itere.Invoke(facture, send));
+                Assert.Equal("<Invoice><cbc:ID>F2026-00000002</cbc:ID></Invoice>", itere.Invoke(facture, send));
+            }
+        }
     }
 }
