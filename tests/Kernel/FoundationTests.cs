@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.Runtime.Serialization.Formatters.Binary;
 using Valdera.Kernel;
 using Valdera.Kernel.Collections;
 using Valdera.Kernel.Core;
@@ -125,6 +126,54 @@ namespace Backend.Tests.Kernel
             VallaraBindingManager.Unbind(null, bindable);
             string second = VallaraBindingManager.Bind(null, bindable);
             Assert.Same(bindable, VallaraBindingManager.Find(second));
+        }
+
+        // Part 031 mends (Collections, Core): a snapshot stays as taken, a failed bulk update
+        // does not stop later saves, a table read back from a stream can still be locked.
+
+        [Fact]
+        public void MapSnapshotKeepsItsEntriesWhenItsBuilderRemovesOrClears()
+        {
+            VallaraMap.Builder builder = VallaraMap.MakeDomain(VallaraString.DefaultDomain, VallaraString.DefaultDomain, true).NewBuilder();
+            builder.Add("a", "1");
+            builder.Add("b", "2");
+            VallaraMap snapshot = builder.Snapshot;
+            builder.Remove("a");
+            Assert.Equal(1, builder.Count);
+            builder.Clear();
+            Assert.Equal(0, builder.Count);
+            Assert.Equal(2, snapshot.Count);
+            Assert.Equal("1", snapshot.Lookup("a"));
+        }
+
+        [Fact]
+        public void SettingsChangedAfterAFailedBulkUpdateAreStillSaved()
+        {
+            string dir = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString());
+            VallaraApplicationSettings settings = new VallaraApplicationSettings(dir, "settings.xml");
+            Assert.Throws<InvalidOperationException>(() => settings.BulkUpdate(() =>
+            {
+                settings.SetStringValue("first", "1");
+                throw new InvalidOperationException("broken");
+            }));
+            settings.SetStringValue("second", "2");
+            Assert.Equal("2", new VallaraApplicationSettings(dir, "settings.xml").GetStringValue("second", null));
+        }
+
+        [Fact]
+        public void HashtableReadBackFromAStreamCanBeLocked()
+        {
+            VallaraHashtable table = new VallaraHashtable();
+            table["key"] = "value";
+            BinaryFormatter formatter = new BinaryFormatter();
+            using (MemoryStream stream = new MemoryStream())
+            {
+                formatter.Serialize(stream, table);
+                stream.Position = 0;
+                VallaraHashtable copy = (VallaraHashtable)formatter.Deserialize(stream);
+                lock (copy.SyncRoot)
+                    Assert.Equal("value", copy["key"]);
+            }
         }
     }
 }
