@@ -72,13 +72,16 @@ public VallaraMainManager Make(string key, VallaraMainManagerCreateDelegate crea
     }
 
 /// <summary>
-/// Returns the live key collection outside the lock.
+/// Returns a snapshot of the key collection taken under the lock.
 /// </summary>
 public ICollection<string> RegisteredKeys
     {
     get
         {
-        return _mainManagers.Keys;
+        lock(_mainManagers)
+            {
+            return new List<string>(_mainManagers.Keys);
+            }
         }
     }
 }
