@@ -282,11 +282,18 @@ namespace Valdera.Kernel.Meta {
 
         long currentVersionTick = localInitialVersionTick;
 
+        foreach (VallaraBaseObject modifiedInstance in instancesOfClass) {
+          VallaraBaseObject.StateEnum modifiedState = modifiedInstance.BizlogContext.TransactionState;
+          if ((modifiedState == VallaraBaseObject.StateEnum.Updated || modifiedState == VallaraBaseObject.StateEnum.Deleted)
+            && modifiedInstance.BizlogContext.TransactionTick < lastCheckedTick)
+            lastCheckedTick = modifiedInstance.BizlogContext.TransactionTick;
+        }
+
         //We check if all version infos are available in the cache
         SortedDictionary<long, VallaraClassMap.DistributedVersionInfo> versionInfos = new SortedDictionary<long, VallaraClassMap.DistributedVersionInfo>();
         VallaraClassMap.DistributedVersionInfo versionInfo;
         // Walks the version chain backwards through FromTick, from the current tick down to the
-        // tick seen at start. For example, ticks 7 -> 5 -> 3 with start tick 3 load versions 7 and
+        // oldest tick to check. For example, ticks 7 -> 5 -> 3 with start tick 3 load versions 7 and
         // 5. A missing link ends the whole check, because later classes cannot be verified either.
         while (currentVersionTick > lastCheckedTick) {
           versionInfo = classMap.ReadDistributedVersionInfo(currentVersionTick);
@@ -330,8 +337,8 @@ namespace Valdera.Kernel.Meta {
 
           currentVersionTick = localInitialVersionTick;
           List<VallaraProperty> modifiedPropertiesThatNeedToBeChecked = new List<VallaraProperty>();
-          // versionInfos only holds ticks above _transactionTickAtInit. This walk relies on every
-          // tick it reaches being in that dictionary.
+          // versionInfos holds every tick above the oldest read tick of this class's instances.
+          // This walk relies on every tick it reaches being in that dictionary.
           while (currentVersionTick > lastCheckedTick) {
             versionInfo = versionInfos[currentVersionTick];
             currentVersionTick = versionInfo.FromTick;
