@@ -444,7 +444,7 @@ namespace Valdera.Kernel.Meta
 				}
 			}
 
-			if (parentObjectProperty!=null) throw new VallaraException("class "+this.Name+" has an unexpected parent object property: "+parentObjectProperty.Name);
+			if (parentObjectProperty!=null && !this.IsEntity) throw new VallaraException("class "+this.Name+" has an unexpected parent object property: "+parentObjectProperty.Name);
 
 			for (int j=0; j<_methods.Length; j++) _methods[j].Verify();
 
@@ -529,7 +529,7 @@ namespace Valdera.Kernel.Meta
 		}
 
 		/// <summary>
-		/// True if the domain is this class or one of its sub-classes
+		/// True if the domain is this class or one of its ancestors
 		/// </summary>
 		public bool IsAssignableFrom(VallaraDomain domain)
 		{
