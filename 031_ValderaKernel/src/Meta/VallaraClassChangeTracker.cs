@@ -72,7 +72,7 @@ namespace Valdera.Kernel.Meta {
     internal void Track (int hashCode, long tick) {
       // Several instances can share a slot, e.g. with 64 slots hash 130 and hash 2 both map to
       // slot 2, so a slot only says that some instance in it changed.
-      int index = Math.Abs (hashCode) % _entries.Length;
+      int index = (int) (Math.Abs ((long) hashCode) % _entries.Length);
       Entry entry = _entries [index];
       if (entry != null) {
         // Moving the entry to the front keeps the ring newest first, provided ticks never decrease

@@ -702,7 +702,7 @@ namespace Valdera.Proxy.Main {
 			return ret;
 		}
         private int _getCacheIndex(VallaraRemoteKey key) {
-			return Math.Abs(key.GetHashCode()) % _cachedProxyInstances.Length;
+			return (int) (Math.Abs((long) key.GetHashCode()) % _cachedProxyInstances.Length);
             /*There's a problem with "GetHashCode" collision: it frequently happens that 
              * two different objects have their keys which generate the same hashcode and 
              * thus the same cache index. We should use something like a hashset and not 
@@ -1471,7 +1471,7 @@ namespace Valdera.Proxy.Main {
 
             [MethodImpl(MethodImplOptions.Synchronized)]
             internal bool IsValid(int hash, long tick) {
-                int index = Math.Abs(hash) % _ticks.Length;
+                int index = (int) (Math.Abs((long) hash) % _ticks.Length);
                 return _ticks[index] <= tick;
             }
         }
