@@ -737,7 +737,7 @@ namespace Valdera.Kernel.Meta
 			// cf. bzReadCachedItemFromDistributedStore, could benefit from merging 
 			if (_dbSyncRoot.IsAcquired) return; // We'll sync when we're outside exclusivelock
 			// **PERF** Try to skip DistributedCache Readonly case:
-			if (_wasRecentlySynchronizedWithDistributedCache()) {
+			if (!forceResynchronization && _wasRecentlySynchronizedWithDistributedCache()) {
 				return;
 			}
 			using (new PrinoraLocker(DbSyncRoot, true)) {
