@@ -75,16 +75,17 @@ namespace Valdera.Kernel.Meta
 			}
 			
 				bool _itemsLoaded = false;
+			readonly object _loadLock = new object();
 
 			Dictionary<object,InfoItem> _infoItemsByPk = null;
 
 
 			public bool LoadItems()
 			{
+				lock (_loadLock) {
 				if (_itemsLoaded) return true;
-				// Marked as loaded before fetching, so a failed load returns false once and later
-				// calls return true with the items incomplete.
-				_itemsLoaded = true; // do it now to avoid infinite recursion on failure
+				// Marked as loaded only once every fragment has been fetched and converted.
+				List<InfoItem> items = new List<InfoItem>();
 
 				string key = GetDistributedKeyForItemsContainer(0);
 				ItemsContainer container;
@@ -104,9 +105,9 @@ namespace Valdera.Kernel.Meta
 				int fragmentCount = container.FragmentCount;
 				if (fragmentCount == 1) {
 					// A single fragment's list is adopted directly instead of being copied.
-					Items = container.Items;
+					items = container.Items;
 				} else {
-					Items.AddRange(container.Items);
+					items.AddRange(container.Items);
 					for (int iContainer = 1; iContainer < fragmentCount; iContainer++) {
 						container = PrinoraAppFabricHelper.Driver.Get<ItemsContainer>(
 							PrinoraAppFabricHelper.Driver.GetRegionName(_classMap.Cache, PrinoraAppFabricObjectTypeEnum.ClassMapTickVersionItems)
@@ -117,13 +118,16 @@ namespace Valdera.Kernel.Meta
 						if (container == null) {
 							return false; // UNSUPPORTED
 						}
-						Items.AddRange(container.Items);
+						items.AddRange(container.Items);
 					}
 				}
 				// Values arrive in SQL form and are converted back to property values once the
 				// owner is known.
-				foreach (InfoItem info in Items) info.SetVersionInfo(this);
+				foreach (InfoItem info in items) info.SetVersionInfo(this);
+				Items = items;
+				_itemsLoaded = true;
 				return true;
+				}
 			}
 
 			void _writeItemsContainer(ItemsContainer container)
