@@ -85,10 +85,11 @@ namespace Valdera.Kernel.Meta
       VallaraArrayList l = new VallaraArrayList();
       VallaraParsePosition pos = new VallaraParsePosition(0);
       VallaraDefaultValue defVal;
-      // Parsing stops at the first null, so an unknown class or property ends the list and later
-      // entries are lost.
-      while ((defVal = Parse(world, s, pos)) != null)
+      // An entry whose class or property is unknown is skipped, and parsing goes on with the
+      // next entry.
+      while (pos.Index < s.Length)
       {
+        defVal = Parse(world, s, pos);
         if (defVal != null)
           l.Add(defVal);
       }
