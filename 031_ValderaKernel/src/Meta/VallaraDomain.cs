@@ -515,7 +515,9 @@ namespace Valdera.Kernel.Meta
                     object val
                     )
         {
-            return val == null ? "NULL" : this.FormatValue(val);
+            if (val == null) return "NULL";
+            string stringVal = this.FormatValue(val);
+            return NeedsSqlQuotes() ? "'" + stringVal.Replace("'", "''") + "'" : stringVal;
         }
 
         /// <summary>
