@@ -305,6 +305,7 @@ namespace Valdera.Kernel.Meta
             set
             {
                 SetIntPropertyValue(_getFactory().DomainTypeProperty, (int)value);
+                _domainForRawValue = null;
             }
         }
 
@@ -338,8 +339,8 @@ namespace Valdera.Kernel.Meta
         }
 
         /// <summary>
-        /// Built lazily on first access. A later DomainType change does not clear it, so set
-        /// Options after changing the type to force a rebuild.
+        /// Built lazily on first access. A later DomainType or Options change clears it, so it is
+        /// rebuilt on the next access.
         /// </summary>
         public VallaraDomain DomainForRawValue
         {
