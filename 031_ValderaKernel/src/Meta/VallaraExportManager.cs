@@ -263,13 +263,16 @@ namespace Valdera.Kernel.Meta {
 
 			// Deferred nodes are imported after the loop above with a null pending list, so they
 			// cannot be deferred again. The same list is shared down the recursion, so nested
-			// deferrals surface here too.
-			foreach(XmlNode childNode in pendingNodes) {
-				XmlNode innerNode = childNode;
-				VallaraBaseObject instance = _importNode(context, innerNode, rootViewConfig,
-					lookForConfigNode, allowCreations, errors, null, useSecondaryKeys);
-				if(instance != null) {
-					instances.Add(instance);
+			// deferrals surface here too: only the document root level, which looks for config
+			// nodes, imports them.
+			if(lookForConfigNode && pendingNodes != null) {
+				foreach(XmlNode childNode in pendingNodes) {
+					XmlNode innerNode = childNode;
+					VallaraBaseObject instance = _importNode(context, innerNode, rootViewConfig,
+						lookForConfigNode, allowCreations, errors, null, useSecondaryKeys);
+					if(instance != null) {
+						instances.Add(instance);
+					}
 				}
 			}
 
