@@ -134,7 +134,7 @@ namespace Valdera.Kernel.Meta
         _cache = cache;
         _index = index;
         _window = _cache.BizlogLookupObjects(_index, VallaraBaseObject.PositionEnum.GreaterOrEqual, startValues, max).GetEnumerator();
-        _scanAll = true;
+        _scanAll = false;
         _filter = filter;
       }
 
