@@ -80,7 +80,7 @@ namespace Valdera.Kernel.Meta
 			}
 		}
 
-		public VallaraIndex(VallaraBaseObject.Factory factory, string name, VallaraProperty[] props, bool isUnique, bool isSqlIndex, string nativeId) : this(factory, name, props, isUnique, isSqlIndex, "", true)	// nativeId
+		public VallaraIndex(VallaraBaseObject.Factory factory, string name, VallaraProperty[] props, bool isUnique, bool isSqlIndex, string nativeId) : this(factory, name, props, isUnique, isSqlIndex, nativeId, true)	// nativeId
 		{
 		}
 
@@ -114,6 +114,7 @@ namespace Valdera.Kernel.Meta
 			this._isUnique = idx.IsUnique;
 			this._isSqlIndex = idx.IsSqlIndex;
 			this._nativeId = idx._nativeId;
+			this._useAscendingSortOrder = idx._useAscendingSortOrder;
 
 			_initProperties();
 		}
@@ -497,7 +498,7 @@ namespace Valdera.Kernel.Meta
 
 		/// <summary>
 		/// Null sorts after any non-null key. Without partial matching, a shorter key that matches
-		/// on all shared positions sorts first: (1) &lt; (1,2).
+		/// on all shared positions sorts last: (1,2) &lt; (1), so the empty key sorts above every key.
 		/// </summary>
 		int _compareKeys(object[] key1, object[] key2, bool matchPartial)
 		{
