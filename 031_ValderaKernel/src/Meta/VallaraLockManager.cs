@@ -425,7 +425,11 @@ namespace Valdera.Kernel.Meta
 				if (prevLock != null)
 				{
 					if (prevLock._owner.Equals(owner))
+					{
+						if (lockOperation == OperationEnum.Unlock)
+							prevLock.ResetObject(bizlogInstance);
 						return null;
+					}
 					return prevLock;
 				}
 				// Exclusive and None attach no record. For these modes the table-level entry is
