@@ -112,7 +112,7 @@ namespace Valdera.Kernel.Meta
 
     /// <summary>
     /// Re-enters Delete inside a new scope, so ScopeToUse is then non-null and the plain delete
-    /// branch runs; a null container makes validation errors of that pass unreported there.
+    /// branch runs; errors of that pass are rethrown before the scope is committed.
     /// </summary>
     public void _deleteTransact(VallaraBaseObject bizlogInstance)
 
@@ -122,7 +122,11 @@ namespace Valdera.Kernel.Meta
 
         {
 
-            Delete(bizlogInstance, null);
+            VallaraErrorContainer deleteErrors = new VallaraErrorContainer();
+
+            if (!Delete(bizlogInstance, deleteErrors))
+
+                throw deleteErrors.ToException();
 
             VallaraErrorContainer errors = new VallaraErrorContainer();
 
