@@ -1175,7 +1175,7 @@ namespace Valdera.Kernel.Meta
                     // This is the parameter form of the rule in FormatSqlValue: a null headed for
                     // a non-nullable column gets the domain's index null value before binding.
                     if (val == null && !_potentiallyNullable)
-                        val = _domain.GetIndexNullValue(dialect);
+                        val = RawDomain.GetIndexNullValue(dialect);
                     IDbDataParameter p = (IDbDataParameter)preparedCommand.Parameters[colIndex];
                     // Enum values are turned into their SQL form before the domain binds them. A
                     // null value in an enum domain that has a default binds that default instead
@@ -1185,7 +1185,7 @@ namespace Valdera.Kernel.Meta
 
                     if (val == null && _domain is VallaraCSharpEnum.Domain && _domain.DefaultValue != null)
                         val = VallaraCSharpEnum.Domain.GetSqlValue((Enum)_domain.DefaultValue);
-                    _domain.PutSqlValue(dialect, val, p);
+                    RawDomain.PutSqlValue(dialect, val, p);
                 }
             }
             catch (Exception e)
@@ -1441,12 +1441,11 @@ namespace Valdera.Kernel.Meta
                         throw new VallaraException("cannot use interface property index to assign value: property=" + FullName);
                     else if (baseObj.Layer == VallaraBaseObject.LayerEnum.Bizlog)
                     {
-                        // The mapper and the accessors are separate checks, so when a mapper is
-                        // set, the mapper's setter and then either the accessors or the object's
-                        // own setter are called.
+                        // The mapper wins over the accessors, as on read. Without either, the
+                        // object's own setter is called.
                         if (_mapper != null)
                             _mapper.SetPropertyValue(baseObj, this, val);
-                        if (_accessors != null)
+                        else if (_accessors != null)
                             _accessors.SetPropertyValue(baseObj, this, val);
                         else
                             baseObj.SetPropertyValue(this, val);
