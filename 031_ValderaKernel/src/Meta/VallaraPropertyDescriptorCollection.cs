@@ -34,6 +34,8 @@ namespace Valdera.Kernel.Meta
 				string path = name.Substring(0, hlevel);
 				name = name.Substring(hlevel + 1);
 				PropertyDescriptor desc = base.Find(path, ignoreCase);
+				if (desc == null)
+					return null;
 				VallaraClass cls = (VallaraClass) VallaraDomain.ForType(desc.PropertyType);
 				// Create a typed dummy instance to find the property
 				object src = null;
