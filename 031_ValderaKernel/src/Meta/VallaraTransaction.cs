@@ -975,6 +975,7 @@ switch (state) {
   } else {
     _doActions();
     if (_cancelled) { 
+     if (modifiedSequences != null) _cache.SequenceManager.PushModifiedSequences(modifiedSequences);
      performAfterCommits = false;
      return false;
     }
@@ -1001,7 +1002,7 @@ switch (state) {
    modifiedSequences = _cache.SequenceManager.PopModifiedSequences();
   try {
    _doActions();
-   if (_cancelled) return false;
+   if (_cancelled) { if (modifiedSequences != null) _cache.SequenceManager.PushModifiedSequences(modifiedSequences); return false; }
    VallaraArrayList syncList = _getSyncList(ref currentStatusByInstance, 
                                         (modifiedSequences != null && modifiedSequences.Count > 0));
    // The first attempt holds each class lock in its exclusive mode; on failure the changes are
