@@ -14,6 +14,8 @@ private int _port;
 
 bool _running;
 
+private TcpListener _listener;
+
 public VallaraTcpServer(int port)
 {
         _port=port;
@@ -85,29 +87,52 @@ private VallaraTcpConnection  _connection;
 public void Stop()
 {
  _running=false;
+ TcpListener listener=_listener;
+ if (listener!=null) listener.Stop();
 }
 
 public void Run()
 {
 
 TcpListener listener=new TcpListener(IPAddress.Any,_port);
+_listener=listener;
 
 listener.Start();
 
 _running=true;
 
-// Stop only clears the flag. AcceptTcpClient blocks, so the loop ends after the next client
-// arrives, and the listener is never stopped.
+// Stop clears the flag and stops the listener, which ends a blocked AcceptTcpClient.
+try
+{
 while(_running)
   {
         
-        TcpClient client =listener.AcceptTcpClient();
+        TcpClient client;
+        try
+        {
+          client =listener.AcceptTcpClient();
+        }
+        catch (SocketException)
+        {
+          if (!_running) break;
+          throw;
+        }
+        catch (ObjectDisposedException)
+        {
+          if (!_running) break;
+          throw;
+        }
 
 
         VallaraTcpConnection connection= CreateConnection(client) ;
 
         _getWorkerThread().Wakeup(connection);
   }
+}
+finally
+{
+  listener.Stop();
+}
 }
 
 
