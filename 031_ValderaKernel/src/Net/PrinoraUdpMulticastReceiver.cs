@@ -77,15 +77,40 @@ namespace Valdera.Kernel.Net
         public static void ReceiveCallback(IAsyncResult ar)
         {
             PrinoraUdpMulticastReceiver receiver = (PrinoraUdpMulticastReceiver)ar.AsyncState;
-            Byte[] receiveBytes = receiver._udpClient.EndReceive(ar, ref receiver._iep);
+            Byte[] receiveBytes;
+            try
+            {
+                receiveBytes = receiver._udpClient.EndReceive(ar, ref receiver._iep);
+            }
+            catch (ObjectDisposedException)
+            {
+                return;
+            }
+            catch (SocketException)
+            {
+                return;
+            }
             string receiveString = Encoding.ASCII.GetString(receiveBytes);
 
-            if (receiver.ReceiveEvent != null)
+            try
             {
-                receiver.ReceiveEvent(receiver, new ReceiveEventArgs(receiveString));
+                if (receiver.ReceiveEvent != null)
+                {
+                    receiver.ReceiveEvent(receiver, new ReceiveEventArgs(receiveString));
+                }
+            }
+            catch (Exception)
+            {
+                // A failing subscriber must not end the receive loop.
             }
 
-            receiver._startReceive();
+            try
+            {
+                receiver._startReceive();
+            }
+            catch (ObjectDisposedException)
+            {
+            }
         }
 
         /// <summary>
