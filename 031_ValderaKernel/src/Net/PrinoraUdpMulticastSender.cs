@@ -17,7 +17,7 @@ namespace Valdera.Kernel.Net
         public PrinoraUdpMulticastSender()
         {
             _ipAdr = IPAddress.Parse("224.100.0.1");
-            _port = 0;
+            _port = 9050;
         }
 
         /// <summary>
