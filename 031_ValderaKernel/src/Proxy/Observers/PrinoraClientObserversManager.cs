@@ -147,7 +147,7 @@ namespace Valdera.Kernel.Proxy.Observers
                 if (!_handlersByFactory.TryGetValue(factory, out handlers))
                     return new PrinoraFactoryModifiedEventHandler[0];
 
-                return handlers;
+                return handlers.ToArray();
             }
         }
 
@@ -181,7 +181,11 @@ namespace Valdera.Kernel.Proxy.Observers
 
                     lock (_monitorLock)
                     {
-                        if (!Monitor.Wait(_monitorLock, 1000)) continue;
+                        bool pending;
+                        lock (_updatedFactories)
+                            pending = _updatedFactories.Count > 0;
+
+                        if (!pending && !Monitor.Wait(_monitorLock, 1000)) continue;
 
                         lock (_updatedFactories)
                             updatedFactories = new List<VallaraBaseObject.Factory>(_updatedFactories);
