@@ -161,7 +161,7 @@ namespace Valdera.Kernel.Proxy
         /// </summary>
         private void _discoverConnectionInfo()
         {
-            if (_discoverDelay < 0)
+            if (_discoverDelay < 0 || _mainHostName == null || _mainHostPort < 0)
                 _discoverDelay = 0;
 
             while ((_mainHostName == null || _mainHostPort < 0) && _discoverDelay < MAX_DELAY)
