@@ -213,11 +213,11 @@ namespace Valdera.Kernel.Quantities
 		}
 
 		public static Boolean operator ==(VallaraLineRegion<T> r1, VallaraLineRegion<T> r2) {
-			return r1.Equals(r2);
+			return object.ReferenceEquals(r1, r2) || ((object) r1 != null && r1.Equals(r2));
 		}
 
 		public static Boolean operator !=(VallaraLineRegion<T> r1, VallaraLineRegion<T> r2) {
-			return !r1.Equals(r2);
+			return !(r1 == r2);
 		}
 
 		#endregion -- Operator overloads -----------------------------------------------
