@@ -53,11 +53,13 @@ namespace Valdera.Kernel.Quantities
 		}
 
 		/// <summary>
-		/// The id is used directly as an array index, so any id outside 0..5 throws
-		/// IndexOutOfRangeException.
+		/// The id is used directly as an array index, except Terabyte's id 6; any other id
+		/// outside 0..5 throws IndexOutOfRangeException.
 		/// </summary>
 		public static VallaraUnit GetUnitById (int id)
 		{
+			if (id == 6)
+				return UnitEnum.Terabyte;
 			return UnitEnum.Units[id];
 		}
 
@@ -66,8 +68,8 @@ namespace Valdera.Kernel.Quantities
 		public static class UnitEnum
 		{
 			/// <summary>
-			/// The ids below are array positions: Terabyte has id 6 but sits at index 5, and index
-			/// 6 is out of range.
+			/// The ids below are array positions, except Terabyte: it has id 6 but sits at index 5,
+			/// and GetUnitById maps id 6 to it.
 			/// </summary>
 			public static readonly VallaraUnit Unknown = new VallaraUnit(
 				typeof (VallaraMemorySize),
