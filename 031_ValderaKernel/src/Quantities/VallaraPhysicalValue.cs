@@ -209,9 +209,9 @@ public abstract class VallaraPhysicalValue : VallaraBaseObject, IComparable
 
   public override string ToString()
   {
-        // This is negated so that the default -6 becomes 6, which pads to six decimals. A positive
-        // stored precision trims instead.
-        return _format(_decimalValue,-_formatPrecision)+" "+UnitSymbol;
+        // This is passed as is so that the default -6 trims to at most six decimals. A positive
+        // stored precision pads instead.
+        return _format(_decimalValue,_formatPrecision)+" "+UnitSymbol;
   }
 
   public string ToString(int precision)
@@ -307,7 +307,7 @@ public abstract class VallaraPhysicalValue : VallaraBaseObject, IComparable
       // For example, "2.50 kg" gives 2, and "3 kg" gives 0.
       int dotPos = str.LastIndexOf('.', localPos.Index);
 
-      int precision = (dotPos < 0) ? 0 : localPos.Index - dotPos;
+      int precision = (dotPos < 0) ? 0 : localPos.Index - dotPos - 1;
 
       VallaraString.ParseSpaces(str, localPos);
 
