@@ -20,7 +20,7 @@ namespace Valdera.Kernel.Reflection {
         /// </summary>
         public static Assembly LoadAssemblyWithoutLock(string assemblyPath) {
             byte[] assemblyBytes = new byte[0];
-            using (FileStream stream = new FileStream(assemblyPath, FileMode.Open)) {
+            using (FileStream stream = new FileStream(assemblyPath, FileMode.Open, FileAccess.Read)) {
                 byte[] bytes = new byte[50000];
                 int n = 1;
                 while (true) {
