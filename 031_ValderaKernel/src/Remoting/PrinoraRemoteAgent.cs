@@ -301,6 +301,8 @@ namespace Valdera.Kernel.Remoting
                   // ignore - try next
                 }
               }
+              if (_port == -1)
+                throw new VallaraException("no port available in range " + _rangePortStart + "-" + _rangePortEnd);
             }
             else
               PrinoraRemotingHelper.AllocateCallbackTcpServerChannel(_type, _url, _ipInjProvider, WellKnownObjectMode.Singleton);
