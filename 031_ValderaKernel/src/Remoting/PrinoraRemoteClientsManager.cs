@@ -474,51 +474,56 @@ namespace Valdera.Kernel.Remoting
 				{
 					lock (_monitorLock)
 					{
-						// A pulse sent while this thread is busy notifying, not waiting, is lost;
-						// factories pushed then stay queued until a later pulse arrives, since a
-						// timeout only loops without draining the queue.
-						if (!Monitor.Wait(_monitorLock, 1000))
+						// The queue is checked before waiting, so factories pushed while this
+						// thread is busy notifying are drained even if their pulse was missed.
+						bool hasPending;
+						lock (_updatedFactories)
+						{
+							hasPending = _updatedFactories.Count > 0;
+						}
+
+						if (!hasPending && !Monitor.Wait(_monitorLock, 1000))
 						{
 							continue;
 						}
+					}
 
-						List<VallaraBaseObject.Factory> updatedFactories;
+					List<VallaraBaseObject.Factory> updatedFactories;
+					lock (_updatedFactories)
+					{
+						updatedFactories = new List<VallaraBaseObject.Factory>(_updatedFactories);
+					}
+
+					foreach (VallaraBaseObject.Factory updatedFactory in updatedFactories)
+					{
+						// The factory is dequeued before its callbacks run, so an update
+						// pushed for it during notification is queued again and notified
+						// afterwards.
 						lock (_updatedFactories)
 						{
-							updatedFactories = new List<VallaraBaseObject.Factory>(_updatedFactories);
+							_updatedFactories.Remove(updatedFactory);
 						}
 
-						foreach (VallaraBaseObject.Factory updatedFactory in updatedFactories)
+						// This call may prune dead callbacks and, when none remain, unhook the
+						// class map handler and drop the factory entry; a null result means
+						// nothing is left to notify.
+						List<PrinoraClientObserversManager.CallBack> callbacks = _manager._getAliveFactoryObserversCallbacks(updatedFactory);
+						if (callbacks == null)
+							continue;
+				
+						List<PrinoraClientObserversManager.CallBack> callbacksCopy = new List<PrinoraClientObserversManager.CallBack>(callbacks);
+
+						List<PrinoraClientObserversManager.CallBack> callbacksCopy2 = new List<PrinoraClientObserversManager.CallBack>(callbacksCopy);
+
+						foreach (PrinoraClientObserversManager.CallBack callback in callbacksCopy2)
 						{
-							// This call may prune dead callbacks and, when none remain, unhook the
-							// class map handler and drop the factory entry; a null result means
-							// nothing is left to notify.
-							List<PrinoraClientObserversManager.CallBack> callbacks = _manager._getAliveFactoryObserversCallbacks(updatedFactory);
-							if (callbacks == null)
-								continue;
-					
-							List<PrinoraClientObserversManager.CallBack> callbacksCopy = new List<PrinoraClientObserversManager.CallBack>(callbacks);
-
-							List<PrinoraClientObserversManager.CallBack> callbacksCopy2 = new List<PrinoraClientObserversManager.CallBack>(callbacksCopy);
-
-							foreach (PrinoraClientObserversManager.CallBack callback in callbacksCopy2)
+							try
 							{
-								try
-								{
-									callback.ModifiedFactoryNotification(updatedFactory.Name);
-								}
-								catch
-								{
-									// ignore errors
-								}
+								callback.ModifiedFactoryNotification(updatedFactory.Name);
 							}
-
-							// The factory is dequeued only after its callbacks ran, so an update
-							// pushed for it during notification is skipped as a duplicate and no
-							// second notification is sent.
-							lock (_updatedFactories)
+							catch
 							{
-								_updatedFactories.Remove(updatedFactory);
+								// ignore errors
 							}
 						}
 					}

@@ -189,21 +189,21 @@ namespace Valdera.Kernel.Proxy.Observers
 
                         lock (_updatedFactories)
                             updatedFactories = new List<VallaraBaseObject.Factory>(_updatedFactories);
+                    }
 
-                        foreach (VallaraBaseObject.Factory updatedFactory in updatedFactories)
+                    foreach (VallaraBaseObject.Factory updatedFactory in updatedFactories)
+                    {
+                        lock (_updatedFactories)
+                            _updatedFactories.Remove(updatedFactory);
+                        foreach (PrinoraFactoryModifiedEventHandler handler in _manager._getHandlers(updatedFactory))
                         {
-                            foreach (PrinoraFactoryModifiedEventHandler handler in _manager._getHandlers(updatedFactory))
+                            try
                             {
-                                try
-                                {
-                                    handler(updatedFactory);
-                                }
-                                catch
-                                {
-                                }
+                                handler(updatedFactory);
                             }
-                            lock (_updatedFactories)
-                                _updatedFactories.Remove(updatedFactory);
+                            catch
+                            {
+                            }
                         }
                     }
                 }
