@@ -107,7 +107,10 @@ namespace Valdera.Kernel.Remoting
 			_purgeObsoleteClientIds();
 
 			// Retour
-			return _clientIds;
+			lock (_clientIds)
+			{
+				return new List<Guid>(_clientIds);
+			}
 		}
 
 		public IPAddress GetClientIPAddress(Guid clientId)
