@@ -129,6 +129,8 @@ namespace Valdera.Kernel.Remoting
                     if (_propertyBitsToPreload == null)
                         _propertyBitsToPreload = VallaraBitSet.Empty;
                     _propertyBitsToPreload = _propertyBitsToPreload.Union(property.ValueOffset);
+                    if (queryCount == PrinoraProxyConfigContainer.RelayAutoPreloadPropertiesThreshold + 1)
+                        _preloadedRange = null;
                     preloadCount++;
                 }
                 _queryCountByProperty[property] = queryCount;
@@ -137,7 +139,9 @@ namespace Valdera.Kernel.Remoting
             if (preloadCount > 0)
                 _preloadProperties(relay, remoteKey);
 
-            allPropertyHasBeenPreloaded = preloadCount == properties.Length;
+            int keyIndex = remoteKey.IndexInIssuedCollection;
+            allPropertyHasBeenPreloaded = preloadCount == properties.Length
+                && (preloadCount == 0 || (keyIndex != -1 && _preloadedRange.Contains(keyIndex)));
         }
 
         private void _preloadProperties(PrinoraRelay relay, VallaraRemoteKey remoteKey)
