@@ -19,7 +19,7 @@ namespace Valdera.Kernel.Security
 		public VallaraAuthenticationInfo(string login, string password)
 		{
 			_login = login;
-			_gmtMillis = (DateTime.Now.Ticks - 621355968000000000L) / 10000L;
+			_gmtMillis = (DateTime.UtcNow.Ticks - 621355968000000000L) / 10000L;
 			_seed = _lastSeed = _lastSeed + 1;
 			_hash = _computeHash(login, password, _gmtMillis, _seed);
 		}
@@ -35,7 +35,7 @@ namespace Valdera.Kernel.Security
 
 		public void Verify(string password, int slackMillis)
 		{
-			long diff = Math.Abs(_gmtMillis - ((DateTime.Now.Ticks - 621355968000000000L) / 10000));
+			long diff = Math.Abs(_gmtMillis - ((DateTime.UtcNow.Ticks - 621355968000000000L) / 10000));
 			if (diff > slackMillis) throw new VallaraException("time verification failed: check time and timezone");
 
 			string hash = _computeHash(_login, password, _gmtMillis, _seed);
