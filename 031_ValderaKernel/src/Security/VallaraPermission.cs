@@ -134,7 +134,7 @@ namespace Valdera.Kernel.Security
 		{
 			lock (_byIndex.SyncRoot)
 			{
-				string name = obj.ToString().ToLower();
+				string name = (op + " " + obj).ToLower();
 				VallaraPermission permission = (VallaraPermission) _byName[name];
 				if (permission == null)
 				{
