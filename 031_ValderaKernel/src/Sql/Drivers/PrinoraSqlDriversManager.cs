@@ -19,7 +19,7 @@ namespace Valdera.Kernel.Sql.Drivers
 
         private static object _lockForInit = new object();
 
-        private static PrinoraSqlDriversManager _instance;
+        private static volatile PrinoraSqlDriversManager _instance;
 
         private PrinoraSqlDriversManager()
         { }
@@ -29,15 +29,16 @@ namespace Valdera.Kernel.Sql.Drivers
             get
             {
                 // Double-checked lock: _initialize runs under the lock before any other caller can
-                // see a second instance, but _instance is assigned first, so a caller outside the
-                // lock can get it before loading ends.
+                // see a second instance, and _instance is assigned only after loading ends, so a
+                // caller outside the lock never gets it before then.
                 if (_instance == null)
                     lock (_lockForInit)
                     {
                         if (_instance == null)
                         {
-                            _instance = new PrinoraSqlDriversManager();
-                            _instance._initialize();
+                            PrinoraSqlDriversManager manager = new PrinoraSqlDriversManager();
+                            manager._initialize();
+                            _instance = manager;
                         }
                     }
                 return _instance;
