@@ -59,9 +59,10 @@ namespace Valdera.Kernel.Sql
         protected internal override void FillStringParameter(IDbDataParameter parameter, VallaraString.Domain domain)
         {
             parameter.DbType = DbType.String;
-            // Parameter size is capped at 4000, the largest fixed nvarchar length in SQL Server.
-            // Longer domains are still declared as 4000.
-            parameter.Size = Math.Min(4000, domain.MaxLength);
+            // Domains up to 4000, the largest fixed nvarchar length in SQL Server, declare their
+            // size. Longer ones leave it unset, so the provider takes it from the value.
+            if (domain.MaxLength <= 4000)
+                parameter.Size = domain.MaxLength;
         }
 
         #endregion Misc
@@ -352,7 +353,7 @@ namespace Valdera.Kernel.Sql
         protected virtual bool DoesDbUserExist(VallaraSqlConnection adminCnx, string userName)
         {
             // Any returned row means the login exists. The row content is never read.
-            using (VallaraSqlResultSet rs = adminCnx.ExecuteQuery("select name from master.dbo.sysxlogins where name = '" + EscapeSqlLiteral(userName) + "'"))
+            using (VallaraSqlResultSet rs = adminCnx.ExecuteQuery("select name from sys.server_principals where name = '" + EscapeSqlLiteral(userName) + "'"))
             {
                 if (rs.MoveNext())
                     return true;
@@ -394,9 +395,8 @@ namespace Valdera.Kernel.Sql
         {
             List<string> schemaNames = new List<string>();
 
-            // Despite the comparison, SCHEMA_ID() with no argument returns the caller's default
-            // schema id, not a principal id.
-            using (VallaraSqlResultSet rs = cnx.ExecuteQuery("select name from sys.schemas where principal_id = SCHEMA_ID()"))
+            // Every schema in the database is listed, whoever owns it.
+            using (VallaraSqlResultSet rs = cnx.ExecuteQuery("select name from sys.schemas"))
             {
                 while (rs.MoveNext())
                 {
