@@ -1337,6 +1337,7 @@ namespace Valdera.Kernel.Sql
 								classMap = infos.Cache.GetClassMap(infos.Query.MainFactory);
 
 						PrinoraSqlEvaluator eval = new PrinoraSqlEvaluator(infos.Query, true);
+						string fixedWhereClause = infos.Query.SqlWhereClause;
 						_addAlias(infos.Query.MainFactory, "T0", eval.Alias);
 						for (int i = 0; i < joinInfos.Count; ++i)
 						{
@@ -1377,7 +1378,7 @@ namespace Valdera.Kernel.Sql
 								int indValPos = 0;
 								while (indValPos != -1)
 								{
-										string currentWhereClause = _getSqlWhereClause(infos.Query, filters, ref indValPos, eval);
+										string currentWhereClause = _getSqlWhereClause(infos.Query, infos.Query.MainFactory, fixedWhereClause, filters, ref indValPos, eval);
 										infos.Query.SetSqlWhereClause(currentWhereClause);
 
 										if (infos.ReturnMarkers)
@@ -1416,6 +1417,7 @@ namespace Valdera.Kernel.Sql
 								}
 						}
 						while (_resolveJoinAbstract(0, joinInfos));
+						infos.Query.SetSqlWhereClause(fixedWhereClause);
 				}
 
 				/// <summary>
@@ -1799,7 +1801,7 @@ namespace Valdera.Kernel.Sql
 						if (!string.IsNullOrEmpty(infos.Query.SqlWhereClause))
 						{
 								string existingClause = infos.Query.SqlWhereClause;
-								string newClause = _getIndexValuesSqlCondition(infos.Query);
+								string newClause = infos.Query.ValuesForIndex.Length > 0 ? _getIndexValuesSqlCondition(infos.Query) : null;
 								if (string.IsNullOrEmpty(existingClause))
 								{
 										existingClause = newClause;
@@ -1822,12 +1824,12 @@ namespace Valdera.Kernel.Sql
 								{
 										filters.OrignalExpression = condExpr;
 								}
-								else
+								else if (condExpr != null)
 										filters.OrignalExpression = new VallaraBinaryExpression(VallaraOperator.AndOperator, filters.OrignalExpression, condExpr);
 
 								if (filters.SqlWhere == null)
 										filters.SqlWhere = condExpr;
-								else
+								else if (condExpr != null)
 										filters.SqlWhere = new VallaraBinaryExpression(VallaraOperator.AndOperator, filters.SqlWhere, condExpr);
 						}
 				}
