@@ -352,8 +352,9 @@ namespace Valdera.Kernel.Sql
         }
         /// <summary>
         /// Precedence: an empty base URL gives the constructor default; a URL that contains
-        /// DATASOURCE is kept as it is; otherwise a Database=&lt;name&gt; entry is turned into a
-        /// file URL in the default directory. When none of these apply, the default is used.
+        /// DATASOURCE or DATA SOURCE is kept as it is; otherwise a Database=&lt;name&gt; entry is
+        /// turned into a file URL in the default directory. When none of these apply, the default
+        /// is used.
         /// </summary>
         public override string Url
         {
@@ -362,7 +363,7 @@ namespace Valdera.Kernel.Sql
                 string url = base.Url;
                 if (string.IsNullOrEmpty(url))
                     return _databaseURL;
-                else if (url.ToUpper().Contains("DATASOURCE"))
+                else if (url.ToUpper().Contains("DATASOURCE") || url.ToUpper().Contains("DATA SOURCE"))
                     return url;
                 else
                 {

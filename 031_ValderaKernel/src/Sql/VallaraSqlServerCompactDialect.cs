@@ -270,9 +270,9 @@ namespace Valdera.Kernel.Sql
         string url = base.Url;
         if (string.IsNullOrEmpty(url))
           return _databaseURL;
-        // "DataSource" without a space is how GetUrl writes it; such a URL is returned unchanged.
-        // "Data Source" with a space does not match and goes on to the key scan.
-        if (url.ToUpper().Contains("DATASOURCE")) // can already be a valid URL
+        // "DataSource" without a space is how GetUrl writes it, "Data Source" with a space how
+        // CreateDataBase and the constructor do; such a URL is returned unchanged.
+        if (url.ToUpper().Contains("DATASOURCE") || url.ToUpper().Contains("DATA SOURCE")) // can already be a valid URL
           return url;
         url = url.Replace("SqlCompact:", "");
         string[] pairs = url.Split(';');
