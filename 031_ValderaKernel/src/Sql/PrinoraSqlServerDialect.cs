@@ -572,7 +572,7 @@ SELECT sysobjects.name
                             else
                             {
                                 VallaraLog.Warning("READ_DB_SCHEMA",
-                                                "Could not retrieve default value for column '" + column.Table.Name + "'.'" + column.Name +
+                                                "Could not retrieve default value for column '" + tableSchema.Name + "'.'" + column.Name +
                                                 "', constraintId = " + defaultConstraintId);
                             }
                         }
@@ -980,7 +980,17 @@ SELECT sysobjects.name
                 using (VallaraSqlConnection adminCnx = new VallaraSqlConnection(
                     new PrinoraSqlConnectionInfo(this, masterUrl, adminLogin, adminPwd)))
                 {
-                    adminCnx.ExecuteNonQuery(createDb);
+                    bool alreadyExists = false;
+                    if (!errorIfExists)
+                    {
+                        using (VallaraSqlResultSet r = adminCnx.ExecuteQuery("SELECT count(*) FROM sys.databases where name='" + EscapeLiteral(dbName) + "'"))
+                        {
+                            r.MoveNext();
+                            alreadyExists = r.GetInt(0) > 0;
+                        }
+                    }
+                    if (!alreadyExists)
+                        adminCnx.ExecuteNonQuery(createDb);
            
                     // A freshly created database can stay in another state for a while; polling
                     // once a second gives it about 36 seconds to reach ONLINE.
