@@ -791,8 +791,8 @@ namespace Valdera.Kernel.Sql
                 //indexColumns
                 IndexSchema indexForCol = null;
                 string currentIndexInfo = null;
-                // Ordered by COLUMN_POSITION so columns are added in index-definition order. Each
-                // row's table/index key must have been registered by the index pass.
+                // Ordered by COLUMN_POSITION so columns are added in index-definition order. Rows
+                // of an index that the index pass left out are skipped.
                 rs =
                     cnx.ExecuteQuery(
                         "SELECT TABLE_NAME, INDEX_NAME, COLUMN_NAME FROM USER_IND_COLUMNS WHERE TABLE_NAME NOT LIKE 'BIN$%' ORDER BY TABLE_NAME, INDEX_NAME, COLUMN_POSITION");
@@ -805,9 +805,11 @@ namespace Valdera.Kernel.Sql
                         string thisIndexInfo = tableName + "/" + indexName;
                         if (currentIndexInfo != thisIndexInfo)
                         {
-                            indexForCol = indices[thisIndexInfo];
+                            indices.TryGetValue(thisIndexInfo, out indexForCol);
                             currentIndexInfo = thisIndexInfo;
                         }
+                        if (indexForCol == null)
+                            continue;
 
                         ColumnSchema col = indexForCol.Table[rs.GetString(2)];
                         indexForCol.AddColumn(col);
