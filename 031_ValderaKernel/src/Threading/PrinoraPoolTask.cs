@@ -210,8 +210,12 @@ namespace Valdera.Kernel.Threading
         // task.
         TaskProcess();
         // Completed is only reported when the work returns normally; a failure leaves the progress
-        // status as the work left it.
-        if (WithProgressThread) VallaraProgressThread.UpdateProgressStatus(_threadId, VallaraProgressThreadStatus.JobStatusEnum.Completed);
+        // status as the work left it, and so does a work that set Failed or Canceled itself.
+        if (WithProgressThread) {
+          VallaraProgressThreadStatus status = VallaraProgressThread.GetProgressStatus(_threadId);
+          if (status == null || !status.IsFinished)
+            VallaraProgressThread.UpdateProgressStatus(_threadId, VallaraProgressThreadStatus.JobStatusEnum.Completed);
+        }
       }
       catch (Exception ex) {
         raisedException = ex;

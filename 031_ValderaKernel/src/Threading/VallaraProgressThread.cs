@@ -230,10 +230,11 @@ namespace Valdera.Kernel.Threading {
       var maxduration = status.DefaultThreadEnd.Value - status.DefaultThreadStart.Value;
       var currentduration = now - status.DefaultThreadStart.Value;
 
-      // Once the planned duration has elapsed, the job is marked Completed on read, even if the
-      // work is still running. Example: with a 10 s plan, 2.5 s elapsed gives 0.25.
+      // Once the planned duration has elapsed, a job still InProgress is marked Completed on read,
+      // even if the work is still running. Example: with a 10 s plan, 2.5 s elapsed gives 0.25.
       if (currentduration > maxduration) {
-        status.JobStatus = VallaraProgressThreadStatus.JobStatusEnum.Completed;
+        if (status.JobStatus == VallaraProgressThreadStatus.JobStatusEnum.InProgress)
+          status.JobStatus = VallaraProgressThreadStatus.JobStatusEnum.Completed;
         status.Percentage = 1;
       } else {
         status.Percentage = (double)decimal.Round((decimal)(currentduration.TotalSeconds / maxduration.TotalSeconds), 2, MidpointRounding.ToEven);
@@ -331,8 +332,10 @@ namespace Valdera.Kernel.Threading {
         } else {
           if (_statusHash[threadName].JobStatus == VallaraProgressThreadStatus.JobStatusEnum.InProgress)
             result = false;
-          else
+          else {
             _statusHash[threadName] = pgs;
+            _statusHash[threadId + ""] = pgs;
+          }
         }
       }
       return result;
