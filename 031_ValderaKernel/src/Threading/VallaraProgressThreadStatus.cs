@@ -1,5 +1,6 @@
 using System;
 using System.ComponentModel;
+using System.Globalization;
 
 namespace Valdera.Kernel.Threading {
   using DateTime = System.DateTime;
@@ -30,7 +31,7 @@ namespace Valdera.Kernel.Threading {
     private JobStatusEnum _jobstatus = JobStatusEnum.NotStarted;
 
     /// <summary>
-    /// Setting Completed also forces the percentage to 100, and this overrides any value written
+    /// Setting Completed also forces the percentage to full (1), and this overrides any value written
     /// earlier.
     /// </summary>
     public JobStatusEnum JobStatus {
@@ -38,7 +39,7 @@ namespace Valdera.Kernel.Threading {
       set {
         _jobstatus = value;
         if (JobStatus == JobStatusEnum.Completed)
-          _percentage = 100;
+          _percentage = 1;
       }
     }
 
@@ -141,7 +142,7 @@ namespace Valdera.Kernel.Threading {
           + "finsihed:" + (IsFinished ? "true" : "false") + ","
           + "failed:" + (JobStatus == JobStatusEnum.Failed ? "true" : "false") + ","
           + "canceled:" + (JobStatus == JobStatusEnum.Canceled ? "true" : "false") + ","
-          + "percentage:" + Percentage * 100
+          + "percentage:" + (Percentage * 100).ToString(CultureInfo.InvariantCulture)
       + "}";
     }
 
