@@ -43,6 +43,7 @@ namespace Valdera.Kernel.Util
 		private VallaraCustomizableManager()
 		{
 			_availableProperties = new VallaraArrayList();
+			_pow = Convert.ToInt32(Math.Pow(2.0, 20.0));
 		}
 
 		/// <summary>
