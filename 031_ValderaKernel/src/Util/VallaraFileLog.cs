@@ -174,7 +174,7 @@ namespace Valdera.Kernel.Util
 			string fileName = GetLogFileName(day, month, year, _fileName);
 
 			if (!File.Exists(fileName)) return "";
-			TextReader log = File.OpenText(fileName);
+			TextReader log = new StreamReader(new FileStream(fileName, FileMode.Open, FileAccess.Read, FileShare.ReadWrite));
 			try
 			{
 				string str;
