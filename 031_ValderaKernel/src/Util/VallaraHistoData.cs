@@ -21,6 +21,7 @@ namespace Valdera.Kernel.Util
 		readonly int _millisPerSlice;
 		Cell[] _cells;
 		int _lastSlice;
+		long _lastAbsSlice;
 		Cell _emptyCell;
 		protected internal abstract int GetRange(double val);
 		public VallaraHistoData(TypeEnum type,
@@ -38,6 +39,7 @@ namespace Valdera.Kernel.Util
 			for (int i=0; i<_cells.Length; i++) 
 				_cells[i] = new Cell(_rangeCount);
 			_lastSlice = -1;
+			_lastAbsSlice = -1;
 			_emptyCell = new Cell(_rangeCount);
 		}
 		protected internal VallaraHistoData(VallaraHistoData data)
@@ -49,6 +51,7 @@ namespace Valdera.Kernel.Util
 			_slicesPerPeriod = data._slicesPerPeriod;
 			_millisPerSlice = data._millisPerSlice;
 			_lastSlice = data._lastSlice;
+			_lastAbsSlice = data._lastAbsSlice;
 			_cells = new Cell[_slicesPerPeriod*_periodCount];
 			for (int i=0; i<_cells.Length; i++)
 			{
@@ -66,12 +69,16 @@ namespace Valdera.Kernel.Util
 			long now = (System.DateTime.Now.Ticks - 621355968000000000)/10000;
 			// Ring index: with periodCount 2 there are 336 slots, so hour 340 after start lands in
 			// slot 4.
+			long absSlice = (now-_millis0)/_millisPerSlice;
 			int slice = ((int)((now-_millis0)/_millisPerSlice)) % (_periodCount*_slicesPerPeriod);
-			if (slice != _lastSlice)
+			if (absSlice != _lastAbsSlice)
 			{
-				// Entering a new slice discards the cell left there one full ring earlier.
-				_cells[slice] = new Cell(_rangeCount);
+				// Entering a new slice discards the cells left there and in any skipped slices from earlier rings.
+				int ring = _periodCount*_slicesPerPeriod;
+				for (long s = Math.Max(_lastAbsSlice + 1, absSlice - ring + 1); s <= absSlice; s++)
+					_cells[(int)(s % ring)] = new Cell(_rangeCount);
 				_lastSlice = slice;
+				_lastAbsSlice = absSlice;
 			}
 			int range = GetRange(val);
 			// Out-of-range results are clamped into the first or last range rather than rejected.
@@ -88,6 +95,9 @@ namespace Valdera.Kernel.Util
 			// Times older than one full ring before the snapshot end have been overwritten, so
 			// they return the empty cell.
 			if (millis < _millis1 - ((long)_periodCount*_slicesPerPeriod*_millisPerSlice))
+				return _emptyCell;
+			long absSlice = (millis-_millis0)/_millisPerSlice;
+			if (absSlice > _lastAbsSlice || absSlice <= _lastAbsSlice - (long)_periodCount*_slicesPerPeriod)
 				return _emptyCell;
 			int slice = ((int)((millis-_millis0)/_millisPerSlice)) % (_periodCount*_slicesPerPeriod);
 			return _cells[slice];
