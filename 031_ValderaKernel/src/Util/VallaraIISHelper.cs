@@ -189,7 +189,7 @@ namespace Valdera.Kernel.Util
 				return null;
 			// A virtual directory match is preferred; otherwise any child with the same name,
 			// ignoring case, is returned.
-			DirectoryEntry retVal = entry.Children.Find(searchName, "IIsWebVirtualDir");
+			DirectoryEntry retVal = _findEntry(entry, searchName, "IIsWebVirtualDir");
 			if (retVal != null)
 				return retVal;
 			foreach (DirectoryEntry child in entry.Children)
