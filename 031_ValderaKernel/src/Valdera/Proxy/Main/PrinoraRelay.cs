@@ -485,6 +485,7 @@ namespace Valdera.Proxy.Main {
                 } // lock (_globalSyncRoot) {
                 VallaraLog.Info(PrinoraRemotingHelper.LOGGING_EVT, "Connected to cache '" + DisplayName + "' (cacheId = '" + _cacheId + "'), type = " + this.GetType().FullName);
             } catch (Exception e) {
+                _connectDone = false;
                 throw new VallaraException(e, "relay can't connect");
             }
         }
@@ -589,6 +590,8 @@ namespace Valdera.Proxy.Main {
 		protected internal virtual void FreeService(VallaraRemoteService service) {
 			if (PrinoraProxyConfigContainer.MonitorClientPerformances)
 				_perfCounter.EndOperation();
+			if (service == _remoteRef)
+				return;
 			lock (_servicePool.SyncRoot)
 				_servicePool.Push(service);
 		}
