@@ -256,8 +256,9 @@ namespace Valdera.Proxy.Main
 			{
 				if (_relay.GetProxy(key, true) == null)
 					throw new VallaraException("cannot delete object: identity does not exist " + key);
-				info = new ObjectInfo(key, null, StateEnum.Deleted);
+				info = new ObjectInfo(key, proxyInstance, StateEnum.Deleted);
 				_map[key] = info;
+				addDuringPrinoraBack = true;
 			}
 
 			// A Forgotten key is taken out of all three modified-key collections, so nothing about
