@@ -156,41 +156,14 @@ namespace Valdera.Kernel.Web.Mail
 				optionSignature = option;
 				detachedSignature = detached;
 
-				String subject = "email_";
 				if (_emailMessage.IsSigned)
 				{
 					_emailMessage.ReSignWith(x509Certificat2);
 				}
 				else
 				{
-					MailBuilder builder = new MailBuilder();
-					builder.CreateFromEml(RawEmail);
-
-					
-					// From and To are added as single mailboxes built from the joined strings, so
-					// a multi-address value such as "a@x;b@x" becomes one mailbox.
-					builder.From.Add(new MailBox(this.From,this.From));
-					builder.To.Add(new MailBox(this.To,this.To));
-					if (!String.IsNullOrEmpty(this.Cc))
-					  builder.Cc.Add(new MailBox(this.Cc,this.Cc));
-					if (!String.IsNullOrEmpty(this.Bcc))
-						builder.Bcc.Add(new MailBox(this.Bcc, this.Bcc));
-					subject =this.Subject;
-					builder.Subject =subject;
-					lock (this.Attachments)
-					{
-						foreach (VallaraMailAttachment vallaraAttachementMail in this.Attachments)
-						{
-							builder.AddAttachment(vallaraAttachementMail.MimeData);
-						}
-					}
-
-				SignatureConfiguration options = new SignatureConfiguration(x509Certificat2);
-				options.IncludeOption = option;
-				options.DetachedSignature = detached;
-				builder.SignWith(options);
-				_emailMessage = builder.Create();
-
+					// Message builds the whole message from this object and signs it with the certificate.
+					_emailMessage = Message;
 				}
 			}
 			catch (ArgumentNullException e)
@@ -256,18 +229,18 @@ namespace Valdera.Kernel.Web.Mail
 		}
 
 		/// <summary>
-		/// Returns the input unchanged when there is no "&lt;body&gt;" tag; the match is
-		/// case-insensitive but does not allow attributes. When "&lt;/body&gt;" is missing or comes
+		/// Strips the whole input when there is no "&lt;body&gt;" tag; the match is
+		/// case-insensitive and allows attributes. When "&lt;/body&gt;" is missing or comes
 		/// before the start, the whole input is stripped. Example:
 		/// "&lt;html&gt;&lt;body&gt;&lt;b&gt;Hi&lt;/b&gt;&lt;/body&gt;" gives "Hi".
 		/// </summary>
 		private static string StripHTMLBody(string inputString)
 		{
-			int start = inputString.ToLower().IndexOf("<body>");
+			int start = inputString.ToLower().IndexOf("<body");
 			if (start!=-1) { 
-				start+=6;
+				start = inputString.IndexOf('>', start) + 1;
 			} else {
-				return inputString;
+				start = 0;
 			}
 
 			int end = inputString.ToLower().IndexOf("</body>");
@@ -463,10 +436,12 @@ namespace Valdera.Kernel.Web.Mail
 		{
 			get 
 			{
-				// With no separate text part, the text is derived by stripping tags from Body.
+				// With no separate text part, the text is Body, with its tags stripped when it is HTML.
 				if(string.IsNullOrEmpty(_text))
 				{
-					return StripHTMLBody(this.Body);
+					if(!HtmlEncoding)
+						return this.Body ?? string.Empty;
+					return StripHTMLBody(this.Body ?? string.Empty);
 				}
 				else
 					return _text;
@@ -548,8 +523,9 @@ namespace Valdera.Kernel.Web.Mail
 		}
 
 		/// <summary>
-		/// When any local attachment's ContentId is not found in the library message, the whole
-		/// message is rebuilt through Message so that the attachments get rendered.
+		/// When the body, custom headers, visuals, signature or any local attachment's ContentId
+		/// are not found in the library message, the whole message is rebuilt through Message so
+		/// that they get rendered.
 		/// </summary>
 		public string RawEmail
 		{
@@ -558,6 +534,10 @@ namespace Valdera.Kernel.Web.Mail
 				try {
 					// Problème avec la récupération des pièces jointes. Maukvais contenu d'email généré.
 					// Il faut rechager les pièces jointes dans l'email généré
+						if (Body != GetBody(_emailMessage) || Headers.Count > 0
+							|| Visuals.Count != (_emailMessage.Visuals == null ? 0 : _emailMessage.Visuals.Count)
+							|| (certificat != null && !_emailMessage.IsSigned))
+							return Message.RenderEml();
 						lock (this.Attachments)
 							{
 								foreach (VallaraMailAttachment vallaraAttachementMail in this.Attachments)
