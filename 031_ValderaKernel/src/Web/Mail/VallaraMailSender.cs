@@ -60,6 +60,7 @@ namespace Valdera.Kernel.Web.Mail
 		}
 		public VallaraMailSender(bool manualConnect)
 		{
+			_server = PrinoraWebConfigContainer.SmtpHost;
 			this.manualConnect = manualConnect;
 		}
 
