@@ -42,7 +42,7 @@ namespace Valdera.Kernel.Web
 				// With no '<' left, the tail from startData to the end is handled as plain data.
 				if (htmlTagSt == -1)
 				{
-					htmlTagSt = pos;
+					htmlTagSt = HTML.Length;
 					tagSt = HTML.Length;
 					tagEnd = tagSt;
 				}
@@ -77,7 +77,7 @@ namespace Valdera.Kernel.Web
 				bool insertTab = false;
 				bool insertCrLf = false;
 				bool ignoreTag = false;
-				if (htmlTag.Equals("br"))
+				if (htmlTag.Equals("br") || htmlTag.Equals("br/"))
 					insertCrLf = true;
 				else if (htmlTag.Equals("td"))
 					insertTab = true;
@@ -137,10 +137,15 @@ namespace Valdera.Kernel.Web
 
 							noDataLine = false;
 							blankSpace = false;
+							if (insertTab && isEndTag)
+							{
+								html2text.Append(' ');
+								blankSpace = true;
+							}
 						}
 						else
 						{
-							// Put Tab or CRLF only if no previous buffer !!!!
+							// For an empty cell, put a space only if none precedes it !!!!
 							if (insertTab && isEndTag && !blankSpace)
 							{
 								html2text.Append(' ');
@@ -323,6 +328,18 @@ namespace Valdera.Kernel.Web
 					}
 					else
 					{
+						// A '&' that does not start a name made of letters and digits is kept as text.
+						string name = s.Substring(nextAmpersand + 1, posInString - nextAmpersand - 1);
+						bool isName = name.Length > 0;
+						foreach (char c in name)
+							if (!char.IsLetterOrDigit(c))
+								isName = false;
+						if (!isName)
+						{
+							res.Append('&');
+							posInString = nextAmpersand + 1;
+							continue;
+						}
 						// The key holds the whole "&name;" in lower case. An entity not in the
 						// table is removed from the text.
 						string replacement = s.Substring(nextAmpersand, posInString + 1 - nextAmpersand);
@@ -536,6 +553,8 @@ namespace Valdera.Kernel.Web
 			}
 			// Ignore end tag
 			pos = up.LastIndexOf("<" + endTag);
+			while (pos >= 0 && pos + endTag.Length + 1 < up.Length && char.IsLetterOrDigit(up[pos + endTag.Length + 1]))
+				pos = pos > 0 ? up.LastIndexOf("<" + endTag, pos - 1) : -1;
 			if (pos >= 0)
 			{
 				up = up.Substring(0, pos);
@@ -654,6 +673,10 @@ namespace Valdera.Kernel.Web
 								else if (patchUrlDelegate != null)
 								{
 									dstBuf.Append(patchUrlDelegate(context, url, true));
+								}
+								else
+								{
+									dstBuf.Append(url);
 								}
 							}
 							startOfUrl = posEnd;
