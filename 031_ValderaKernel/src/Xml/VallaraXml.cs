@@ -105,9 +105,12 @@ namespace Valdera.Kernel.Xml
 
 		public static void SetHeader(XmlDocument doc, string version, string encoding)
 		{
-			// The declaration is created but not inserted into the document, so the document is
-			// left unchanged.
-			doc.CreateXmlDeclaration( version, encoding, null);
+			// The declaration is created and placed first in the document, replacing any existing one.
+			XmlDeclaration decl = doc.CreateXmlDeclaration( version, encoding, null);
+			if (doc.FirstChild is XmlDeclaration)
+				doc.ReplaceChild(decl, doc.FirstChild);
+			else
+				doc.InsertBefore(decl, doc.FirstChild);
 		}
 		#endregion
 
@@ -151,7 +154,7 @@ namespace Valdera.Kernel.Xml
 				{
 					_begLine(sbuf, level);
 					sbuf.Append(src.Substring(beg, end+1-beg));
-					if (src[end-1] != '/')
+					if (src[end-1] != '/' && src[beg+1] != '?' && src[beg+1] != '!')
 						level ++;
 				}
 				end++;
