@@ -214,12 +214,12 @@ namespace Valdera.Kernel.Xml
 
 		public override void WriteString(string text)
 		{
-			// Inside attributes, any value containing '&' is written raw so query strings such as
-			// "a=1&b=2" stay unescaped.
+			// Inside attributes, '&' is kept unescaped so query strings such as
+			// "a=1&b=2" stay unescaped; quotes and angle brackets are still escaped.
 			if(_inAttribWrite)
 			{
 				if(text.IndexOf("&") >= 0)
-					base.WriteRaw(text);
+					base.WriteRaw(text.Replace("<", "&lt;").Replace(">", "&gt;").Replace("\"", "&quot;").Replace("'", "&#39;"));
 				else
 					base.WriteString(text);
 			}
