@@ -83,8 +83,7 @@ namespace Valdera.Kernel.Xml
 		}
 
 		/// <summary>
-		/// The setter always stores true, whatever value is passed; once set, it cannot be turned
-		/// off.
+		/// The setter stores the value passed; compatibility mode can be turned on and off.
 		/// </summary>
 		public bool AspNetCompat
 		{
@@ -94,7 +93,7 @@ namespace Valdera.Kernel.Xml
 			}
 			set
 			{
-				_aspNetCompat = true;
+				_aspNetCompat = value;
 			}
 		}
 		#endregion
@@ -131,6 +130,8 @@ namespace Valdera.Kernel.Xml
 			// and "&nbsp;" is kept unescaped.
 			if(_aspNetCompat)
 			{
+				if(text == null)
+					text = String.Empty;
 				char chr = QuoteChar;
 				if(text.IndexOf("\"") >= 0)
 				{
@@ -182,8 +183,13 @@ namespace Valdera.Kernel.Xml
 		/// <param name="ns"></param>
 		public override void WriteStartAttribute(string prefix, string localName, string ns)
 		{
-			// Only records the attribute; the base start is deferred to WriteString. Outside
-			// compat mode this start is never written to base.
+			// In compat mode only records the attribute; the base start is deferred to WriteString.
+			// Outside compat mode the start is written to base at once.
+			if(!_aspNetCompat)
+			{
+				base.WriteStartAttribute(prefix, localName, ns);
+				return;
+			}
 			_atrPrefix = prefix;
 			_atrLocalName = localName;
 			_atrNs = ns;
