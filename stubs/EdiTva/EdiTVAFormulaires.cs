@@ -1,6 +1,7 @@
 // Stand-in for the EDI-TVA COM library (SageEdiTvaLib): the forms of the VAT return (CA3, its
 // 3310A annex, the 3514 and the 3519 refund claim), their boxes (taxes) and the validation errors;
-// only the members that parts 029 and 027 call.
+// only the members that the VAT form tool (Tools.FormTvaAx.Desktop) and the declarations service
+// (Eai.Services.Declarations.Desktop) call.
 using System.Collections;
 using System.Collections.Generic;
 
@@ -12,7 +13,7 @@ namespace SageEdiTvaLib
 		ediFormulaire3310A,
 		tvar3519 = 8,
 		tvar3514preela,
-		/// <summary>The CA3 under the name that part 027's version of the library gives it</summary>
+		/// <summary>The CA3 under the name that the declarations service's version of the library gives it</summary>
 		tvar1015 = ediFormulaire3310CA3Simple,
 	}
 

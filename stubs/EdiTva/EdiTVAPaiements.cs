@@ -1,6 +1,6 @@
 // Stand-in for the EDI-TVA COM library (SageEdiTvaLib): the payments of the VAT return (transfer,
-// cheque, cash, or direct debits on a French RIB or an IBAN); only the members that parts 029 and
-// 027 call.
+// cheque, cash, or direct debits on a French RIB or an IBAN); only the members that the VAT form tool
+// (Tools.FormTvaAx.Desktop) and the declarations service (Eai.Services.Declarations.Desktop) call.
 namespace SageEdiTvaLib
 {
 	public enum EdiTVAPaiementMode
@@ -9,7 +9,7 @@ namespace SageEdiTvaLib
 		EdiTVAPaiementCheque,
 		EdiTVAPaiementEspece,
 		EdiTVAPaiementPrelevement,
-		/// <summary>The direct debit under the name that part 029's version of the library gives it</summary>
+		/// <summary>The direct debit under the name that the VAT form tool's version of the library gives it</summary>
 		ediTVAPaiementModePrelevement = EdiTVAPaiementPrelevement,
 	}
 

@@ -1,6 +1,7 @@
 // Stand-in for the EDI-TVA COM library (SageEdiTvaLib): the parties of the VAT return pivot
 // (emitter, writer, tax debtor and its representative, address, declaration period); only the
-// members that parts 029 and 027 use.
+// members that the VAT form tool (Tools.FormTvaAx.Desktop) and the declarations service
+// (Eai.Services.Declarations.Desktop) use.
 using System;
 
 namespace SageEdiTvaLib

@@ -1,6 +1,6 @@
 // Stand-in for the EDI-TVA COM library (SageEdiTvaLib): the VAT return pivot (version 1.0) that
-// part 029 fills, validates and writes as XML; only the members that part 029 calls (and the
-// folder number of EdiTVAPivot12Class, which it writes).
+// the VAT form tool (Tools.FormTvaAx.Desktop) fills, validates and writes as XML; only the members
+// that it calls (and the folder number of EdiTVAPivot12Class, which it writes).
 using System;
 using System.Collections.Generic;
 using System.Globalization;

@@ -1,6 +1,7 @@
 // Stand-in for the EDI-TVA COM library (SageEdiTvaLib): the VAT return pivot (version 1.2) that
-// part 027 reads from a stored return, fills (a 3519 refund claim) and writes as XML; only the
-// members that part 027 calls. Same parts and XML as the 1.0 pivot (EdiTVAPivot10Class).
+// the declarations service (Eai.Services.Declarations.Desktop) reads from a stored return, fills (a 3519
+// refund claim) and writes as XML; only the members that it calls. Same parts and XML as the 1.0 pivot
+// (EdiTVAPivot10Class).
 using System;
 using System.Globalization;
 using System.Reflection;

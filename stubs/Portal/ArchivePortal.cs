@@ -1,5 +1,5 @@
 // Stand-in for the archive portal (the web portal that the archives service of the program logs in to with the post
-// data of part 002's archive capabilities, then posts the archives to): the login form (POST CUSTOMERID, PASSWORD …
+// data of the program's archive capabilities (Eai.Products.Welvirix), then posts the archives to): the login form (POST CUSTOMERID, PASSWORD …
 // PAGE to index_linkmenu.asp, answered with a session and a redirection to PAGE) and the archive page
 // (index_archivages.asp: POST IDAPPELANT and ARCHIVE, the XML of an ArchivesInfo; GET lists the login's archives).
 using System;

@@ -1,4 +1,4 @@
-// Stand-in for the declaration portal's web services: the authorization portal (SagePortalService of part 028,
+// Stand-in for the declaration portal's web services: the authorization portal (SagePortalService of Eai.Shell.Model,
 // namespace http://vendor.example/Portal/V3.0/), the operations that the program calls: TestConnection,
 // GetDeclarationAuthorization, GetPortalXslStyleSheet (the folder's sheets, else a plain sheet of its own per
 // declaration type), GetPortalXmlData.

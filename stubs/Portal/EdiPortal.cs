@@ -1,4 +1,4 @@
-// Stand-in for the declaration portal's web services: the EDI portal (EdiPortalService of part 028, namespace
+// Stand-in for the declaration portal's web services: the EDI portal (EdiPortalService of Eai.Shell.Model, namespace
 // http://edi-portal.example/EdiPortal/V3.0/), the operations that the program calls: the Post*Declaration
 // operations (PostRibToIban, PostDadsuInscription too) and GetDeclarationStatuses; a RIB list posted as text is
 // answered by RibToIban.cs, an employer certificate (AED) by EmployerCertificate.cs.

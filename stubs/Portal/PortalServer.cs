@@ -1,5 +1,5 @@
 // Stand-in for the declaration portal's web services (the authorization portal SagePortalService and the EDI
-// portal EdiPortalService, called through part 028's SOAP proxies): the HTTP listener on 127.0.0.1 and the
+// portal EdiPortalService, called through the SOAP proxies of Eai.Shell.Model): the HTTP listener on 127.0.0.1 and the
 // SOAP 1.1 envelopes (document/literal, wrapped); the archive portal's pages (*.asp) are plain HTTP forms.
 using System;
 using System.Collections.Generic;

@@ -1,5 +1,5 @@
 // Stand-in for Sage.X509.CertificateUsage of the outside X.509 certificate library (CecApi), which
-// can't be had here. The bank model (014) only names the type, in the contract of
+// can't be had here. The bank model (Eai.Services.BankEbics.Model) only names the type, in the contract of
 // IBkEBankManager.CreateAndRecordCertificat and IBkERemoteService.BankManagerCreateAndRecordCertificat;
 // nothing in the program implements or calls them, so no member is given.
 namespace Sage.X509
