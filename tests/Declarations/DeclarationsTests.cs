@@ -22,7 +22,7 @@ using SagePortal = Eai.Shell.Model.SagePortal;
 
 namespace Backend.Tests.Declarations
 {
-    /// <summary>The declarations service (027) and its business layer, in a domain of their own on the database backend_decl.</summary>
+    /// <summary>The declarations service (Eai.Services.Declarations.Desktop) and its business layer, in a domain of their own on the database backend_decl.</summary>
     public class DeclarationsTests
     {
         private static readonly string Bin = Backend.Tests.Plugins.PluginsTests.InstallFolder + Path.DirectorySeparatorChar;

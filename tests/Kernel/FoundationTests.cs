@@ -128,7 +128,7 @@ namespace Backend.Tests.Kernel
             Assert.Same(bindable, VallaraBindingManager.Find(second));
         }
 
-        // Part 031 mends (Collections, Core): a snapshot stays as taken, a failed bulk update
+        // Valdera.Kernel (Collections, Core): a snapshot stays as taken, a failed bulk update
         // does not stop later saves, a table read back from a stream can still be locked.
 
         [Fact]
