@@ -1041,26 +1041,26 @@ namespace Eai.Sage.Wrapper
             internal object CreateEbicsOrder()
             {
                 MethodInfo m = this._typeEbicsAdaptor.GetMethod("CreateBankEbicsOrder");
-                return (object)m.Invoke(this._ebicsAdaptor, null);
+                return m.Invoke(this._ebicsAdaptor, null);
 
             }
 
             internal object CreateEbicsOrderPaye()
             {
                 MethodInfo m = this._typeEbicsAdaptor.GetMethod("CreateBankEbicsOrderPaie");
-                return (object)m.Invoke(this._ebicsAdaptor, null);
+                return m.Invoke(this._ebicsAdaptor, null);
             }
 
             internal object CreateHistoriquesInfo()
             {
                 MethodInfo m = this._typeEbicsAdaptor.GetMethod("CreateHistoriquesInfo");
-                return (object)m.Invoke(this._ebicsAdaptor, null);
+                return m.Invoke(this._ebicsAdaptor, null);
             }
 
             internal object CreateBankEbicsInfo()
             {
                 MethodInfo m = this._typeEbicsAdaptor.GetMethod("CreateBankEbicsInfo");
-                return (object)m.Invoke(this._ebicsAdaptor, null);
+                return m.Invoke(this._ebicsAdaptor, null);
             }
 
             /// <summary>
@@ -1084,13 +1084,13 @@ namespace Eai.Sage.Wrapper
                 object[] param = new object[2];
                 param[0] = dateDeb;
                 param[1] = dateFin;
-                return (object)m.Invoke(this._declarationAdaptor, param);
+                return m.Invoke(this._declarationAdaptor, param);
             }
 
             internal object CreateDeclarationInfo()
             {
                 MethodInfo m = this._typeDeclarationAdaptor.GetMethod("CreateDeclarationInfo");
-                return (object)m.Invoke(this._declarationAdaptor, null);
+                return m.Invoke(this._declarationAdaptor, null);
             }
 
             /// <summary>
@@ -1102,7 +1102,7 @@ namespace Eai.Sage.Wrapper
             internal object CreateTaxDebtorInfo(String id, String name)
             {
                 MethodInfo m = this._typeDeclarationAdaptor.GetMethod("CreateTaxDebtorInfo");
-                object tdInfo = (object)m.Invoke(this._declarationAdaptor, null);
+                object tdInfo = m.Invoke(this._declarationAdaptor, null);
 
                 _setMember(tdInfo, tdInfo.GetType(), "TaxDebtorId", id);
                 _setMember(tdInfo, tdInfo.GetType(), "TaxDebtorName", name);
@@ -1113,7 +1113,7 @@ namespace Eai.Sage.Wrapper
             internal object CreateDeclarationProductInfo()
             {
                 MethodInfo m = this._typeDeclarationAdaptor.GetMethod("CreateDeclarationProductInfo");
-                return (object)m.Invoke(this._declarationAdaptor, null);
+                return m.Invoke(this._declarationAdaptor, null);
             }
 
             /// <summary>
@@ -1185,7 +1185,7 @@ namespace Eai.Sage.Wrapper
                     MethodInfo m = this._typeDeclarationAdaptor.GetMethod("GetDeclarationStatus");
                     object[] param = new object[1];
                     param[0] = sbmid;
-                    object ret = (object)m.Invoke(this._declarationAdaptor, param);
+                    object ret = m.Invoke(this._declarationAdaptor, param);
                     return ret.ToString();
                 }
                 catch (Exception)
@@ -1257,7 +1257,7 @@ namespace Eai.Sage.Wrapper
             internal object CreateFacturageInfo()
             {
                 MethodInfo m = this._typeFacturageAdaptor.GetMethod("CreateInvoiceInfo");
-                return (object)m.Invoke(this._facturageAdaptor, null);
+                return m.Invoke(this._facturageAdaptor, null);
             }
             #endregion
             #region Get/Set
@@ -1285,7 +1285,7 @@ namespace Eai.Sage.Wrapper
                     // empty string going in is only a placeholder.
                     param[3] = invocation;
 
-                    ret = (object)m.Invoke(this._facturageAdaptor, param);
+                    ret = m.Invoke(this._facturageAdaptor, param);
                     invocation = (string)param[3];
                 }
                 catch (Exception)
@@ -1316,7 +1316,7 @@ namespace Eai.Sage.Wrapper
                     param[5] = needAvoir;
                     param[6] = invocation;
 
-                    ret = (object)m.Invoke(this._facturageAdaptor, param);
+                    ret = m.Invoke(this._facturageAdaptor, param);
                     invocation = (string)param[6];
                 }
                 catch (Exception)
@@ -1342,7 +1342,7 @@ namespace Eai.Sage.Wrapper
                     param[2] = identifiant;
                     param[3] = invocation;
 
-                    ret = (object)m.Invoke(this._facturageAdaptor, param);
+                    ret = m.Invoke(this._facturageAdaptor, param);
                     invocation = (string)param[3];
                 }
                 catch (Exception)
@@ -1370,7 +1370,7 @@ namespace Eai.Sage.Wrapper
                     param[3] = GetValueEnumFacturage("Eai.Services.Facturage.Protocol.InvoiceTypeCodeEnum", type);
                     param[4] = invocation;
 
-                    ret = (object)m.Invoke(this._facturageAdaptor, param);
+                    ret = m.Invoke(this._facturageAdaptor, param);
                     invocation = (string)param[4];
                 }
                 catch (Exception)
@@ -1401,7 +1401,7 @@ namespace Eai.Sage.Wrapper
                     param[6] = needAvoir;
                     param[7] = invocation;
 
-                    ret = (object)m.Invoke(this._facturageAdaptor, param);
+                    ret = m.Invoke(this._facturageAdaptor, param);
                     invocation = (string)param[7];
                 }
                 catch (Exception)
@@ -1438,7 +1438,7 @@ namespace Eai.Sage.Wrapper
                     param[5] = identifiants;
                     param[6] = factures;
 
-                    ret = (object)m.Invoke(this._facturageAdaptor, param);
+                    ret = m.Invoke(this._facturageAdaptor, param);
                     ended = (bool)param[4];
                     identifiants = (string)param[5];
                     factures = (string)param[6];
@@ -1472,7 +1472,7 @@ namespace Eai.Sage.Wrapper
                     param[4] = GetValueEnumFacturage("Eai.Services.Facturage.Protocol.InvoiceStatusEnum", etat);
                     param[5] = ended;
 
-                    ret = (object)m.Invoke(this._facturageAdaptor, param);
+                    ret = m.Invoke(this._facturageAdaptor, param);
                     ended = (bool)param[5];
                 }
                 catch (Exception)
@@ -1509,7 +1509,7 @@ namespace Eai.Sage.Wrapper
                     param[6] = commentReport;
                     param[7] = creditNoteRequest;
 
-                    ret = (object)m.Invoke(this._facturageAdaptor, param);
+                    ret = m.Invoke(this._facturageAdaptor, param);
                     ended = (bool)param[4];
                     // The status comes back as an enum member, and its name is returned, for
                     // example "Accepted" rather than a number.
@@ -1550,7 +1550,7 @@ namespace Eai.Sage.Wrapper
                     param[7] = commentReport;
                     param[8] = creditNoteRequest;
 
-                    ret = (object)m.Invoke(this._facturageAdaptor, param);
+                    ret = m.Invoke(this._facturageAdaptor, param);
                     ended = (bool)param[5];
                     status = param[6].ToString();
                     commentReport = (string)param[7];
@@ -1586,7 +1586,7 @@ namespace Eai.Sage.Wrapper
                     param[5] = GetValueEnumFacturage("Eai.Services.Facturage.Protocol.InvoiceStatusEnum", etat);
                     param[6] = ended;
 
-                    ret = (object)m.Invoke(this._facturageAdaptor, param);
+                    ret = m.Invoke(this._facturageAdaptor, param);
                     ended = (bool)param[6];
                 }
                 catch (Exception)
@@ -1637,7 +1637,7 @@ namespace Eai.Sage.Wrapper
                     object[] param = new object[1];
                     param[0] = info;
 
-                    ret = (object)m.Invoke(this._facturageAdaptor, param);
+                    ret = m.Invoke(this._facturageAdaptor, param);
                 }
                 catch (Exception)
                 {
@@ -1660,7 +1660,7 @@ namespace Eai.Sage.Wrapper
                     param[1] = societe;
                     param[2] = identifiant;
 
-                    ret = (object)m.Invoke(this._facturageAdaptor, param);
+                    ret = m.Invoke(this._facturageAdaptor, param);
                 }
                 catch (Exception)
                 {
@@ -1684,7 +1684,7 @@ namespace Eai.Sage.Wrapper
                     param[1] = siret;
                     param[2] = numerofacture;
                     param[3] = GetValueEnumFacturage("Eai.Services.Facturage.Protocol.InvoiceTypeCodeEnum", type);
-                    ret = (object)m.Invoke(this._facturageAdaptor, param);
+                    ret = m.Invoke(this._facturageAdaptor, param);
                 }
                 catch (Exception)
                 {
@@ -1706,13 +1706,13 @@ namespace Eai.Sage.Wrapper
                 object[] param = new object[2];
                 param[0] = dateDeb;
                 param[1] = dateFin;
-                return (object)m.Invoke(this._archiveAdaptor, param);
+                return m.Invoke(this._archiveAdaptor, param);
             }
 
             internal object CreateArchiveInfo()
             {
                 MethodInfo m = this._typeArchiveAdaptor.GetMethod("CreateArchiveInfo");
-                return (object)m.Invoke(this._archiveAdaptor, null);
+                return m.Invoke(this._archiveAdaptor, null);
             }
 
             /// <summary>
@@ -1722,7 +1722,7 @@ namespace Eai.Sage.Wrapper
             internal object CreateTaxDebtorInfoArchive(String id, String name)
             {
                 MethodInfo m = this._typeArchiveAdaptor.GetMethod("CreateTaxDebtorInfo");
-                object tdInfo = (object)m.Invoke(this._archiveAdaptor, null);
+                object tdInfo = m.Invoke(this._archiveAdaptor, null);
 
                 _setMember(tdInfo, tdInfo.GetType(), "TaxDebtorId", id);
                 _setMember(tdInfo, tdInfo.GetType(), "TaxDebtorName", name);
@@ -2028,7 +2028,7 @@ namespace Eai.Sage.Wrapper
                 {
                     object[] param = new object[0];
                     MethodInfo m = this._typeEbicsAdaptor.GetMethod("GetBanques");
-                    return (object)m.Invoke(this._ebicsAdaptor, param);
+                    return m.Invoke(this._ebicsAdaptor, param);
                 }
                 catch (Exception)
                 {
@@ -2049,7 +2049,7 @@ namespace Eai.Sage.Wrapper
                     MethodInfo m = this._typeEbicsAdaptor.GetMethod("GetHistoriquesInfo");
                     object[] param = new object[1];
                     param[0] = guid.ToString();
-                    return (object)m.Invoke(this._ebicsAdaptor, param);
+                    return m.Invoke(this._ebicsAdaptor, param);
                 }
                 catch (Exception)
                 {
