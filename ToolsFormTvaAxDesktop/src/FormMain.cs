@@ -1177,21 +1177,21 @@ namespace Tools.FormTvaAx.Desktop
 		{
 			// The order sets which tab the user is sent to first: bank data, then third party. The
 			// first failure stops the chain and switches to the failing tab.
-			if (!this._validateForm1())
+			if (!this._validateCompanyTab())
 				return false;
-			if (!this._validateForm3())
+			if (!this._validatePaymentTab())
 				return false;
-			if (!this._validateForm2())
+			if (!this._validateThirdPartyTab())
 				return false;
 			return true;
 		}
 
-		private bool	_validateForm1()
+		private bool	_validateCompanyTab()
 		{
 			return true;
 		}
 
-		private bool	_validateForm3()
+		private bool	_validatePaymentTab()
 		{
 			// Si télépaiement, vérifier les informations concernant la TVA
 			if (_chkTelepaiement.Checked)
@@ -1324,7 +1324,7 @@ namespace Tools.FormTvaAx.Desktop
 			return cleanedCode;
 		}
 
-		private bool	_validateForm2()
+		private bool	_validateThirdPartyTab()
 		{
 			if (_chkOther.Checked)
 			{
