@@ -554,11 +554,11 @@ namespace DeclarationClient
 
 
             string identifiant_commande = "";
-            bool et = false;
+            bool ended = false;
             string state = "";
-            bool test = false;
-            string test2 = "";
-            bool test3 = false;
+            bool showState = false;
+            string resultText = "";
+            bool showDocument = false;
 
             string document = "";
             string numFacture = "";
@@ -581,7 +581,7 @@ namespace DeclarationClient
                     document= (string)wrapper.GetInvoiceDocument(pv_loginCom,
                                                           pv_identifiantSocie,
                                                           pv_invoceGuid);
-                    test3 = true;
+                    showDocument = true;
                 }
                 else if (_btnGetStatus.Checked)
                 {
@@ -601,12 +601,12 @@ namespace DeclarationClient
                                                            pv_loginCom,
                                                            pv_identifiantSocie,
                                                            pv_invoceGuid,
-                                                           out et,
+                                                           out ended,
                                                            out state,
                                                            out commentaire,
                                                            out avoir);
 
-                        } while (et == false);
+                        } while (ended == false);
                     }
                     // The comment and credit-note fields are refreshed only on success, so a
                     // failed call leaves what the user typed.
@@ -615,8 +615,8 @@ namespace DeclarationClient
                         this._txtCommentaire.Text = commentaire;
                         this._chkAvoir.Checked = avoir;
                     }
-                    test = true;
-                    test2 = state;
+                    showState = true;
+                    resultText = state;
                 }
                 else if (_btnSetStatus.Checked)
                 {
@@ -638,11 +638,11 @@ namespace DeclarationClient
                                                           pv_identifiantSocie,
                                                           pv_invoceGuid,
                                                           pv_invoiceState,
-                                                          out et);
-                         } while (et == false);
+                                                          out ended);
+                         } while (ended == false);
                      }
-                     test = true;
-                     test2 = ret.ToString();
+                     showState = true;
+                     resultText = ret.ToString();
                 }
                 else if (_btnGetAllInHost.Checked)
                 {
@@ -651,7 +651,7 @@ namespace DeclarationClient
                                                         pv_identifiantSocie,
                                                         pv_invoiceState,                                                        
                                                         out identifiant_commande);
-                    string idVitruel = "";
+                    string receivedIds = "";
                     if (ret.ToString().Equals("CmdOk"))
                     {
                         // Here the Ended call comes before the sleep, so the first poll is
@@ -663,20 +663,20 @@ namespace DeclarationClient
                                                          pv_loginCom,
                                                          pv_identifiantSocie,
                                                          pv_invoiceState,
-                                                         out et,
-                                                         out idVitruel,
+                                                         out ended,
+                                                         out receivedIds,
                                                          out document);
                             Thread.Sleep(2000);
-                        } while (et == false);
+                        } while (ended == false);
 
                     }
 
                     getRecu = true;
-                    test = true;
-                    // idVitruel holds the received identifiers separated by ';'. getRecu makes the
+                    showState = true;
+                    // receivedIds holds the received identifiers separated by ';'. getRecu makes the
                     // end of the method add them to the Guid list.
-                    test2 = idVitruel.ToString();
-                    test3 = true;
+                    resultText = receivedIds.ToString();
+                    showDocument = true;
 
 
 
@@ -742,7 +742,7 @@ namespace DeclarationClient
                                                           pv_identifiantSocie,
                                                             numFacture,
                                                             typeInvoice);
-                    test3 = true;
+                    showDocument = true;
 
                 }
                 else if (_btnGetStatus.Checked)
@@ -763,11 +763,11 @@ namespace DeclarationClient
                                                               pv_identifiantSocie,
                                                               numFacture,
                                                               typeInvoice,
-                                                              out et,
+                                                              out ended,
                                                               out state,
                                                               out commentaire,
                                                               out avoir);
-                        } while (et == false);
+                        } while (ended == false);
                     }
 
 
@@ -777,8 +777,8 @@ namespace DeclarationClient
                         this._chkAvoir.Checked = avoir;
                     }
 
-                    test = true;
-                    test2 = state;
+                    showState = true;
+                    resultText = state;
                 }
                 else if (_btnSetStatus.Checked)
                 {
@@ -802,12 +802,12 @@ namespace DeclarationClient
                                                          numFacture,
                                                          typeInvoice,
                                                          pv_invoiceState,
-                                                         out et);
-                        } while (et == false);
+                                                         out ended);
+                        } while (ended == false);
 
                     }
-                    test = true;
-                    test2 = ret.ToString();
+                    showState = true;
+                    resultText = ret.ToString();
                 }
                 else if (_btnGetAllInHost.Checked)
                 {
@@ -816,27 +816,27 @@ namespace DeclarationClient
                                                         pv_identifiantSocie,
                                                         pv_invoiceState,
                                                         out identifiant_commande);
-                    string idInVirule="";
+                    string receivedIds="";
                     if (ret.ToString().Equals("CmdOk"))
                     {
                         // Same polling as in the ID branch. The ';'-separated result ends up in
-                        // test2 for the Guid list.
+                        // resultText for the Guid list.
                         do
                         {      
                             ret = wrapper.GetAllInvoiceInEnded(identifiant_commande,
                                                          pv_loginCom,
                                                          pv_identifiantSocie,
                                                          pv_invoiceState,
-                                                         out et,
-                                                         out idInVirule,
+                                                         out ended,
+                                                         out receivedIds,
                                                          out document);
                            Thread.Sleep(2000); 
-                        } while (et == false);
+                        } while (ended == false);
 
                     }
-                    test = true;
-                    test2 = idInVirule;
-                    test3 = true;
+                    showState = true;
+                    resultText = receivedIds;
+                    showDocument = true;
                     getRecu = true;
 
                 }
@@ -866,18 +866,18 @@ namespace DeclarationClient
                         wrapper.FactBodyInfo = this._itereFacture(fileName, body);
                         
                                                                                 
-                        // The portal message lands in test2. test stays false on this path, so the
+                        // The portal message lands in resultText. showState stays false on this path, so the
                         // message is shown only once, here.
                         string returnguids = wrapper.PostInvoice(pv_loginCom,
                                                                      pv_identifiantSocie,
                                                                      wrapper.FacturageInfo,
-                                                                     ref test2);
+                                                                     ref resultText);
 
                         this._cbxInvoiceGuid.Items.Add(returnguids);
 
-                        if (!String.IsNullOrEmpty(test2))                         
+                        if (!String.IsNullOrEmpty(resultText))                         
                         {
-                            MessageBox.Show(test2);
+                            MessageBox.Show(resultText);
                         }
                     }
                 
@@ -887,31 +887,31 @@ namespace DeclarationClient
 
             }
 
-             // test marks the status actions. On "CmdOk" the state or result text is shown,
+             // showState marks the status actions. On "CmdOk" the state or result text is shown,
              // otherwise the raw return code.
-             if (test)
+             if (showState)
             {
                 if (ret.ToString().Equals("CmdOk"))
                 {
-                    MessageBox.Show("Etat : " + test2);
+                    MessageBox.Show("Etat : " + resultText);
                 }
                 else
                 {
                     MessageBox.Show("Etat : " + ret.ToString());
                 }
             }
-             // test3 marks actions that may return a document. An empty document opens nothing.
-             if (test3 && !String.IsNullOrEmpty(document))
+             // showDocument marks actions that may return a document. An empty document opens nothing.
+             if (showDocument && !String.IsNullOrEmpty(document))
              {
                  _show(Encoding.UTF8.GetBytes(document), "xml");
              }
 
-             // test2 holds ';'-separated identifiers here. Empty entries are dropped before they
+             // resultText holds ';'-separated identifiers here. Empty entries are dropped before they
              // are added to the list.
              if (getRecu)
              {
                  string[] separateurs = new string[] { ";" };
-                 string[] guids = test2.Split(separateurs, StringSplitOptions.RemoveEmptyEntries);
+                 string[] guids = resultText.Split(separateurs, StringSplitOptions.RemoveEmptyEntries);
                  _cbxInvoiceGuid.Items.AddRange(guids);
              }
 
@@ -1026,8 +1026,8 @@ namespace DeclarationClient
               if (_tableIteration.ContainsKey(fileName))
               {
                   num = (string)_tableIteration[fileName];
-                  int lastIne = num.LastIndexOf("-");
-                  string occurence = num.Substring(lastIne + 1);
+                  int lastDashIndex = num.LastIndexOf("-");
+                  string occurence = num.Substring(lastDashIndex + 1);
                   int i = 0;
                   try
                   {
@@ -1037,7 +1037,7 @@ namespace DeclarationClient
                       i++;
                       // The counter is padded to 8 digits. For example, "INV-00000013" becomes
                       // "INV-00000014".
-                      num = num.Substring(0, lastIne) + "-" + i.ToString("D" + 8);
+                      num = num.Substring(0, lastDashIndex) + "-" + i.ToString("D" + 8);
                   }
                   catch
                   {
@@ -1051,8 +1051,8 @@ namespace DeclarationClient
               {
                   // On the first send of a file the number comes from the body itself. For
                   // example, "INV-12" becomes "INV-00000013" and is remembered for this path.
-                  int lastone = num.LastIndexOf("-");
-                  if (lastone == -1)
+                  int lastDashIndex = num.LastIndexOf("-");
+                  if (lastDashIndex == -1)
                   {
                       // With no dash, "-0001" is appended and the value is stored for the next
                       // send of the same file.
@@ -1061,14 +1061,14 @@ namespace DeclarationClient
                   }
                   else
                   {
-                      string occurence = num.Substring(lastone + 1);
+                      string occurence = num.Substring(lastDashIndex + 1);
                      
                       int i = 0;
                         try
                         {
                             i = Int16.Parse(occurence);
                             i++;
-                            num = num.Substring(0, lastone) + "-" + i.ToString("D" + 8);
+                            num = num.Substring(0, lastDashIndex) + "-" + i.ToString("D" + 8);
                         }
                         catch
                         {
