@@ -59,7 +59,7 @@ namespace DeclarationClient
             _environnement.Write();
         }
 
-        public string AIProdutId
+        public string AIProductId
         {
             get { return _textBoxCodeProduit.Text; }
         }

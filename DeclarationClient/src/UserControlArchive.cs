@@ -46,7 +46,7 @@ namespace DeclarationClient
             // When the connection fails, nothing is posted for this file and no message is shown.
             if (wrapper.ConnectCOMObjectArchive(_form.Siret,_form.Societe))
             {
-                wrapper.AIProductId = _form.AIProdutId;
+                wrapper.AIProductId = _form.AIProductId;
                 wrapper.AIProductVersion = _form.AIProductVersion;
                 wrapper.AIName = _form.AIName;
                 wrapper.AISerialNumber = _form.AISerialNumber;

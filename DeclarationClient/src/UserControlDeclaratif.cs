@@ -42,7 +42,7 @@ namespace DeclarationClient
             {
                 WelviRixWrapper wrapper = new WelviRixWrapper();
                 wrapper.ConnectCOMObjectDeclaratif(_form.Siret, _form.Societe);
-                wrapper.AIProductId = _form.AIProdutId;
+                wrapper.AIProductId = _form.AIProductId;
                 wrapper.AIProductVersion = _form.AIProductVersion;
                 wrapper.AIName = _form.AIName;
                 wrapper.AISerialNumber = _form.AISerialNumber;
@@ -140,7 +140,7 @@ namespace DeclarationClient
             {
                 WelviRixWrapper wrapper = new WelviRixWrapper();
                 wrapper.ConnectCOMObjectDeclaratif(_form.Siret, _form.Societe);
-                wrapper.AIProductId = _form.AIProdutId;
+                wrapper.AIProductId = _form.AIProductId;
                 wrapper.AIProductVersion = _form.AIProductVersion;
                 wrapper.AIName = _form.AIName;
                 wrapper.AISerialNumber = _form.AISerialNumber;

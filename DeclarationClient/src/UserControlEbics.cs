@@ -87,7 +87,7 @@ namespace DeclarationClient
             // When the COM connection fails, the method does nothing and shows no message.
             if (direct.ConnectCOMObjectEbics())
             {
-                direct.AIProductId = _form.AIProdutId;
+                direct.AIProductId = _form.AIProductId;
                 direct.AIProductVersion = _form.AIProductVersion;
                 direct.AIName = _form.AIName;
                 direct.AISerialNumber = _form.AISerialNumber;
@@ -113,7 +113,7 @@ namespace DeclarationClient
             object result = Guid.Empty.ToString();
             if (direct.ConnectCOMObjectEbics())
             {
-                direct.AIProductId = _form.AIProdutId;
+                direct.AIProductId = _form.AIProductId;
                 direct.AIProductVersion = _form.AIProductVersion;
                 direct.AIName = _form.AIName;
                 direct.AISerialNumber = _form.AISerialNumber;
@@ -134,7 +134,7 @@ namespace DeclarationClient
                 WelviRixWrapper histo = new WelviRixWrapper();
                 if (histo.ConnectCOMObjectEbics())
                 {
-                    histo.AIProductId = _form.AIProdutId;
+                    histo.AIProductId = _form.AIProductId;
                     histo.AIProductVersion = _form.AIProductVersion;
                     histo.AIName = _form.AIName;
                     histo.AISerialNumber = _form.AISerialNumber;
@@ -164,7 +164,7 @@ namespace DeclarationClient
             WelviRixWrapper direct = new WelviRixWrapper();
             if (direct.ConnectCOMObjectEbics())
             {
-                direct.AIProductId = _form.AIProdutId;
+                direct.AIProductId = _form.AIProductId;
                 direct.AIProductVersion = _form.AIProductVersion;
                 direct.AIName = _form.AIName;
                 direct.AISerialNumber = _form.AISerialNumber;

@@ -512,7 +512,7 @@ namespace DeclarationClient
             // before reading any field.
             if (wrapper.ConnectCOMObjectFacturage())
             {
-                wrapper.AIProductId = _form.AIProdutId;
+                wrapper.AIProductId = _form.AIProductId;
 
                 wrapper.AIProductVersion = _form.AIProductVersion;
 
