@@ -310,8 +310,8 @@ namespace Eai.Sage.Wrapper
                 }
             }
 
-            private object _taxDebTor;
-            private object _taxDebTorArchive;
+            private object _taxDebtorInfo;
+            private object _taxDebtorInfoArchive;
 
             public object ArchivePeriod
             {
@@ -505,11 +505,11 @@ namespace Eai.Sage.Wrapper
             {
                 get
                 {
-                    return _taxDebTorArchive;
+                    return _taxDebtorInfoArchive;
                 }
                 set
                 {
-                    _taxDebTorArchive = value;
+                    _taxDebtorInfoArchive = value;
                 }
             }
 
@@ -966,11 +966,11 @@ namespace Eai.Sage.Wrapper
             {
                 get
                 {
-                    return _taxDebTor;
+                    return _taxDebtorInfo;
                 }
                 set
                 {
-                    _taxDebTor = value;
+                    _taxDebtorInfo = value;
                 }
             }
 
