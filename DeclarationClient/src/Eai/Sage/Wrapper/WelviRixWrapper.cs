@@ -29,7 +29,7 @@ namespace Eai.Sage.Wrapper
 
             internal static string KeyDeclarationInfo = "Eai.Services.Declarations.Protocol.DeclarationInfo";
             internal static string KeyDeclarationProductInfo = "Eai.Services.Declarations.Protocol.ProductInfo";
-            internal static string KeyDeclarationTaxDebtoInfo = "Eai.Services.Declarations.Protocol.TaxDebtorInfo";
+            internal static string KeyDeclarationTaxDebtorInfo = "Eai.Services.Declarations.Protocol.TaxDebtorInfo";
             internal static string KeyDeclarationPeriod = "Eai.Services.Declarations.Protocol.Period";
 
             internal static string KeyFacturageInfo = "Eai.Services.Facturage.Protocol.InvoiceInfo";
@@ -60,7 +60,7 @@ namespace Eai.Sage.Wrapper
             private Type _typeDeclarationInfo;
             private Type _typeDeclarationAdaptor;
             private Type _typeDeclarationProductInfo;
-            private Type _typeDeclarationTaxDebtoInfo;
+            private Type _typeDeclarationTaxDebtorInfo;
             private Type _typeDeclarationPeriod;
 
             private object _declarationInfo;
@@ -1779,7 +1779,7 @@ namespace Eai.Sage.Wrapper
                     this._typeDeclarationInfo = ProgIdTypes.GetTypeFromProgID(KeyDeclarationInfo);
                     this._typeShellAdaptorManager = ProgIdTypes.GetTypeFromProgID(KeyShellAdaptorManager);
                     this._typeDeclarationProductInfo = ProgIdTypes.GetTypeFromProgID(KeyDeclarationProductInfo);
-                    this._typeDeclarationTaxDebtoInfo = ProgIdTypes.GetTypeFromProgID(KeyDeclarationTaxDebtoInfo);
+                    this._typeDeclarationTaxDebtorInfo = ProgIdTypes.GetTypeFromProgID(KeyDeclarationTaxDebtorInfo);
                     this._typeShellApplicationInfo = ProgIdTypes.GetTypeFromProgID(KeyShellApplicationInfo);
                     this._typeShellPortalInfo = ProgIdTypes.GetTypeFromProgID(KeyShellPortalInfo);
                     this._typeDeclarationPeriod = ProgIdTypes.GetTypeFromProgID(KeyDeclarationPeriod);
