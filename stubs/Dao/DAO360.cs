@@ -1,6 +1,6 @@
 // Stand-in for the COM interop of Microsoft DAO 3.6 (dao360.dll, namespace DAO360): the types and
-// members that the Access driver (Valdera.Kernel.Sql.Drivers.Access) calls. DAO is a Windows COM library; like the real
-// interop on a machine where dao360.dll is not registered, creating DBEngineClass fails.
+// members that the Access driver (Valdera.Kernel.Sql.Drivers.Access) calls. DAO is a Windows COM library;
+// like the real interop on a machine where dao360.dll is not registered, creating DBEngineClass fails.
 using System;
 using System.Runtime.InteropServices;
 

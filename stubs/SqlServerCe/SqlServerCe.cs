@@ -1,6 +1,6 @@
 // Stand-in for SQL Server Compact 3.5 (System.Data.SqlServerCe.dll): the classes and members that
-// the SQL CE driver (Valdera.Kernel.Sql.Drivers.SqlServerCE) calls. The engine is native Windows code (sqlce*35.dll); like the
-// real assembly on a machine without it, opening a connection or using the engine fails.
+// the SQL CE driver (Valdera.Kernel.Sql.Drivers.SqlServerCE) calls. The engine is native Windows code
+// (sqlce*35.dll); like the real assembly on a machine without it, opening a connection or using the engine fails.
 using System;
 using System.Data;
 using System.Data.Common;
