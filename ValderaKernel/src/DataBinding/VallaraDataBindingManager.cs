@@ -486,8 +486,7 @@ namespace Valdera.Kernel.DataBinding
 		    if ( keys != null )
 		    {
 		        Valdera.Kernel.Meta.VallaraTransactable transactable = SelectObject( keys );
-		        VallaraDataBindingObject bindingObject = NewBindingObject( transactable );
-		        return bindingObject;
+		        return NewBindingObject( transactable );
 	        }
 		    return null;
 		}

@@ -85,8 +85,7 @@ namespace Valdera.Kernel.DateTime
             {
                 // Uses the wrapped fields, so any excess over one day counts as milliseconds. For
                 // example, 90000000 ms yields 86400000.
-                int ms = _millis - ((Hour * 3600) + (Minute * 60) + Second) * 1000;
-                return ms;
+                return _millis - ((Hour * 3600) + (Minute * 60) + Second) * 1000;
             }
         }
 

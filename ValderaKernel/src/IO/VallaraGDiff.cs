@@ -392,8 +392,7 @@ namespace Valdera.Kernel.IO
     /// result as lying past the last entry.
     /// </summary>
     static int _findEntry( VallaraArrayList v, long offset ) {
-      int rslt = v.LookupSorted( VallaraInteger.BoxLong( offset ), _entryComparator );
-      return rslt;
+      return v.LookupSorted( VallaraInteger.BoxLong( offset ), _entryComparator );
     }
 
     static readonly IComparer _entryComparator = new AnonymousClassIComparer();

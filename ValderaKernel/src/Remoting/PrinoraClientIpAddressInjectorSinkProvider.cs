@@ -82,8 +82,7 @@ namespace Valdera.Kernel.Remoting
                 // AsyncProcessResponse when the reply is asynchronous.
                 sinkStack.Push(this, null);
 
-                ServerProcessing result = _nextSink.ProcessMessage(sinkStack, requestMsg, requestHeaders, requestStream, out responseMsg, out responseHeaders, out responseStream);
-                return result;
+                return _nextSink.ProcessMessage(sinkStack, requestMsg, requestHeaders, requestStream, out responseMsg, out responseHeaders, out responseStream);
             }
             #endregion
 

@@ -253,8 +253,7 @@ namespace Valdera.Kernel.Util
 			try
 			{
 				// Find throws when nothing matches, so failure is mapped to null.
-				DirectoryEntry entry = entries.Find (searchName, schemaName);
-				return entry;
+				return entries.Find (searchName, schemaName);
 			}
 			catch(Exception)
 			{

@@ -93,8 +93,7 @@ namespace Valdera.Kernel.Diagnostics.MonitorService
         {
             if (!IsEnabled)
                 return null;
-            PrinoraMonitorCk ck = new PrinoraMonitorCk();
-            return ck;
+            return new PrinoraMonitorCk();
         }
 
         public void EndMonitorSection(PrinoraMonitorCk ck, PrinoraStatisticsItem item, Int32 count)

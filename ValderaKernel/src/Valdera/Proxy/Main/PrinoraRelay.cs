@@ -1148,20 +1148,17 @@ namespace Valdera.Proxy.Main {
 
 		public IVallaraIdentityEnumerator GetIdentityEnumerator(VallaraInterface interf) {
             VallaraRemoteCollection remoteCol = _getIdentities(interf, null, -1 /* all */, null);
-            VallaraProxyIdentityEnumerator ptr = new VallaraProxyIdentityEnumerator(this, interf, remoteCol);
-			return ptr;
+            return new VallaraProxyIdentityEnumerator(this, interf, remoteCol);
 		}
 
         public IVallaraIdentityEnumerator GetIdentityEnumerator(VallaraInterface interf, string suchThat, string sortedBy, string distinctOn, bool interactive) {
             VallaraRemoteCollection remoteCol = _getIdentities(interf, suchThat, sortedBy, distinctOn);
-            VallaraProxyIdentityEnumerator ptr = new VallaraProxyIdentityEnumerator(this, interf, remoteCol);
-            return ptr;
+            return new VallaraProxyIdentityEnumerator(this, interf, remoteCol);
         }
 
         public IVallaraIdentityEnumerator GetIdentityEnumerator(VallaraInterface interf, string startKey, int max, string filter) {
             VallaraRemoteCollection remoteCol = _getIdentities(interf, new VallaraRemoteKey(interf.Name, startKey, 0), max, filter);
-			VallaraProxyIdentityEnumerator ptr = new VallaraProxyIdentityEnumerator(this, interf, remoteCol);
-			return ptr;
+			return new VallaraProxyIdentityEnumerator(this, interf, remoteCol);
 		}
 
         public VallaraObjectBuilder CreateBuilder(VallaraInterface interf, VallaraTransactable obj) {
@@ -1189,8 +1186,7 @@ namespace Valdera.Proxy.Main {
 			VallaraRemotingContext context = CreateContext();
 			VallaraRemoteService service = AllocService(RemoteOperationEnum.GetClusterInstance);
 			try {
-				PrinoraCluster cluster = service.GetClusterInstance(context);
-				return cluster;
+				return service.GetClusterInstance(context);
 			}
 			finally {
 				FreeService(service);
