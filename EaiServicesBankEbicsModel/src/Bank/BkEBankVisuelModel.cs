@@ -25,7 +25,7 @@ namespace Eai.Services.BankEbics.Model.Bank {
         /// <param name="name">Name of the property.</param>
         protected BkEBankVisuelModel(VallaraBaseWorld world, System.Type type, string name)  : 
                 base(world, type, name, "BankVisuel") {
-            LabelProperty = new VallaraProperty(this, "Label", VallaraString.Domain.Make(((int)(255)), ((Valdera.Kernel.Core.VallaraString.Domain.CmpEnum)(1)), ((Valdera.Kernel.Core.VallaraString.Domain.CharConstraintEnum)(0)), false, true));
+            LabelProperty = new VallaraProperty(this, "Label", VallaraString.Domain.Make(255, VallaraString.Domain.CmpEnum.CaseInsensitive, VallaraString.Domain.CharConstraintEnum.None, false, true));
             // Set after the property is declared so that the table mapping covers the full column
             // list.
             this.TableName = "BkEBankVisuel";

@@ -76,45 +76,45 @@ namespace Eai.Services.BankEbics.Model.Bank {
         /// <param name="name">Name of the property.</param>
         protected BkESauvegardeModel(VallaraBaseWorld world, System.Type type, string name)  : 
                 base(world, type, name, "Sauvegarde") {
-            FileNameProperty = new VallaraProperty(this, "FileName", VallaraString.Domain.Make(((int)(255)), ((Valdera.Kernel.Core.VallaraString.Domain.CmpEnum)(1)), ((Valdera.Kernel.Core.VallaraString.Domain.CharConstraintEnum)(0))), ((VallaraProperty.Flags)(1)));
+            FileNameProperty = new VallaraProperty(this, "FileName", VallaraString.Domain.Make(255, VallaraString.Domain.CmpEnum.CaseInsensitive, VallaraString.Domain.CharConstraintEnum.None), VallaraProperty.Flags.Mandatory);
             // TimeStamp uses the not-nullable domain, so every archived file must carry one;
             // ByDate is built on it.
-            TimeStampProperty = new VallaraProperty(this, "TimeStamp", Valdera.Kernel.DateTime.VallaraTimestamp.NotNullableDomain, ((VallaraProperty.Flags)(1)));
-            // NomBanque passes flags 129 where the other required columns pass 1, so it carries
-            // one extra property flag.
-            NomBanqueProperty = new VallaraProperty(this, "NomBanque", VallaraString.Domain.Make(((int)(255)), ((Valdera.Kernel.Core.VallaraString.Domain.CmpEnum)(1)), ((Valdera.Kernel.Core.VallaraString.Domain.CharConstraintEnum)(0))), ((VallaraProperty.Flags)(129)));
-            NomServiceProperty = new VallaraProperty(this, "NomService", VallaraString.Domain.Make(((int)(255)), ((Valdera.Kernel.Core.VallaraString.Domain.CmpEnum)(1)), ((Valdera.Kernel.Core.VallaraString.Domain.CharConstraintEnum)(0))), ((VallaraProperty.Flags)(1)));
-            TypeFichierProperty = new VallaraProperty(this, "TypeFichier", VallaraString.Domain.Make(((int)(40)), ((Valdera.Kernel.Core.VallaraString.Domain.CmpEnum)(1)), ((Valdera.Kernel.Core.VallaraString.Domain.CharConstraintEnum)(0)), false, true));
+            TimeStampProperty = new VallaraProperty(this, "TimeStamp", Valdera.Kernel.DateTime.VallaraTimestamp.NotNullableDomain, VallaraProperty.Flags.Mandatory);
+            // NomBanque passes Mandatory | EditMandatory where the other required columns pass
+            // Mandatory alone, so it carries one extra property flag.
+            NomBanqueProperty = new VallaraProperty(this, "NomBanque", VallaraString.Domain.Make(255, VallaraString.Domain.CmpEnum.CaseInsensitive, VallaraString.Domain.CharConstraintEnum.None), VallaraProperty.Flags.Mandatory | VallaraProperty.Flags.EditMandatory);
+            NomServiceProperty = new VallaraProperty(this, "NomService", VallaraString.Domain.Make(255, VallaraString.Domain.CmpEnum.CaseInsensitive, VallaraString.Domain.CharConstraintEnum.None), VallaraProperty.Flags.Mandatory);
+            TypeFichierProperty = new VallaraProperty(this, "TypeFichier", VallaraString.Domain.Make(40, VallaraString.Domain.CmpEnum.CaseInsensitive, VallaraString.Domain.CharConstraintEnum.None, false, true));
             // Nullable GUID that holds the key of the file type; BankFichierType below resolves
             // through it.
             InstanceIdTypeFichierProperty = new VallaraProperty(this, "InstanceIdTypeFichier", VallaraGuid.NullableDomain);
-            CommentaireProperty = new VallaraProperty(this, "Commentaire", VallaraString.Domain.Make(((int)(255)), ((Valdera.Kernel.Core.VallaraString.Domain.CmpEnum)(1)), ((Valdera.Kernel.Core.VallaraString.Domain.CharConstraintEnum)(0)), false, true));
+            CommentaireProperty = new VallaraProperty(this, "Commentaire", VallaraString.Domain.Make(255, VallaraString.Domain.CmpEnum.CaseInsensitive, VallaraString.Domain.CharConstraintEnum.None, false, true));
             // Nullable GUID that holds the key of the connection history; HistoriqueConnexion
             // below resolves through it.
             HistoriqueInstanceIdProperty = new VallaraProperty(this, "HistoriqueInstanceId", VallaraGuid.NullableDomain);
             DateProtocoleProperty = new VallaraProperty(this, "DateProtocole", Valdera.Kernel.DateTime.VallaraTimestamp.DefaultDomain);
             // Signature file names allow 1024 characters, more than the 255 given to the archived
             // file name itself.
-            FileNameSignature1Property = new VallaraProperty(this, "FileNameSignature1", VallaraString.Domain.Make(((int)(1024)), ((Valdera.Kernel.Core.VallaraString.Domain.CmpEnum)(1)), ((Valdera.Kernel.Core.VallaraString.Domain.CharConstraintEnum)(0)), false, true));
-            FileNameSignature2Property = new VallaraProperty(this, "FileNameSignature2", VallaraString.Domain.Make(((int)(1024)), ((Valdera.Kernel.Core.VallaraString.Domain.CmpEnum)(1)), ((Valdera.Kernel.Core.VallaraString.Domain.CharConstraintEnum)(0)), false, true));
-            HostIdProperty = new VallaraProperty(this, "HostId", VallaraString.Domain.Make(((int)(50)), ((Valdera.Kernel.Core.VallaraString.Domain.CmpEnum)(1)), ((Valdera.Kernel.Core.VallaraString.Domain.CharConstraintEnum)(0)), false, true));
-            Issuer1Property = new VallaraProperty(this, "Issuer1", VallaraString.Domain.Make(((int)(255)), ((Valdera.Kernel.Core.VallaraString.Domain.CmpEnum)(1)), ((Valdera.Kernel.Core.VallaraString.Domain.CharConstraintEnum)(0)), false, true));
-            Issuer2Property = new VallaraProperty(this, "Issuer2", VallaraString.Domain.Make(((int)(255)), ((Valdera.Kernel.Core.VallaraString.Domain.CmpEnum)(1)), ((Valdera.Kernel.Core.VallaraString.Domain.CharConstraintEnum)(0)), false, true));
-            NonceProperty = new VallaraProperty(this, "Nonce", VallaraString.Domain.Make(((int)(255)), ((Valdera.Kernel.Core.VallaraString.Domain.CmpEnum)(1)), ((Valdera.Kernel.Core.VallaraString.Domain.CharConstraintEnum)(0)), false, true));
-            OrderIdProperty = new VallaraProperty(this, "OrderId", VallaraString.Domain.Make(((int)(10)), ((Valdera.Kernel.Core.VallaraString.Domain.CmpEnum)(1)), ((Valdera.Kernel.Core.VallaraString.Domain.CharConstraintEnum)(0)), false, true));
-            PartnerIdProperty = new VallaraProperty(this, "PartnerId", VallaraString.Domain.Make(((int)(255)), ((Valdera.Kernel.Core.VallaraString.Domain.CmpEnum)(1)), ((Valdera.Kernel.Core.VallaraString.Domain.CharConstraintEnum)(0)), false, true));
-            SerialNumber1Property = new VallaraProperty(this, "SerialNumber1", VallaraString.Domain.Make(((int)(255)), ((Valdera.Kernel.Core.VallaraString.Domain.CmpEnum)(1)), ((Valdera.Kernel.Core.VallaraString.Domain.CharConstraintEnum)(0)), false, true));
-            SerialNumber2Property = new VallaraProperty(this, "SerialNumber2", VallaraString.Domain.Make(((int)(255)), ((Valdera.Kernel.Core.VallaraString.Domain.CmpEnum)(1)), ((Valdera.Kernel.Core.VallaraString.Domain.CharConstraintEnum)(0)), false, true));
-            TransactionIdProperty = new VallaraProperty(this, "TransactionId", VallaraString.Domain.Make(((int)(255)), ((Valdera.Kernel.Core.VallaraString.Domain.CmpEnum)(1)), ((Valdera.Kernel.Core.VallaraString.Domain.CharConstraintEnum)(0)), false, true));
-            UserId1Property = new VallaraProperty(this, "UserId1", VallaraString.Domain.Make(((int)(40)), ((Valdera.Kernel.Core.VallaraString.Domain.CmpEnum)(1)), ((Valdera.Kernel.Core.VallaraString.Domain.CharConstraintEnum)(0)), false, true));
-            UserId2Property = new VallaraProperty(this, "UserId2", VallaraString.Domain.Make(((int)(40)), ((Valdera.Kernel.Core.VallaraString.Domain.CmpEnum)(1)), ((Valdera.Kernel.Core.VallaraString.Domain.CharConstraintEnum)(0)), false, true));
+            FileNameSignature1Property = new VallaraProperty(this, "FileNameSignature1", VallaraString.Domain.Make(1024, VallaraString.Domain.CmpEnum.CaseInsensitive, VallaraString.Domain.CharConstraintEnum.None, false, true));
+            FileNameSignature2Property = new VallaraProperty(this, "FileNameSignature2", VallaraString.Domain.Make(1024, VallaraString.Domain.CmpEnum.CaseInsensitive, VallaraString.Domain.CharConstraintEnum.None, false, true));
+            HostIdProperty = new VallaraProperty(this, "HostId", VallaraString.Domain.Make(50, VallaraString.Domain.CmpEnum.CaseInsensitive, VallaraString.Domain.CharConstraintEnum.None, false, true));
+            Issuer1Property = new VallaraProperty(this, "Issuer1", VallaraString.Domain.Make(255, VallaraString.Domain.CmpEnum.CaseInsensitive, VallaraString.Domain.CharConstraintEnum.None, false, true));
+            Issuer2Property = new VallaraProperty(this, "Issuer2", VallaraString.Domain.Make(255, VallaraString.Domain.CmpEnum.CaseInsensitive, VallaraString.Domain.CharConstraintEnum.None, false, true));
+            NonceProperty = new VallaraProperty(this, "Nonce", VallaraString.Domain.Make(255, VallaraString.Domain.CmpEnum.CaseInsensitive, VallaraString.Domain.CharConstraintEnum.None, false, true));
+            OrderIdProperty = new VallaraProperty(this, "OrderId", VallaraString.Domain.Make(10, VallaraString.Domain.CmpEnum.CaseInsensitive, VallaraString.Domain.CharConstraintEnum.None, false, true));
+            PartnerIdProperty = new VallaraProperty(this, "PartnerId", VallaraString.Domain.Make(255, VallaraString.Domain.CmpEnum.CaseInsensitive, VallaraString.Domain.CharConstraintEnum.None, false, true));
+            SerialNumber1Property = new VallaraProperty(this, "SerialNumber1", VallaraString.Domain.Make(255, VallaraString.Domain.CmpEnum.CaseInsensitive, VallaraString.Domain.CharConstraintEnum.None, false, true));
+            SerialNumber2Property = new VallaraProperty(this, "SerialNumber2", VallaraString.Domain.Make(255, VallaraString.Domain.CmpEnum.CaseInsensitive, VallaraString.Domain.CharConstraintEnum.None, false, true));
+            TransactionIdProperty = new VallaraProperty(this, "TransactionId", VallaraString.Domain.Make(255, VallaraString.Domain.CmpEnum.CaseInsensitive, VallaraString.Domain.CharConstraintEnum.None, false, true));
+            UserId1Property = new VallaraProperty(this, "UserId1", VallaraString.Domain.Make(40, VallaraString.Domain.CmpEnum.CaseInsensitive, VallaraString.Domain.CharConstraintEnum.None, false, true));
+            UserId2Property = new VallaraProperty(this, "UserId2", VallaraString.Domain.Make(40, VallaraString.Domain.CmpEnum.CaseInsensitive, VallaraString.Domain.CharConstraintEnum.None, false, true));
             // Navigation property with no column of its own: it is resolved by looking up
             // InstanceIdTypeFichier in the primary key index of BkETypeFichier. A null key leaves
             // it without a target.
-            BankFichierTypeProperty = new VallaraProperty(this, "BankFichierType", new Valdera.Kernel.Meta.VallaraDomainThunk("Eai.Services.BankEbics.Model.Bank.BkETypeFichier"), "BkETypeFichier.IdxPrimaryKey(InstanceIdTypeFichier)", ((VallaraProperty.Flags)(256)));
+            BankFichierTypeProperty = new VallaraProperty(this, "BankFichierType", new Valdera.Kernel.Meta.VallaraDomainThunk("Eai.Services.BankEbics.Model.Bank.BkETypeFichier"), "BkETypeFichier.IdxPrimaryKey(InstanceIdTypeFichier)", VallaraProperty.Flags.ReadOnly);
             // Resolved the same way from HistoriqueInstanceId through the primary key index of
             // BkEHistoriqueConnexion.
-            HistoriqueConnexionProperty = new VallaraProperty(this, "HistoriqueConnexion", new Valdera.Kernel.Meta.VallaraDomainThunk("Eai.Services.BankEbics.Model.Bank.BkEHistoriqueConnexion"), "BkEHistoriqueConnexion.IdxPrimaryKey(HistoriqueInstanceId)", ((VallaraProperty.Flags)(256)));
+            HistoriqueConnexionProperty = new VallaraProperty(this, "HistoriqueConnexion", new Valdera.Kernel.Meta.VallaraDomainThunk("Eai.Services.BankEbics.Model.Bank.BkEHistoriqueConnexion"), "BkEHistoriqueConnexion.IdxPrimaryKey(HistoriqueInstanceId)", VallaraProperty.Flags.ReadOnly);
             ByDateIndex = new VallaraIndex(this, "ByDate", new Valdera.Kernel.Meta.VallaraProperty[] {
                         TimeStampProperty}, false, true, "", true);
             // Unlike ByDate, this index passes false as its fifth argument.

@@ -51,19 +51,19 @@ namespace Eai.Services.BankEbics.Model.Bank {
         /// <param name="name">Name of the property.</param>
         protected BkETypeFichierModel(VallaraBaseWorld world, System.Type type, string name)  : 
                 base(world, type, name, "TypeFichier") {
-            LibelleProperty = new VallaraProperty(this, "Libelle", VallaraString.Domain.Make(((int)(100)), ((Valdera.Kernel.Core.VallaraString.Domain.CmpEnum)(1)), ((Valdera.Kernel.Core.VallaraString.Domain.CharConstraintEnum)(0))), ((VallaraProperty.Flags)(1)));
-            LabelEbicsProperty = new VallaraProperty(this, "LabelEbics", VallaraString.Domain.Make(((int)(30)), ((Valdera.Kernel.Core.VallaraString.Domain.CmpEnum)(1)), ((Valdera.Kernel.Core.VallaraString.Domain.CharConstraintEnum)(0)), false, true));
-            NomMdpProperty = new VallaraProperty(this, "NomMdp", VallaraString.Domain.Make(((int)(20)), ((Valdera.Kernel.Core.VallaraString.Domain.CmpEnum)(1)), ((Valdera.Kernel.Core.VallaraString.Domain.CharConstraintEnum)(0)), false, true));
-            LabelCFonbProperty = new VallaraProperty(this, "LabelCFonb", VallaraString.Domain.Make(((int)(100)), ((Valdera.Kernel.Core.VallaraString.Domain.CmpEnum)(1)), ((Valdera.Kernel.Core.VallaraString.Domain.CharConstraintEnum)(0))), ((VallaraProperty.Flags)(1)));
+            LibelleProperty = new VallaraProperty(this, "Libelle", VallaraString.Domain.Make(100, VallaraString.Domain.CmpEnum.CaseInsensitive, VallaraString.Domain.CharConstraintEnum.None), VallaraProperty.Flags.Mandatory);
+            LabelEbicsProperty = new VallaraProperty(this, "LabelEbics", VallaraString.Domain.Make(30, VallaraString.Domain.CmpEnum.CaseInsensitive, VallaraString.Domain.CharConstraintEnum.None, false, true));
+            NomMdpProperty = new VallaraProperty(this, "NomMdp", VallaraString.Domain.Make(20, VallaraString.Domain.CmpEnum.CaseInsensitive, VallaraString.Domain.CharConstraintEnum.None, false, true));
+            LabelCFonbProperty = new VallaraProperty(this, "LabelCFonb", VallaraString.Domain.Make(100, VallaraString.Domain.CmpEnum.CaseInsensitive, VallaraString.Domain.CharConstraintEnum.None), VallaraProperty.Flags.Mandatory);
             // CodeBic is capped at 11 characters, the length of a full BIC, and uses comparison
-            // mode 0 where the other strings here use mode 1.
-            CodeBicProperty = new VallaraProperty(this, "CodeBic", VallaraString.Domain.Make(((int)(11)), ((Valdera.Kernel.Core.VallaraString.Domain.CmpEnum)(0)), ((Valdera.Kernel.Core.VallaraString.Domain.CharConstraintEnum)(0))), ((VallaraProperty.Flags)(1)));
-            SensProperty = new VallaraProperty(this, "Sens", Valdera.Kernel.Core.VallaraBoolean.DefaultDomain, ((VallaraProperty.Flags)(1)));
+            // Sensitive where the other strings here use CaseInsensitive.
+            CodeBicProperty = new VallaraProperty(this, "CodeBic", VallaraString.Domain.Make(11, VallaraString.Domain.CmpEnum.Sensitive, VallaraString.Domain.CharConstraintEnum.None), VallaraProperty.Flags.Mandatory);
+            SensProperty = new VallaraProperty(this, "Sens", Valdera.Kernel.Core.VallaraBoolean.DefaultDomain, VallaraProperty.Flags.Mandatory);
             // The stored value is restricted to the members of BkENormeTypeFichierEnum; adding a
             // member changes what this column accepts.
-            TypeNormeProperty = new VallaraProperty(this, "TypeNorme", Valdera.Kernel.Domains.VallaraCSharpEnum.Domain.MakeDomain(typeof(BkENormeTypeFichierEnum), false), ((VallaraProperty.Flags)(1)));
-            NommageProperty = new VallaraProperty(this, "Nommage", VallaraString.Domain.Make(((int)(10)), ((Valdera.Kernel.Core.VallaraString.Domain.CmpEnum)(1)), ((Valdera.Kernel.Core.VallaraString.Domain.CharConstraintEnum)(0)), false, true));
-            TypeFichierProperty = new VallaraProperty(this, "TypeFichier", VallaraString.Domain.Make(((int)(10)), ((Valdera.Kernel.Core.VallaraString.Domain.CmpEnum)(1)), ((Valdera.Kernel.Core.VallaraString.Domain.CharConstraintEnum)(0)), false, true));
+            TypeNormeProperty = new VallaraProperty(this, "TypeNorme", Valdera.Kernel.Domains.VallaraCSharpEnum.Domain.MakeDomain(typeof(BkENormeTypeFichierEnum), false), VallaraProperty.Flags.Mandatory);
+            NommageProperty = new VallaraProperty(this, "Nommage", VallaraString.Domain.Make(10, VallaraString.Domain.CmpEnum.CaseInsensitive, VallaraString.Domain.CharConstraintEnum.None, false, true));
+            TypeFichierProperty = new VallaraProperty(this, "TypeFichier", VallaraString.Domain.Make(10, VallaraString.Domain.CmpEnum.CaseInsensitive, VallaraString.Domain.CharConstraintEnum.None, false, true));
             // Every index here is built with the same trailing arguments, so they differ only by
             // the properties they cover; keep that in mind when adding one.
             TypeByCodeBicIndex = new VallaraIndex(this, "TypeByCodeBic", new Valdera.Kernel.Meta.VallaraProperty[] {
