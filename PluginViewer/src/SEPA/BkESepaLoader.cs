@@ -480,10 +480,10 @@ namespace PluginViewer.SEPA
                         {
                             sr.Init();
 
-                            XmlSerializer serialV2 = new XmlSerializer(typeof(Xsd.pain00100103.Document));
-                            Xsd.pain00100103.Document docV2 = (Xsd.pain00100103.Document)serialV2.Deserialize(sr);
+                            XmlSerializer serialV3 = new XmlSerializer(typeof(Xsd.pain00100103.Document));
+                            Xsd.pain00100103.Document docV3 = (Xsd.pain00100103.Document)serialV3.Deserialize(sr);
 
-                            _processFile(file, docV2);
+                            _processFile(file, docV3);
                         }
                     }
                 }
