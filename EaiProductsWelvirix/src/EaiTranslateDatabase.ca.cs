@@ -151,8 +151,7 @@ namespace Eai.Products.Welvirix {
 					if (!_memoNotToSwap.Contains(propertyName)) {
 						VallaraLog.Debug(propertyName + " : VallaraMemo transféré en tableau de 1024");
 						// Memo text longer than 1024 characters may not fit the narrowed column.
-						VallaraProperty p = new VallaraProperty((VallaraClass) factory, sqlColumn.Name, VallaraString.Domain.Make(1024));
-						return p;
+						return new VallaraProperty((VallaraClass) factory, sqlColumn.Name, VallaraString.Domain.Make(1024));
 					}
 				} else if (sqlColumn.Domain is VallaraTimestamp.Domain) {
 					string propertyName = sqlColumn.Table.Name + '.' + sqlColumn.Name;
@@ -160,8 +159,7 @@ namespace Eai.Products.Welvirix {
 						VallaraLog.Debug(propertyName + " : VallaraTimeStamp transferé en VallaraDate");
 						// The listed timestamps are converted to dates, so any time-of-day part is
 						// not kept in the target.
-						VallaraProperty p = new VallaraProperty((VallaraClass) factory, sqlColumn.Name, VallaraDate.DefaultDomain);
-						return p;
+						return new VallaraProperty((VallaraClass) factory, sqlColumn.Name, VallaraDate.DefaultDomain);
 					}
 				} 
 				return null;
