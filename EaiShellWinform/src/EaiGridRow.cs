@@ -78,8 +78,7 @@ namespace Eai.Shell.Winform
                 // The object is fetched by key on every read; if it is no longer found the cell
                 // shows null instead of throwing.
                 object obj = UnderlyingObject;                
-                object value = obj == null ? null : pi.GetValue(obj, null);
-                return value;
+                return obj == null ? null : pi.GetValue(obj, null);
             }
         }
 
@@ -169,8 +168,7 @@ namespace Eai.Shell.Winform
             }
             // The array cast works only while every descriptor is an EaiGridProperty, which holds
             // for those the data source creates.
-            PropertyDescriptorCollection ret = new PropertyDescriptorCollection((PropertyDescriptor[])coll.ToArray(typeof(EaiGridProperty)));
-            return ret;
+            return new PropertyDescriptorCollection((PropertyDescriptor[])coll.ToArray(typeof(EaiGridProperty)));
         }
 
         public PropertyDescriptorCollection GetProperties()
