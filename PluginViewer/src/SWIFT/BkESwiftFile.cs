@@ -117,8 +117,7 @@ namespace PluginViewer.SWIFT
         }
         protected virtual BkESwiftLine AddBodySubLine(BkESwiftLine parentLine)
         {
-            BkESwiftLine line = parentLine.AddLine();
-            return line;
+            return parentLine.AddLine();
 
         }
         /// <summary>
