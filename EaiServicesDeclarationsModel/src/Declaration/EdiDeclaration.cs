@@ -1686,9 +1686,9 @@ namespace Eai.Services.Declarations.Model.Declaration
         /// <param name="manager">plugin</param>
         /// <param name="fileContents">contents of file</param>
         /// <returns>okay?</returns>
-        [SuppressMessage("Microsoft.Design", "CA1062:Valider les arguments des méthodes publiques", MessageId = "2", Justification = "Cf. Bug #2861")]
-        [SuppressMessage("Microsoft.Design", "CA1062:Valider les arguments des méthodes publiques", MessageId = "1", Justification = "Cf. Bug #2861")]
-        [SuppressMessage("Microsoft.Design", "CA1062:Valider les arguments des méthodes publiques", MessageId = "0", Justification = "Cf. Bug #2861")]
+        [SuppressMessage("Microsoft.Design", "CA1062:Valider les arguments des méthodes publiques", MessageId = "2")]
+        [SuppressMessage("Microsoft.Design", "CA1062:Valider les arguments des méthodes publiques", MessageId = "1")]
+        [SuppressMessage("Microsoft.Design", "CA1062:Valider les arguments des méthodes publiques", MessageId = "0")]
         bool CheckFile( EdiDeclaration dec, IEdiDeclarationManager manager, string fileContents);
         /// <summary>
         /// Compare the information in the file with the status detail object
@@ -1697,10 +1697,10 @@ namespace Eai.Services.Declarations.Model.Declaration
         /// <param name="manager">plugin</param>
         /// <param name="fileContents">contents of file</param>
         /// <returns>okay?</returns>
-        [SuppressMessage("Microsoft.Design", "CA1062:Valider les arguments des méthodes publiques", MessageId = "3", Justification = "Cf. Bug #2861")]
-        [SuppressMessage("Microsoft.Design", "CA1062:Valider les arguments des méthodes publiques", MessageId = "2", Justification = "Cf. Bug #2861")]
-        [SuppressMessage("Microsoft.Design", "CA1062:Valider les arguments des méthodes publiques", MessageId = "1", Justification = "Cf. Bug #2861")]
-        [SuppressMessage("Microsoft.Design", "CA1062:Valider les arguments des méthodes publiques", MessageId = "0", Justification = "Cf. Bug #2861")]
+        [SuppressMessage("Microsoft.Design", "CA1062:Valider les arguments des méthodes publiques", MessageId = "3")]
+        [SuppressMessage("Microsoft.Design", "CA1062:Valider les arguments des méthodes publiques", MessageId = "2")]
+        [SuppressMessage("Microsoft.Design", "CA1062:Valider les arguments des méthodes publiques", MessageId = "1")]
+        [SuppressMessage("Microsoft.Design", "CA1062:Valider les arguments des méthodes publiques", MessageId = "0")]
         [SuppressMessage( "Microsoft.Globalization", "CA1303:Ne pas passer de littéraux en tant que paramètres localisés", MessageId = "3", Justification = "Seul language supporté" )]
         bool CheckFile( EdiDeclaration dec, IEdiDeclarationManager manager, System.Xml.XPath.IXPathNavigable fileContents );
     }
