@@ -98,8 +98,7 @@ namespace Eai.Services.Declarations.Desktop
 			string sbmId = (string)key[0];
 			// This path starts at a DECLARATIONS root, while the constructor reads DECLARATION
 			// under whatever root there is.
-			XmlElement decl = (XmlElement)_doc.SelectSingleNode(string.Format("DECLARATIONS/DECLARATION[@SBMId ='{0}']", sbmId));
-			return decl;
+			return (XmlElement)_doc.SelectSingleNode(string.Format("DECLARATIONS/DECLARATION[@SBMId ='{0}']", sbmId));
 		}
 		
 		// *************************************************************

@@ -1425,8 +1425,7 @@ namespace Eai.Services.Declarations.Desktop
 		{
 			if (_taskThread == null)
 				return false;
-			bool res = _taskThread.HasTask(declarationId);
-			return res;
+			return _taskThread.HasTask(declarationId);
 		}
 
 		public bool IsDeclarationInQueue()
@@ -1450,8 +1449,7 @@ namespace Eai.Services.Declarations.Desktop
 		{
 			if (_taskThread == null)
 				return false;
-			bool res = _taskThread.IsDeclarationUpdating(declId);
-			return res;
+			return _taskThread.IsDeclarationUpdating(declId);
 		}
 
 		/// <summary>
@@ -1899,8 +1897,7 @@ namespace Eai.Services.Declarations.Desktop
 
 		private EaiNotificationEMailDialog _controlEMailDialog(ServiceTypeEnum declarationType)
 		{
-			EaiNotificationEMailDialog dialog = new EaiNotificationEMailDialog(declarationType, null, EaiApplicationSettings.PersistentEmails);
-			return dialog;			
+			return new EaiNotificationEMailDialog(declarationType, null, EaiApplicationSettings.PersistentEmails);
 		}
 
 		private EdiConnectionTestDialog _controlConnectionTestDialog()
