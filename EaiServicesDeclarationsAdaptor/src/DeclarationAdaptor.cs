@@ -347,8 +347,7 @@ namespace Eai.Services.Declarations.Adaptor
         /// </summary>
         public static EdiDeclarationDeclarationTypeEnum DeclarationEnumToVallaraEnum(DeclarationTypeEnum type)
 		{
-			EdiDeclarationDeclarationTypeEnum vallaraEnumType = (EdiDeclarationDeclarationTypeEnum) Enum.Parse(typeof(EdiDeclarationDeclarationTypeEnum), type.ToString());
-			return vallaraEnumType;
+			return (EdiDeclarationDeclarationTypeEnum) Enum.Parse(typeof(EdiDeclarationDeclarationTypeEnum), type.ToString());
 		}
 
         #region Qualification RIB/IBAN
