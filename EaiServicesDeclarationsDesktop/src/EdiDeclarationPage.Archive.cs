@@ -290,9 +290,9 @@ namespace Eai.Services.Declarations.Desktop
             }
             if (type == TypeNotificationServerEdi.declaration)
             {
-                VallaraList<EdiDeclaration> lDoi = _declarationManager.GetAllDeclarations();
-                _declDataSource.SetDataSource(lDoi);
-                Console.WriteLine("Count :" + lDoi.Count);
+                VallaraList<EdiDeclaration> allDeclarations = _declarationManager.GetAllDeclarations();
+                _declDataSource.SetDataSource(allDeclarations);
+                Console.WriteLine("Count :" + allDeclarations.Count);
                 
                 
             }
