@@ -372,7 +372,7 @@ public sealed partial class ProxyContextClass: VallaraBaseObject.AbstractContext
 	}
 	
 	internal VallaraRemoteBuilderData GetRemoteBuilderData(VallaraRemoteBuilderData.ActionEnum action){
-		// #71864 Don't check if property is required if action is delete.
+		// Don't check if property is required if action is delete.
 		bool checkIfRequired = action != VallaraRemoteBuilderData.ActionEnum.Delete;
 		object[] values = new object[Values.Length];
 		using (PrinoraContext context = PrinoraContext.FromMainManager(Instance.MainManager)){
@@ -381,7 +381,7 @@ public sealed partial class ProxyContextClass: VallaraBaseObject.AbstractContext
 				if(String.IsNullOrEmpty(prop.ExpressionStr)){
 					object valueToCheck, value;
 					bool propertyIsRequired = checkIfRequired && prop.IsMandatory;
-					// #71864 Force call to GetInstanceValue on mandatory calculated properties to assert they have been set.
+					// Force call to GetInstanceValue on mandatory calculated properties to assert they have been set.
 					if(prop.IsResult){
 						if(propertyIsRequired){
 							valueToCheck = prop.GetInstanceValue(context, Instance);

@@ -699,7 +699,7 @@ namespace Valdera.Kernel.Sql
                             int prec = rs.GetInt(5);
                             if (prec == 0)
                             {
-                                // (assume 'byte' for bool #11353 isn't included because there is noy way to know that) 
+                                // (assume 'byte' for bool isn't included because there is noy way to know that) 
                                 if (len == 1) col.DataType = typeof(bool);
                                 else if (len == 3) col.DataType = typeof(byte);
                                 else if (len == 5) col.DataType = typeof(short);
