@@ -462,7 +462,7 @@ namespace Valdera.Kernel.Meta
 			// When verification is skipped, a key longer than the property array throws an
 			// index-out-of-range exception in the loop below.
 			if (!skipArrayLengthVerification)
-			{ // PRINORA2-3025 : dangerous
+			{ // dangerous
 				VallaraCore.Assert(key.Length == _properties.Length);
 			}
 
@@ -502,7 +502,7 @@ namespace Valdera.Kernel.Meta
 		/// </summary>
 		int _compareKeys(object[] key1, object[] key2, bool matchPartial)
 		{
-			if (key1 == key2)	// 644236 : replace equals by ==
+			if (key1 == key2)	// replace equals by ==
 				return 0;
 			else if (key1 == null)
 				return 1;
@@ -823,7 +823,7 @@ namespace Valdera.Kernel.Meta
                 // resolution.
                 if (PrinoraCacheConfigContainer.MonitorCacheRequestsExtended)
                 {
-                    // PRINORA2-8096 bench perf : store in two times
+                    // bench perf : store in two times
                     PrinoraCacheMonitorService.Instance.EndMonitorSection(
                         monitor,
                         this,
@@ -894,7 +894,7 @@ namespace Valdera.Kernel.Meta
             {
                 if (PrinoraCacheConfigContainer.MonitorCacheRequestsExtended)
                 {
-                    // PRINORA2-8096 bench perf : store in two times
+                    // bench perf : store in two times
                     PrinoraCacheMonitorService.Instance.EndMonitorSection(
                         monitor,
                         this,

@@ -316,7 +316,6 @@ namespace Valdera.Kernel.Sql
             return base.VerifyColumnType(dataColumn, propDomain, forceFix);
         }
 
-        //fiche 5572
         internal override void AddSqlCommandChangeColumnType(string tableName, VallaraProperty property, ColumnSchema currentColumnSchema, IList<string> sqlCommands)
         {
             // MODIFY redeclares the column with the type of the property's raw domain. Existing

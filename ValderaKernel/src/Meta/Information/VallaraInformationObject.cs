@@ -48,7 +48,7 @@ namespace Valdera.Kernel.Meta.Information
             /// </summary>
             internal bool DefinesUserDefinedSchemaPatch(VallaraCache cache, VallaraSqlConnection connection)
             {
-                // INF-09622052 - The table VallaraInformation existed in releases 5.0.0 to 5.0.421. 5.07 came with table definition changes, that is not supported bu upgrades.
+                // The table VallaraInformation existed in releases 5.0.0 to 5.0.421. 5.07 came with table definition changes, that is not supported bu upgrades.
                 // Creared it up to version 5.0.414. For version 5.0.421 and updates we need to patch the schema.
                 int realVersion = (connection).Dialect.ReadFrameworkMetaVersionFromDb(cache, connection);
 
