@@ -887,8 +887,7 @@ namespace Valdera.Kernel.Meta
 			#region Xml processing
 			public override object CreateFromXmlElement(VallaraBaseWorld world, object parent, XmlElement elt)
 			{
-				VallaraBaseObject obj = _getBaseObjectFromXmlElement(world, parent, elt);
-				return obj;
+				return _getBaseObjectFromXmlElement(world, parent, elt);
 			}
 
 

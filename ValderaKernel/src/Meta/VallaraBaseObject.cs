@@ -804,8 +804,7 @@ namespace Valdera.Kernel.Meta
         {
             AssertBizlogLayer(); 
             VallaraCachePerfMonitor.IncrementCreatedCloneObjects();
-            VallaraBaseObject rval = GetFactory().CreateBizlogClone(builder, this, forEdit);
-            return rval;
+            return GetFactory().CreateBizlogClone(builder, this, forEdit);
         }
 
         // ------------------------------------------------------

@@ -860,9 +860,8 @@ namespace Valdera.Kernel.Meta {
 		}
 		
 		private string _getTraceMerge(VallaraCollectionReference colRef, int count) {
-			string str = "(" + count + ") [" + BoundToString(colRef.LowBound) + ", " 
+			return "(" + count + ") [" + BoundToString(colRef.LowBound) + ", " 
 				+ BoundToString(colRef.HighBound) + "[";
-			return str;
 		}
 
 		/// <summary>
@@ -2087,8 +2086,7 @@ namespace Valdera.Kernel.Meta {
 			}
 
 			using (new PrinoraLocker(_syncRoot)) {
-				VallaraBaseObject[] instances = _syncResolveMarker(marker, tryToAllResolve);
-				return instances;
+				return _syncResolveMarker(marker, tryToAllResolve);
 			}
 		}
 

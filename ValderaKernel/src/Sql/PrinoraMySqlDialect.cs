@@ -206,8 +206,7 @@ namespace Valdera.Kernel.Sql
                 Byte[] octets = GetBytesValue(rs, colIndex);
                 if (octets == null)
                     return null;
-                string res =System.Text.Encoding.UTF8.GetString(octets);
-                return res;
+                return System.Text.Encoding.UTF8.GetString(octets);
             }
 
             return base.GetString(rs, colIndex);

@@ -786,8 +786,7 @@ namespace Valdera.Kernel.Sql
         public VallaraSqlResultSet GetQueryStatement(PrinoraQueryContext query)
         {
             var sqlStr = query.MainFactory.SqlGetQueryString(query);
-            var results = ExecuteQuery(sqlStr);
-            return results;
+            return ExecuteQuery(sqlStr);
         }
 
         /// <summary>
