@@ -775,7 +775,7 @@ namespace Valdera.Kernel.Meta
 							VallaraBaseObject updatedMatching = matching.Clone(ObjectBuilder, true);
 							updatedMatching.HistoryMaxTime = cacheHistoryValidityTime.MinusMillis(1);
 							ObjectBuilder.Update(updatedMatching);
-							toFill = (VallaraHistorizedObject)toCreate;
+							toFill = toCreate;
 						}
 					}
 					if (toCreate != null)

@@ -492,7 +492,7 @@ public sealed class VallaraTransaction : VallaraObjectBuilder,VallaraLockOwner {
 
 switch (state) {
  case VallaraBaseObject.StateEnum.Inserted:
-  factory.SqlPrepareInsert((PrinoraContext) context,_sqlCnx.Dialect, _cache, command);
+  factory.SqlPrepareInsert(context,_sqlCnx.Dialect, _cache, command);
    break;
  case VallaraBaseObject.StateEnum.Updated:
   factory.SqlPrepareUpdate(context, _sqlCnx.Dialect,_cache, command, modifiedProps); 

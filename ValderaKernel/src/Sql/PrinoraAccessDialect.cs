@@ -465,7 +465,7 @@ namespace Valdera.Kernel.Sql
                             col.DataType = typeof(byte[]);
                             col.SetDomain(DomainKind.Bytes);
                         }
-                        else if(dataType == (int)130) //WChar
+                        else if(dataType == 130) //WChar
                         {
                             col.DataType = typeof(string);
                             // The length arrives boxed as long, so it is unboxed to long before

@@ -320,7 +320,7 @@ namespace Valdera.Kernel.Sql
         {
             // MODIFY redeclares the column with the type of the property's raw domain. Existing
             // data must convert to that type or Oracle rejects the statement.
-            string str = "ALTER TABLE " + BracketName(tableName) + " MODIFY " + BracketName(property.ColumnName) + " " + ((VallaraProperty)property).RawDomain.GetSqlTypeString(this);
+            string str = "ALTER TABLE " + BracketName(tableName) + " MODIFY " + BracketName(property.ColumnName) + " " + property.RawDomain.GetSqlTypeString(this);
             sqlCommands.Add(str);
         }
         #endregion
