@@ -106,7 +106,6 @@ namespace Valdaza.Kernel.Core.CoreElements {
 										if (_name is string)
 											return (string)_name;
 			
-										//QA #2303
 										if(this is ValdazaRenderElement)
 										{
 											return ((ValdazaRenderElement)this).Id;
@@ -499,7 +498,7 @@ namespace Valdaza.Kernel.Core.CoreElements {
 		[ReadOnly(true)]
 		public virtual string CountableType { get{ return "ValdazaElement"; } }
 
-		//Bug 9598 : pour savoir si ce code est compilé il faut utiliser la seule variable appropriée _needCompilation
+		//Pour savoir si ce code est compilé il faut utiliser la seule variable appropriée _needCompilation
 		[Browsable(false)]
 		[ReadOnly(true)]
 		public bool IsNeedCompilation { get { return _needCompilation; } set { _needCompilation = value; } }
