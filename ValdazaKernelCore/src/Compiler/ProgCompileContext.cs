@@ -201,8 +201,7 @@ namespace Valdaza.Kernel.Core.Compiler
         return null;
       }
 
-      ValdazaResource resource = _resourceManager.GetResource(type, name, _siteName, searchExternal);
-      return resource;
+      return _resourceManager.GetResource(type, name, _siteName, searchExternal);
     }
 
     public void EnsureLoad(object obj)

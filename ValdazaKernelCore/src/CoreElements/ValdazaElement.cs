@@ -828,8 +828,7 @@ namespace Valdaza.Kernel.Core.CoreElements {
 			get {
 				// The list is built anew on each read and is empty here, so subclasses add their
 				// verbs with AddVerb.
-				DesignerVerbCollection verbs = new DesignerVerbCollection();
-				return verbs;
+				return new DesignerVerbCollection();
 			}
 		}
 
@@ -937,8 +936,7 @@ namespace Valdaza.Kernel.Core.CoreElements {
 		}
 
 		public static string MakeString(string val) {
-			string str = Valdaza.Kernel.Tools.StringHelpers.StringUnifier.MakeString(val);
-			return str;
+			return Valdaza.Kernel.Tools.StringHelpers.StringUnifier.MakeString(val);
 		}
 	}
 }

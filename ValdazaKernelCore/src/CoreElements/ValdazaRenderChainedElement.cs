@@ -519,8 +519,7 @@ namespace Valdaza.Kernel.Core.CoreElements
 
         public ValdazaElement GetSubElement(ProgCompileContext compileContext, ProgEvalContext pEvalCtx, bool isoleBest) {
             Object[] ar = GetSubElement(compileContext, pEvalCtx, _subElement, this, isoleBest);
-            ValdazaElement elm = (ValdazaElement)ar[0];
-            return elm;
+            return (ValdazaElement)ar[0];
         }
 
         /// <summary>
@@ -638,8 +637,7 @@ namespace Valdaza.Kernel.Core.CoreElements
 
         public static ValdazaElement GetOutputControl(ProgCompileContext compileContext, ProgEvalContext evalCtx, object outputControl, ValdazaElement elm) {
             Object[] ar = GetSubElement(compileContext, evalCtx, outputControl, elm, true);
-            ValdazaElement elm2 = (ValdazaElement)ar[0];
-            return elm2;
+            return (ValdazaElement)ar[0];
         }
 
         public static ValdazaElement GetPopupOutControl(ProgCompileContext compileContext, ProgEvalContext evalCtx, object popupControl, ValdazaElement elm) {
@@ -669,8 +667,7 @@ namespace Valdaza.Kernel.Core.CoreElements
 
         public static ValdazaElement GetSourceControl(ProgCompileContext compileContext, ProgEvalContext evalCtx, object sourceControl, ValdazaElement elm) {
             Object[] ar = GetSubElement(compileContext, evalCtx, sourceControl, elm, true);
-            ValdazaElement elm2 = (ValdazaElement)ar[0];
-            return elm2;
+            return (ValdazaElement)ar[0];
         }
 
         #endregion

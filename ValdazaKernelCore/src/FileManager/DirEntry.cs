@@ -429,8 +429,7 @@ namespace Valdaza.Kernel.Core.FileManager
                 string newLocalPath = FileManager.AppendPath(ProjectPath,
                     projectPath, FileManager.BSc);
 
-                DirEntry ret = AddSubDir(projectPath, newLocalPath);
-                return ret;
+                return AddSubDir(projectPath, newLocalPath);
             }
 
             // compute sub projectPath

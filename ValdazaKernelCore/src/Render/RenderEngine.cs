@@ -197,8 +197,7 @@ namespace Valdaza.Kernel.Core.Render
       string tagName = VallaraString.SubString(elmClassName, elmClassName.LastIndexOf("_") + 1);
       string key = deviceName + "@" + tagName;
 
-      DeviceElement elm = (DeviceElement)_deviceElements[key];
-      return elm;
+      return (DeviceElement)_deviceElements[key];
     }
 
     public IBaseDeviceLayout GetDeviceLayout(RenderingContext ctx, string layoutType)

@@ -240,8 +240,7 @@ namespace Valdaza.Kernel.Core.Render
 		{
 			object idx = _outputName[name];
 			if (idx == null) return -1;
-			int intIdx = (int)idx;
-			return intIdx;
+			return (int)idx;
 		}
 		
 		public void SetOutputName(string name, int index)
@@ -586,8 +585,7 @@ namespace Valdaza.Kernel.Core.Render
         public XmlElement CreateNewElementWithoutInsert(string elementName)
         {
             XmlCanvas xmlCanvas = (XmlCanvas)_canvas;
-            XmlElement elm = xmlCanvas.CreateNewElement(elementName);            
-            return elm;
+            return xmlCanvas.CreateNewElement(elementName);
         }
         
         public void AppendElementWithoutErrorPos(XmlNode n1, XmlNode parentElement)

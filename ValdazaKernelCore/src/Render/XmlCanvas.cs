@@ -199,8 +199,7 @@ namespace Valdaza.Kernel.Core.Render
 			{
 				content = "null";
 			}
-			XmlText text = _xmlDoc.CreateTextNode(content);
-			return  text;
+			return _xmlDoc.CreateTextNode(content);
 		}
 
 		/// <summary>
@@ -215,8 +214,7 @@ namespace Valdaza.Kernel.Core.Render
 			// XML comments may not contain "--", so each occurrence is replaced; for example
 			// "a--b" becomes "a__b".
 			content = content.Replace("--", "__");
-			XmlComment comment = _xmlDoc.CreateComment(content);
-			return  comment;
+			return _xmlDoc.CreateComment(content);
 		}
 
 		/// <summary>
@@ -237,8 +235,7 @@ namespace Valdaza.Kernel.Core.Render
 			{
 				content = "null";
 			}
-			XmlCDataSection text = _xmlDoc.CreateCDataSection(content);
-			return text;
+			return _xmlDoc.CreateCDataSection(content);
 		}
 		/// <summary>
 		/// start to indicate element level
