@@ -143,8 +143,7 @@ namespace Valdera.Desktop.Design
 			// Any result other than Cancel counts as a chosen file.
 			if (dr != DialogResult.Cancel)
 			{
-				string s = ofd.FileName;
-				return s;
+				return ofd.FileName;
 			}
 			return "";
 		}
