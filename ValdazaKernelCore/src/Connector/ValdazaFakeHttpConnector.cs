@@ -44,7 +44,7 @@ namespace Valdaza.Kernel.Core.Connector {
 		}
 		public override string StringArg(string name, string defaultValue) {
 			object obj=null;
-			lock(((VallaraHashtable)_parameters).SyncRoot){
+			lock(_parameters.SyncRoot){
 				obj=_parameters[name];
 			}
 			if(obj == null){
@@ -166,9 +166,9 @@ namespace Valdaza.Kernel.Core.Connector {
 					noProcess=true;
 					_debugMode = !_debugMode;
 					if (_debugMode) {
-						((VallaraHashtable)_parameters)["__valdaza_debugMode"] = new String[] {"true"};
+						_parameters["__valdaza_debugMode"] = new String[] {"true"};
 					} else {
-						((VallaraHashtable)_parameters).Remove("__valdaza_debugMode");
+						_parameters.Remove("__valdaza_debugMode");
 					}
 				}else if (chosen.ToLower().Equals("2")) {
 					System.Console.WriteLine("enter the action:");
@@ -207,11 +207,11 @@ namespace Valdaza.Kernel.Core.Connector {
 		}
 		private void _setAction(string action) {
 			_action=action;
-			lock(((VallaraHashtable)_parameters).SyncRoot){
+			lock(_parameters.SyncRoot){
 				if (!String.IsNullOrEmpty(_action)) {
-					((VallaraHashtable)_parameters)["__valdaza_action"] = new String[] {_action};
+					_parameters["__valdaza_action"] = new String[] {_action};
 				} else {
-					((VallaraHashtable)_parameters).Remove("__valdaza_action");
+					_parameters.Remove("__valdaza_action");
 				}
 			}
 		}
@@ -233,7 +233,7 @@ namespace Valdaza.Kernel.Core.Connector {
 		}
 		public override string StringArg(string name) {
 			object obj=null;
-			lock(((VallaraHashtable)_parameters).SyncRoot){
+			lock(_parameters.SyncRoot){
 				obj=_parameters[name];
 			}
 			if(obj == null){

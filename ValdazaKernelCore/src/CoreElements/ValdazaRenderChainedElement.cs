@@ -381,7 +381,7 @@ namespace Valdaza.Kernel.Core.CoreElements
                 if (string.IsNullOrEmpty(s)) {
                     return null;
                 }
-                ValdazaResource r = (ValdazaResource)cCtx.GetResource(subType, s);
+                ValdazaResource r = cCtx.GetResource(subType, s);
                 ValdazaResource varRes = r;
                 if (isoleBest)
                     varRes = (ValdazaResource)ValdazaSession.GetCurrentVariant(pEvalCtx.Session, (VallaraCustomizable)r);
@@ -425,9 +425,9 @@ namespace Valdaza.Kernel.Core.CoreElements
                 if (res == null || res.Equals(""))
                     return null;
 
-                ValdazaResource r = (ValdazaResource)cCtx.GetResource(ValdazaResourceStrings.DATASOURCE_RESOURCE, (string)res);
+                ValdazaResource r = cCtx.GetResource(ValdazaResourceStrings.DATASOURCE_RESOURCE, (string)res);
                 if (r == null) {
-                    r = (ValdazaResource)cCtx.GetResource(ValdazaResourceStrings.PUBLICATIONS_RESOURCE, (string)res);
+                    r = cCtx.GetResource(ValdazaResourceStrings.PUBLICATIONS_RESOURCE, (string)res);
                 }
                 ValdazaResource varRes = r;
                 if (isoleBest)
@@ -574,7 +574,7 @@ namespace Valdaza.Kernel.Core.CoreElements
 
                 // The page is looked up through evalCtx.CompileContext, not the compileContext
                 // parameter.
-                ValdazaResource r = (ValdazaResource)evalCtx.CompileContext.GetResource(ValdazaResourceStrings.PAGE_RESOURCE, pageName);
+                ValdazaResource r = evalCtx.CompileContext.GetResource(ValdazaResourceStrings.PAGE_RESOURCE, pageName);
                 ValdazaResource varRes = r;
                 if (isoleBest)
                     varRes = (ValdazaResource)ValdazaSession.GetCurrentVariant(evalCtx.Session, (VallaraCustomizable)r);

@@ -162,7 +162,7 @@ namespace Valdaza.Kernel.Core.CoreElements {
             }
             InitMethods(instance);
             if (_getSourceMethod != null)
-                return VallaraReflect.EvalMethod(instance, _getSourceMethod, (object[])VallaraArray.Empty);
+                return VallaraReflect.EvalMethod(instance, _getSourceMethod, VallaraArray.Empty);
             else
                 return null;
         }

@@ -345,7 +345,7 @@ namespace Valdaza.Kernel.Core.Debuger
                     Object t = null;
                     lock(_mutex)
                     {
-                        t = (Object)_breakPoint[retVal];
+                        t = _breakPoint[retVal];
                     }
                     if (t != null)
                     {
@@ -368,7 +368,7 @@ namespace Valdaza.Kernel.Core.Debuger
             }
             _sendToClient(
                 _RESP_BREAK   + ckType
-                             + retVal2 + ((Object)obj).GetType().Name
+                             + retVal2 + obj.GetType().Name
                              + retVal2 + lineNumber 
                              + retVal2 + charNumber 
                              + retVal2 + sourcePath

@@ -42,7 +42,7 @@ namespace Valdaza.Kernel.Core.Expression
         protected internal override Object  GetValue(PrinoraContext context, Object thisObj)
         {
             ProgEvalContext ctx = (ProgEvalContext)context.ExpressionContext;
-            ProgCompileContext compileCx = (ProgCompileContext)ctx.CompileContext;
+            ProgCompileContext compileCx = ctx.CompileContext;
             ValdazaSession session = ctx.Session;
 
             ValdazaResource     ressource   = compileCx.GetResource(_resourceType, _resourceName);

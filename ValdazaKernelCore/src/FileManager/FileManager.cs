@@ -276,7 +276,7 @@ namespace Valdaza.Kernel.Core.FileManager
 			}
 			_fileManagerState = new VallaraHashtable();
 			// note : the main has no state.
-			((VallaraHashtable)_fileManagerState)["_global"] = new FmState();
+			_fileManagerState["_global"] = new FmState();
 			_hasScriptChanged = true;
 			if (mayAddPath) {
 				this.Start();
@@ -483,7 +483,7 @@ namespace Valdaza.Kernel.Core.FileManager
 			// The lookup and the creation of a missing state happen under one lock, so two threads
 			// cannot create two states for one site. The public callers take the same monitor
 			// again, which is re-entrant.
-			lock (((VallaraHashtable)_fileManagerState).SyncRoot)
+			lock (_fileManagerState.SyncRoot)
 			{
 				FmState fms = (FmState)_fileManagerState[siteName];
 				if (fms == null)
@@ -497,7 +497,7 @@ namespace Valdaza.Kernel.Core.FileManager
 
 		public int GetScriptVersion(string siteName)
 		{
-			lock (((VallaraHashtable)_fileManagerState).SyncRoot)
+			lock (_fileManagerState.SyncRoot)
 			{
 				FmState fms = _getFmState(siteName);
 				return fms.ScriptVersion;
@@ -505,7 +505,7 @@ namespace Valdaza.Kernel.Core.FileManager
 		}
 		public int GetDataSourceVersion(string siteName)
 		{
-			lock (((VallaraHashtable)_fileManagerState).SyncRoot)
+			lock (_fileManagerState.SyncRoot)
 			{
 				FmState fms = _getFmState(siteName);
 				return fms.DataSourceVersion;
@@ -514,7 +514,7 @@ namespace Valdaza.Kernel.Core.FileManager
 
 		public void IncScriptVersion(string siteName)
 		{
-			lock (((VallaraHashtable)_fileManagerState).SyncRoot)
+			lock (_fileManagerState.SyncRoot)
 			{
 				FmState fms = _getFmState(siteName);
 				fms.IncScriptVersion();
@@ -522,7 +522,7 @@ namespace Valdaza.Kernel.Core.FileManager
 		}
 		public void IncDataSourceVersion(string siteName)
 		{
-			lock (((VallaraHashtable)_fileManagerState).SyncRoot)
+			lock (_fileManagerState.SyncRoot)
 			{
 				FmState fms = _getFmState(siteName);
 				fms.IncDataSourceVersion();
@@ -588,7 +588,7 @@ namespace Valdaza.Kernel.Core.FileManager
 				return null;
 			}
 
-			FileEntry best = (FileEntry)fileEntry;
+			FileEntry best = fileEntry;
 
 			if (selectBest)
 			{
@@ -600,7 +600,7 @@ namespace Valdaza.Kernel.Core.FileManager
 				}
 			}
 
-			return (FileEntry)best;
+			return best;
 		}
 
 		public FileEntry GetFileEntryFromPath(string filePath)
@@ -846,7 +846,7 @@ namespace Valdaza.Kernel.Core.FileManager
 				_rootEntry = new DirEntry(Lock);
 				_lastNotify = -VallaraInteger.MaxLongValue;
 				_refreshFlags = false;
-				lock (((VallaraHashtable)_fileManagerState).SyncRoot)
+				lock (_fileManagerState.SyncRoot)
 				{
 					_fileManagerState.Clear();
 				}

@@ -70,10 +70,10 @@ namespace Valdaza.Kernel.Core.Server {
         /// </summary>
         public override void GenerateOutput(RenderingContext ctx)
         {
-            RenderEngine eng = (RenderEngine)ctx.RenderEngine;
+            RenderEngine eng = ctx.RenderEngine;
             foreach (LimitersDesc desc in _limiters)
             {
-                ValdazaRenderElement elm = (ValdazaRenderElement)desc.LimitElement;
+                ValdazaRenderElement elm = desc.LimitElement;
                 ctx.Form = GetCurrentForm(desc.LimitElementId);
                 BeginRenderElement(ctx, elm);
                 eng.Render(ctx, elm);
