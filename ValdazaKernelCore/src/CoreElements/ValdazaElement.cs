@@ -186,13 +186,13 @@ namespace Valdaza.Kernel.Core.CoreElements {
 
 		public virtual void UpdateXml(	ValdazaWorld world, XmlDocument doc, XmlNode parentNode,
 										string subResourceType, string prefix, string classPrefix) {
-			string x = this.BaseType;
+			string typeName = this.BaseType;
 			// The class prefix is cut from the short type name, and the first letter left is made
 			// lower case to form the tag. For example, with prefix "Valdaza", "ValdazaLabel" gives
 			// "label". The prefix is passed as both the XML prefix and the namespace URI.
-			string xsx = VallaraString.SubString(x,classPrefix.Length);
-			string xsxs = VallaraString.SubString(xsx,0,1).ToLower()+VallaraString.SubString(xsx,1);	
-			XmlNode child = doc.CreateElement(prefix, xsxs, prefix);
+			string shortName = VallaraString.SubString(typeName,classPrefix.Length);
+			string tagName = VallaraString.SubString(shortName,0,1).ToLower()+VallaraString.SubString(shortName,1);	
+			XmlNode child = doc.CreateElement(prefix, tagName, prefix);
 			parentNode.AppendChild(child);
 			_updateXml(world, doc, child, subResourceType, prefix, classPrefix);
 		}
