@@ -20,7 +20,7 @@ namespace AlteTra.CalculsDADSU.Cahier
 	
         #region Redefinitions
 
-        /// <summary>Complément de la régle L31 (#21098)</summary>
+        /// <summary>Complément de la régle L31</summary>
         protected override bool EstDansMessageConditionnelBis(RubriqueBase rubrique, MessageDADSU_Cahier message, List<RubriqueBase> rubriquesFiltrees, SxxBase.Action action, bool pourEclatement)
         {
             // EstDansMessageConditionnelBis possède 2 appels : pendant le parcours du cahier pour rechercher l'appartenance :(
