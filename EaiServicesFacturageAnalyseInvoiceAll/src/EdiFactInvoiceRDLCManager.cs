@@ -676,8 +676,7 @@ namespace Eai.Services.Facturage.AnalyseInvoiceAll
 			try
 			{
 				FactureRapportEdition frpt = new FactureRapportEdition(rapport, title, rdlcFileName, _parTotalHT,_parPort,_parEscompte,_parTotalTPF,_parTotalTVA,_parTotalTTC,_parAcomptes,_parNetAPayer,_parBeneficiaire,_parCommentaire,_parNumFacture, _parReference);
-				byte[] rdlcForPDF = frpt.PrintToPdf();
-				return rdlcForPDF;
+				return frpt.PrintToPdf();
 			}
 		  catch (Exception re)
 		  {

@@ -442,7 +442,7 @@ namespace Eai.Services.Facturage.AnalyseInvoiceAll
                     {
                         try
                         {
-                            value = (string)_findInPartyPartyName(invType.AccountingSupplierParty.Party.PartyName);
+                            value = _findInPartyPartyName(invType.AccountingSupplierParty.Party.PartyName);
                         }
                         catch { }
                     }
@@ -518,7 +518,7 @@ namespace Eai.Services.Facturage.AnalyseInvoiceAll
                     {
                         try
                         {
-                            value = (string)_findInPartyPartyName(invType.AccountingCustomerParty.Party.PartyName);
+                            value = _findInPartyPartyName(invType.AccountingCustomerParty.Party.PartyName);
                         }
                         catch { }
                     }
