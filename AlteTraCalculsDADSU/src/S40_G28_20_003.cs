@@ -1,7 +1,7 @@
 using System.Xml;
 using AlteTra.CalculsDADSU.Donnees;
 using AlteTra.CalculsDADSU.Main;
-using name = AlteTra.CalculsDADSU.Main.MessageDADSU_Cahier;
+using MessageDADSU_Cahier = AlteTra.CalculsDADSU.Main.MessageDADSU_Cahier;
 
 namespace AlteTra.CalculsDADSU.Cahier
 {
@@ -50,7 +50,7 @@ namespace AlteTra.CalculsDADSU.Cahier
 				get { return 1; }
 			}
 
-			protected override bool Validation( string valeur, ref RubriqueErreur rubriqueErreur, RubriqueBase rubrique, name message, SxxBase.Action action, bool pourEclatement )
+			protected override bool Validation( string valeur, ref RubriqueErreur rubriqueErreur, RubriqueBase rubrique, MessageDADSU_Cahier message, SxxBase.Action action, bool pourEclatement )
 			{
 				// An empty or unparsable value yields null and passes.
 				System.Nullable<System.DateTime> dateValeur = DADSUDateHelper.StringToNullableDateTime( valeur );
@@ -105,7 +105,7 @@ namespace AlteTra.CalculsDADSU.Cahier
 				get { return 2; }
 			}
 
-			protected override bool Validation( string valeur, ref RubriqueErreur rubriqueErreur, RubriqueBase rubrique, name message, SxxBase.Action action, bool pourEclatement )
+			protected override bool Validation( string valeur, ref RubriqueErreur rubriqueErreur, RubriqueBase rubrique, MessageDADSU_Cahier message, SxxBase.Action action, bool pourEclatement )
 			{
 				System.Nullable<System.DateTime> dateValeur = DADSUDateHelper.StringToNullableDateTime( valeur );
 				if ( dateValeur != null )

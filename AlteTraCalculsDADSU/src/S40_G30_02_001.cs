@@ -1,7 +1,7 @@
 using System.Xml;
 using AlteTra.CalculsDADSU.Donnees;
 using AlteTra.CalculsDADSU.Main;
-using name = AlteTra.CalculsDADSU.Main.MessageDADSU_Cahier;
+using MessageDADSU_Cahier = AlteTra.CalculsDADSU.Main.MessageDADSU_Cahier;
 
 namespace AlteTra.CalculsDADSU.Cahier
 {
@@ -36,7 +36,7 @@ namespace AlteTra.CalculsDADSU.Cahier
 				get { return 1; }
 			}
 
-			protected override bool Validation( string valeur, ref RubriqueErreur rubriqueErreur, RubriqueBase rubrique, name message, SxxBase.Action action, bool pourEclatement )
+			protected override bool Validation( string valeur, ref RubriqueErreur rubriqueErreur, RubriqueBase rubrique, MessageDADSU_Cahier message, SxxBase.Action action, bool pourEclatement )
 			{
 				// Empty values are exempt from the uniqueness rule.
 				if ( !string.IsNullOrEmpty( valeur ) )

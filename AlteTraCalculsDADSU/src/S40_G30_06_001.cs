@@ -1,7 +1,7 @@
 using System.Xml;
 using AlteTra.CalculsDADSU.Donnees;
 using AlteTra.CalculsDADSU.Main;
-using name = AlteTra.CalculsDADSU.Main.MessageDADSU_Cahier;
+using MessageDADSU_Cahier = AlteTra.CalculsDADSU.Main.MessageDADSU_Cahier;
 
 namespace AlteTra.CalculsDADSU.Cahier
 {
@@ -43,7 +43,7 @@ namespace AlteTra.CalculsDADSU.Cahier
 			/// <summary>
 			/// Empty values are exempt from the uniqueness rule.
 			/// </summary>
-			protected override bool Validation( string valeur, ref RubriqueErreur rubriqueErreur, RubriqueBase rubrique, name message, SxxBase.Action action, bool pourEclatement )
+			protected override bool Validation( string valeur, ref RubriqueErreur rubriqueErreur, RubriqueBase rubrique, MessageDADSU_Cahier message, SxxBase.Action action, bool pourEclatement )
 			{
 				if ( !string.IsNullOrEmpty( valeur ) )
 				{
@@ -88,7 +88,7 @@ namespace AlteTra.CalculsDADSU.Cahier
 			/// Codes 01, 02 and 03 each demand a matching value elsewhere in the period; any other
 			/// code passes.
 			/// </summary>
-			protected override bool Validation( string valeur, ref RubriqueErreur rubriqueErreur, RubriqueBase rubrique, name message, SxxBase.Action action, bool pourEclatement )
+			protected override bool Validation( string valeur, ref RubriqueErreur rubriqueErreur, RubriqueBase rubrique, MessageDADSU_Cahier message, SxxBase.Action action, bool pourEclatement )
 			{
 				RubriqueGroupe rubriqueG01 = rubrique.FindAncetre( "S40.G01.00" );
 				if ( rubriqueG01 != null )
@@ -149,7 +149,7 @@ namespace AlteTra.CalculsDADSU.Cahier
 			/// <summary>
 			/// At most one group per period may carry any of codes 01, 02 or 03.
 			/// </summary>
-			protected override bool Validation( string valeur, ref RubriqueErreur rubriqueErreur, RubriqueBase rubrique, name message, SxxBase.Action action, bool pourEclatement )
+			protected override bool Validation( string valeur, ref RubriqueErreur rubriqueErreur, RubriqueBase rubrique, MessageDADSU_Cahier message, SxxBase.Action action, bool pourEclatement )
 			{
 				if ( valeur == "01" || valeur == "02" || valeur == "03" )
 				{

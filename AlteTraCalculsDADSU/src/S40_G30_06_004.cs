@@ -1,7 +1,7 @@
 using System.Xml;
 using AlteTra.CalculsDADSU.Donnees;
 using AlteTra.CalculsDADSU.Main;
-using name = AlteTra.CalculsDADSU.Main.MessageDADSU_Cahier;
+using MessageDADSU_Cahier = AlteTra.CalculsDADSU.Main.MessageDADSU_Cahier;
 
 namespace AlteTra.CalculsDADSU.Cahier
 {

@@ -1,7 +1,7 @@
 using System.Xml;
 using AlteTra.CalculsDADSU.Donnees;
 using AlteTra.CalculsDADSU.Main;
-using name = AlteTra.CalculsDADSU.Main.MessageDADSU_Cahier;
+using MessageDADSU_Cahier = AlteTra.CalculsDADSU.Main.MessageDADSU_Cahier;
 
 namespace AlteTra.CalculsDADSU.Cahier
 {
@@ -33,7 +33,7 @@ namespace AlteTra.CalculsDADSU.Cahier
 				get { return 1; }
 			}
 
-			protected override bool Validation( string valeur, ref RubriqueErreur rubriqueErreur, RubriqueBase rubrique, name message, SxxBase.Action action, bool pourEclatement )
+			protected override bool Validation( string valeur, ref RubriqueErreur rubriqueErreur, RubriqueBase rubrique, MessageDADSU_Cahier message, SxxBase.Action action, bool pourEclatement )
 			{
 				decimal valeurDecimale;
 				// A value that does not parse as decimal passes unchecked.
@@ -43,8 +43,8 @@ namespace AlteTra.CalculsDADSU.Cahier
 					{
 						// The requirement applies only to Complete and TDS messages; other message
 						// kinds pass.
-						if (	message == name.Complete
-							||	message == name.TDS )
+						if (	message == MessageDADSU_Cahier.Complete
+							||	message == MessageDADSU_Cahier.TDS )
 						{
 							RubriqueGroupe rubriqueG01 = rubrique.FindAncetre( "S40.G01.00" );
 							if ( rubriqueG01 != null )

@@ -1,7 +1,7 @@
 using System.Xml;
 using AlteTra.CalculsDADSU.Donnees;
 using AlteTra.CalculsDADSU.Main;
-using name = AlteTra.CalculsDADSU.Main.MessageDADSU_Cahier;
+using MessageDADSU_Cahier = AlteTra.CalculsDADSU.Main.MessageDADSU_Cahier;
 
 namespace AlteTra.CalculsDADSU.Cahier
 {
@@ -40,7 +40,7 @@ namespace AlteTra.CalculsDADSU.Cahier
 			/// <summary>
 			/// Fails when either average per matching employee exceeds 400000.
 			/// </summary>
-			protected override bool Validation( string valeur, ref RubriqueErreur rubriqueErreur, RubriqueBase rubrique, name message, SxxBase.Action action, bool pourEclatement )
+			protected override bool Validation( string valeur, ref RubriqueErreur rubriqueErreur, RubriqueBase rubrique, MessageDADSU_Cahier message, SxxBase.Action action, bool pourEclatement )
 			{
 				RubriqueGroupe rubriqueG20 = rubrique.FindAncetre( "S20.G01.00" );
 				RubriqueGroupe rubriqueG40 = rubrique.FindAncetre( "S40.G01.00" );
