@@ -37,7 +37,7 @@ namespace AlteTra.CalculsDADSU.Cahier
             // Without an establishment number there is nothing to match against S40.G01.00.005.
             if (String.IsNullOrEmpty(strIndicatif))
                 return true;
-            RubriqueGroupe rubGrp = (RubriqueGroupe)groupe.FindAncetre("S20.G01.00");
+            RubriqueGroupe rubGrp = groupe.FindAncetre("S20.G01.00");
             List<RubriqueGroupe> groupes;
             // Several S40 groups may carry the same number. Each of them contributes its codes.
             groupes = rubGrp.FindGroupesDescendantsContenantValeur("S40.G01.00", "S40.G01.00.005", strIndicatif, message, rubriquesFiltrees, action);
@@ -197,7 +197,7 @@ namespace AlteTra.CalculsDADSU.Cahier
                     // A case number exempts the establishment from the S40/S70 lookup.
                     if (String.IsNullOrEmpty(strDossier))
                     {
-                        RubriqueGroupe rubGrp = (RubriqueGroupe)rubrique.FindAncetre("S20.G01.00");
+                        RubriqueGroupe rubGrp = rubrique.FindAncetre("S20.G01.00");
                         // The S40 match is tried first; S70 is only consulted when S40 has no
                         // match. The error is raised only when neither matches.
                         if (!rubGrp.ExistsGroupeDescendantContenantValeur("S40.G01.00", "S40.G01.00.005", valeur, message, null, action))
@@ -267,7 +267,7 @@ namespace AlteTra.CalculsDADSU.Cahier
                     {
                         // Every S20.G01.00 under the S10.G01.00 root is scanned. The current
                         // occurrence is skipped by reference, not by value.
-                        RubriqueGroupe groupeRoot = (RubriqueGroupe)groupe.FindAncetre("S10.G01.00");
+                        RubriqueGroupe groupeRoot = groupe.FindAncetre("S10.G01.00");
                         foreach (RubriqueGroupe gp in groupeRoot.FindGroupesDescendants("S20.G01.00", message, null, action))
                         {
                             if (gp != groupe)
@@ -540,7 +540,7 @@ namespace AlteTra.CalculsDADSU.Cahier
                     String strNomUsage = rubrique.FindValeurDonneeSoeur_AsString("S80.G01.00.001.002", message, (List<RubriqueBase>)null, action);
                     if (!String.IsNullOrEmpty(strNomUsage))
                     {
-                        RubriqueGroupe groupeRoot = (RubriqueGroupe)rubrique.FindAncetre("S20.G01.00");
+                        RubriqueGroupe groupeRoot = rubrique.FindAncetre("S20.G01.00");
                         if (groupeRoot.ExistsGroupeDescendantContenantValeur("S40.G01.00", "S40.G01.00.005", strNomUsage, message, null, action))
                         {
                             // This raises the "field not allowed" error rather than the generic
@@ -600,7 +600,7 @@ namespace AlteTra.CalculsDADSU.Cahier
         protected override bool EstObligatoireConditionnelBis(RubriqueBase rubrique, MessageDADSU_Cahier message, List<RubriqueBase> rubriquesFiltrees, SxxBase.Action action, bool pourEclatement)
         {
             String strNomUsage = rubrique.FindValeurDonneeSoeur_AsString("S80.G01.00.001.002", message, (List<RubriqueBase>)null, action);
-            RubriqueGroupe groupeRoot = (RubriqueGroupe)rubrique.FindAncetre("S20.G01.00");
+            RubriqueGroupe groupeRoot = rubrique.FindAncetre("S20.G01.00");
             // Without an S20 ancestor or an establishment number, the field is never mandatory.
             if (groupeRoot == null)
                 return false;
@@ -651,7 +651,7 @@ namespace AlteTra.CalculsDADSU.Cahier
                 if (String.IsNullOrEmpty(valeur))
                 {
                     String strNomUsage = rubrique.FindValeurDonneeSoeur_AsString("S80.G01.00.001.002", message, (List<RubriqueBase>)null, action);
-                    RubriqueGroupe groupeRoot = (RubriqueGroupe)rubrique.FindAncetre("S20.G01.00");
+                    RubriqueGroupe groupeRoot = rubrique.FindAncetre("S20.G01.00");
                     if (groupeRoot != null)
                     {
                         if (!String.IsNullOrEmpty(strNomUsage))
