@@ -153,7 +153,7 @@ namespace AlteTra.CalculsDADSU.Cahier
 			{
 				// This check applies only when the periodicity, cast to short, is 0. It is skipped
 				// for every other periodicity.
-				if (!string.IsNullOrEmpty(valeur) && (short)rubrique.Dadsu.Periodicite == 0)
+				if (!string.IsNullOrEmpty(valeur) && rubrique.Dadsu.Periodicite == 0)
 				{
 					DateTime? valeurRubrique = DADSUDateHelper.StringToNullableDateTime(valeur);
 					DateTime? valeurDonneeSoeur = rubrique.FindValeurDonneeSoeur_AsDateTime("S20.G01.00.006.001", message, null, action);

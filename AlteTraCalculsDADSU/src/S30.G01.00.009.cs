@@ -159,7 +159,7 @@ namespace AlteTra.CalculsDADSU.Cahier
                 if (anneeNaissance == -1)
                     return true;  // Problème sur la date de naissance ... controle non prioritaire
 
-                string nir = rubrique.FindValeurDonneeSoeur_AsString("S30.G01.00.001", message, (List<Donnees.RubriqueBase>)null, action);
+                string nir = rubrique.FindValeurDonneeSoeur_AsString("S30.G01.00.001", message, null, action);
                 int? anneeFromNir = DADSUChaineHelper.GetYearFromNir(nir);
                 // A NIR year of 99 is accepted with any birth year. A null NIR year differs from
                 // every int, so it is reported as an error.

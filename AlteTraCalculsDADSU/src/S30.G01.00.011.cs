@@ -45,7 +45,7 @@ namespace AlteTra.CalculsDADSU.Cahier
                 // unreadable date is an error.
                 if (valeur == "2A" || valeur == "2B")
                 {
-                    DateTime? dtNaissance = rubrique.FindValeurDonneeSoeur_AsDateTime("S30.G01.00.009", message, (List<Donnees.RubriqueBase>)null, action);
+                    DateTime? dtNaissance = rubrique.FindValeurDonneeSoeur_AsDateTime("S30.G01.00.009", message, null, action);
                     // Le salarié doit être né à partir de 1976.
                     if (!dtNaissance.HasValue || dtNaissance.Value.Year < 1976 )
                     {
@@ -83,7 +83,7 @@ namespace AlteTra.CalculsDADSU.Cahier
                 // CCH11's "2A"/"2B" rule. A missing date is an error.
                 if (valeur == "20")
                 {
-                    DateTime? dtNaissance = rubrique.FindValeurDonneeSoeur_AsDateTime("S30.G01.00.009", message, (List<Donnees.RubriqueBase>)null, action);
+                    DateTime? dtNaissance = rubrique.FindValeurDonneeSoeur_AsDateTime("S30.G01.00.009", message, null, action);
                     // Le cadre de la DADSU stipule la date de naissance doit être antérieur à 1976
                     if (!dtNaissance.HasValue || dtNaissance.Value.Year >= 1976)
                     {
@@ -121,7 +121,7 @@ namespace AlteTra.CalculsDADSU.Cahier
                 // Code "96" requires a birth date before 1968. A missing date is an error.
                 if (valeur == "96")
                 {
-                    DateTime? dtNaissance = rubrique.FindValeurDonneeSoeur_AsDateTime("S30.G01.00.009", message, (List<Donnees.RubriqueBase>)null, action);
+                    DateTime? dtNaissance = rubrique.FindValeurDonneeSoeur_AsDateTime("S30.G01.00.009", message, null, action);
                     // Le cadre de la DADSU stipule la date de naissance doit être antérieur à 1968
                     if (!dtNaissance.HasValue || dtNaissance.Value.Year >= 1968)
                     {

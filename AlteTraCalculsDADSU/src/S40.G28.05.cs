@@ -41,7 +41,7 @@ namespace AlteTra.CalculsDADSU.Cahier
                     // A negative amount counts as non-zero.
                     if (montant != 0 || montant == null)
                     {
-                        RubriqueGroupe s40_g01_00 = rubrique.FindAncetre("S40.G01.00") as RubriqueGroupe;
+                        RubriqueGroupe s40_g01_00 = rubrique.FindAncetre("S40.G01.00");
                         if (s40_g01_00 != null)
                         {
                             // Uses the first value found under the employee; other occurrences are
@@ -130,7 +130,7 @@ namespace AlteTra.CalculsDADSU.Cahier
                 {
                     if (montant != 0 || montant == null)
                     {
-                        RubriqueGroupe s40_g01_00 = rubrique.FindAncetre("S40.G01.00") as RubriqueGroupe;
+                        RubriqueGroupe s40_g01_00 = rubrique.FindAncetre("S40.G01.00");
                         if (s40_g01_00 != null)
                         {
                             string trancheEffectif = s40_g01_00.FindValeurDonneeDescendant_AsString("S40.G10.05.012.001", message, rubrique, action);

@@ -62,7 +62,7 @@ namespace AlteTra.CalculsDADSU.Cahier
                 // Sxx-CCH-11 : Si TDS S40.G28.10.003.001 non nul alors TDS S40.G28.10.001 rien, 02 ou 04.
                 if (!string.IsNullOrEmpty(valeur))
                 {
-                    string condRemuneration = rubrique.FindValeurDonneeSoeur_AsString("S40.G28.10.001", message, (System.Collections.Generic.List<RubriqueBase>)null, action);
+                    string condRemuneration = rubrique.FindValeurDonneeSoeur_AsString("S40.G28.10.001", message, null, action);
                     // Example: condition 03 with a date present gives an error; condition empty or
                     // 04 passes.
                     if (!string.IsNullOrEmpty(condRemuneration) && condRemuneration != "02" && condRemuneration != "04")
@@ -125,7 +125,7 @@ namespace AlteTra.CalculsDADSU.Cahier
                 // Sxx-CCH-11 : Si TDS S40.G28.10.003.002 non nul alors TDS S40.G28.10.001 = 02 ou 04.
                 if (!string.IsNullOrEmpty(valeur))
                 {
-                    string condRemuneration = rubrique.FindValeurDonneeSoeur_AsString("S40.G28.10.001", message, (System.Collections.Generic.List<RubriqueBase>)null, action);
+                    string condRemuneration = rubrique.FindValeurDonneeSoeur_AsString("S40.G28.10.001", message, null, action);
                     if (condRemuneration != "02" && condRemuneration != "04")
                     {
                         rubriqueErreur = this.CreateRubriqueErreur(rubrique);
@@ -159,7 +159,7 @@ namespace AlteTra.CalculsDADSU.Cahier
             protected override bool Validation(string valeur, ref RubriqueErreur rubriqueErreur, RubriqueBase rubrique, MessageDADSU_Cahier message, SxxBase.Action action, bool pourEclatement)
             { 
                 // Sxx-CCH-12 : Si TDS S40.G28.10.003.001 et TDS S40.G28.10.003.002 non nuls alors TDS S40.G28.10.003.002 ne doit pas être inférieur à TDS S40.G28.10.003.001.
-                DateTime? finAnnee = rubrique.FindValeurDonneeSoeur_AsDateTime("S40.G28.10.003.001", message, (System.Collections.Generic.List<RubriqueBase>)null, action);
+                DateTime? finAnnee = rubrique.FindValeurDonneeSoeur_AsDateTime("S40.G28.10.003.001", message, null, action);
                 DateTime? finRemuneration = DADSUDateHelper.StringToNullableDateTime(valeur);
                 if (finAnnee.HasValue && finRemuneration.HasValue)
                 {

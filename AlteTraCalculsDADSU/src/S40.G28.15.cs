@@ -31,7 +31,7 @@ namespace AlteTra.CalculsDADSU.Cahier
             // Sxx-CCH-15 : TDS S40.G01.00.004.001=098 ou 902 alors S40.G28.15.001.001 est non valorisé et 
             // S40.G28.15.002.001 est non valorisé.
 
-            RubriqueGroupe s40_g01_00 = rubrique.FindAncetre("S40.G01.00") as RubriqueGroupe;
+            RubriqueGroupe s40_g01_00 = rubrique.FindAncetre("S40.G01.00");
             if (s40_g01_00 != null)
             {
                 string nature = s40_g01_00.FindValeurDonneeDescendant_AsString("S40.G01.00.004.001", message, rubriquesFiltrees, action);

@@ -42,7 +42,7 @@ namespace AlteTra.CalculsDADSU.Cahier
 				if (!string.IsNullOrEmpty(valeur))
 				{
 					// Alors [S40.G10.00.005] CODE_NATURE_CONTRAT doit être égal à '11' vacataire (c/c Cahier de charges)
-					string codeNatureContrat = rubrique.FindValeurDonneeSoeur_AsString("S40.G10.00.005", message, (List<RubriqueBase>)null, action);
+					string codeNatureContrat = rubrique.FindValeurDonneeSoeur_AsString("S40.G10.00.005", message, null, action);
 					// The contract nature is read from a sibling item. If it is missing, the
 					// member number is rejected.
 					if (codeNatureContrat != "11")

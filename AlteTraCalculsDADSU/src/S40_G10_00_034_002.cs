@@ -45,7 +45,7 @@ namespace AlteTra.CalculsDADSU.Cahier
 				if (!string.IsNullOrEmpty(valeur))
 				{
 					// Alors [S40.G10.00.034.001] code AMEXA doit être valorisé
-					string codeAMEXA = rubrique.FindValeurDonneeSoeur_AsString("S40.G10.00.034.001", message, (List<RubriqueBase>)null, action);
+					string codeAMEXA = rubrique.FindValeurDonneeSoeur_AsString("S40.G10.00.034.001", message, null, action);
 					// A missing sibling item is treated like an empty one.
 					if (string.IsNullOrEmpty(codeAMEXA))
 					{

@@ -49,7 +49,7 @@ namespace AlteTra.CalculsDADSU.Cahier
 				bool estVide = String.IsNullOrEmpty(valeur);
 				if(estVide)
 				{
-					String typeEtablissement = rubrique.FindValeurDonneeSoeur_AsString("S40.G10.24.018", message, (List<RubriqueBase>)null, action);
+					String typeEtablissement = rubrique.FindValeurDonneeSoeur_AsString("S40.G10.24.018", message, null, action);
 				}
 				return true;
 			}

@@ -48,7 +48,7 @@ namespace AlteTra.CalculsDADSU.Cahier
 				Action action, bool pourEclatement)
 			{
 				bool estVide = String.IsNullOrEmpty(valeur);
-				string typeEtablissement = rubrique.FindValeurDonneeSoeur_AsString("S40.G10.24.019.001", message, (List<RubriqueBase>)null, action);
+				string typeEtablissement = rubrique.FindValeurDonneeSoeur_AsString("S40.G10.24.019.001", message, null, action);
 				if (String.IsNullOrEmpty(typeEtablissement) != estVide)
 				{
 					if (estVide)

@@ -46,7 +46,7 @@ namespace AlteTra.CalculsDADSU.Cahier
 				Action action, bool pourEclatement)
 			{
 				bool estVide = String.IsNullOrEmpty(valeur);
-				string typeEtablissement = rubrique.FindValeurDonneeSoeur_AsString("S40.G10.25.005.001", message, (List<RubriqueBase>)null, action);
+				string typeEtablissement = rubrique.FindValeurDonneeSoeur_AsString("S40.G10.25.005.001", message, null, action);
 				if (String.IsNullOrEmpty(typeEtablissement) != estVide)
 				{
 					if (estVide)

@@ -54,7 +54,7 @@ namespace AlteTra.CalculsDADSU.Cahier
 				bool estVide = String.IsNullOrEmpty(valeur);
 				if (estVide)
 				{
-					String typeEtablissement = rubrique.FindValeurDonneeSoeur_AsString("S40.G10.25.018", message, (List<RubriqueBase>)null, action);
+					String typeEtablissement = rubrique.FindValeurDonneeSoeur_AsString("S40.G10.25.018", message, null, action);
 				}
 				return true;
 			}
@@ -85,7 +85,7 @@ namespace AlteTra.CalculsDADSU.Cahier
 			{
 				if (String.IsNullOrEmpty(valeur))
 				{
-					String motif = rubrique.FindValeurDonneeSoeur_AsString("S40.G10.25.025.004", message, (List<RubriqueBase>)null, action);
+					String motif = rubrique.FindValeurDonneeSoeur_AsString("S40.G10.25.025.004", message, null, action);
 					// The length check before indexing keeps motif[0] from throwing on a short
 					// code. The null check covers a missing sibling.
 					if(!String.IsNullOrEmpty(motif) && motif.Length == 3 && motif[0] == '1')

@@ -45,7 +45,7 @@ namespace AlteTra.CalculsDADSU.Cahier
             { 
                 // Sxx-CCH-10 : Si et seulement si {S40.G01.00 a une rubrique S40.G20.00.018.003 =147 (Changement d’employeur) ou 200 (Rupture du contrat de travail avec conservation des droits)} et {S40.G01.00 n'a pas TDS S40.G10.05.011.002 = 07 (Stage non conventionné) ou 37 n'y a pas TDS S40.G10.05.012.001 = 30 (Convention publique), 31 (Statut public), 32 (Rupture conventionnelle), 88 (Indemnité non imposable) ou 89 (Indemnité imposable)} alors obligatoire
                 if (rubrique.RubriqueCahierTechnique.EstDansMessage(rubrique, message, null, action)
-                    && !rubrique.RubriqueCahierTechnique.EstObligatoire(rubrique, message, (List<RubriqueBase>)null, action))
+                    && !rubrique.RubriqueCahierTechnique.EstObligatoire(rubrique, message, null, action))
                 {
                     // The error code is passed explicitly because this control sits on the group,
                     // while the reported rule belongs to data item 025.
@@ -79,7 +79,7 @@ namespace AlteTra.CalculsDADSU.Cahier
             {
                 // Sxx-CCH-10 : Si et seulement si {S40.G01.00 a une rubrique S40.G20.00.018.003 =147 (Changement d’employeur) ou 200 (Rupture du contrat de travail avec conservation des droits)} et {S40.G01.00 n'a pas TDS S40.G10.05.011.002 = 07 (Stage non conventionné) ou 37 n'y a pas TDS S40.G10.05.012.001 = 30 (Convention publique), 31 (Statut public), 32 (Rupture conventionnelle), 88 (Indemnité non imposable) ou 89 (Indemnité imposable)} alors obligatoire 
                 const string RUBRIQUE_S40_G01_00 = "S40.G01.00";
-                RubriqueGroupe s40_g01_00 = rubrique.FindAncetre(RUBRIQUE_S40_G01_00) as RubriqueGroupe;
+                RubriqueGroupe s40_g01_00 = rubrique.FindAncetre(RUBRIQUE_S40_G01_00);
                 if (s40_g01_00 != null)
                 {
                     const string RUBRIQUE_Motif = "S40.G20.00";

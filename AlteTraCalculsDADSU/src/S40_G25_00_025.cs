@@ -43,7 +43,7 @@ namespace AlteTra.CalculsDADSU.Cahier
                     // A value of 99 requires nature 99999; a missing sibling also fails this test,
                     // since null differs from "99999".
                     const string S40_G25_00_026 = "S40.G25.00.026";
-                    string nature = rubrique.FindValeurDonneeSoeur_AsString(S40_G25_00_026, message, (System.Collections.Generic.List<RubriqueBase>)null, action);
+                    string nature = rubrique.FindValeurDonneeSoeur_AsString(S40_G25_00_026, message, null, action);
                     if (nature != "99999")
                     {
                         rubriqueErreur = this.CreateRubriqueErreur(rubrique);

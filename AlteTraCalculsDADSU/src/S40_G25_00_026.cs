@@ -40,7 +40,7 @@ namespace AlteTra.CalculsDADSU.Cahier
                 if (valeur == "99999")
                 {
                     const string S40_G25_00_025 = "S40.G25.00.025";
-                    string versement = rubrique.FindValeurDonneeSoeur_AsString(S40_G25_00_025, message, (System.Collections.Generic.List<RubriqueBase>)null, action);
+                    string versement = rubrique.FindValeurDonneeSoeur_AsString(S40_G25_00_025, message, null, action);
                     // A missing 025 sibling yields null, which differs from "99", so it is
                     // reported as an error.
                     if (versement != "99")
@@ -93,7 +93,7 @@ namespace AlteTra.CalculsDADSU.Cahier
                     if (valeur == "745BA" || valeur == "745BB" || valeur == "745BD")
                     {
                         // Without an S40.G01.00 ancestor the check passes rather than fails.
-                        RubriqueGroupe s40_g01_00 = rubrique.FindAncetre("S40.G01.00") as RubriqueGroupe;
+                        RubriqueGroupe s40_g01_00 = rubrique.FindAncetre("S40.G01.00");
                         if (s40_g01_00 != null)
                         {
                             string trancheEffectif = s40_g01_00.FindValeurDonneeDescendant_AsString("S40.G10.05.012.001", message, rubrique, action);
@@ -134,7 +134,7 @@ namespace AlteTra.CalculsDADSU.Cahier
                 // Sxx-CCH-14 : Si TDS S40.G25.00.026.001 différent 923AC (Axes activités LODELEC ou LOGELEC) alors SI TDS S40.G01.00 TDS S40.G10.05.011.001= 354b, 354c, 354e, 354f (Intermittent du spectacle) alors TDS S40.G25.00.026.001 interdit 
                 if (valeur != "923AC")
                 {
-                    RubriqueGroupe s40_g01_00 = rubrique.FindAncetre("S40.G01.00") as RubriqueGroupe;
+                    RubriqueGroupe s40_g01_00 = rubrique.FindAncetre("S40.G01.00");
                     if (s40_g01_00 != null)
                     {
                         string typeEmploi = s40_g01_00.FindValeurDonneeDescendant_AsString("S40.G10.05.011.001", message, rubrique, action);
@@ -179,7 +179,7 @@ namespace AlteTra.CalculsDADSU.Cahier
                 // Sxx-CCH-15 : Si TDS S40.G25.00.026.001 <> 401ZA ou 401ZB (Marins - Cotisations patronales biquotidiennes et Marins-Cotisations salariales biquotidiennes) alors SI TDS S40.G01.00{TDS = S40.G20.00.018.003 = 147 (Rupture du contrat de travail sans droits à réouverture)} alors TDS S40.G25.00.026.001 interdit 
                 if (valeur != "401ZA" && valeur != "401ZB")
                 {
-                    RubriqueGroupe s40_g01_00 = rubrique.FindAncetre("S40.G01.00") as RubriqueGroupe;
+                    RubriqueGroupe s40_g01_00 = rubrique.FindAncetre("S40.G01.00");
                     if (s40_g01_00 != null)
                     {
                         string motifRecours = s40_g01_00.FindValeurDonneeDescendant_AsString("S40.G20.00.018.003", message, rubrique, action);

@@ -41,7 +41,7 @@ namespace AlteTra.CalculsDADSU.Cahier
                 if (!string.IsNullOrEmpty(valeur))
                 {
                     // When 026 is empty the check passes whatever the base holds.
-                    string codeS40_G25_00_026_001 = rubrique.FindValeurDonneeSoeur_AsString("S40.G25.00.026", message, (System.Collections.Generic.List<RubriqueBase>)null, action);
+                    string codeS40_G25_00_026_001 = rubrique.FindValeurDonneeSoeur_AsString("S40.G25.00.026", message, null, action);
                     if (!string.IsNullOrEmpty(codeS40_G25_00_026_001))
                     {
                         // Exact, case-sensitive matches; adding a nature here forbids a base for

@@ -44,7 +44,7 @@ namespace AlteTra.CalculsDADSU.Cahier
                 if (montant == 99.99m)
                 {
                     const string S40_G25_00_025 = "S40.G25.00.025";
-                    string versement = rubrique.FindValeurDonneeSoeur_AsString(S40_G25_00_025, message, (System.Collections.Generic.List<RubriqueBase>)null, action);
+                    string versement = rubrique.FindValeurDonneeSoeur_AsString(S40_G25_00_025, message, null, action);
                     // Checked before the nature, so when both siblings are wrong the same error is
                     // reported once.
                     if (versement != "99")
@@ -54,7 +54,7 @@ namespace AlteTra.CalculsDADSU.Cahier
                     }
 
                     const string S40_G25_00_026 = "S40.G25.00.026";
-                    string nature = rubrique.FindValeurDonneeSoeur_AsString(S40_G25_00_026, message, (System.Collections.Generic.List<RubriqueBase>)null, action);
+                    string nature = rubrique.FindValeurDonneeSoeur_AsString(S40_G25_00_026, message, null, action);
                     if (nature != "99999")
                     {
                         rubriqueErreur = this.CreateRubriqueErreur(rubrique);

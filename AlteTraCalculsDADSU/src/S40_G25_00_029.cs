@@ -34,7 +34,7 @@ namespace AlteTra.CalculsDADSU.Cahier
         {
             // Required only under an S40.G01.00 ancestor whose first S40.G15.00.001 value is 10,
             // 12 or 21. With no ancestor, or any other value, it is not required.
-            RubriqueGroupe s40_g01_00 = rubrique.FindAncetre("S40.G01.00") as RubriqueGroupe;
+            RubriqueGroupe s40_g01_00 = rubrique.FindAncetre("S40.G01.00");
             if (s40_g01_00 != null)
             {
                 const string RUBRIQUE_LIEN_FIN_CONTRAT = "S40.G15.00.001";

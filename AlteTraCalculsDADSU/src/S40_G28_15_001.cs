@@ -39,7 +39,7 @@ namespace AlteTra.CalculsDADSU.Cahier
                 // Sxx-CCH-12 : Si TDS S40.G28.15.001.001 non nul alors la valeur TDS S40.G28.15.001.001 doit être unique par TDS S40.G01.00
                 if (!string.IsNullOrEmpty(valeur))
                 {
-                    RubriqueGroupe s40_g01_00 = rubrique.FindAncetre("S40.G01.00") as RubriqueGroupe;
+                    RubriqueGroupe s40_g01_00 = rubrique.FindAncetre("S40.G01.00");
                     if (s40_g01_00 != null)
                     {
                         // The current group is included in the count, so a count of 1 is the item

@@ -38,7 +38,7 @@ namespace AlteTra.CalculsDADSU.Cahier
                 // Sxx-CCH-11 : Si TDS S40.G28.20.001.001 non nul alors la valeur TDS S40.G28.20.001.001 doit être unique par TDS S40.G01.00
                 if (!string.IsNullOrEmpty(valeur))
                 {
-                    RubriqueGroupe s40_g01_00 = rubrique.FindAncetre("S40.G01.00") as RubriqueGroupe;
+                    RubriqueGroupe s40_g01_00 = rubrique.FindAncetre("S40.G01.00");
                     if (s40_g01_00 != null)
                     {
                         // Includes the current group, so a count above 1 means a duplicate. An

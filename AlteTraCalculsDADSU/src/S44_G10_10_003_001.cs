@@ -80,10 +80,10 @@ namespace AlteTra.CalculsDADSU.Cahier
                 Decimal? n10012valeur = DADSUDecimalHelper.StringToNullableDecimal(valeur);
                 if (n10012valeur.HasValue)
                     // N10012 non valorisée (0)
-                    if (!((Decimal)0 != n10012valeur.Value || default(Decimal?) == n10012valeur))
+                    if (!(0 != n10012valeur.Value || default(Decimal?) == n10012valeur))
                     {
                         // Conditions pour R13
-                        String n = rubrique.FindValeurDonneeSoeur_AsString("S44.G10.10.001", message, (List<RubriqueBase>)null, action);
+                        String n = rubrique.FindValeurDonneeSoeur_AsString("S44.G10.10.001", message, null, action);
 
                         // A zero amount is allowed only for categories "56", "57" and "62"; e.g. 0
                         // with "10" fails.

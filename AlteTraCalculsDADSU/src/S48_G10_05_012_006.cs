@@ -48,7 +48,7 @@ namespace AlteTra.CalculsDADSU.Cahier
 					RubriqueGroupe periodeActivite = rubrique.FindAncetre(SxxConstantes.Groupe_PeriodeActivite_S40);
 					if (periodeActivite != null)
 					{
-						debut = periodeActivite.FindValeurDonneeDescendant_AsDateTime(SxxConstantes.Donnee_PeriodeActivite_S40_G01_00_001, message, null, action) as DateTime?;
+						debut = periodeActivite.FindValeurDonneeDescendant_AsDateTime(SxxConstantes.Donnee_PeriodeActivite_S40_G01_00_001, message, null, action);
 						if (debut.HasValue)
 						{
 							if (date > debut)

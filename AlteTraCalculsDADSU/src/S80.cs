@@ -193,7 +193,7 @@ namespace AlteTra.CalculsDADSU.Cahier
                 // Attention aux cas des Néant
                 if (!rubrique.Dadsu.EstNeant(message))
                 {
-                    String strDossier = rubrique.FindValeurDonneeSoeur_AsString("S80.G01.00.004.002", message, (List<RubriqueBase>)null, action);
+                    String strDossier = rubrique.FindValeurDonneeSoeur_AsString("S80.G01.00.004.002", message, null, action);
                     // A case number exempts the establishment from the S40/S70 lookup.
                     if (String.IsNullOrEmpty(strDossier))
                     {
@@ -537,7 +537,7 @@ namespace AlteTra.CalculsDADSU.Cahier
                 // number is known.
                 if (!String.IsNullOrEmpty(valeur))
                 {
-                    String strNomUsage = rubrique.FindValeurDonneeSoeur_AsString("S80.G01.00.001.002", message, (List<RubriqueBase>)null, action);
+                    String strNomUsage = rubrique.FindValeurDonneeSoeur_AsString("S80.G01.00.001.002", message, null, action);
                     if (!String.IsNullOrEmpty(strNomUsage))
                     {
                         RubriqueGroupe groupeRoot = rubrique.FindAncetre("S20.G01.00");
@@ -599,7 +599,7 @@ namespace AlteTra.CalculsDADSU.Cahier
         /// </summary>
         protected override bool EstObligatoireConditionnelBis(RubriqueBase rubrique, MessageDADSU_Cahier message, List<RubriqueBase> rubriquesFiltrees, SxxBase.Action action, bool pourEclatement)
         {
-            String strNomUsage = rubrique.FindValeurDonneeSoeur_AsString("S80.G01.00.001.002", message, (List<RubriqueBase>)null, action);
+            String strNomUsage = rubrique.FindValeurDonneeSoeur_AsString("S80.G01.00.001.002", message, null, action);
             RubriqueGroupe groupeRoot = rubrique.FindAncetre("S20.G01.00");
             // Without an S20 ancestor or an establishment number, the field is never mandatory.
             if (groupeRoot == null)
@@ -650,7 +650,7 @@ namespace AlteTra.CalculsDADSU.Cahier
                 // A filled value always passes this control.
                 if (String.IsNullOrEmpty(valeur))
                 {
-                    String strNomUsage = rubrique.FindValeurDonneeSoeur_AsString("S80.G01.00.001.002", message, (List<RubriqueBase>)null, action);
+                    String strNomUsage = rubrique.FindValeurDonneeSoeur_AsString("S80.G01.00.001.002", message, null, action);
                     RubriqueGroupe groupeRoot = rubrique.FindAncetre("S20.G01.00");
                     if (groupeRoot != null)
                     {
@@ -728,7 +728,7 @@ namespace AlteTra.CalculsDADSU.Cahier
                 if (!String.IsNullOrEmpty(valeur))
                 {
                     // S80.G01.00.006 Code NAF APE
-                    String codeNaf = rubrique.FindValeurDonneeSoeur_AsString("S80.G01.00.006", message, (List<RubriqueBase>)null, action);
+                    String codeNaf = rubrique.FindValeurDonneeSoeur_AsString("S80.G01.00.006", message, null, action);
                     if (!String.IsNullOrEmpty(codeNaf))
                     {
                         String codeAttendu = FindSectionPrudhomaleDepuisCodeNaf(codeNaf);
@@ -882,7 +882,7 @@ namespace AlteTra.CalculsDADSU.Cahier
                 bool rubriqueNonAutorisee = false;
                 // An absent duration stays null. It then matches only S45 groups whose 001 value
                 // is also null.
-                String strDureeP = rubrique.FindValeurDonneeSoeur_AsString("S80.G01.01.002", message, (List<RubriqueBase>)null, action); // Durée particulière
+                String strDureeP = rubrique.FindValeurDonneeSoeur_AsString("S80.G01.01.002", message, null, action); // Durée particulière
                 RubriqueGroupe grp80Root = rubrique.FindAncetre("S80.G01.00");
                 RubriqueGroupe grp20Root = rubrique.FindAncetre("S20.G01.00");
                 // Both ancestors are needed: S80 supplies the establishment number and S20 holds

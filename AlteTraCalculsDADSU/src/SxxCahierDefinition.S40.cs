@@ -43,7 +43,7 @@ namespace AlteTra.CalculsDADSU.Cahier
                     salaireAssureSoumisCotisationVieillesseDeplafonn_e = salaireAssureSoumisCotisationVieillessePlafonnee;
                     // The sister code is looked up only when the amount is exactly zero, so any
                     // non-zero amount passes without it.
-                    if (salaireAssureSoumisCotisationVieillesseDeplafonn_e == (decimal)0 && salaireAssureSoumisCotisationVieillesseDeplafonn_e != null)
+                    if (salaireAssureSoumisCotisationVieillesseDeplafonn_e == 0 && salaireAssureSoumisCotisationVieillesseDeplafonn_e != null)
                     {
                         //
                         // Si S40.G15.05.025.003 égale 0 et que S40.G15.05.025.001 < 22, alors erreur
@@ -252,7 +252,7 @@ namespace AlteTra.CalculsDADSU.Cahier
                 // accepted without error. The bound is strict: 4400 passes and 4400.01 fails.
                 if (Decimal.TryParse(valeur, out montantIndemnite))
                 {
-                    if (montantIndemnite > (Decimal)4400)
+                    if (montantIndemnite > 4400)
                     {
                         rubriqueErreur = CreateRubriqueErreur(rubrique);
                         return false;

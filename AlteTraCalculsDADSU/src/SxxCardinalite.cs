@@ -119,7 +119,7 @@ namespace AlteTra.CalculsDADSU.Cahier
             Nullable<Int32> valeur;
             Int32 i;
             // Text is trimmed first, so " 3 " parses as 3.
-            valeur = Int32.TryParse(s, out i) ? (Int32?) i : valeurDefaut;
+            valeur = Int32.TryParse(s, out i) ? i : valeurDefaut;
 
             return valeur;
         }

@@ -134,7 +134,7 @@ namespace AlteTra.CalculsDADSU.Cahier
         /// </summary>
         public override void OnValeurChanged(RubriqueDonnee rubrique, string oldValeur, string newValeur)
         {
-            RubriqueGroupe G01_00 = rubrique.FindAncetre("S30.G01.00") as RubriqueGroupe;
+            RubriqueGroupe G01_00 = rubrique.FindAncetre("S30.G01.00");
             if (G01_00 != null)
             {
                 G01_00.MemoriseValeur(rubrique.Numero, rubrique.Valeur);
@@ -180,7 +180,7 @@ namespace AlteTra.CalculsDADSU.Cahier
         /// </summary>
         public override void OnValeurChanged(RubriqueDonnee rubrique, string oldValeur, string newValeur)
         {
-            RubriqueGroupe G01_00 = rubrique.FindAncetre("S30.G01.00") as RubriqueGroupe;
+            RubriqueGroupe G01_00 = rubrique.FindAncetre("S30.G01.00");
             if (G01_00 != null)
             {
                 G01_00.MemoriseValeur(rubrique.Numero, rubrique.Valeur);
@@ -203,7 +203,7 @@ namespace AlteTra.CalculsDADSU.Cahier
         /// </summary>
         public override void OnValeurChanged(RubriqueDonnee rubrique, string oldValeur, string newValeur)
         {
-            RubriqueGroupe G01_00 = rubrique.FindAncetre("S30.G01.00") as RubriqueGroupe;
+            RubriqueGroupe G01_00 = rubrique.FindAncetre("S30.G01.00");
             if (G01_00 != null)
             {
                 G01_00.MemoriseValeur(rubrique.Numero, rubrique.Valeur);
