@@ -60,7 +60,7 @@ namespace Eai.Products.Welvirix {
 		private static void _enterReplication(VallaraBaseObject.Factory factory) {
 			// An VallaraInformation table with fewer than 3 columns marks a database format this
 			// conversion refuses; throwing here aborts the whole translation.
-			if (((VallaraDomain) factory).Name == "VallaraInformation" &&
+			if (factory.Name == "VallaraInformation" &&
 				factory.TableColumns.Length < 3) {
 				throw new Exception("Base trop ancienne");
 			}
@@ -151,7 +151,7 @@ namespace Eai.Products.Welvirix {
 					if (!_memoNotToSwap.Contains(propertyName)) {
 						VallaraLog.Debug(propertyName + " : VallaraMemo transféré en tableau de 1024");
 						// Memo text longer than 1024 characters may not fit the narrowed column.
-						return new VallaraProperty((VallaraClass) factory, sqlColumn.Name, VallaraString.Domain.Make(1024));
+						return new VallaraProperty(factory, sqlColumn.Name, VallaraString.Domain.Make(1024));
 					}
 				} else if (sqlColumn.Domain is VallaraTimestamp.Domain) {
 					string propertyName = sqlColumn.Table.Name + '.' + sqlColumn.Name;
@@ -159,7 +159,7 @@ namespace Eai.Products.Welvirix {
 						VallaraLog.Debug(propertyName + " : VallaraTimeStamp transferé en VallaraDate");
 						// The listed timestamps are converted to dates, so any time-of-day part is
 						// not kept in the target.
-						return new VallaraProperty((VallaraClass) factory, sqlColumn.Name, VallaraDate.DefaultDomain);
+						return new VallaraProperty(factory, sqlColumn.Name, VallaraDate.DefaultDomain);
 					}
 				} 
 				return null;
