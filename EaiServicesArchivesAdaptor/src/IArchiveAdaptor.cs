@@ -115,7 +115,7 @@ namespace Eai.Services.Archives.Adaptor{
 
 		public int GetArchiveState(string IdAppelant){
 			// Always returns 0 whatever caller id is given; no state is queried.
-			return (int)(0);		
+			return 0;		
 		}
 
 
