@@ -145,7 +145,7 @@ namespace Eai.Services.BankEbics.Bizlog.Bank
 			BkEHistoriqueConnexion historique;
 			using (VallaraTransactionScope scope = new VallaraTransactionScope(VallaraMainManager))
 			{
-				historique = CreateHistoriqueConnexion(serviceEbics, (DateTime?)null, (DateTime?)null, commentaire, fileName, isTest, idCmd);
+				historique = CreateHistoriqueConnexion(serviceEbics, null, null, commentaire, fileName, isTest, idCmd);
 				if (session != null)
 				{
 					historique.InstanceSession = session.InstanceId;

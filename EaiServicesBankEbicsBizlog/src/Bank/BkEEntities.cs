@@ -69,7 +69,7 @@ namespace Eai.Services.BankEbics.Bizlog.Bank
 
 		internal static Guid? _id(object instance)
 		{
-			return instance == null ? (Guid?)null : ((IVallaraInstanceIdHolder)instance).InstanceId;
+			return instance == null ? null : ((IVallaraInstanceIdHolder)instance).InstanceId;
 		}
 
 		/// <summary>The label of the state, from the model's strings.</summary>
