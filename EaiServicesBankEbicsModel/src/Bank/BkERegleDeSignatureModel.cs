@@ -45,7 +45,7 @@ public abstract class BkERegleDeSignatureModel:
 		IdSignataire1Property=new Valdera.Kernel.Meta.VallaraProperty(this,"IdSignataire1",Valdera.Kernel.Core.VallaraGuid.DefaultDomain,Valdera.Kernel.Meta.VallaraProperty.Flags.Mandatory);
 		// Montant is held as a string of at most 20 characters with binary comparison, so amounts
 		// sort and compare as text, not as numbers: "900" sorts after "1000".
-		MontantProperty=new Valdera.Kernel.Meta.VallaraProperty(this,"Montant",Valdera.Kernel.Core.VallaraString.Domain.Make((int)(20),Valdera.Kernel.Core.VallaraString.Domain.CmpEnum.Binary,Valdera.Kernel.Core.VallaraString.Domain.CharConstraintEnum.AcceptsNoChars,false,true)	);
+		MontantProperty=new Valdera.Kernel.Meta.VallaraProperty(this,"Montant",Valdera.Kernel.Core.VallaraString.Domain.Make(20, Valdera.Kernel.Core.VallaraString.Domain.CmpEnum.Binary,Valdera.Kernel.Core.VallaraString.Domain.CharConstraintEnum.AcceptsNoChars,false,true)	);
 		// IdSignataire2 is nullable and not part of the key, so a rule may name a single signer.
 		IdSignataire2Property=new Valdera.Kernel.Meta.VallaraProperty(this,"IdSignataire2",Valdera.Kernel.Core.VallaraGuid.NullableDomain);
 		// Signataire1 is resolved through the signer primary-key index from IdSignataire1; it

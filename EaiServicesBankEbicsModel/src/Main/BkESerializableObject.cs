@@ -18,7 +18,7 @@ namespace Eai.Services.BankEbics.Model.Main
 		/// this class's.
 		/// </summary>
 		protected BkESerializableObject(BkESerializableObject.Factory factory, object parent, VallaraMainManager mainManager) : 
-				base((VallaraSerializableObject.Factory)(factory), parent, mainManager)
+				base(factory, parent, mainManager)
 		{
 		}
 
@@ -28,7 +28,7 @@ namespace Eai.Services.BankEbics.Model.Main
 		}
 
 		internal BkESerializableObject(object parent, VallaraMainManager mainManager) : 
-				base((VallaraSerializableObject.Factory)(FACTORY), parent, mainManager)
+				base(FACTORY, parent, mainManager)
 		{
 		}
 		internal BkESerializableObject(object parent) : 
