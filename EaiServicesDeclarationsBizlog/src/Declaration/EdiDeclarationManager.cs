@@ -309,7 +309,7 @@ namespace Eai.Services.Declarations.Bizlog.Declaration
 			}
 			foreach (EdiDeclarationVisuel visuel in visuels)
 			{
-				EdiDeclarationVisuel edited = (EdiDeclarationVisuel)visuel;
+				EdiDeclarationVisuel edited = visuel;
 				edited.IsExpanded = state;
 				edited.LastModificationStamp = new VallaraTimestamp();
 			}

@@ -112,7 +112,7 @@ namespace Eai.Services.Declarations.Bizlog.Declaration.Files
 		{
 			Directory.CreateDirectory(ParentDirectory);
 			bool xml = document.TrimStart().StartsWith("<", StringComparison.Ordinal);
-			File.WriteAllText(FileName, document, xml ? (Encoding)new UTF8Encoding(false) : VallaraCore.EncodingIso88591);
+			File.WriteAllText(FileName, document, xml ? new UTF8Encoding(false) : VallaraCore.EncodingIso88591);
 		}
 
 		/// <summary>The MD5 of the document file, in hexadecimal.</summary>
