@@ -23,7 +23,7 @@ namespace Eai.Services.Declarations.Desktop
 		// *************************************************************
 		// EaiDeclGridDataSource
 		// *************************************************************
-		public EaiDeclGridDataSource(IEdiDeclarationManager manager, IEaiSharedManager sharedManager) : base(typeof(Eai.Services.Declarations.Bizlog.Declaration.EdiDeclarationObject), (VallaraManager)manager)
+		public EaiDeclGridDataSource(IEdiDeclarationManager manager, IEaiSharedManager sharedManager) : base(typeof(Eai.Services.Declarations.Bizlog.Declaration.EdiDeclarationObject), manager)
 		{
 			_sharedManager = sharedManager;
 			AddComputedField("IconIndex", typeof(int), new ComputeEaiGridPropertyValueDelegate(GetIconIndex));

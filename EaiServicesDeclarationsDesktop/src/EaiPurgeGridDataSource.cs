@@ -24,7 +24,7 @@ namespace Eai.Services.Declarations.Desktop
 		// *************************************************************
 		// EaiPurgeGridDataSource
 		// *************************************************************
-		public EaiPurgeGridDataSource(IEdiDeclarationManager manager, XmlDocument doc) : base(typeof(Eai.Services.Declarations.Bizlog.Declaration.EdiDeclarationObject), (VallaraManager)manager)
+		public EaiPurgeGridDataSource(IEdiDeclarationManager manager, XmlDocument doc) : base(typeof(Eai.Services.Declarations.Bizlog.Declaration.EdiDeclarationObject), manager)
 		{
 			_doc = doc;
 			AddComputedField("IconIndex", typeof(int), new ComputeEaiGridPropertyValueDelegate(GetIconIndex));

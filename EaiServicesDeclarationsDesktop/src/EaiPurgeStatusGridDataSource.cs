@@ -19,7 +19,7 @@ namespace Eai.Services.Declarations.Desktop
 	{
 		private EaiPurgeGridDataSource _parent;
 
-		public EaiPurgeStatusGridDataSource(IEdiDeclarationManager manager, EaiPurgeGridDataSource parent, IList ids) : base(typeof(Eai.Services.Declarations.Bizlog.Declaration.EdiStatusDetailObject), (VallaraManager)manager)
+		public EaiPurgeStatusGridDataSource(IEdiDeclarationManager manager, EaiPurgeGridDataSource parent, IList ids) : base(typeof(Eai.Services.Declarations.Bizlog.Declaration.EdiStatusDetailObject), manager)
 		{
 			_parent = parent;
 			AddComputedField("IconIndex", typeof(int), new ComputeEaiGridPropertyValueDelegate(GetIconIndex));

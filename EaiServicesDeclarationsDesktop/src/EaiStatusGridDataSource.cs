@@ -19,7 +19,7 @@ namespace Eai.Services.Declarations.Desktop
 		/// Grid of status steps, one row per status detail, keyed by the seven index fields
 		/// returned by GetIndexNames.
 		/// </summary>
-		public EaiStatusGridDataSource(IEdiDeclarationManager manager) : base(typeof(Eai.Services.Declarations.Bizlog.Declaration.EdiStatusDetailObject), (VallaraManager)manager)
+		public EaiStatusGridDataSource(IEdiDeclarationManager manager) : base(typeof(Eai.Services.Declarations.Bizlog.Declaration.EdiStatusDetailObject), manager)
 		{
 			AddComputedField("IconIndex", typeof(int), new ComputeEaiGridPropertyValueDelegate(GetIconIndex));
 		}

@@ -478,7 +478,7 @@ namespace Eai.Services.Declarations.Desktop
 		{
 			if (e.Action == GroupChangeAction.Add)
 			{
-				GridEXGroup group = (GridEXGroup)e.Group;
+				GridEXGroup group = e.Group;
 				GridEXColumn col = group.Column;
 				GridEXTable table = col.Table;
 

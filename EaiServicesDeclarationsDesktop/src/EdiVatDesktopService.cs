@@ -1590,7 +1590,7 @@ namespace Eai.Services.Declarations.Desktop
 				// rethrown wrapped, so LaunchThread retries.
 				DesktopManager.MainForm.AllowedApplicationToClose(true, true);
 				VallaraLog.Exception(exception);
-				((IEaiMainManager)EaiCacheContainer.MainManager).SharedManager.LogEvent("Exception", 
+                EaiCacheContainer.MainManager.SharedManager.LogEvent("Exception", 
 					declaration.Description,
 					_mainManager.DeclarationManager.GetDeclarationTypeName(declaration.Type), 
 					EaiEventLogSeverityEnum.Error, EdiDesktopStringsBase.SendDeclarationFailure, exception.Message, new VallaraTimestamp());
@@ -2177,7 +2177,7 @@ namespace Eai.Services.Declarations.Desktop
 				VallaraLog.Exception(x);
 				if (!String.IsNullOrEmpty(decId))
 				{
-					((IEaiMainManager)EaiCacheContainer.MainManager).SharedManager.LogEvent("Exception", decId, decManager.GetDeclarationTypeName(type), EaiEventLogSeverityEnum.Error, EdiDesktopStringsBase.SendDeclarationFailure, x.Message, new VallaraTimestamp());
+                    EaiCacheContainer.MainManager.SharedManager.LogEvent("Exception", decId, decManager.GetDeclarationTypeName(type), EaiEventLogSeverityEnum.Error, EdiDesktopStringsBase.SendDeclarationFailure, x.Message, new VallaraTimestamp());
 				}
 				// Rethrown with the code only, so PostRibToIban can map it to its errorCode. Request
 				// exceptions are rethrown for PostEdiRequete. Every other exception ends here, and
