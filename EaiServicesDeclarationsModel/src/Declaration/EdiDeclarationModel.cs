@@ -97,100 +97,100 @@ namespace Eai.Services.Declarations.Model.Declaration {
 			// SBMId is a text identifier of up to 64 characters, compared case-insensitively, so
 			// keys differing only in case count as the same. The default below is a GUID rendered
 			// as 36 characters, which fits.
-			SBMIdProperty = new VallaraProperty(this, "SBMId", VallaraString.Domain.Make(64, ((VallaraString.Domain.CmpEnum)(VallaraString.Domain.CmpEnum.CaseInsensitive)), ((VallaraString.Domain.CharConstraintEnum)(VallaraString.Domain.CharConstraintEnum.NoConstraint)), false, true));
+			SBMIdProperty = new VallaraProperty(this, "SBMId", VallaraString.Domain.Make(64, VallaraString.Domain.CmpEnum.CaseInsensitive, VallaraString.Domain.CharConstraintEnum.NoConstraint, false, true));
 			SBMIdProperty.DefaultValue = Guid.Empty.ToString();
 
-			TypeProperty = new VallaraProperty(this, "Type", VallaraCSharpEnum.Domain.MakeDomain(typeof(EdiDeclarationDeclarationTypeEnum), false), ((VallaraProperty.Flags)(VallaraProperty.Flags.Mandatory)));
-			IsXmlFormatProperty = new VallaraProperty(this, "IsXmlFormat", VallaraBoolean.DefaultDomain, ((VallaraProperty.Flags)(VallaraProperty.Flags.Mandatory)));
-			StatusProperty = new VallaraProperty(this, "Status", VallaraDomain.ForType(typeof(DeclarationBizlogStatusEnum)), ((VallaraProperty.Flags)(VallaraProperty.Flags.Mandatory)));
-			StatusNameProperty = new VallaraProperty(this, "StatusName", VallaraString.Domain.Make(150, ((VallaraString.Domain.CmpEnum)(VallaraString.Domain.CmpEnum.CaseInsensitive)), ((VallaraString.Domain.CharConstraintEnum)(VallaraString.Domain.CharConstraintEnum.NoConstraint))), ((VallaraProperty.Flags)(VallaraProperty.Flags.Mandatory)));
-			IsFinalStatusProperty = new VallaraProperty(this, "IsFinalStatus", VallaraBoolean.DefaultDomain, ((VallaraProperty.Flags)(VallaraProperty.Flags.Mandatory)));
-			InformationUrlProperty = new VallaraProperty(this, "InformationUrl", VallaraString.Domain.Make(250, ((VallaraString.Domain.CmpEnum)(VallaraString.Domain.CmpEnum.CaseInsensitive)), ((VallaraString.Domain.CharConstraintEnum)(VallaraString.Domain.CharConstraintEnum.NoConstraint)), false, true));
+			TypeProperty = new VallaraProperty(this, "Type", VallaraCSharpEnum.Domain.MakeDomain(typeof(EdiDeclarationDeclarationTypeEnum), false), VallaraProperty.Flags.Mandatory);
+			IsXmlFormatProperty = new VallaraProperty(this, "IsXmlFormat", VallaraBoolean.DefaultDomain, VallaraProperty.Flags.Mandatory);
+			StatusProperty = new VallaraProperty(this, "Status", VallaraDomain.ForType(typeof(DeclarationBizlogStatusEnum)), VallaraProperty.Flags.Mandatory);
+			StatusNameProperty = new VallaraProperty(this, "StatusName", VallaraString.Domain.Make(150, VallaraString.Domain.CmpEnum.CaseInsensitive, VallaraString.Domain.CharConstraintEnum.NoConstraint), VallaraProperty.Flags.Mandatory);
+			IsFinalStatusProperty = new VallaraProperty(this, "IsFinalStatus", VallaraBoolean.DefaultDomain, VallaraProperty.Flags.Mandatory);
+			InformationUrlProperty = new VallaraProperty(this, "InformationUrl", VallaraString.Domain.Make(250, VallaraString.Domain.CmpEnum.CaseInsensitive, VallaraString.Domain.CharConstraintEnum.NoConstraint, false, true));
 			// CreationStamp uses the non-nullable timestamp domain and is mandatory.
 			// LastModificationStamp uses the default domain, which may be empty on a record never
 			// modified.
-			CreationStampProperty = new VallaraProperty(this, "CreationStamp", VallaraTimestamp.NotNullableDomain, ((VallaraProperty.Flags)(VallaraProperty.Flags.Mandatory)));
+			CreationStampProperty = new VallaraProperty(this, "CreationStamp", VallaraTimestamp.NotNullableDomain, VallaraProperty.Flags.Mandatory);
 			LastModificationStampProperty = new VallaraProperty(this, "LastModificationStamp", VallaraTimestamp.DefaultDomain);
 			// PeriodBegin and PeriodEnd are optional dates. Nothing here enforces that the begin
 			// date comes on or before the end date.
 			PeriodBeginProperty = new VallaraProperty(this, "PeriodBegin", VallaraDate.DefaultDomain);
 			PeriodEndProperty = new VallaraProperty(this, "PeriodEnd", VallaraDate.DefaultDomain);
-			OrigineProperty = new VallaraProperty(this, "Origine", VallaraString.Domain.Make(80, ((VallaraString.Domain.CmpEnum)(VallaraString.Domain.CmpEnum.CaseInsensitive)), ((VallaraString.Domain.CharConstraintEnum)(VallaraString.Domain.CharConstraintEnum.NoConstraint))), ((VallaraProperty.Flags)(VallaraProperty.Flags.Mandatory)));
-			DestinationProperty = new VallaraProperty(this, "Destination", VallaraString.Domain.Make(80, ((VallaraString.Domain.CmpEnum)(VallaraString.Domain.CmpEnum.CaseInsensitive)), ((VallaraString.Domain.CharConstraintEnum)(VallaraString.Domain.CharConstraintEnum.NoConstraint))), ((VallaraProperty.Flags)(VallaraProperty.Flags.Mandatory)));
-			TaxDebtorNameProperty = new VallaraProperty(this, "TaxDebtorName", VallaraString.Domain.Make(150, ((VallaraString.Domain.CmpEnum)(VallaraString.Domain.CmpEnum.CaseInsensitive)), ((VallaraString.Domain.CharConstraintEnum)(VallaraString.Domain.CharConstraintEnum.NoConstraint)), false, true));
-			TaxDebtorIdProperty = new VallaraProperty(this, "TaxDebtorId", VallaraString.Domain.Make(80, ((VallaraString.Domain.CmpEnum)(VallaraString.Domain.CmpEnum.CaseInsensitive)), ((VallaraString.Domain.CharConstraintEnum)(VallaraString.Domain.CharConstraintEnum.NoConstraint)), false, true));
-			ProductIdProperty = new VallaraProperty(this, "ProductId", VallaraString.Domain.Make(80, ((VallaraString.Domain.CmpEnum)(VallaraString.Domain.CmpEnum.CaseInsensitive)), ((VallaraString.Domain.CharConstraintEnum)(VallaraString.Domain.CharConstraintEnum.NoConstraint))), ((VallaraProperty.Flags)(VallaraProperty.Flags.Mandatory)));
-			ProductNameProperty = new VallaraProperty(this, "ProductName", VallaraString.Domain.Make(80, ((VallaraString.Domain.CmpEnum)(VallaraString.Domain.CmpEnum.CaseInsensitive)), ((VallaraString.Domain.CharConstraintEnum)(VallaraString.Domain.CharConstraintEnum.NoConstraint))), ((VallaraProperty.Flags)(VallaraProperty.Flags.Mandatory)));
-			PortalNameProperty = new VallaraProperty(this, "PortalName", VallaraString.Domain.Make(100, ((VallaraString.Domain.CmpEnum)(VallaraString.Domain.CmpEnum.CaseInsensitive)), ((VallaraString.Domain.CharConstraintEnum)(VallaraString.Domain.CharConstraintEnum.NoConstraint)), false, true));
+			OrigineProperty = new VallaraProperty(this, "Origine", VallaraString.Domain.Make(80, VallaraString.Domain.CmpEnum.CaseInsensitive, VallaraString.Domain.CharConstraintEnum.NoConstraint), VallaraProperty.Flags.Mandatory);
+			DestinationProperty = new VallaraProperty(this, "Destination", VallaraString.Domain.Make(80, VallaraString.Domain.CmpEnum.CaseInsensitive, VallaraString.Domain.CharConstraintEnum.NoConstraint), VallaraProperty.Flags.Mandatory);
+			TaxDebtorNameProperty = new VallaraProperty(this, "TaxDebtorName", VallaraString.Domain.Make(150, VallaraString.Domain.CmpEnum.CaseInsensitive, VallaraString.Domain.CharConstraintEnum.NoConstraint, false, true));
+			TaxDebtorIdProperty = new VallaraProperty(this, "TaxDebtorId", VallaraString.Domain.Make(80, VallaraString.Domain.CmpEnum.CaseInsensitive, VallaraString.Domain.CharConstraintEnum.NoConstraint, false, true));
+			ProductIdProperty = new VallaraProperty(this, "ProductId", VallaraString.Domain.Make(80, VallaraString.Domain.CmpEnum.CaseInsensitive, VallaraString.Domain.CharConstraintEnum.NoConstraint), VallaraProperty.Flags.Mandatory);
+			ProductNameProperty = new VallaraProperty(this, "ProductName", VallaraString.Domain.Make(80, VallaraString.Domain.CmpEnum.CaseInsensitive, VallaraString.Domain.CharConstraintEnum.NoConstraint), VallaraProperty.Flags.Mandatory);
+			PortalNameProperty = new VallaraProperty(this, "PortalName", VallaraString.Domain.Make(100, VallaraString.Domain.CmpEnum.CaseInsensitive, VallaraString.Domain.CharConstraintEnum.NoConstraint, false, true));
 			// OpCoCode is restricted to ServiceOpCoCodeEnum and is mandatory, so every declaration
 			// must carry a valid code.
-			OpCoCodeProperty = new VallaraProperty(this, "OpCoCode", VallaraDomain.ForType(typeof(ServiceOpCoCodeEnum)), ((VallaraProperty.Flags)(VallaraProperty.Flags.Mandatory)));
-			VersionProperty = new VallaraProperty(this, "Version", VallaraString.Domain.Make(10, ((VallaraString.Domain.CmpEnum)(VallaraString.Domain.CmpEnum.CaseInsensitive)), ((VallaraString.Domain.CharConstraintEnum)(VallaraString.Domain.CharConstraintEnum.NoConstraint))), ((VallaraProperty.Flags)(VallaraProperty.Flags.Mandatory)));
-			SerialNumberProperty = new VallaraProperty(this, "SerialNumber", VallaraString.Domain.Make(250, ((VallaraString.Domain.CmpEnum)(VallaraString.Domain.CmpEnum.CaseInsensitive)), ((VallaraString.Domain.CharConstraintEnum)(VallaraString.Domain.CharConstraintEnum.NoConstraint)), false, true));
-			DescriptionProperty = new VallaraProperty(this, "Description", VallaraString.Domain.Make(100, ((VallaraString.Domain.CmpEnum)(VallaraString.Domain.CmpEnum.CaseInsensitive)), ((VallaraString.Domain.CharConstraintEnum)(VallaraString.Domain.CharConstraintEnum.NoConstraint)), false, true));
-			CommentProperty = new VallaraProperty(this, "Comment", VallaraString.Domain.Make(250, ((VallaraString.Domain.CmpEnum)(VallaraString.Domain.CmpEnum.CaseInsensitive)), ((VallaraString.Domain.CharConstraintEnum)(VallaraString.Domain.CharConstraintEnum.NoConstraint)), false, true));
-			NotificationEmailProperty = new VallaraProperty(this, "NotificationEmail", VallaraString.Domain.Make(250, ((VallaraString.Domain.CmpEnum)(VallaraString.Domain.CmpEnum.CaseInsensitive)), ((VallaraString.Domain.CharConstraintEnum)(VallaraString.Domain.CharConstraintEnum.NoConstraint)), false, true));
-			FileResponseProperty = new VallaraProperty(this, "FileResponse", VallaraBoolean.DefaultDomain, ((VallaraProperty.Flags)(VallaraProperty.Flags.Mandatory)));
+			OpCoCodeProperty = new VallaraProperty(this, "OpCoCode", VallaraDomain.ForType(typeof(ServiceOpCoCodeEnum)), VallaraProperty.Flags.Mandatory);
+			VersionProperty = new VallaraProperty(this, "Version", VallaraString.Domain.Make(10, VallaraString.Domain.CmpEnum.CaseInsensitive, VallaraString.Domain.CharConstraintEnum.NoConstraint), VallaraProperty.Flags.Mandatory);
+			SerialNumberProperty = new VallaraProperty(this, "SerialNumber", VallaraString.Domain.Make(250, VallaraString.Domain.CmpEnum.CaseInsensitive, VallaraString.Domain.CharConstraintEnum.NoConstraint, false, true));
+			DescriptionProperty = new VallaraProperty(this, "Description", VallaraString.Domain.Make(100, VallaraString.Domain.CmpEnum.CaseInsensitive, VallaraString.Domain.CharConstraintEnum.NoConstraint, false, true));
+			CommentProperty = new VallaraProperty(this, "Comment", VallaraString.Domain.Make(250, VallaraString.Domain.CmpEnum.CaseInsensitive, VallaraString.Domain.CharConstraintEnum.NoConstraint, false, true));
+			NotificationEmailProperty = new VallaraProperty(this, "NotificationEmail", VallaraString.Domain.Make(250, VallaraString.Domain.CmpEnum.CaseInsensitive, VallaraString.Domain.CharConstraintEnum.NoConstraint, false, true));
+			FileResponseProperty = new VallaraProperty(this, "FileResponse", VallaraBoolean.DefaultDomain, VallaraProperty.Flags.Mandatory);
 			// This overload names the field and its column explicitly, as done for IsArchive,
 			// TraductEdiFileName, SaveFolder, IsTest, ChecksumDeclaration, Nature and
 			// TypeDeclaration. Renaming the property therefore does not rename the column.
-			IsArchiveProperty = new VallaraProperty(this, "IsArchive", "IsArchive", VallaraBoolean.DefaultDomain, ((VallaraProperty.Flags)(VallaraProperty.Flags.Mandatory)));
+			IsArchiveProperty = new VallaraProperty(this, "IsArchive", "IsArchive", VallaraBoolean.DefaultDomain, VallaraProperty.Flags.Mandatory);
 			// AuthorizationSBMId uses the same 64-character shape and GUID-string default as
 			// SBMId, so values can be carried from one to the other without truncation.
-			AuthorizationSBMIdProperty = new VallaraProperty(this, "AuthorizationSBMId", VallaraString.Domain.Make(64, ((VallaraString.Domain.CmpEnum)(VallaraString.Domain.CmpEnum.CaseInsensitive)), ((VallaraString.Domain.CharConstraintEnum)(VallaraString.Domain.CharConstraintEnum.NoConstraint)), false, true));
+			AuthorizationSBMIdProperty = new VallaraProperty(this, "AuthorizationSBMId", VallaraString.Domain.Make(64, VallaraString.Domain.CmpEnum.CaseInsensitive, VallaraString.Domain.CharConstraintEnum.NoConstraint, false, true));
 			AuthorizationSBMIdProperty.DefaultValue = Guid.Empty.ToString();
 
 			// TraductEdiFileName is the only text field compared case-sensitively, so two file
 			// names differing only in case are distinct. Its 255-character limit matches
 			// SaveFolder.
-			TraductEdiFileNameProperty = new VallaraProperty(this, "TraductEdiFileName", "TraductEdiFileName", VallaraString.Domain.Make(255, ((VallaraString.Domain.CmpEnum)(VallaraString.Domain.CmpEnum.CaseSensitive)), ((VallaraString.Domain.CharConstraintEnum)(VallaraString.Domain.CharConstraintEnum.NoConstraint)), false, true));
-			SaveFolderProperty = new VallaraProperty(this, "SaveFolder", "SaveFolder", VallaraString.Domain.Make(255, ((VallaraString.Domain.CmpEnum)(VallaraString.Domain.CmpEnum.CaseInsensitive)), ((VallaraString.Domain.CharConstraintEnum)(VallaraString.Domain.CharConstraintEnum.NoConstraint)), false, true));
-			IsFromImportProperty = new VallaraProperty(this, "IsFromImport", VallaraBoolean.DefaultDomain, ((VallaraProperty.Flags)(VallaraProperty.Flags.Mandatory)));
-			IsTestProperty = new VallaraProperty(this, "IsTest", "IsTest", VallaraBoolean.DefaultDomain, ((VallaraProperty.Flags)(VallaraProperty.Flags.Mandatory)));
+			TraductEdiFileNameProperty = new VallaraProperty(this, "TraductEdiFileName", "TraductEdiFileName", VallaraString.Domain.Make(255, VallaraString.Domain.CmpEnum.CaseSensitive, VallaraString.Domain.CharConstraintEnum.NoConstraint, false, true));
+			SaveFolderProperty = new VallaraProperty(this, "SaveFolder", "SaveFolder", VallaraString.Domain.Make(255, VallaraString.Domain.CmpEnum.CaseInsensitive, VallaraString.Domain.CharConstraintEnum.NoConstraint, false, true));
+			IsFromImportProperty = new VallaraProperty(this, "IsFromImport", VallaraBoolean.DefaultDomain, VallaraProperty.Flags.Mandatory);
+			IsTestProperty = new VallaraProperty(this, "IsTest", "IsTest", VallaraBoolean.DefaultDomain, VallaraProperty.Flags.Mandatory);
 			// Each flag is marked as a result by SetIsResult right after it is built. Do the same
 			// when adding or changing such a flag, here and for the other derived status flags.
-			IsErrorStatusProperty = new VallaraProperty(this, "IsErrorStatus", VallaraBoolean.DefaultDomain, ((VallaraProperty.Flags)(VallaraProperty.Flags.Mandatory)));
+			IsErrorStatusProperty = new VallaraProperty(this, "IsErrorStatus", VallaraBoolean.DefaultDomain, VallaraProperty.Flags.Mandatory);
 			IsErrorStatusProperty.SetIsResult();
-			ChecksumDeclarationProperty = new VallaraProperty(this, "ChecksumDeclaration", "ChecksumDeclaration", VallaraString.Domain.Make(64, ((VallaraString.Domain.CmpEnum)(VallaraString.Domain.CmpEnum.CaseInsensitive)), ((VallaraString.Domain.CharConstraintEnum)(VallaraString.Domain.CharConstraintEnum.NoConstraint)), false, true));
-			RefDossierProperty = new VallaraProperty(this, "RefDossier", VallaraString.Domain.Make(50, ((VallaraString.Domain.CmpEnum)(VallaraString.Domain.CmpEnum.CaseInsensitive)), ((VallaraString.Domain.CharConstraintEnum)(VallaraString.Domain.CharConstraintEnum.NoConstraint)), false, true));
-			IsSendBackProperty = new VallaraProperty(this, "IsSendBack", VallaraBoolean.DefaultDomain, ((VallaraProperty.Flags)(VallaraProperty.Flags.Mandatory)));
-			IsCSVProperty = new VallaraProperty(this, "IsCSV", VallaraBoolean.DefaultDomain, ((VallaraProperty.Flags)(VallaraProperty.Flags.Mandatory)));
-			IsDeletableProperty = new VallaraProperty(this, "IsDeletable", VallaraBoolean.DefaultDomain, ((VallaraProperty.Flags)(VallaraProperty.Flags.Mandatory)));
+			ChecksumDeclarationProperty = new VallaraProperty(this, "ChecksumDeclaration", "ChecksumDeclaration", VallaraString.Domain.Make(64, VallaraString.Domain.CmpEnum.CaseInsensitive, VallaraString.Domain.CharConstraintEnum.NoConstraint, false, true));
+			RefDossierProperty = new VallaraProperty(this, "RefDossier", VallaraString.Domain.Make(50, VallaraString.Domain.CmpEnum.CaseInsensitive, VallaraString.Domain.CharConstraintEnum.NoConstraint, false, true));
+			IsSendBackProperty = new VallaraProperty(this, "IsSendBack", VallaraBoolean.DefaultDomain, VallaraProperty.Flags.Mandatory);
+			IsCSVProperty = new VallaraProperty(this, "IsCSV", VallaraBoolean.DefaultDomain, VallaraProperty.Flags.Mandatory);
+			IsDeletableProperty = new VallaraProperty(this, "IsDeletable", VallaraBoolean.DefaultDomain, VallaraProperty.Flags.Mandatory);
 			IsDeletableProperty.SetIsResult();
-			IsClientStatusProperty = new VallaraProperty(this, "IsClientStatus", VallaraBoolean.DefaultDomain, ((VallaraProperty.Flags)(VallaraProperty.Flags.Mandatory)));
+			IsClientStatusProperty = new VallaraProperty(this, "IsClientStatus", VallaraBoolean.DefaultDomain, VallaraProperty.Flags.Mandatory);
 			IsClientStatusProperty.SetIsResult();
-			IsCompositeStatusProperty = new VallaraProperty(this, "IsCompositeStatus", VallaraBoolean.DefaultDomain, ((VallaraProperty.Flags)(VallaraProperty.Flags.Mandatory)));
+			IsCompositeStatusProperty = new VallaraProperty(this, "IsCompositeStatus", VallaraBoolean.DefaultDomain, VallaraProperty.Flags.Mandatory);
 			IsCompositeStatusProperty.SetIsResult();
-			IsSendErrorStatusProperty = new VallaraProperty(this, "IsSendErrorStatus", VallaraBoolean.DefaultDomain, ((VallaraProperty.Flags)(VallaraProperty.Flags.Mandatory)));
+			IsSendErrorStatusProperty = new VallaraProperty(this, "IsSendErrorStatus", VallaraBoolean.DefaultDomain, VallaraProperty.Flags.Mandatory);
 			IsSendErrorStatusProperty.SetIsResult();
-			IsDestinationStatusProperty = new VallaraProperty(this, "IsDestinationStatus", VallaraBoolean.DefaultDomain, ((VallaraProperty.Flags)(VallaraProperty.Flags.Mandatory)));
+			IsDestinationStatusProperty = new VallaraProperty(this, "IsDestinationStatus", VallaraBoolean.DefaultDomain, VallaraProperty.Flags.Mandatory);
 			IsDestinationStatusProperty.SetIsResult();
-			IsRescueStatusProperty = new VallaraProperty(this, "IsRescueStatus", VallaraBoolean.DefaultDomain, ((VallaraProperty.Flags)(VallaraProperty.Flags.Mandatory)));
+			IsRescueStatusProperty = new VallaraProperty(this, "IsRescueStatus", VallaraBoolean.DefaultDomain, VallaraProperty.Flags.Mandatory);
 			IsRescueStatusProperty.SetIsResult();
-			IsRedirectTransfertStatusProperty = new VallaraProperty(this, "IsRedirectTransfertStatus", VallaraBoolean.DefaultDomain, ((VallaraProperty.Flags)(VallaraProperty.Flags.Mandatory)));
+			IsRedirectTransfertStatusProperty = new VallaraProperty(this, "IsRedirectTransfertStatus", VallaraBoolean.DefaultDomain, VallaraProperty.Flags.Mandatory);
 			IsRedirectTransfertStatusProperty.SetIsResult();
-			IsSagePortalStatusProperty = new VallaraProperty(this, "IsSagePortalStatus", VallaraBoolean.DefaultDomain, ((VallaraProperty.Flags)(VallaraProperty.Flags.Mandatory)));
+			IsSagePortalStatusProperty = new VallaraProperty(this, "IsSagePortalStatus", VallaraBoolean.DefaultDomain, VallaraProperty.Flags.Mandatory);
 			IsSagePortalStatusProperty.SetIsResult();
-			IsEdiPortalStatusProperty = new VallaraProperty(this, "IsEdiPortalStatus", VallaraBoolean.DefaultDomain, ((VallaraProperty.Flags)(VallaraProperty.Flags.Mandatory)));
+			IsEdiPortalStatusProperty = new VallaraProperty(this, "IsEdiPortalStatus", VallaraBoolean.DefaultDomain, VallaraProperty.Flags.Mandatory);
 			IsEdiPortalStatusProperty.SetIsResult();
-			IsGoodStatusForArchiveSavePurgeProperty = new VallaraProperty(this, "IsGoodStatusForArchiveSavePurge", VallaraBoolean.DefaultDomain, ((VallaraProperty.Flags)(VallaraProperty.Flags.Mandatory)));
+			IsGoodStatusForArchiveSavePurgeProperty = new VallaraProperty(this, "IsGoodStatusForArchiveSavePurge", VallaraBoolean.DefaultDomain, VallaraProperty.Flags.Mandatory);
 			IsGoodStatusForArchiveSavePurgeProperty.SetIsResult();
-			IsFinalStatusOtherProperty = new VallaraProperty(this, "IsFinalStatusOther", VallaraBoolean.DefaultDomain, ((VallaraProperty.Flags)(VallaraProperty.Flags.Mandatory)));
+			IsFinalStatusOtherProperty = new VallaraProperty(this, "IsFinalStatusOther", VallaraBoolean.DefaultDomain, VallaraProperty.Flags.Mandatory);
 			IsFinalStatusOtherProperty.SetIsResult();
-			IsStatusTimerProperty = new VallaraProperty(this, "IsStatusTimer", VallaraBoolean.DefaultDomain, ((VallaraProperty.Flags)(VallaraProperty.Flags.Mandatory)));
+			IsStatusTimerProperty = new VallaraProperty(this, "IsStatusTimer", VallaraBoolean.DefaultDomain, VallaraProperty.Flags.Mandatory);
 			IsStatusTimerProperty.SetIsResult();
 			// PreviousStatus shares the enum domain of Status, so both hold values of
 			// DeclarationBizlogStatusEnum. Like the Is...Status flags, it is marked as a result
 			// field rather than plain input.
-			PreviousStatusProperty = new VallaraProperty(this, "PreviousStatus", VallaraDomain.ForType(typeof(DeclarationBizlogStatusEnum)), ((VallaraProperty.Flags)(VallaraProperty.Flags.Mandatory)));
+			PreviousStatusProperty = new VallaraProperty(this, "PreviousStatus", VallaraDomain.ForType(typeof(DeclarationBizlogStatusEnum)), VallaraProperty.Flags.Mandatory);
 			PreviousStatusProperty.SetIsResult();
-			NatureProperty = new VallaraProperty(this, "Nature", "Nature", VallaraCSharpEnum.Domain.MakeDomain(typeof(EdiDeclarationNatureEnum), false), ((VallaraProperty.Flags)(VallaraProperty.Flags.Mandatory)));
-			EstablishmentProperty = new VallaraProperty(this, "Establishment", VallaraString.Domain.Make(150, ((VallaraString.Domain.CmpEnum)(VallaraString.Domain.CmpEnum.CaseInsensitive)), ((VallaraString.Domain.CharConstraintEnum)(VallaraString.Domain.CharConstraintEnum.NoConstraint)), false, true));
-			TypeDeclarationProperty = new VallaraProperty(this, "TypeDeclaration", "TypeDeclaration", VallaraCSharpEnum.Domain.MakeDomain(typeof(EdiDeclarationTypeEnum), false), ((VallaraProperty.Flags)(VallaraProperty.Flags.Mandatory)));
+			NatureProperty = new VallaraProperty(this, "Nature", "Nature", VallaraCSharpEnum.Domain.MakeDomain(typeof(EdiDeclarationNatureEnum), false), VallaraProperty.Flags.Mandatory);
+			EstablishmentProperty = new VallaraProperty(this, "Establishment", VallaraString.Domain.Make(150, VallaraString.Domain.CmpEnum.CaseInsensitive, VallaraString.Domain.CharConstraintEnum.NoConstraint, false, true));
+			TypeDeclarationProperty = new VallaraProperty(this, "TypeDeclaration", "TypeDeclaration", VallaraCSharpEnum.Domain.MakeDomain(typeof(EdiDeclarationTypeEnum), false), VallaraProperty.Flags.Mandatory);
 			// The loader expression names EdiStatusDetail.ByDeclaration and passes this record's
 			// SBMId as its first argument. Renaming SBMId or that lookup breaks the link to status
 			// details. Nothing here checks it at compile time, because it is plain text.
-			StatusDetailsProperty = new VallaraProperty(this, "StatusDetails", VallaraCollection.DefaultDomain, "EdiStatusDetail.ByDeclaration(SBMId,*,*,*,*,*,*,*)", ((VallaraProperty.Flags)(VallaraProperty.Flags.None)));
+			StatusDetailsProperty = new VallaraProperty(this, "StatusDetails", VallaraCollection.DefaultDomain, "EdiStatusDetail.ByDeclaration(SBMId,*,*,*,*,*,*,*)", VallaraProperty.Flags.None);
 
 			IdxTypeIndex = new VallaraIndex(this, "IdxType", new VallaraProperty[] {
 						TypeProperty}, false, true);
