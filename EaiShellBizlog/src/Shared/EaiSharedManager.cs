@@ -416,7 +416,7 @@ namespace Eai.Shell.Bizlog.Shared
 				created.StringValue = Valeur;
 				scope.Commit();
 			}
-			return (EaiCategoryOption)GetCategoryOptions("Name = " + VallaraString.Quote(Name), null, null).FirstElement;
+			return GetCategoryOptions("Name = " + VallaraString.Quote(Name), null, null).FirstElement;
 		}
 		#endregion
 
