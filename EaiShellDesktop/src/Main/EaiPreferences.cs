@@ -81,7 +81,7 @@ namespace Eai.Shell.Desktop.Main
 		public static void Set(string key, object value)
 		{
 			IEaiSharedManager shared = EaiCacheContainer.MainManager.SharedManager;
-			using (VallaraTransactionScope scope = new VallaraTransactionScope((VallaraMainManager)EaiCacheContainer.MainManager))
+			using (VallaraTransactionScope scope = new VallaraTransactionScope(EaiCacheContainer.MainManager))
 			{
 				EaiSetting setting = shared.GetSetting(key);
 				if (setting == null)
