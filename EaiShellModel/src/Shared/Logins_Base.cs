@@ -86,7 +86,7 @@ namespace Eai.Shell.Model.Shared
 			// This shortcut passes no contents, no sort expressions, zero sort bits, no
 			// restriction and a writable list, and casts the result to the typed list built by the
 			// override below.
-			return (VallaraList<EaiLogin>)NewCollection((object[])null,(VallaraExpression[])null,0,(object[])null,false);
+			return (VallaraList<EaiLogin>)NewCollection(null, null, 0, null, false);
 		}
 
 		/// <summary>
@@ -189,7 +189,7 @@ namespace Eai.Shell.Model.Shared
 		/// </summary>
 		public new VallaraList<EaiNotificationEMail> NewCollection ()
 		{
-			return (VallaraList<EaiNotificationEMail>)NewCollection((object[])null,(VallaraExpression[])null,0,(object[])null,false);
+			return (VallaraList<EaiNotificationEMail>)NewCollection(null, null, 0, null, false);
 		}
 
 		/// <summary>
