@@ -160,8 +160,8 @@ namespace PluginViewer.CFONB
                 if (line.SourceLine[def.PositionDepart] == ' ' && line.SourceLine[def.PositionDepart + 1] == ' ')
                     return "";
                 // Two digit characters form a number, e.g. "15" gives 15 and then 1115.
-                int i = ((int)(Convert.ToInt32(line.SourceLine[def.PositionDepart]) - '0')) * 10;
-                i += (int)(Convert.ToInt32(line.SourceLine[def.PositionDepart + 1]) - '0') + 1100;
+                int i = (Convert.ToInt32(line.SourceLine[def.PositionDepart]) - '0') * 10;
+                i += Convert.ToInt32(line.SourceLine[def.PositionDepart + 1]) - '0' + 1100;
                 // A code absent from the table throws KeyNotFoundException.
                 i = _perms[i] - 1;
                 if (i < 0)
