@@ -38,7 +38,7 @@ namespace Tools.DbReplication {
 		/// Builds the factory from the source table's SQL definition, so the target table mirrors
 		/// the source schema.
 		/// </summary>
-		public DbRepFactoryProcess(PrinoraSqlConnectionInfo sourceCnxInfo, PrinoraSqlConnectionInfo targetCnxInfo, string tableName, PrinoraSqlConnectionInfo.IDynamicFactoryCreationHandler creationHandler) : this(sourceCnxInfo, targetCnxInfo, (VallaraBaseObject.Factory)sourceCnxInfo.GetFactoryFromSql(tableName, creationHandler)) {
+		public DbRepFactoryProcess(PrinoraSqlConnectionInfo sourceCnxInfo, PrinoraSqlConnectionInfo targetCnxInfo, string tableName, PrinoraSqlConnectionInfo.IDynamicFactoryCreationHandler creationHandler) : this(sourceCnxInfo, targetCnxInfo, sourceCnxInfo.GetFactoryFromSql(tableName, creationHandler)) {
 		}
 
 		public IDbRepValueTransformationHandler ValueTransformationHandler {
@@ -108,7 +108,7 @@ namespace Tools.DbReplication {
 				}
 				// Recherche de propriétés à traiter (skip system cols...)
 				List<VallaraProperty> properties = new List<VallaraProperty>();
-				foreach (VallaraProperty property in ((VallaraClass)Factory).Properties) {
+				foreach (VallaraProperty property in Factory.Properties) {
 					// Skipped columns are dropped from both the SELECT and the INSERT. Both lists
 					// come from propertyArray, so their indexes match.
 					if (!VallaraBaseObject.SkipColumn(null, property, SourceCnxInfo.Dialect)) properties.Add(property); 
