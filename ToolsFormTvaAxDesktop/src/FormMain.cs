@@ -1309,13 +1309,13 @@ namespace Tools.FormTvaAx.Desktop
 				char current = codeChars[cptRib];
 				//positions 1, 2, 3
 				if (current >='A' && current <='I')
-					cleanedCode = cleanedCode + ((int)(current) - 65 + 1);
+					cleanedCode = cleanedCode + (current - 65 + 1);
 				//positions 4, 5, 6
 				else if (current >='J' && current <='R')
-					cleanedCode = cleanedCode + ((int)(current) - 74 + 1);
+					cleanedCode = cleanedCode + (current - 74 + 1);
 				//positions 7, 8, 9
 				else if (current >='S' && current <='Z')
-					cleanedCode = cleanedCode + ((int)(current) - 83 + 2);
+					cleanedCode = cleanedCode + (current - 83 + 2);
 				else if (current == ' ')
 					cleanedCode = cleanedCode + "0";
 				else
