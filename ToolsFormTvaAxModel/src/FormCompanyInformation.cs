@@ -128,7 +128,7 @@ namespace Tools.FormTvaAx.Model
 		/// </summary>
 		public FormCompanyInformation (object parent) : base (FACTORY, parent)
 		{
-			_legalCompanyRepresentants = (VallaraCollection)FormLegalCompanyRepresentant.FACTORY.NewCollection();
+			_legalCompanyRepresentants = FormLegalCompanyRepresentant.FACTORY.NewCollection();
 		}
 		#endregion
         #region PROPRIETES

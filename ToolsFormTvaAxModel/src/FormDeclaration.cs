@@ -49,8 +49,8 @@ namespace Tools.FormTvaAx.Model
 		/// </summary>
 		public FormDeclaration (object parent) : base (FACTORY, parent)
 		{
-			_tvaItems = (VallaraCollection) FormTvaItem.FACTORY.NewCollection() ;
-			_subFormDeclarations = (VallaraCollection) FormDeclarationReference.FACTORY.NewCollection() ;
+			_tvaItems = FormTvaItem.FACTORY.NewCollection();
+			_subFormDeclarations = FormDeclarationReference.FACTORY.NewCollection();
 		}
 		#endregion CONSTRUCTEURS
 
