@@ -384,7 +384,7 @@ namespace Valdaza.Kernel.Core.CoreElements
                 ValdazaResource r = cCtx.GetResource(subType, s);
                 ValdazaResource varRes = r;
                 if (isoleBest)
-                    varRes = (ValdazaResource)ValdazaSession.GetCurrentVariant(pEvalCtx.Session, (VallaraCustomizable)r);
+                    varRes = (ValdazaResource)ValdazaSession.GetCurrentVariant(pEvalCtx.Session, r);
                 if (varRes != null && !ignoreCompile) {
                     // UPDATE_DATASOURCE: Ensure that dataSource type is injected in the subcontext      
                     CompileSubResource(cCtx, varRes, dataSourceType, true);
@@ -431,7 +431,7 @@ namespace Valdaza.Kernel.Core.CoreElements
                 }
                 ValdazaResource varRes = r;
                 if (isoleBest)
-                    varRes = (ValdazaResource)ValdazaSession.GetCurrentVariant(pEvalCtx.Session, (VallaraCustomizable)r);
+                    varRes = (ValdazaResource)ValdazaSession.GetCurrentVariant(pEvalCtx.Session, r);
                 if (varRes != null) {
                     // UPDATE_DATASOURCE: Ensure that dataSource type is injected in the subcontext       
                     CompileSubResource(cCtx, varRes, dataSourceType, true);
@@ -577,7 +577,7 @@ namespace Valdaza.Kernel.Core.CoreElements
                 ValdazaResource r = evalCtx.CompileContext.GetResource(ValdazaResourceStrings.PAGE_RESOURCE, pageName);
                 ValdazaResource varRes = r;
                 if (isoleBest)
-                    varRes = (ValdazaResource)ValdazaSession.GetCurrentVariant(evalCtx.Session, (VallaraCustomizable)r);
+                    varRes = (ValdazaResource)ValdazaSession.GetCurrentVariant(evalCtx.Session, r);
 
                 resource = varRes;
             } else {

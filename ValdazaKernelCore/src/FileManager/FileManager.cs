@@ -1119,8 +1119,8 @@ namespace Valdaza.Kernel.Core.FileManager
 				try
 				{
 					isDir1 = Directory.Exists(chgFilePath);
-					fsi = isDir1 ? (FileSystemInfo)new DirectoryInfo(chgFilePath)
-						: (FileSystemInfo)new FileInfo(chgFilePath);
+					fsi = isDir1 ? new DirectoryInfo(chgFilePath)
+                        : new FileInfo(chgFilePath);
 
 					switch (ct)
 					{
@@ -1170,8 +1170,8 @@ namespace Valdaza.Kernel.Core.FileManager
 						{
 							oldchgFilePath = ((RenamedEventArgs)e).OldFullPath;
 							isDir2 = Directory.Exists(oldchgFilePath);
-							foi = isDir2 ? (FileSystemInfo)new DirectoryInfo(oldchgFilePath)
-								: (FileSystemInfo)new FileInfo(oldchgFilePath);
+							foi = isDir2 ? new DirectoryInfo(oldchgFilePath)
+                                : new FileInfo(oldchgFilePath);
 							oldchgFilePath = foi.FullName;
 							fileEntry2 = (FileEntry)_filePathCache[oldchgFilePath.ToLower()];
 							// A renamed path with no cached file is handled as a directory

@@ -1475,7 +1475,7 @@ namespace Valdaza.Kernel.Core.ResourceManager
 			if (filtered.Count > 0)
 			{
 				ValdazaResource first = (ValdazaResource)siteEntry.firstNode;
-				ValdazaResource currentVariant = (ValdazaResource)ValdazaSession.GetCurrentVariant(session, (VallaraCustomizable)first, true);
+				ValdazaResource currentVariant = (ValdazaResource)ValdazaSession.GetCurrentVariant(session, first, true);
 				// Element 0 is the session's current variant of the first node, element 1 the
 				// filtered table keyed by short variant key.
 				return new object[] { currentVariant, filtered };

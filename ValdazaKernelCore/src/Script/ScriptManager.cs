@@ -1247,7 +1247,7 @@ namespace Valdaza.Kernel.Core.Script
 
         // Prechecks are emitted only for upper-case fields, check boxes and radio inputs. Other
         // fields need no adjustment before submit.
-        if (isUpper || (VallaraValue)type == VallaraValidateElement.FieldTypeEnum.CheckBox || (VallaraValue)type == VallaraValidateElement.FieldTypeEnum.InputRadio)
+        if (isUpper || type == VallaraValidateElement.FieldTypeEnum.CheckBox || type == VallaraValidateElement.FieldTypeEnum.InputRadio)
         {
           this._addPrecheck(buf, name, formName, typeValue, isUpper);
           buf.Append(RenderStrings.CRLF);
@@ -1356,11 +1356,11 @@ namespace Valdaza.Kernel.Core.Script
             }
             else
             {
-              if ((VallaraValue)constraint.Type == VallaraValidateElement.FieldTypeEnum.Integer)
+              if (constraint.Type == VallaraValidateElement.FieldTypeEnum.Integer)
               {
                 fieldType = "integer";
               }
-              else if ((VallaraValue)constraint.Type == VallaraValidateElement.FieldTypeEnum.Decimal)
+              else if (constraint.Type == VallaraValidateElement.FieldTypeEnum.Decimal)
               {
                 fieldType = "decimal";
               }
@@ -1379,16 +1379,16 @@ namespace Valdaza.Kernel.Core.Script
             // check box is also skipped.
             if (submE != null)
             {
-              if (!((VallaraValue)submE.Type == VallaraValidateElement.FieldTypeEnum.CheckBox)
-              || !((VallaraValue)constraint.ValidationType == VallaraValidateElement.ValidationTypeEnum.Mandatory))
+              if (!(submE.Type == VallaraValidateElement.FieldTypeEnum.CheckBox)
+              || !(constraint.ValidationType == VallaraValidateElement.ValidationTypeEnum.Mandatory))
               {
                 buf.Append("if (!_browser.validate(");
                 this._addFunctionParameter(buf, VallaraString.JsQuote(name, false));
                 this._addFunctionParameter(buf, VallaraString.JsQuote(formName, false));
                 this._addFunctionParameter(buf, VallaraString.JsQuote(fieldType, false));
                 this._addFunctionParameter(buf, VallaraString.JsQuote(constraint.TypeFormat, false));
-                this._addFunctionParameter(buf, VallaraString.JsQuote((string)((VallaraEnum)constraint.ValidationType).SqlValue, false));
-                this._addFunctionParameter(buf, VallaraString.JsQuote((string)((VallaraEnum)ope).SqlValue, false));
+                this._addFunctionParameter(buf, VallaraString.JsQuote((string)constraint.ValidationType.SqlValue, false));
+                this._addFunctionParameter(buf, VallaraString.JsQuote((string)ope.SqlValue, false));
                 this._addFunctionParameter(buf, VallaraString.JsQuote(constraint.Value, false));
                 this._addFunctionParameter(buf, VallaraString.JsQuote(displayMessageValue, false), true);
                 buf.Append(") {\t\t\t\t\t\t\t\t\t\t\t\t\t");

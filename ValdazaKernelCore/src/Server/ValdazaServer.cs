@@ -1883,19 +1883,19 @@ namespace Valdaza.Kernel.Core.Server
 				long orderItemEfficiency = (_secCache.OrderItemQueryCount != 0) ? 100 * _secCache.OrderItemHitCount/_secCache.OrderItemQueryCount : 0;
 				long orderItemOccupancy = (_secCache.CacheSize != 0) ? 100 * _secCache.OrderItemInternedCount/_secCache.CacheSize : 100;
 
-				html.Append("OrderItemComputeCount\t: " + VallaraDouble.Format((double) _secCache.OrderItemComputeCount, 0, null));
+				html.Append("OrderItemComputeCount\t: " + VallaraDouble.Format(_secCache.OrderItemComputeCount, 0, null));
 				html.Append("<br>");
-				html.Append("OrderItemQueryCount\t: " + VallaraDouble.Format((double) _secCache.OrderItemQueryCount, 0, null));
+				html.Append("OrderItemQueryCount\t: " + VallaraDouble.Format(_secCache.OrderItemQueryCount, 0, null));
 				html.Append("<br>");
-				html.Append("OrderItemHitCount\t\t: " + VallaraDouble.Format((double) _secCache.OrderItemHitCount, 0, null));
+				html.Append("OrderItemHitCount\t\t: " + VallaraDouble.Format(_secCache.OrderItemHitCount, 0, null));
 				html.Append("<br>");
-				html.Append("orderItemEfficiency\t: " + VallaraDouble.Format((double) orderItemEfficiency, 2, "%"));
+				html.Append("orderItemEfficiency\t: " + VallaraDouble.Format(orderItemEfficiency, 2, "%"));
 				html.Append("<br>");
-				html.Append("CacheSize\t\t\t\t: " + VallaraDouble.Format((double) _secCache.CacheSize, 0, null));
+				html.Append("CacheSize\t\t\t\t: " + VallaraDouble.Format(_secCache.CacheSize, 0, null));
 				html.Append("<br>");
-				html.Append("OrderItemInternedCount : " + VallaraDouble.Format((double) _secCache.OrderItemInternedCount, 0, null));
+				html.Append("OrderItemInternedCount : " + VallaraDouble.Format(_secCache.OrderItemInternedCount, 0, null));
 				html.Append("<br>");
-				html.Append("orderItemOccupancy\t\t: " + VallaraDouble.Format((double) orderItemOccupancy, 2, "%"));
+				html.Append("orderItemOccupancy\t\t: " + VallaraDouble.Format(orderItemOccupancy, 2, "%"));
 				html.Append("<br>");
 				
 			}

@@ -145,7 +145,7 @@ namespace Valdaza.Kernel.Core.Server
         public override void GenerateOutput(RenderingContext ctx)
         {
             RenderEngine re = ctx.RenderEngine;
-            re.Render(ctx, (ValdazaRenderElement)_asyncWaitPageResource);
+            re.Render(ctx, _asyncWaitPageResource);
         }
 
         public override bool MayNeedResetState()

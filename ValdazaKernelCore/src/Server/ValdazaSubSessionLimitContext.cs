@@ -175,7 +175,7 @@ namespace Valdaza.Kernel.Core.Server
 
             public void Resolve(ValdazaSession session, ValdazaConnector req)
             {
-                ValdazaElement resource = (ValdazaElement)session.GetPage(_limitResourceId);
+                ValdazaElement resource = session.GetPage(_limitResourceId);
                 if (resource == null)
                     throw new VallaraException("internal error, can't find resource");
                 ValdazaElement tmp = resource.SearchElementByName(session.CompileContext, session.EvalContext, _limitElementId);
