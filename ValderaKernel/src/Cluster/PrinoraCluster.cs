@@ -49,7 +49,7 @@ namespace Valdera.Kernel.Cluster
 				// The cluster collections are 1-based, so item i goes to slot i-1.
 				PrinoraClusterNode [] clusterNodeList = new PrinoraClusterNode [_cluster.Nodes.Count];
 				for(int i = 1 ; i <= _cluster.Nodes.Count ; i++)
-					clusterNodeList[i -1] = this.GetClusterNode(_cluster.Nodes[i] as ClusNode);
+					clusterNodeList[i -1] = this.GetClusterNode(_cluster.Nodes[i]);
 				return clusterNodeList;
 			}
 		}
@@ -60,7 +60,7 @@ namespace Valdera.Kernel.Cluster
 			{
 				PrinoraClusterResourceGroup [] clusterReourceGroupList = new PrinoraClusterResourceGroup [_cluster.ResourceGroups.Count];
 				for(int i = 1 ; i <= _cluster.ResourceGroups.Count ; i++)
-					clusterReourceGroupList[i - 1] = this.GetClusterResourceGroup(_cluster.ResourceGroups[i] as ClusResGroup);
+					clusterReourceGroupList[i - 1] = this.GetClusterResourceGroup(_cluster.ResourceGroups[i]);
 				return clusterReourceGroupList;
 			}
 		}
@@ -71,7 +71,7 @@ namespace Valdera.Kernel.Cluster
 			{
 				PrinoraClusterResource [] clusterResourceList = new PrinoraClusterResource [_cluster.Resources.Count];
 				for(int i = 1 ; i <= _cluster.Resources.Count; i++)
-					clusterResourceList[i - 1] = this.GetClusterResource(_cluster.Resources[i] as ClusResource);
+					clusterResourceList[i - 1] = this.GetClusterResource(_cluster.Resources[i]);
 				return clusterResourceList;
 			}
 		}

@@ -56,7 +56,7 @@ namespace Valdera.Kernel.Cluster
 				// The node's group collection is 1-based.
 				PrinoraClusterResourceGroup [] resGroupList = new PrinoraClusterResourceGroup [this._clusNode.ResourceGroups.Count];
 				for(int i = 1 ; i <= this._clusNode.ResourceGroups.Count ; i++)
-					resGroupList[i - 1] = _cluster.GetClusterResourceGroup(_clusNode.ResourceGroups[i] as ClusResGroup);
+					resGroupList[i - 1] = _cluster.GetClusterResourceGroup(_clusNode.ResourceGroups[i]);
 				return resGroupList;
 			}
 		}

@@ -50,7 +50,7 @@ namespace Valdera.Kernel.Cluster
 		{
 			get
 			{
-				return _cluster.GetClusterResourceGroup(this._clusResource.Group as ClusResGroup);
+				return _cluster.GetClusterResourceGroup(_clusResource.Group);
 			}
 		}
 
@@ -75,7 +75,7 @@ namespace Valdera.Kernel.Cluster
 		{
 			get
 			{
-				return _cluster.GetClusterNode(_clusResource.OwnerNode as ClusNode);
+				return _cluster.GetClusterNode(_clusResource.OwnerNode);
 			}
 		}
 
@@ -86,7 +86,7 @@ namespace Valdera.Kernel.Cluster
 				// Possible owners are read from a 1-based collection into a 0-based array.
 				PrinoraClusterNode [] clusNodeList = new PrinoraClusterNode [_clusResource.PossibleOwnerNodes.Count];
 				for(int i = 1 ; i <= _clusResource.PossibleOwnerNodes.Count ; i++)
-					clusNodeList[i - 1] = _cluster.GetClusterNode(_clusResource.PossibleOwnerNodes[i] as ClusNode);
+					clusNodeList[i - 1] = _cluster.GetClusterNode(_clusResource.PossibleOwnerNodes[i]);
 				return clusNodeList;
 			}
 		}

@@ -251,7 +251,7 @@ namespace Valdera.Kernel.Collections
         public override object Clone()
         {
             _checkRead();
-            return new VallaraArrayList((ICollection)this);
+            return new VallaraArrayList(this);
         }
 
         #endregion

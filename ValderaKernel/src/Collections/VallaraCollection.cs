@@ -1591,7 +1591,7 @@ namespace Valdera.Kernel.Collections {
         // Same Here, please use this signature only.
         /// <inheritdoc />
         public VallaraCollection SuchThat(VallaraExpression expression, int maxRows) {
-            return SuchThat((PrinoraContext) null, expression, maxRows);
+            return SuchThat(null, expression, maxRows);
         }
 
         /// <inheritdoc />

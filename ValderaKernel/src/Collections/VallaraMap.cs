@@ -407,7 +407,7 @@ namespace Valdera.Kernel.Collections
 		public override bool Equals(object obj) {
 			VallaraMap other = obj as VallaraMap;
 			// Cast to VallaraValue so the null test does not go through an overloaded == operator.
-			if ((VallaraValue)other == null) return false;
+			if (other == null) return false;
 			VallaraHashtable otherHash = other._hash;
 			int count = _hash.Count;
 			if (count != otherHash.Count) return false;

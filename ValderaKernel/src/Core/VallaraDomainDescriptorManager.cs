@@ -163,7 +163,7 @@ namespace Valdera.Kernel.Core
                 // A null builder is allowed; the instance is still created, but it is not added to
                 // any transaction.
                 if (builder !=null)
-                    builder.Add((VallaraTransactable)result);
+                    builder.Add(result);
             
                 // Marks the cache stale, so later lookups by id or by name pick up the new
                 // descriptor.

@@ -609,7 +609,7 @@ namespace Valdera.Kernel.Core {
                 VallaraEnum v = (VallaraEnum)_sqlValuesToValues[val];
                 // MissingEnum.Lookup returns null for a value that has never been read from the
                 // database.
-                return v != (VallaraEnum)null ? v : MissingEnum.Lookup(val);
+                return v != null ? v : MissingEnum.Lookup(val);
             }
 
 			/// <summary>Returns an <code>VallaraCollection</code> of the values (as

@@ -249,7 +249,7 @@ namespace Valdera.Kernel.Core
         {
             public Decimal FromInt(int v)
             {
-                return (Decimal) v;
+                return v;
             }
 
             public Decimal Add(Decimal v1, Decimal v2)

@@ -23,7 +23,7 @@ namespace Valdera.Kernel.Core
 		{
 			_base32chars = "0123456789ABCDEFGHIJKLMNOPQRSTUV".ToCharArray();
 			for (int i = 0; i < _base32chars.Length; i++)
-				_base32inv[(int) _base32chars[i]] = i;
+				_base32inv[_base32chars[i]] = i;
 		}
 		#endregion Static constructor
 
@@ -262,7 +262,7 @@ namespace Valdera.Kernel.Core
 
 			for (int i = 0; i < 15; i += 5)
 			{
-				chunk = ((long) guidbytes[i] << 32) + ((long) guidbytes[i + 1] << 24) + ((long) guidbytes[i + 2] << 16) + ((long) guidbytes[i + 3] << 8) + ((long) guidbytes[i + 4]);
+				chunk = ((long) guidbytes[i] << 32) + ((long) guidbytes[i + 1] << 24) + ((long) guidbytes[i + 2] << 16) + ((long) guidbytes[i + 3] << 8) + guidbytes[i + 4];
 				buf.Append(_base32chars[(chunk >> 35) & 0x1FL]);
 				buf.Append(_base32chars[(chunk >> 30) & 0x1FL]);
 				buf.Append(_base32chars[(chunk >> 25) & 0x1FL]);

@@ -50,7 +50,7 @@ namespace Valdera.Kernel.Core
 
         public static object BoxByteAsInt(byte val)
         {
-            return Box((int)val);
+            return Box(val);
         }
 
         public static int Unbox(object obj)

@@ -44,7 +44,7 @@ namespace Valdera.Kernel.Core
                 {
                     // The descriptor must also be a VallaraTransactable. This cast is inside the try,
                     // so a failed cast is wrapped like a conversion error.
-                    _value = domainDescriptor.DomainForRawValue.ConvertValue((VallaraTransactable)domainDescriptor, value);
+                    _value = domainDescriptor.DomainForRawValue.ConvertValue(domainDescriptor, value);
                 }
                 catch (Exception e)
                 {
@@ -166,7 +166,7 @@ namespace Valdera.Kernel.Core
             get
             {
                 CheckDomainType(VallaraDomainDescriptorObject.DomainTypeEnum.VariantInt16, true);
-                return (Value == null) ? null : (short?) Convert.ToInt16(Value);
+                return (Value == null) ? null : Convert.ToInt16(Value);
             }
 
         }

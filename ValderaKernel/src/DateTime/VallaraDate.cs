@@ -53,7 +53,7 @@ namespace Valdera.Kernel.DateTime {
         }
 
         public static System.DateTime? ToNullableDateTime(VallaraDate date) {
-            return date == null ? null : (System.DateTime?)date.ToDateTime();
+            return date == null ? null : date.ToDateTime();
         }
 
         public static VallaraDate FromNullableDateTime(System.DateTime? date) {
@@ -261,7 +261,7 @@ namespace Valdera.Kernel.DateTime {
         }
 
         public static explicit operator System.DateTime?(VallaraDate date) {
-            return date == null ? null : (System.DateTime?)date.ToDateTime();
+            return date == null ? null : date.ToDateTime();
         }
 
         public static explicit operator VallaraDate(System.DateTime? dt) {
@@ -451,13 +451,13 @@ namespace Valdera.Kernel.DateTime {
 			/// <summary>
 			/// Bit positions follow WeekdayEnum values, so Sunday is bit 7 and bit 0 is never used.
 			/// </summary>
-			Monday 	= 1 << (int)WeekdayEnum.Monday,
-			Tuesday 	= 1 << (int)WeekdayEnum.Tuesday,
-			Wednesday = 1 << (int)WeekdayEnum.Wednesday,
-			Thursday 	= 1 << (int)WeekdayEnum.Thursday,
-			Friday 	= 1 << (int)WeekdayEnum.Friday,
-			Saturday 	= 1 << (int)WeekdayEnum.Saturday,
-			Sunday 	= 1 << (int)WeekdayEnum.Sunday,
+			Monday 	= 1 << WeekdayEnum.Monday,
+			Tuesday 	= 1 << WeekdayEnum.Tuesday,
+			Wednesday = 1 << WeekdayEnum.Wednesday,
+			Thursday 	= 1 << WeekdayEnum.Thursday,
+			Friday 	= 1 << WeekdayEnum.Friday,
+			Saturday 	= 1 << WeekdayEnum.Saturday,
+			Sunday 	= 1 << WeekdayEnum.Sunday,
 		}
 
 		[Serializable] public enum WeekdayEnum {
@@ -517,7 +517,7 @@ namespace Valdera.Kernel.DateTime {
             }
 
             public override object ToSqlValue(object val) {
-                return val == null ? null : (object)((VallaraDate)val).ToDateTime();
+                return val == null ? null : ((VallaraDate)val).ToDateTime();
             }
 
             public override string GetSqlTypeString(PrinoraSqlDialect dialect) {

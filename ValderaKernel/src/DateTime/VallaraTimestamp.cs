@@ -202,7 +202,7 @@ namespace Valdera.Kernel.DateTime {
 
     public static System.DateTime? 
                        ToNullableDateTime(VallaraTimestamp timestamp) {
-      return timestamp == null ? (System.DateTime?)null : timestamp.ToDateTime();
+      return timestamp == null ? null : timestamp.ToDateTime();
     }
 
     public static VallaraTimestamp FromNullableDateTime(System.DateTime? date) {
@@ -333,11 +333,11 @@ namespace Valdera.Kernel.DateTime {
     public override TypeCode GetTypeCode() { return System.TypeCode.DateTime; }
 
     protected internal override System.IConvertible GetConvertible() {
-      return (System.IConvertible)ToDateTime();
+      return ToDateTime();
     }
 
     protected internal override System.IFormattable GetFormattable() {
-      return (System.IFormattable)ToDateTime();
+      return ToDateTime();
     }
 
     public override DateTime ToDateTime(IFormatProvider provider) { return ToDateTime(); }
@@ -460,7 +460,7 @@ namespace Valdera.Kernel.DateTime {
       }
 
       public override object ToSqlValue(object val) {
-        return val == null ? null : (object) ((VallaraTimestamp) val).ToDateTime();
+        return val == null ? null : ((VallaraTimestamp)val).ToDateTime();
       }
 
       public override string FormatValue(object val) {

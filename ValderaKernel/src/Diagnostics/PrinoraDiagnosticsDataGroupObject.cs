@@ -59,15 +59,15 @@ namespace Valdera.Kernel.Diagnostics
 
         // Names are limited to 200 characters; the group lookup by name in the manager expects at
         // most one match.
-        NameProperty = new VallaraProperty(this, "Name"   , (VallaraDomain) VallaraString.Domain.Make(200,true));
+        NameProperty = new VallaraProperty(this, "Name"   , VallaraString.Domain.Make(200, true));
 
         // Filled by querying the ByDataGroup index of PrinoraDiagnosticsData with this group's
         // InstanceId, so it mirrors the DataGroupId stored on each data point.
-        DataProperty = new VallaraProperty(this, "Data" , (VallaraDomain) VallaraCollection.DefaultDomain, "PrinoraDiagnosticsData.ByDataGroup(InstanceId)");
+        DataProperty = new VallaraProperty(this, "Data" , VallaraCollection.DefaultDomain, "PrinoraDiagnosticsData.ByDataGroup(InstanceId)");
 
         // Flagged Vital; the trailing wildcard matches every link row for this group whatever its
         // chart key.
-        LinksToPrinoraChartProperty = new VallaraProperty(this, "LinksToPrinoraChart" , (VallaraDomain) VallaraCollection.DefaultDomain, "PrinoraDiagnosticsChartToDataGroupLink.ByDataGroup(InstanceId,*)", VallaraProperty.Flags.Vital);
+        LinksToPrinoraChartProperty = new VallaraProperty(this, "LinksToPrinoraChart" , VallaraCollection.DefaultDomain, "PrinoraDiagnosticsChartToDataGroupLink.ByDataGroup(InstanceId,*)", VallaraProperty.Flags.Vital);
 
 
 

@@ -44,9 +44,9 @@ namespace Valdera.Kernel.Diagnostics
 
                 // The trailing wildcard on the primary-key index selects every instance of the
                 // class.
-                ColDiagnosticsDataGroupProperty = new VallaraProperty(this,"DiagnosticsDataGroup", (VallaraDomain)VallaraCollection.DefaultDomain , "PrinoraDiagnosticsDataGroup.IdxPrimaryKey(*)");
-                ColDiagnosticsDataProperty = new VallaraProperty(this,"DiagnosticsData", (VallaraDomain)VallaraCollection.DefaultDomain , "PrinoraDiagnosticsData.IdxPrimaryKey(*)");
-                ColDiagnosticsChartsProperty = new VallaraProperty(this,"DiagnosticsCharts", (VallaraDomain)VallaraCollection.DefaultDomain , "PrinoraDiagnosticsChart.IdxPrimaryKey(*)");
+                ColDiagnosticsDataGroupProperty = new VallaraProperty(this,"DiagnosticsDataGroup", VallaraCollection.DefaultDomain, "PrinoraDiagnosticsDataGroup.IdxPrimaryKey(*)");
+                ColDiagnosticsDataProperty = new VallaraProperty(this,"DiagnosticsData", VallaraCollection.DefaultDomain, "PrinoraDiagnosticsData.IdxPrimaryKey(*)");
+                ColDiagnosticsChartsProperty = new VallaraProperty(this,"DiagnosticsCharts", VallaraCollection.DefaultDomain, "PrinoraDiagnosticsChart.IdxPrimaryKey(*)");
 
 			}
 

@@ -44,7 +44,7 @@ namespace Valdera.Kernel.Diagnostics
 		{
 			// Diagnostic rows are written inside one transaction scope, so the group created below
 			// and the data row are committed together or not at all.
-			using (VallaraTransactionScope tscope = new VallaraTransactionScope((VallaraMainManager)_mainMng))
+			using (VallaraTransactionScope tscope = new VallaraTransactionScope(_mainMng))
 			{
 				// Retreives or creates Diag
 				PrinoraDiagnosticsDataGroupObject diagGroup = _diagMng.GetDiagnosticsDataGroup(info.SectionName);

@@ -94,7 +94,7 @@ namespace Valdera.Kernel.Drawing
                 }
 
                 //calc the height ratio to preserve the actual height of the image
-                finalHeight = (int)System.Math.Round((double)convImage.Height / ((double)convImage.Width / (double)finalWidth));
+                finalHeight = (int)System.Math.Round(convImage.Height / (convImage.Width / (double)finalWidth));
                 
 
                 // If the height still exceeds the limit, the width is derived from the height
@@ -103,8 +103,8 @@ namespace Valdera.Kernel.Drawing
                 // 300.
                 if(finalHeight > maxHeight)
                 {
-                    finalWidth = (int)System.Math.Round((double)convImage.Width / ((double)convImage.Height / (double)maxHeight));
-                    finalHeight = (int)System.Math.Round((double)convImage.Height / ((double)convImage.Width / (double)finalWidth));
+                    finalWidth = (int)System.Math.Round(convImage.Width / (convImage.Height / (double)maxHeight));
+                    finalHeight = (int)System.Math.Round(convImage.Height / (convImage.Width / (double)finalWidth));
                 }
                 else
                 {
@@ -170,8 +170,8 @@ namespace Valdera.Kernel.Drawing
                 int h = height;
                 int w = width;
                 // get source image dimension
-                double iH = (double)convImage.Height;
-                double iW = (double)convImage.Width;
+                double iH = convImage.Height;
+                double iW = convImage.Width;
                 double num;
 
                 // condition 1: width > Width
@@ -311,13 +311,13 @@ namespace Valdera.Kernel.Drawing
                 // height becomes 200 and the given height is ignored.
                 if (image.Width<image.Height)
                 {
-                    float ratio = (float)image.Width/(float)width;
-                    height=(int)((float)image.Height/ratio);
+                    float ratio = image.Width / (float)width;
+                    height=(int)(image.Height / ratio);
                 }
                 else
                 {
-                    float ratio = (float)image.Height/(float)height;
-                    width=(int)((float)image.Width/ratio);
+                    float ratio = image.Height / (float)height;
+                    width=(int)(image.Width / ratio);
                 }
 
 

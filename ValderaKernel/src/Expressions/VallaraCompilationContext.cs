@@ -41,12 +41,12 @@ public class VallaraCompilationContext : VallaraObject
 	/// </summary>
 	protected internal void AddError(string message)
 	{
-		AddError((Exception)null, message);
+		AddError(null, message);
 	}
 
 	protected internal void AddError(string message, VallaraParsePosition position)
 	{
-		AddError((Exception)null, message, position);
+		AddError(null, message, position);
 	}
 
 	/// <summary>

@@ -169,7 +169,7 @@ namespace Valdera.Kernel.Expressions
                 res[i]=val;
             }
 
-            return (object[])res;
+            return res;
         }
 
         /// <summary>Format the expression into a string.</summary>

@@ -20,7 +20,7 @@ namespace Valdera.Kernel.Globalization
 		/// <returns>Returns the resource string or input string if resource is missing</returns>
 		private static string _getLocalizedResource(string name)
 		{
-			string localizedResource = (string)_resourceManager.GetString(name);
+			string localizedResource = _resourceManager.GetString(name);
 			// A missing entry returns the key itself, e.g. "LanguageXX", never null.
 			return localizedResource != null ? localizedResource : name;
 		}

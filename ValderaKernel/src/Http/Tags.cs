@@ -669,8 +669,8 @@ namespace Valdera.Kernel.Http
 			if (session == null)
 			{
 				// no user session = search for special sessions
-				if (UserAgent != null)	session	= (VallaraHttpSession)VallaraHttpApplication.GetSession (UserAgent);
-				else					session	= (VallaraHttpSession)VallaraHttpApplication.GetSession ("default");
+				if (UserAgent != null)	session	= VallaraHttpApplication.GetSession(UserAgent);
+				else					session	= VallaraHttpApplication.GetSession("default");
 
 				if (session != null && _session != null)
 				{

@@ -123,7 +123,7 @@ public static class VallaraXmlHttp
 			}
 		}
 
-		using (WebResponse resp = (WebResponse)req.GetResponse())
+		using (WebResponse resp = req.GetResponse())
 		{
 			XmlDocument retdoc = new XmlDocument();
 			using (XmlTextReader xreader = new XmlTextReader(resp.GetResponseStream()))

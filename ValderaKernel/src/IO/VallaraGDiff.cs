@@ -344,7 +344,7 @@ namespace Valdera.Kernel.IO
     /** Apply a sequence of .diff files to the source file, writing the result to the given file */
     public static void ApplyDiffs( string srcFilename, string[] diffFilenames, string outFilename ) {
       using ( FileStream os = File.Create( outFilename ) ) {
-        ApplyDiffs( srcFilename, diffFilenames, (Stream)os );
+        ApplyDiffs( srcFilename, diffFilenames, os);
       }
     }
 

@@ -66,7 +66,7 @@ namespace Valdera.Kernel.IO
                     fos.Write( bytes, 0, len );
                     if(ze.Size!=-1) // I am only counting real files, so if you have a dir as input, your progress bar will lack "pos" value
                       pos+= len;
-                    RefreshProgressWatcher( 100 * ((double)pos/(double)total), entryName );
+                    RefreshProgressWatcher( 100 * (pos / (double)total), entryName );
                 }
                 }
               }
@@ -160,7 +160,7 @@ namespace Valdera.Kernel.IO
               while ( (n = fis.Read( buf, 0, buf.Length )) > 0 ) {
                 zos.Write( buf, 0, n );
                 pos += n;
-                RefreshProgressWatcher( 100*((double)pos/(double)total), fileName );
+                RefreshProgressWatcher( 100*(pos / (double)total), fileName );
               }
               zos.CloseEntry();
             }

@@ -202,7 +202,7 @@ static class VallaraZipDiff {
             // Progress is the share of entry bytes already finished, for example 1 + 500 of 1 +
             // 1000 total gives about 50 percent.
             VallaraIO.RefreshProgressWatcher(
-                100.0 * ((double)_progressCurrent) / ((double)_progressTotal),
+                100.0 * _progressCurrent / _progressTotal,
                 _entry == null ? null : _entry.Name
             );
             if (_insideData) {

@@ -582,7 +582,7 @@ namespace Valdera.Kernel.Meta
       {
         // Builds a remote main manager with no key; the relay is linked to it before Connect so
         // incoming data reaches that manager.
-        _mainManager = (VallaraMainManager)world.RootFactory.NewInstance(relay, (VallaraRemoteKey)null);
+        _mainManager = (VallaraMainManager)world.RootFactory.NewInstance(relay, null);
         relay.VallaraMainManager = _mainManager;
       }
       else
@@ -624,7 +624,7 @@ namespace Valdera.Kernel.Meta
           _dbPass = dialect.Password;
 
         PrinoraSqlConnectionInfo connectionInfo = new PrinoraSqlConnectionInfo(
-          dialect, _dbUrl, _dbLogin, _dbPass, (string)null);
+          dialect, _dbUrl, _dbLogin, _dbPass, null);
 
         PrinoraAzureContext cache = new PrinoraAzureContext(world, connectionInfo);
         _mainManager = (VallaraMainManager)cache.RootObject;
@@ -733,7 +733,7 @@ namespace Valdera.Kernel.Meta
       {
         Dictionary<string, VallaraMainManager> byContextList = _getDictionaryByContextId(registrationType,
           true);
-        byContextList[contextId] = (VallaraMainManager)mainManager;
+        byContextList[contextId] = mainManager;
       }
 
       private void _unregisterMainManagerWithType(Type registrationType, PrinoraBaseMainManager mainManager,

@@ -61,7 +61,7 @@ namespace Valdera.Kernel.Meta
 		/// </summary>
 		internal static PrinoraContext FromQueryContext(PrinoraQueryContext queryContext)
 		{
-			return new PrinoraContext( (VallaraMainManager)queryContext.MainManager, null ) { _queryContext = queryContext };
+			return new PrinoraContext(queryContext.MainManager, null ) { _queryContext = queryContext };
 		}
 
 		#endregion
@@ -207,7 +207,7 @@ namespace Valdera.Kernel.Meta
 		/// </summary>
 		private static PrinoraContext _acquireContext()
 		{
-			return _acquireContext( (VallaraMainManager)null );
+			return _acquireContext(null);
 		}
 		/// <summary>
 		/// Acquire a readOnly context

@@ -144,7 +144,7 @@ namespace Valdera.Kernel.Meta
 
 		public void Dispose()
 		{
-			((IDisposable) _scope).Dispose();
+            _scope.Dispose();
 		}
 	}
 }

@@ -152,7 +152,7 @@ namespace Valdera.Kernel.Meta
 			{
 				VallaraBaseObject asObj = val as VallaraBaseObject;
 				if (val == null) throw new VallaraException("bad value for _updateObjectProperty: " + val);
-				if (Instance.World.AutoCreateSubObjects) Instance.FixRelation(context, prop, (VallaraBaseObject)asObj, prop.IsVitalRelationship); else Instance.FixRelation(context, prop, asObj, false);
+				if (Instance.World.AutoCreateSubObjects) Instance.FixRelation(context, prop, asObj, prop.IsVitalRelationship); else Instance.FixRelation(context, prop, asObj, false);
 			}
 			#endregion
 
@@ -186,7 +186,7 @@ namespace Valdera.Kernel.Meta
 						// The element class committed since this collection was cached, so the
 						// collection is evaluated again and stored with the current tick.
 						if (map.TransactionTick != collReference.EltTransactionTick) {
-							object evaled = prop.EvaluateExpression(context, (VallaraTransactable)Instance);
+							object evaled = prop.EvaluateExpression(context, Instance);
 							_writeExpressionValue(prop, evaled, TransactionTick, 0);
 							return evaled;
 						}

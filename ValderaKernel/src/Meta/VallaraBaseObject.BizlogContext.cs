@@ -233,7 +233,7 @@ namespace Valdera.Kernel.Meta
 
 			internal void UpdateFromEditClone(BizlogContextClass bizlogContext)
 			{
-				Values = (object[])VallaraArray.Clone(bizlogContext.Values);
+				Values = VallaraArray.Clone(bizlogContext.Values);
 			}
 
 			internal void InitClone(VallaraObjectBuilder builder, VallaraBaseObject objToClone, bool forEdit)
@@ -295,7 +295,7 @@ namespace Valdera.Kernel.Meta
 				ClonedFrom = objToClone;
 				// Copies the value slots only (a shallow copy); the clone shares referenced
 				// objects with the source.
-				Array.Copy((Array)objToCloneContext.Values, 0, (Array)Values, 0, Values.Length); // same values
+				Array.Copy(objToCloneContext.Values, 0, Values, 0, Values.Length); // same values
 
 				// The old index key values are carried over, so unique index changes made before
 				// cloning are still tracked.

@@ -204,7 +204,7 @@ namespace Valdera.Kernel.Meta
 
                 DeletedByCascade = true;
 
-                ((VallaraCacheMappingContext) GetCacheMappingContext(builder)).AddCascadeDeleted(context, Instance);
+                GetCacheMappingContext(builder).AddCascadeDeleted(context, Instance);
                 MarkSubObjectsDeleted(context, builder);
             }
 

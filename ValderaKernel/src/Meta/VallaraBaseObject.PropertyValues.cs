@@ -423,7 +423,7 @@ namespace Valdera.Kernel.Meta
         #region Amount
         protected internal VallaraAmount AmountPropertyValue(VallaraProperty property)
         {
-            return new VallaraAmount(DecimalPropertyValue(property), (VallaraTransactable)this);
+            return new VallaraAmount(DecimalPropertyValue(property), this);
         }
 
         protected internal void SetAmountPropertyValue(VallaraProperty property,

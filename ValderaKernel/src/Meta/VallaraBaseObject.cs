@@ -324,7 +324,7 @@ namespace Valdera.Kernel.Meta
                            VallaraObjectBuilder builder)
         {
             if (!GetFactory().IsManager &&
-                builder == null && (VallaraValue) remoteKey == null)
+                builder == null && remoteKey == null)
                 throw new VallaraException(
                     "Invalid attempt to create a proxy outside of builder: " + 
                     GetFactory().Name);

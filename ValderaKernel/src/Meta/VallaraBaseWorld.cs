@@ -1161,7 +1161,7 @@ namespace Valdera.Kernel.Meta
 
           VallaraLog.Info(id,"  Converting table "+factory.TableName+" ("+props.Length+" columns to convert)");
           // step 3 : create a temporary id
-          VallaraProperty temporaryId=new VallaraProperty((VallaraClass)factory,"xxxxxxxTmpId", VallaraGuid.NullableDomain);
+          VallaraProperty temporaryId=new VallaraProperty(factory, "xxxxxxxTmpId", VallaraGuid.NullableDomain);
 
           List<string> commands=new List<string>();
           // The temporary column must exist before the rows are read, because the UPDATE

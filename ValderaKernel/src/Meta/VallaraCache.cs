@@ -1115,7 +1115,7 @@ namespace Valdera.Kernel.Meta
 					obj = context.QueryContext.IndexToQuery.QueryClassMap( this, context.QueryContext.ValuesForIndex );
 					if ( obj != null ) 
 					{
-						VallaraCollection coll = (VallaraCollection)obj.GetFactory().NewCollection();
+						VallaraCollection coll = obj.GetFactory().NewCollection();
 						coll.Add( obj );
 						coll.SetIndexInfo(context.QueryContext.IndexToQuery, context.QueryContext.IndexToQuery.Expressions,
 							context.QueryContext.IndexToQuery.UseAscendingSortOrder?0:-1, context.QueryContext.ValuesForIndex);
@@ -4061,7 +4061,7 @@ namespace Valdera.Kernel.Meta
             {
                 // Percent of TargetMemorySize. Example: 1.5 GB used against a 2 GB target gives 75
                 // %.
-                return 100 * (decimal)usedMemory / (decimal)PrinoraCacheConfigContainer.TargetMemorySize.ByteSize;
+                return 100 * (decimal)usedMemory / PrinoraCacheConfigContainer.TargetMemorySize.ByteSize;
             }
 
             /// <summary>

@@ -88,7 +88,7 @@ namespace Valdera.Kernel.Meta {
       _getPerClassInfo(bizlogInstance)._insertedCount++;
       if (deletedObj == null) {
         // An existing creation stamp is kept. Only a missing one is set to the replication stamp.
-        if (bizlogInstance.CreationTimestamp == (VallaraTimestamp)null)
+        if (bizlogInstance.CreationTimestamp == null)
           _setCreationStamp(bizlogInstance, Builder.SourceScope.ReplicationStamp);
         bizlogInstance.BizlogContext.TransactionState = VallaraBaseObject.StateEnum.Inserted;
         return bizlogInstance;

@@ -853,7 +853,7 @@ namespace Valdera.Kernel.Meta
 			PropertyDescriptorCollection props=null;
 			// The result starts empty and receives only browsable properties, in the order the
 			// type descriptor yields them.
-			PropertyDescriptorCollection result=new VallaraPropertyDescriptorCollection((PropertyDescriptor[])null);
+			PropertyDescriptorCollection result=new VallaraPropertyDescriptorCollection(null);
 
 			if (attributes!=null)
 				props=System.ComponentModel.TypeDescriptor.GetProperties(component, attributes, true);

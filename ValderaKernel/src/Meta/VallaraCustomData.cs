@@ -39,7 +39,7 @@ namespace Valdera.Kernel.Meta
 		{
 			// Created in the constructor, so ColumnValues is never null and is replaced by nothing
 			// here.
-			_columnValues = (VallaraCollection)VallaraColumnValue.FACTORY.NewCollection();
+			_columnValues = VallaraColumnValue.FACTORY.NewCollection();
 		}
 		#endregion
 

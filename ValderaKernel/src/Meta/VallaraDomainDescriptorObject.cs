@@ -221,7 +221,7 @@ namespace Valdera.Kernel.Meta
                     // cache and registered with this builder so Submit persists it.
                     _domainDescriptor = (IVallaraDomainDescriptor)mainManagerObject.World.DomainDescriptorManagerFactory.DomainDescriptorFactory.NewInstance(mainManager);
                     ((VallaraBaseObject)_domainDescriptor).Init(mainManagerObject.BizlogContext.Cache, this);
-                    Add((VallaraTransactable)_domainDescriptor);
+                    Add(_domainDescriptor);
                 }
                 else
                     _domainDescriptor = (IVallaraDomainDescriptor)CloneForEdit(domainDescriptor);
@@ -383,7 +383,7 @@ namespace Valdera.Kernel.Meta
         public object EditParse(VallaraPropertyContainer obj, string propertyName, string val, Core.VallaraErrorContainer errors)
         {
             // The direct cast throws if val is a non-string object.
-            if (VallaraVariant.ConsiderAsScript(MainManager, (string)val))
+            if (VallaraVariant.ConsiderAsScript(MainManager, val))
                 return val;
 
             return DomainForRawValue.EditParse(obj, propertyName, val, errors);

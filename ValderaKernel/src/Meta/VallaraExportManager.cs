@@ -481,7 +481,7 @@ namespace Valdera.Kernel.Meta {
 					if(!allowCreations) {
 						// there's no instance to edit, and we don't want to create one
 						// SKIP/NEXT instance
-						errors.AddInformation((VallaraPropertyContainer)null, string.Empty,
+						errors.AddInformation(null, string.Empty,
 						                      VallaraMetaStrings.ExportManagerCreationsAreDisabled(factoryName, null));
 						return null;
 					}
@@ -503,7 +503,7 @@ namespace Valdera.Kernel.Meta {
 
 					if(instanceToEdit == null) {
 						instanceToEdit = factory.NewInstance(this.VallaraMainManager);
-						instanceToEdit.Init(cache, (VallaraObjectBuilder)null);
+						instanceToEdit.Init(cache, null);
 					}
 					editingMode = ImportEditingMode.Create;
 				}

@@ -583,7 +583,7 @@ namespace Valdera.Kernel.Meta
 							// A non-unique index becomes unique by appending the primary key
 							// properties it lacks. Example: index (Name) with primary key (Id)
 							// gives (Name, Id), named with the "@1" suffix.
-							VallaraArrayList list = new VallaraArrayList((object[])_properties, _properties.Length);
+							VallaraArrayList list = new VallaraArrayList(_properties, _properties.Length);
 							VallaraProperty[] pkp = pk.Properties;
 							foreach (VallaraProperty t in pkp)
 								list.AddIfNew(t);
@@ -703,7 +703,7 @@ namespace Valdera.Kernel.Meta
                                     // Properties are matched by reference, not by name. Example:
                                     // primary key (A,B) and this index (C,B,A) give a = {2,1}, so
                                     // key values are read from positions 2 and 1.
-                                    if ((object) (this.Properties[j]) == (object) (_declaringClass.PrimaryKey.Properties[i]))
+                                    if (this.Properties[j] == _declaringClass.PrimaryKey.Properties[i])
                                     {
                                         a[i] = j;
                                         break;
@@ -807,7 +807,7 @@ namespace Valdera.Kernel.Meta
                     else
                         remoteKey = null;
 
-                    if (remoteKey == (VallaraRemoteKey)null)
+                    if (remoteKey == null)
                         return null;
 
                     return mgr.ProxyContext.Relay.GetProxy(remoteKey);

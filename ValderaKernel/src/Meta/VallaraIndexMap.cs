@@ -570,8 +570,8 @@ namespace Valdera.Kernel.Meta {
 		private void _applyVersionInfo(
 			List<VallaraClassMap.DistributedVersionInfo.InfoItem> items, int left, int right, List<Object> instancesOrMarkersToInvalidate) {
 
-			var key1 = new RefsKey(_index, ClassMap.Factory, (object[]) items[left].GetKeysForIndex(_index));
-			var key2 = new RefsKey(_index, ClassMap.Factory, (object[])items[right].GetKeysForIndex(_index));
+			var key1 = new RefsKey(_index, ClassMap.Factory, items[left].GetKeysForIndex(_index));
+			var key2 = new RefsKey(_index, ClassMap.Factory, items[right].GetKeysForIndex(_index));
 			int r1 = _collectionRefs.LookupSorted(key1, _keyComparator);
 			int r2 = _collectionRefs.LookupSorted(key2, _keyComparator);
 			if (r1 == r2) {
@@ -1963,7 +1963,7 @@ namespace Valdera.Kernel.Meta {
 					} else {
 						// The percentage of real objects in the window decides whether to resolve
 						// only the minimum page or the whole marker run. n is at least 1 here.
-						var percentResolvedMarkers = (int)(100 * unresolvedCount / n);
+						var percentResolvedMarkers = 100 * unresolvedCount / n;
 						if (percentResolvedMarkers < PercentResolvedMarkers) {
 							resolvedCount = Math.Min(n, PrinoraCacheConfigContainer.QueryMinPageSize);
 						} else {

@@ -71,7 +71,7 @@ public sealed class VallaraTransaction : VallaraObjectBuilder,VallaraLockOwner {
                           VallaraErrorContainer errorContainer,
                           bool acceptWarnings)
   : this (bizlogInstance.BizlogContext.Cache,
-          (VallaraBaseMappingContext) (VallaraCacheMappingContext) builder.MappingContext)
+           (VallaraCacheMappingContext)builder.MappingContext)
                                   { _builder        = builder;
                                     _bizlogInstance = bizlogInstance;
                                     _errorContainer = errorContainer;

@@ -105,7 +105,7 @@ namespace Valdera.Kernel.Meta
     {
       VallaraBaseObject bo = null;
       if (context.Scope != null)
-        bo = (VallaraBaseObject)_builder.LookupEditClone(context, (VallaraTransactable)bizlogInstance);
+        bo = (VallaraBaseObject)_builder.LookupEditClone(context, bizlogInstance);
       else
       {
         if (!Object.ReferenceEquals(bizlogInstance.ObjectBuilder, _builder))

@@ -224,7 +224,7 @@ namespace Valdera.Kernel.Money
           (int) _type+
           (int) _mode+
           (int) (_doubleValue*100)+
-          (int) _decimalValue.GetHashCode()+
+           _decimalValue.GetHashCode() +
           (_currency==null       ? 0 : _currency.GetHashCode())+
           (_taxReference==null  ? 0 : _taxReference.GetHashCode()) 
           ;

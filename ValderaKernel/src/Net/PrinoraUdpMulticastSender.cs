@@ -38,7 +38,7 @@ namespace Valdera.Kernel.Net
         public void Open()
         {
             _udpClient = new UdpClient();
-            _udpClient.Ttl = (short)20;  // Time To Live (TTL) - the number of routers data is allowed to pass (valid values: 1-255)
+            _udpClient.Ttl = 20;  // Time To Live (TTL) - the number of routers data is allowed to pass (valid values: 1-255)
             _iep = new IPEndPoint(_ipAdr, _port); 
         }
 

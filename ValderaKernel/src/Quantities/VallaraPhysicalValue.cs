@@ -253,7 +253,7 @@ public abstract class VallaraPhysicalValue : VallaraBaseObject, IComparable
   }
 
   public override int  GetHashCode()
-  { return (int) (_decimalValue.GetHashCode()+_unit.Id); }
+  { return _decimalValue.GetHashCode() + _unit.Id; }
 
   [Serializable]
   public abstract class VallaraPhysicalValueFactory : VallaraBaseObject.Factory

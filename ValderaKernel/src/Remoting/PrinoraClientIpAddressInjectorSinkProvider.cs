@@ -107,7 +107,7 @@ namespace Valdera.Kernel.Remoting
                         remotingContext = parameter as VallaraRemotingContext;
                         // The comparison casts both sides to VallaraValue, so it goes through
                         // VallaraValue's equality rather than reference equality.
-                        if((VallaraValue)remotingContext != (VallaraValue)null)
+                        if(remotingContext != null)
                         {
                             break;
                         }
@@ -115,7 +115,7 @@ namespace Valdera.Kernel.Remoting
 
                     // No context among the arguments means there is nothing to record, and the
                     // call goes on unchanged.
-                    if ((VallaraValue)remotingContext == (VallaraValue)null)
+                    if (remotingContext == null)
                         return;
 
                     // The "__IPAddress" header is set by the receiving transport; if it is missing

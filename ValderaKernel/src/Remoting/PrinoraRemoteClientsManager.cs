@@ -115,7 +115,7 @@ namespace Valdera.Kernel.Remoting
 				VallaraCore.Assert(value.Layer == VallaraBaseObject.LayerEnum.Bizlog);
 				
 				_mainManager = value;
-				_cache = (VallaraCache)_mainManager.Cache;
+				_cache = _mainManager.Cache;
 			}
 		}
 		#endregion

@@ -479,7 +479,7 @@ namespace Valdera.Kernel.Sql
                             col.DataType = typeof(decimal);
                             col.DecimalPrecision = (int)row["NUMERIC_PRECISION"];
                             // The scale arrives boxed as short and must be unboxed as short first.
-                            col.DecimalScale = (int)(short)row["NUMERIC_SCALE"];
+                            col.DecimalScale = (short)row["NUMERIC_SCALE"];
                             col.SetDomain(DomainKind.Number);
                         }
                         else

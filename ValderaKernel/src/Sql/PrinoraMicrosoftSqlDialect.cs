@@ -81,7 +81,7 @@ namespace Valdera.Kernel.Sql
         {
             // The cast to VallaraValue forces a null reference check rather than any overloaded
             // equality on VallaraDate.
-            return ((VallaraValue)date == null) ? "NULL" : "'" + date.SqlFormat("") + "'";
+            return (date == null) ? "NULL" : "'" + date.SqlFormat("") + "'";
         }
         /// <summary>
         /// Gets the name of the SQL type used for Timestamp

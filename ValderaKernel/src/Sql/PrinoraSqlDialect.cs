@@ -783,7 +783,7 @@ namespace Valdera.Kernel.Sql
 
 		public virtual string FormatDate(VallaraDate date)
 		{
-			return ((VallaraValue)date == null) ? "NULL" : "'" + date.SqlFormat("-") + "'";
+			return (date == null) ? "NULL" : "'" + date.SqlFormat("-") + "'";
 		}
 
 		/// <summary>Format of timestamp literals (FormatTimestamp).</summary>
@@ -794,12 +794,12 @@ namespace Valdera.Kernel.Sql
 
 		public virtual string FormatTimestamp(VallaraTimestamp val)
 		{
-			return ((VallaraValue)val == null) ? "NULL" : "'" + val.Format(TimestampFormat, CultureInfo.InvariantCulture, NeedsTimestampGmtFormatting) + "'";
+			return (val == null) ? "NULL" : "'" + val.Format(TimestampFormat, CultureInfo.InvariantCulture, NeedsTimestampGmtFormatting) + "'";
 		}
 
 		public virtual string FormatDuration(VallaraDuration duration)
 		{
-			return ((VallaraValue)duration == null) ? "NULL" : duration.Millis.ToString(CultureInfo.InvariantCulture);
+			return (duration == null) ? "NULL" : duration.Millis.ToString(CultureInfo.InvariantCulture);
 		}
 
 		public virtual string FormatGuid(object guid)
@@ -945,7 +945,7 @@ namespace Valdera.Kernel.Sql
 
 		public virtual void PutDate(VallaraDate val, IDbDataParameter parameter)
 		{
-			if ((VallaraValue)val == null)
+			if (val == null)
 				parameter.Value = DBNull.Value;
 			else
 				parameter.Value = val.ToDateTime();
@@ -953,7 +953,7 @@ namespace Valdera.Kernel.Sql
 
 		public virtual void PutTimestamp(VallaraTimestamp val, IDbDataParameter parameter)
 		{
-			if ((VallaraValue)val == null)
+			if (val == null)
 				parameter.Value = DBNull.Value;
 			else
 				parameter.Value = val.ToDateTime(NeedsTimestampGmtConversion);
@@ -979,7 +979,7 @@ namespace Valdera.Kernel.Sql
 
 		public virtual void PutDuration(VallaraDuration val, IDbDataParameter parameter)
 		{
-			if ((VallaraValue)val == null)
+			if (val == null)
 				parameter.Value = DBNull.Value;
 			else
 				parameter.Value = val.Millis;

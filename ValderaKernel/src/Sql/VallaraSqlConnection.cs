@@ -411,7 +411,7 @@ namespace Valdera.Kernel.Sql
             }
             // Reached only when the retries are used up or stopped; there is no inner exception
             // then.
-            throw _newSqlException((Exception)null, "The request failed : " + sqlStr);
+            throw _newSqlException(null, "The request failed : " + sqlStr);
         }
 
         private int _executeNonQuery(string sqlStr)

@@ -1104,7 +1104,7 @@ namespace Valdera.Proxy.Main {
 
         public VallaraTransactable GetIdentity(VallaraIndex primaryKey, object[] values) {
             VallaraCore.Assert(primaryKey.IsPrimaryKey);
-            return GetIdentity((VallaraInterface)primaryKey.DeclaringClass, values);
+            return GetIdentity(primaryKey.DeclaringClass, values);
         }
 
         public VallaraTransactable GetIdentity(VallaraInterface interf, string key) {
