@@ -304,7 +304,7 @@ namespace Backend.Tests.Declarations
                 _service(out service, out page, out mgr);
                 string id = _addDeclaration(service, mgr);
                 EdiStatusDetail detail;
-                using (VallaraTransactionScope scope = new VallaraTransactionScope((VallaraMainManager)mgr.MainManager))
+                using (VallaraTransactionScope scope = new VallaraTransactionScope(mgr.MainManager))
                 {
                     detail = mgr.CreateStatusDetail();
                     detail.DeclarationSBMId = detail.DeclarationId = id;

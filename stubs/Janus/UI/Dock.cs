@@ -35,7 +35,7 @@ namespace Janus.Windows.UI.Dock
 
 		internal Control Container
 		{
-			get { return _owner != null ? (Control)_owner : _container; }
+			get { return _owner != null ? _owner : _container; }
 			set { _container = value; }
 		}
 
