@@ -525,6 +525,10 @@ namespace Valdera.Kernel.Core
         internal static string SageUpdateUseProxy = "Sage.AutoUpdate.UseProxy";
         internal static string SageUpdateDownloadFolder = "Sage.AutoUpdate.DownloadFolder";
         internal static string SageUpdateServiceURI = "Sage.AutoUpdate.ServiceURI";
+        internal static string SageUpdateProxyAddress = "Sage.AutoUpdate.ProxyAddress";
+        internal static string SageUpdateProxyCredentialDomain = "Sage.AutoUpdate.ProxyCredentialDomain";
+        internal static string SageUpdateProxyCredentialUsername = "Sage.AutoUpdate.ProxyCredentialUsername";
+        internal static string SageUpdateProxyCredentialPassword = "Sage.AutoUpdate.ProxyCredentialPassword";
         #endregion Sage.Update
 
         #region Quartz

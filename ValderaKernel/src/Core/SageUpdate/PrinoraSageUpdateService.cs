@@ -185,10 +185,10 @@ namespace Valdera.Kernel.Core.SageUpdate
       _updateClient.UseDefaultProxy = true; // will use proper proxy
       _updateClient.UseDefaultProxyCredentials = true; 
 
-      _updateClient.ProxyAddress = "172.31.44.5:4480";
-      _updateClient.ProxyCredentialDomain = "EXAMPLEDOMAIN";
-      _updateClient.ProxyCredentialUsername = "proxyuser";
-      _updateClient.ProxyCredentialPassword = "PROXY_PASSWORD";
+      _updateClient.ProxyAddress = SctConfiguration.GetStringValue(VallaraConfigurationKeys.SageUpdateProxyAddress, "172.31.44.5:4480");
+      _updateClient.ProxyCredentialDomain = SctConfiguration.GetStringValue(VallaraConfigurationKeys.SageUpdateProxyCredentialDomain, "EXAMPLEDOMAIN");
+      _updateClient.ProxyCredentialUsername = SctConfiguration.GetStringValue(VallaraConfigurationKeys.SageUpdateProxyCredentialUsername, "proxyuser");
+      _updateClient.ProxyCredentialPassword = SctConfiguration.GetStringValue(VallaraConfigurationKeys.SageUpdateProxyCredentialPassword, "PROXY_PASSWORD");
 
       if (string.IsNullOrEmpty(_serviceURI) == false ) _updateClient.UpdateServiceUri = _serviceURI;
 
