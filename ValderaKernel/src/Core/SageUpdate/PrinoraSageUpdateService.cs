@@ -213,6 +213,7 @@ namespace Valdera.Kernel.Core.SageUpdate
       }
       catch( Exception ex )
       {
+        _updateClient = null;
         throw new VallaraException(ex, "Could not connect to AutoUpdate server : " + ex.Message);
       }
 
