@@ -170,7 +170,7 @@ namespace Valdera.Kernel.Cryptography
 				XmlElement add = doc.CreateElement("add");
 				providers.AppendChild(add);
 				add.SetAttribute("name", ProtectedConfigurationProviderName);
-				add.SetAttribute("type", "Valdera.Kernel.Cryptography.VallaraProtectedConfigurationProvider, Sage.Valdera.Kernel");
+				add.SetAttribute("type", "Valdera.Kernel.Cryptography.VallaraProtectedConfigurationProvider, Valdera.Kernel");
 				configurationElement.InsertBefore(configProtectedDataElement, appSettingsElement);
 			}
             doc.Save(filename);
