@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using Valdera.Kernel.Core;
+using Valdera.Kernel.Expressions;
 using Valdera.Kernel.Meta;
 using Valdera.Kernel.Sql;
 using Xunit;
@@ -155,6 +156,20 @@ namespace Backend.Tests.Kernel
             Item.Factory f = TestWorld.Instance.ItemFactory;
             PrinoraQueryContext query = MainManager.CreateQueryContext().SetMainFactory(f).SetSqlWhereClause("`Name` = 'b'").SetMaxResultCount(5);
             Assert.Equal("SELECT `Id`,`Name` FROM `Item` WHERE `Name` = 'b' LIMIT 5", f.SqlGetQueryString(query));
+        }
+
+        [Fact]
+        public void ConcatenationTranslatedToSqlJoinsTheTextsInTheDatabase()
+        {
+            PrinoraQueryContext query = MainManager.CreateQueryContext().SetMainFactory(TestWorld.Instance.ItemFactory);
+            VallaraExpression concat = new VallaraBinaryExpression(VallaraOperator.ConcatOperator,
+                new VallaraConstantExpression(VallaraString.DefaultDomain, "ab"), new VallaraConstantExpression(VallaraString.DefaultDomain, "cd"));
+            using (VallaraSqlConnection cnx = MainManager.Cache.AllocDbConnection())
+            using (VallaraSqlResultSet rs = cnx.ExecuteQuery("SELECT " + concat.ToSql(PrinoraSqlEvaluator.Create(query))))
+            {
+                Assert.True(rs.MoveNext());
+                Assert.Equal("abcd", Convert.ToString(rs.GetValue(0)));
+            }
         }
     }
 }

@@ -337,8 +337,12 @@ namespace Valdera.Kernel.Expressions
           return "(" + s1 + " / " + s2 + ")";
 
         case OperatorCode.Concat:
-          // Concatenation uses the + operator, the same text as Plus. The two are told apart only
-          // by operand types in the target SQL dialect.
+          // MySQL adds numbers with + (it concatenates with CONCAT) and Oracle concatenates with
+          // ||; the other dialects concatenate text with +, the same text as Plus.
+          if (d is PrinoraMySqlDialect)
+            return "CONCAT(" + s1 + ", " + s2 + ")";
+          if (d is VallaraOracleDialect)
+            return "(" + s1 + " || " + s2 + ")";
           return "(" + s1 + " + " + s2 + ")";
         default:
           throw VallaraCore.InternalError(VallaraExpressionsStrings.InvalidOperator(_op.ToString()));
