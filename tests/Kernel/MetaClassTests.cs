@@ -1,5 +1,7 @@
 using System;
 using Valdera.Kernel.Core;
+using Valdera.Kernel.Domains;
+using Valdera.Kernel.Expressions;
 using Valdera.Kernel.Meta;
 using Valdera.Kernel.Sql;
 using Xunit;
@@ -18,6 +20,16 @@ namespace Backend.Tests.Kernel
             _root = new Manager.Factory(this);
             OrderFactory = new Order.Factory(this);
             LineFactory = new Line.Factory(this);
+            DetailedMessageProvider = new ClassNamingMessages();
+        }
+
+        /// <summary>Names the class of the object that misses a mandatory property.</summary>
+        private sealed class ClassNamingMessages : VallaraDetailedMessageProvider
+        {
+            protected override string MandatoryPropertyIsNotSet(VallaraTransactable instance, VallaraProperty mandatoryProperty)
+            {
+                return instance.GetType().Name + "." + mandatoryProperty.Name + " is missing";
+            }
         }
 
         protected override PrinoraBaseMainManager.Factory RootFactory { get { return _root; } }
@@ -73,6 +85,20 @@ namespace Backend.Tests.Kernel
             OrderWorld world = new OrderWorld();
             world.Verify();
             Assert.Equal("Code='A'", world.OrderFactory.PrimaryKey.GetSqlPredicate(PrinoraSqlDialect.FindByName("MySql"), new object[] { 'A' }));
+        }
+
+        [Fact]
+        public void EditConstraintsOfAPathAreTakenOnTheObjectThePathReaches()
+        {
+            OrderWorld world = new OrderWorld();
+            world.Verify();
+            VallaraGlobalVariableRegistry globals = new VallaraGlobalVariableRegistry();
+            globals.RegisterGlobalValue("order", world.OrderFactory.NewInstance((VallaraMainManager)null));
+            VallaraExpression orderCode = world.OrderFactory.ExpressionCompiler.MakePropertyGet(new VallaraCompilationContext(),
+                new VallaraGlobalVariableExpression("order", world.OrderFactory), "Code");
+            VallaraValidateConstraints constraints = new VallaraValidateConstraints();
+            orderCode.AddEditConstraints(new VallaraEvaluationContext(globals), world.LineFactory.NewInstance((VallaraMainManager)null), "Code", constraints);
+            Assert.Equal("Order.Code is missing", constraints[0].Message);
         }
     }
 }

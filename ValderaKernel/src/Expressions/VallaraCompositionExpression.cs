@@ -80,7 +80,7 @@ public sealed class VallaraCompositionExpression : VallaraExpression
         // note: we don't add any constraints for the composition itself
 
         _expression1.AddEditConstraints(evalContext, thisObj, bindingName, constraints);
-        _expression2.AddEditConstraints(evalContext, thisObj, bindingName, constraints);
+        _expression2.AddEditConstraints(evalContext, _expression1.GetValue(evalContext, thisObj), bindingName, constraints);
     }
 
 	/// <summary>
