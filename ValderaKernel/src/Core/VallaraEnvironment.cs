@@ -115,17 +115,22 @@ namespace Valdera.Kernel.Core
                             return OsEnum.Windows_NT_3_51;
                         case 4:
                             return OsEnum.Windows_NT_4_0;
-                        // Major version 5 cannot tell workstation from server here, so minor 0 is
-                        // always reported as the 2000 server and minor 2 as 2003.
+                        // Minors 0 and 2 of version 5 are shared by client and server editions, so
+                        // the product type from the native call tells a workstation (type 1) apart:
+                        // the 2000 workstation has no entry and gives Unknown, and 5.2 on a
+                        // workstation is the 64-bit XP. If the native query fails, the server stays.
                         case 5:
+                            OSVERSIONINFOEX versionInfo = new OSVERSIONINFOEX();
+                            versionInfo.dwOSVersionInfoSize = Marshal.SizeOf(typeof(OSVERSIONINFOEX));
+                            bool isWorkstation = GetVersionEx(ref versionInfo) && versionInfo.wProductType == 1;
                             switch (os.Version.Minor)
                             {
                                 case 0:
-                                    return OsEnum.Windows_2000_Server;
+                                    return isWorkstation ? OsEnum.Unknown : OsEnum.Windows_2000_Server;
                                 case 1:
                                     return OsEnum.Windows_XP;
                                 case 2:
-                                    return OsEnum.Windows_2003_Server;
+                                    return isWorkstation ? OsEnum.Windows_XP : OsEnum.Windows_2003_Server;
                             }
                             break;
                         // Version 6 is shared by client and server editions, so the product type
