@@ -64,14 +64,15 @@ namespace Valdera.Kernel.Meta {
 				if (fromInfo == null) return;
 				
 				if (fromInfo.FrameworkMetaModelVersion < 1) {
-					using (VallaraSqlResultSet rs = cnx.ExecuteQuery("SELECT Name FROM " + tableName)) {
+					using (VallaraSqlResultSet rs = cnx.ExecuteQuery("SELECT Name, Id FROM " + tableName)) {
 						while (rs.MoveNext()) {
 							// One counter value is drawn per existing row, and each row is matched
-							// by Name, so rows that share a Name all end up with the last Id
-							// issued for them.
+							// by its Name and its old Id (NULL when the upgrade has just added the
+							// column), so rows that share a Name but not an Id each get their own Id.
 							object newCommonCounterValue = cache.AllocateCommonCounter(Name);
 							sqlCommands.Add("UPDATE " + tableName + " SET Id = " + IdProperty.RawDomain.FormatSqlValue(cnx.Dialect, newCommonCounterValue) +
-								" WHERE Name = " + NameProperty.RawDomain.FormatSqlValue(cnx.Dialect, rs.GetString(0))
+								" WHERE Name = " + NameProperty.RawDomain.FormatSqlValue(cnx.Dialect, rs.GetString(0)) +
+								" AND Id" + (rs.IsNull(1) ? " IS NULL" : " = " + IdProperty.RawDomain.FormatSqlValue(cnx.Dialect, rs.GetInt(1)))
 							);
 						}
 					}										
