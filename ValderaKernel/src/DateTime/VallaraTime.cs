@@ -241,8 +241,8 @@ namespace Valdera.Kernel.DateTime
 
             public override string FormatSqlValue(PrinoraSqlDialect dialect, object val)
             {
-                // Written as a raw millisecond count, unlike the type string produced by the
-                // dialect.
+                // Written as the millisecond count, which is what the column holds: the
+                // dialect's TimeTypeString is its integer type.
                 return (val == null) ? "NULL" : "" + ((VallaraTime)val)._millis;
             }
 
