@@ -1,10 +1,13 @@
 using System.Collections;
 using System.Collections.Generic;
 using System.ComponentModel;
+using System.Linq;
 using System.Reflection;
+using System.Windows.Forms;
 using Backend.Tests.Plugins;
 using Eai.Shell.Kernel;
 using Eai.Shell.Winform;
+using Valdera.Desktop.Forms;
 using Xunit;
 
 namespace Backend.Tests.Shell
@@ -74,6 +77,17 @@ namespace Backend.Tests.Shell
             Assert.Equal(new[] { "ItemDeleted 0" }, changes);
             Assert.Null(source.GetGridRow(new object[] { "1" }));
             Assert.Equal("Bob", ((Person)source.GetGridRow(new object[] { "2" }).UnderlyingObject).Name);
+        }
+
+        [Fact]
+        public void TreeNodesWithoutAComparerAreSortedByTheirTextAtEachLevel()
+        {
+            TreeNode root = new TreeNode("root", new[] { new TreeNode("b", new[] { new TreeNode("z"), new TreeNode("y") }), new TreeNode("a") });
+
+            VallaraTreeViewHelper.SortTreeNodeCollection(root.Nodes, true);
+
+            Assert.Equal(new[] { "a", "b" }, root.Nodes.Cast<TreeNode>().Select(n => n.Text));
+            Assert.Equal(new[] { "y", "z" }, root.Nodes[1].Nodes.Cast<TreeNode>().Select(n => n.Text));
         }
     }
 }

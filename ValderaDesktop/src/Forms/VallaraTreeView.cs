@@ -313,6 +313,16 @@ namespace Valdera.Desktop.Forms
 	
 	public static class VallaraTreeViewHelper {
 		
+		/// <summary>
+		/// Orders nodes by their text, as the TreeView's own sort does: the nodes themselves are
+		/// not comparable.
+		/// </summary>
+		class TextComparer : IComparer {
+			public int Compare(object x, object y) {
+				return string.Compare(((TreeNode)x).Text, ((TreeNode)y).Text);
+			}
+		}
+
 		public static TreeNode SelectedNodeFromPoint(object sender, Point pt) {
 			return _selectedNodeFromPoint(sender, pt, false);
 		}
@@ -367,7 +377,7 @@ namespace Valdera.Desktop.Forms
 				tempNodes.Add(node);
 			
 			if(comparer == null)
-				tempNodes.Sort();
+				tempNodes.Sort(new TextComparer());
 			else
 				tempNodes.Sort(comparer);
 			
