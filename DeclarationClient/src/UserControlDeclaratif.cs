@@ -342,9 +342,10 @@ namespace DeclarationClient
                                 using (MemoryStream memStream = new MemoryStream())
                                 {
                                     msg.WriteZip(memStream);
-                                    // The zipped IJSS message is converted to a string as ASCII,
-                                    // and every byte above 127 becomes '?'.
-                                    strXmlDeclaration = System.Text.Encoding.ASCII.GetString(memStream.ToArray());
+                                    // The zipped IJSS message is converted to a string as ISO 8859-1,
+                                    // one character per byte, as the program writes back a document
+                                    // that is not XML.
+                                    strXmlDeclaration = System.Text.Encoding.GetEncoding("iso-8859-1").GetString(memStream.ToArray());
                                 }
                             }
                             else

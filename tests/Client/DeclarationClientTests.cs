@@ -1,7 +1,9 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.IO.Compression;
 using System.Reflection;
+using System.Text;
 using System.Windows.Forms;
 using Backend.Tests.Adaptors;
 using Backend.Tests.FormTva;
@@ -93,6 +95,35 @@ namespace Backend.Tests.Client
             Assert.Equal(DeclarationTypeEnum.EdiTva, declarations.Type);
             Assert.Contains("1250", Assert.Single(declarations.Bodies));
             Assert.Equal(Path.GetDirectoryName(file), archives.Source);
+        }
+
+        /// <summary>The IJSS send of a message folder: its zip reaches the agent whole, one character per byte.</summary>
+        [Fact]
+        public void IjssMessageFolderIsPostedAsItsZipByteForByte()
+        {
+            string file = Path.Combine(Path.GetTempPath(), "client-ijss", "SEH.xml");
+            Directory.CreateDirectory(Path.GetDirectoryName(file));
+            File.WriteAllText(file, "<SEH><Salarie>Hélène Dupré</Salarie></SEH>");
+            FormTvaTests.DeclarationAgent declarations = new FormTvaTests.DeclarationAgent();
+            List<string> dialogs;
+            using (new AgentServer().Serve(new ShellAgent(), IEaiShellAdaptorAgentRegistration.Uri).Serve(declarations, IDeclarationAdaptorAgentRegistration.Uri))
+                dialogs = FormTvaTests.ClosingDialogs(() =>
+                {
+                    using (DeclarationClient.DeclarationClientForm form = new DeclarationClient.DeclarationClientForm())
+                    {
+                        form.Show();
+                        Control declaratif = _find<Control>(form, "_userControlDeclaratif");
+                        _find<RadioButton>(declaratif, "_radioButtonIJSS").Checked = true;
+                        declaratif.GetType().GetMethod("_sendDeclaration", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(declaratif, new object[] { file });
+                    }
+                });
+
+            Assert.Empty(dialogs);
+            Assert.Equal(DeclarationTypeEnum.EdiIjss, declarations.Type);
+            byte[] zip = Encoding.GetEncoding("iso-8859-1").GetBytes(Assert.Single(declarations.Bodies));
+            using (ZipArchive archive = new ZipArchive(new MemoryStream(zip)))
+            using (StreamReader reader = new StreamReader(archive.GetEntry("SEH.xml").Open()))
+                Assert.Equal(File.ReadAllText(file), reader.ReadToEnd());
         }
 
         /// <summary>The invoice tab's auto-increment, for an invoice file whose number has no dash, sent twice.</summary>
