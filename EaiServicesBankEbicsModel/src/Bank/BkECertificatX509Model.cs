@@ -31,7 +31,7 @@ namespace Eai.Services.BankEbics.Model.Bank
 				base(world, type, name, "CertificatX509")
 		{
 			StoreProperty = new VallaraProperty(this, "Store", VallaraString.Domain.Make(255, VallaraString.Domain.CmpEnum.CaseBlindCompare, VallaraString.Domain.CharConstraintEnum.NoPunct), VallaraProperty.Flags.Mandatory);
-			IssuerProperty = new VallaraProperty(this, "Issuer", VallaraString.Domain.Make(100, VallaraString.Domain.CmpEnum.CaseBlindCompare, VallaraString.Domain.CharConstraintEnum.NoPunct), VallaraProperty.Flags.Mandatory);
+			IssuerProperty = new VallaraProperty(this, "Issuer", VallaraString.Domain.Make(100, VallaraString.Domain.CmpEnum.CaseBlindCompare, VallaraString.Domain.CharConstraintEnum.None), VallaraProperty.Flags.Mandatory);
 			// Validity window is kept as two required dates; nothing here checks that
 			// NotBeforeDate precedes ExpireDate.
 			ExpireDateProperty = new VallaraProperty(this, "ExpireDate", VallaraDate.DefaultDomain, VallaraProperty.Flags.Mandatory);
