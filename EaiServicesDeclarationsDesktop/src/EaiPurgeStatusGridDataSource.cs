@@ -92,14 +92,15 @@ namespace Eai.Services.Declarations.Desktop
 			}
 			XmlElement e = (XmlElement) o;
 
-			// The key has six entries in GetIndexNames order; FindObject reads key[0] as the
+			// The key has seven entries in GetIndexNames order; FindObject reads key[0] as the
 			// declaration SBMId.
 			return new object[] { e.GetAttribute("DeclarationID"),
 									e.GetAttribute("TaxDebtorID"),
 									e.GetAttribute("RecipientID"),
 									e.GetAttribute("FacilityId"),
 									e.GetAttribute("PeriodBegin"),
-									e.GetAttribute("PeriodEnd") };
+									e.GetAttribute("PeriodEnd"),
+									e.GetAttribute("StatusId") };
 		}
 
 		// *************************************************************
@@ -113,10 +114,10 @@ namespace Eai.Services.Declarations.Desktop
 			{
 				return null;
 			}
-			// Key parts are inserted as quoted XPath literals, so key[1] through key[5] must not
+			// Key parts are inserted as quoted XPath literals, so key[1] through key[6] must not
 			// contain a single quote.
-			string format = "STATUS[@TaxDebtorID='{0}' and @RecipientID='{1}' and @FacilityId='{2}' and @PeriodBegin='{3}' and @PeriodEnd='{4}']";
-			string xpath = string.Format(format, key[1], key[2], key[3], key[4], key[5]);
+			string format = "STATUS[@TaxDebtorID='{0}' and @RecipientID='{1}' and @FacilityId='{2}' and @PeriodBegin='{3}' and @PeriodEnd='{4}' and @StatusId='{5}']";
+			string xpath = string.Format(format, key[1], key[2], key[3], key[4], key[5], key[6]);
 			parent = parent.SelectSingleNode(xpath);
 			return parent;
 		}
@@ -132,7 +133,8 @@ namespace Eai.Services.Declarations.Desktop
 									"RecipientID",
 									EaiDeclSrcProperties.FacilityId,
 									EaiDeclSrcProperties.PeriodBegin,
-									EaiDeclSrcProperties.PeriodEnd
+									EaiDeclSrcProperties.PeriodEnd,
+									EaiDeclSrcProperties.StatusId
 							};
 		}
 	}

@@ -8,12 +8,14 @@ using System.Windows.Forms;
 using System.Xml;
 using Eai.Products.Welvirix;
 using Eai.Services.Declarations.Bizlog.Main;
+using Eai.Services.Declarations.Desktop;
 using Eai.Services.Declarations.Model.Declaration;
 using Eai.Services.Declarations.Model.Main;
 using Eai.Services.Declarations.Protocol;
 using Eai.Shell.Desktop.Main;
 using Eai.Shell.Model.Services;
 using Eai.Shell.Model.Shared;
+using Eai.Shell.Winform;
 using Valdera.Kernel.Core;
 using Valdera.Kernel.Meta;
 using Valdera.Kernel.Sql;
@@ -499,6 +501,19 @@ namespace Backend.Tests.Declarations
             {
                 AppDomain.Unload(domain);
             }
+        }
+
+        /// <summary>A purge file's status grid, for a declaration with two statuses of the same addressee and period.</summary>
+        [Fact]
+        public void PurgeFileStatusesOfTheSameAddresseeAndPeriodAreEachTheirOwnRow()
+        {
+            string status = "<STATUS DeclarationID='D1' TaxDebtorID='T' RecipientID='R' FacilityId='F' PeriodBegin='2024-01-01' PeriodEnd='2024-01-31' ";
+            XmlDocument doc = new XmlDocument();
+            doc.LoadXml("<DECLARATIONS><DECLARATION SBMId='D1'>" + status + "StatusId='S1' Status='Received' />" + status + "StatusId='S2' Status='Accepted' /></DECLARATION></DECLARATIONS>");
+
+            EaiPurgeStatusGridDataSource statuses = new EaiPurgeStatusGridDataSource(null, new EaiPurgeGridDataSource(null, doc), new[] { "D1" });
+
+            Assert.Equal(new[] { "Received", "Accepted" }, statuses.List.Cast<EaiGridRow>().Select(r => ((XmlElement)r.UnderlyingObject).GetAttribute("Status")));
         }
     }
 }
