@@ -61,19 +61,16 @@ namespace AlteTra.CalculsDADSU.Cahier
             }
 
             /// <summary>
-            /// Returns false and fills rubriqueErreur only when both codes parse as decimals and
-            /// are equal. Every other case passes.
+            /// Returns false and fills rubriqueErreur only when the code equals the company's code.
+            /// Every other case passes.
             /// </summary>
             protected override bool Validation(String valeur, ref Donnees.RubriqueErreur rubriqueErreur, Donnees.RubriqueBase rubrique, Main.MessageDADSU_Cahier message, SxxBase.Action action, bool pourEclatement) {
 
-                decimal valeurAPE;
-                // A value that is not numeric, such as "3020Z", fails to parse, so the comparison
-                // is skipped and the field is accepted.
-                if (decimal.TryParse(valeur, out valeurAPE)) {
-                    decimal? valeurAPEEntreprise =
-                        rubrique.FindValeurDonneeSoeur_AsDecimal("S40.G40.00.063.001", message, null, action);
-                    // The comparison is numeric, so "03020" and "3020" are treated as equal.
-                    if (valeurAPEEntreprise != null && valeurAPEEntreprise.Value == valeurAPE) {
+                // A code such as "3020Z" ends with a letter, so the codes are compared as text.
+                if (!string.IsNullOrEmpty(valeur)) {
+                    string valeurAPEEntreprise =
+                        rubrique.FindValeurDonneeSoeur_AsString("S40.G40.00.063.001", message, null, action);
+                    if (valeur == valeurAPEEntreprise) {
                         rubriqueErreur = CreateRubriqueErreur(rubrique);
                         return false;
                     }

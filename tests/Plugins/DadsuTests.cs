@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Text;
+using System.Xml;
 using AlteTra.CalculsDADSU.Cahier;
 using AlteTra.CalculsDADSU.Donnees;
 using AlteTra.CalculsDADSU.Main;
@@ -98,6 +99,24 @@ namespace Backend.Tests.Plugins
 
             protected override void GenereNoeudsDADSU(SxxGroupe noeud) { _add(noeud, null); }
 
+            /// <summary>Fields of rules the cahier leaves out, added to the activity period.</summary>
+            public string[] Rules = new string[0];
+
+            protected override void PrepareGenerationDADSU()
+            {
+                XmlDocument xml = new XmlDocument();
+                foreach (string numero in Rules)
+                {
+                    XmlElement element = xml.CreateElement("Rubrique");
+                    element.SetAttribute("Numero", numero);
+                    element.SetAttribute("TypeRubrique", "D");
+                    element.SetAttribute("LongueurMin", "1");
+                    element.SetAttribute("LongueurMax", "50");
+                    Activator.CreateInstance(typeof(SxxDonnee).Assembly.GetType("AlteTra.CalculsDADSU.Cahier." + numero.Replace('.', '_')),
+                        ListeRubriquesCahierTechnique.FindByNumero("S40.G01.00"), element);
+                }
+            }
+
             protected override void ChargerDonnees(MessageDADSU_Cahier message)
             {
                 foreach (RubriqueDonnee field in ListeDonnees_PourMessageEtLecture_APlat(message))
@@ -180,6 +199,18 @@ namespace Backend.Tests.Plugins
             values.Remove("S30.G01.00.010");
             values["S30.G01.00.011"] = "99";
             Assert.Empty(_inError(new Declaration(values)));
+        }
+
+        [Fact]
+        public void ChecksReportAnActivityCodeEqualToTheCompanys()
+        {
+            Dictionary<string, string> values = _values();
+            values["S40.G40.00.063.001"] = "6201Z";
+            values["S40.G40.00.066.001"] = "6201Z";
+            string[] rules = { "S40.G40.00.063.001", "S40.G40.00.066.001" };
+            Assert.Equal(new[] { "S40.G40.00.066.001" }, _inError(new Declaration(values) { Rules = rules }));
+            values["S40.G40.00.066.001"] = "6202A";
+            Assert.Empty(_inError(new Declaration(values) { Rules = rules }));
         }
 
         [Fact]
