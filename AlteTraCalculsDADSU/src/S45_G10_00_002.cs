@@ -43,31 +43,28 @@ namespace AlteTra.CalculsDADSU.Cahier
                         // The value must have at least seven characters here, or Substring throws.
                         switch (valeur.Substring(5, 2))
                         {
-                            // This code is always rejected, whatever the birth year.
                             case "2A":
-                                rubriqueErreur = this.CreateRubriqueErreur(rubrique);
-                                return false;
                             case "2B":
-                                // This code is allowed only for years before 1976. For example,
-                                // 1975 passes and 1976 fails.
-                                if (dateNaissance.Value.Year >= 1976)
-                                {
-                                    rubriqueErreur = this.CreateRubriqueErreur(rubrique);
-                                    return false;
-                                }
-                                break;
-                            case "20":
-                                // This code is allowed only from 1976 onward, the exact opposite
-                                // of the case above.
+                                // These codes are allowed only from 1976 onward, as in the shared
+                                // identifier check. For example, 1976 passes and 1975 fails.
                                 if (dateNaissance.Value.Year < 1976)
                                 {
                                     rubriqueErreur = this.CreateRubriqueErreur(rubrique);
                                     return false;
                                 }
                                 break;
+                            case "20":
+                                // This code is allowed only for years before 1976, the exact
+                                // opposite of the case above.
+                                if (dateNaissance.Value.Year >= 1976)
+                                {
+                                    rubriqueErreur = this.CreateRubriqueErreur(rubrique);
+                                    return false;
+                                }
+                                break;
                             case "96":
-                                // This code is allowed only from 1968 onward.
-                                if (dateNaissance.Value.Year < 1968)
+                                // This code is allowed only for years before 1968.
+                                if (dateNaissance.Value.Year >= 1968)
                                 {
                                     rubriqueErreur = this.CreateRubriqueErreur(rubrique);
                                     return false;

@@ -213,6 +213,22 @@ namespace Backend.Tests.Plugins
             Assert.Empty(_inError(new Declaration(values) { Rules = rules }));
         }
 
+        [Theory]
+        [InlineData("180012A004123", "15011980", true)]
+        [InlineData("180012B004123", "15011980", true)]
+        [InlineData("1700120004123", "15011970", true)]
+        [InlineData("1670196004123", "15011967", true)]
+        [InlineData("1800120004123", "15011980", false)]
+        [InlineData("180012A004123", "15011975", false)]
+        public void ChecksTakeTheCorsicanDepartmentOfABeneficiaryAfterItsBirthYear(string nir, string birth, bool valid)
+        {
+            Dictionary<string, string> values = _values();
+            values["S45.G10.00.002"] = nir;
+            values["S45.G10.00.006"] = birth;
+            List<string> inError = _inError(new Declaration(values) { Rules = new[] { "S45.G10.00.002", "S45.G10.00.006" } });
+            Assert.Equal(valid ? new string[0] : new[] { "S45.G10.00.002" }, inError);
+        }
+
         [Fact]
         public void FlatDisplayHoldsTheFieldsOfNestedGroups()
         {
