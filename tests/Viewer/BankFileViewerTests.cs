@@ -5,6 +5,9 @@ using System.IO;
 using System.Text;
 using System.Threading;
 using Eai.Services.BankEbics.PluginViewer;
+using PluginViewer.CFONB;
+using PluginViewer.DIVERS;
+using PluginViewer.Signature;
 using Xunit;
 
 namespace Backend.Tests.Viewer
@@ -89,6 +92,20 @@ namespace Backend.Tests.Viewer
             Assert.Contains("FR7630004000031234567890143", text);
             Assert.Contains("Cours de change : 0,9123", text);
             Assert.Contains("Champ1=2; Champ2=02/03/26", text);
+        }
+
+        [Fact]
+        public void SpreadsheetExportsRenderTheFileTheyAreGiven()
+        {
+            string cfonb = Path.Combine(_folder, "TestData", "cfonb160.txt"), sepa = Path.Combine(_folder, "TestData", "sepa-pain.001.001.03.xml");
+            string text = Encoding.UTF8.GetString(EditionCFonbHelper.EditionExcel(_folder, "BNP", "VIR", cfonb, "VIR", "T", "b", "f", "l", Color.DarkBlue, Color.Gray, Color.White));
+            Assert.Contains("123,45", text);
+            text = Encoding.UTF8.GetString(EditionSignatureCFonbHelper.EditionExcel(_folder, "BNP", "VIR", cfonb, "VIR", "T", "DUPONT", "f", "l", Color.DarkBlue, Color.Gray));
+            Assert.Contains("Compte=30004 00123 12345678901", text);
+            text = Encoding.UTF8.GetString(EditionSignatureSepaHelper.EditionExcel(_folder, "BNP", "VIR", sepa, "VIRSEPA", "T", "DUPONT", "f", "l", Color.DarkBlue, Color.Gray));
+            Assert.Contains("Compte=FR7630004000031234567890143", text);
+            text = Encoding.UTF8.GetString(EditionDiversHelper.EditionExcel(_folder, "BNP", "VIR", cfonb, "DIV", "T", "b", "f", "l", Color.DarkBlue, Color.Gray, Color.White));
+            Assert.Contains("0000000000012345", text);
         }
 
         [Fact]

@@ -71,10 +71,10 @@ namespace PluginViewer.CFONB
 			return Edition.PrintToPdf();
 		}
 
-		private static Byte[] GetEditionExcel(string currentApplicationFolder)
+		private static Byte[] GetEditionExcel(string currentApplicationFolder, string banque, string service, string fileData, string typeMDP, string title, string imageBandeau, string imageFiller, string imageLogo, System.Drawing.Color Titre, System.Drawing.Color sousTitre, System.Drawing.Color fondBandeau)
 		{
-			// Built with null data, so the constructor throws before any export.
-			var Edition = new EditionFichierCFonb(currentApplicationFolder, null, null, null, null, null, null, null, null, System.Drawing.Color.Transparent, System.Drawing.Color.Transparent, System.Drawing.Color.Transparent);
+			// Built from the same file, type and colours as the PDF.
+			var Edition = new EditionFichierCFonb(currentApplicationFolder, banque, service, fileData, typeMDP, title, imageBandeau, imageFiller, imageLogo, Titre, sousTitre, fondBandeau);
 			return Edition.PrintToExcel();
 		}
 
@@ -83,9 +83,9 @@ namespace PluginViewer.CFONB
 			return GetEditionPdf(currentApplicationFolder, banque, service, fileData, typeMDP, title, imageBandeau, imageFiller, imageLogo, Titre, sousTitre, fondBandeau);
 		}
 
-		public static Byte[] EditionExcel(string currentApplicationFolder)
+		public static Byte[] EditionExcel(string currentApplicationFolder, string banque, string service, string fileData, string typeMDP, string title, string imageBandeau, string imageFiller, string imageLogo, System.Drawing.Color Titre, System.Drawing.Color sousTitre, System.Drawing.Color fondBandeau)
 		{
-			return GetEditionExcel(currentApplicationFolder);
+			return GetEditionExcel(currentApplicationFolder, banque, service, fileData, typeMDP, title, imageBandeau, imageFiller, imageLogo, Titre, sousTitre, fondBandeau);
 		}
 
 		public static void Print(string currentApplicationFolder, string banque, string service, string fileData, string typeMDP, string title, string imageBandeau, string imageFiller, string imageLogo, System.Drawing.Color Titre, System.Drawing.Color sousTitre, System.Drawing.Color fondBandeau)

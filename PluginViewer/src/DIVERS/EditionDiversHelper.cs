@@ -15,11 +15,11 @@ namespace PluginViewer.DIVERS
         }
 
         /// <summary>
-        /// With a null path, File.ReadAllText throws before any export.
+        /// Built from the same file, type and colours as the PDF.
         /// </summary>
-        private static byte[] GetEditionExcel(string currentApplicationFolder)
+        private static byte[] GetEditionExcel(string currentApplicationFolder, string banque, string service, string fileData, string typeMDP, string title, string imageBandeau, string imageFiller, string imageLogo, Color Titre, Color sousTitre, Color fondBandeau)
         {
-			EditionFichierDivers edition = new EditionFichierDivers(currentApplicationFolder, null, null, null, null, null, null, null, null, Color.Transparent, Color.Transparent, Color.Transparent);
+			EditionFichierDivers edition = new EditionFichierDivers(currentApplicationFolder, banque, service, fileData, typeMDP, title, imageBandeau, imageFiller, imageLogo, Titre, sousTitre, fondBandeau);
             return edition.PrintToExcel();
         }
 
@@ -28,9 +28,9 @@ namespace PluginViewer.DIVERS
             return GetEditionPdf(currentApplicationFolder, banque, service, fileData, typeMDP, title, imageBandeau, imageFiller, imageLogo, Titre, sousTitre, fondBandeau);
         }
 
-        public static byte[] EditionExcel(string currentApplicationFolder)
+        public static byte[] EditionExcel(string currentApplicationFolder, string banque, string service, string fileData, string typeMDP, string title, string imageBandeau, string imageFiller, string imageLogo, Color Titre, Color sousTitre, Color fondBandeau)
         {
-            return GetEditionExcel(currentApplicationFolder);
+            return GetEditionExcel(currentApplicationFolder, banque, service, fileData, typeMDP, title, imageBandeau, imageFiller, imageLogo, Titre, sousTitre, fondBandeau);
         }
 
         public static void Print(string currentApplicationFolder, string banque, string service, string fileData, string typeMDP, string title, string imageBandeau, string imageFiller, string imageLogo, Color Titre, Color sousTitre, Color fondBandeau)

@@ -15,12 +15,11 @@ namespace PluginViewer.SWIFT
         }
 
         /// <summary>
-        /// Passes nulls for file and type, so the constructor reaches _getFileProcess(null) and
-        /// throws.
+        /// Built from the same file, type and colours as the PDF.
         /// </summary>
-        private static byte[] GetEditionExcel(string currentApplicationFolder)
+        private static byte[] GetEditionExcel(string currentApplicationFolder, string banque, string service, string fileData, string typeMDP, string title, string imageBandeau, string imageFiller, string imageLogo, Color Titre, Color sousTitre, Color fondBandeau)
         {
-            EditionFichierSwiftHelper edition = new EditionFichierSwiftHelper(currentApplicationFolder, null, null, null, null, null, null, null, null, Color.Transparent, Color.Transparent, Color.Transparent);
+            EditionFichierSwiftHelper edition = new EditionFichierSwiftHelper(currentApplicationFolder, banque, service, fileData, typeMDP, title, imageBandeau, imageFiller, imageLogo, Titre, sousTitre, fondBandeau);
             return edition.PrintToExcel();
         }
 
@@ -29,9 +28,9 @@ namespace PluginViewer.SWIFT
             return GetEditionPdf(currentApplicationFolder, banque, service, fileData, typeMDP, title, imageBandeau, imageFiller, imageLogo, Titre, sousTitre, fondBandeau);
         }
 
-        public static byte[] EditionExcel(string currentApplicationFolder)
+        public static byte[] EditionExcel(string currentApplicationFolder, string banque, string service, string fileData, string typeMDP, string title, string imageBandeau, string imageFiller, string imageLogo, Color Titre, Color sousTitre, Color fondBandeau)
         {
-            return GetEditionExcel(currentApplicationFolder);
+            return GetEditionExcel(currentApplicationFolder, banque, service, fileData, typeMDP, title, imageBandeau, imageFiller, imageLogo, Titre, sousTitre, fondBandeau);
         }
 
         public static void Print(string currentApplicationFolder, string banque, string service, string fileData, string typeMDP, string title, string imageBandeau, string imageFiller, string imageLogo, Color Titre, Color sousTitre, Color fondBandeau)

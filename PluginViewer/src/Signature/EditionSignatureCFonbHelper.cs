@@ -66,10 +66,10 @@ namespace PluginViewer.Signature
 			return Edition.PrintToPdf();
 		}
 
-		private static Byte[] GetEditionExcel(string currentApplicationFolder)
+		private static Byte[] GetEditionExcel(string currentApplicationFolder, string banque, string service, string fileData, string typeMDP, string title, string commonName, string imageFiller, string imageLogo, System.Drawing.Color colorTitre, System.Drawing.Color colorSubTitle)
 		{
-			// Only a folder is given for Excel; every other argument is null or transparent.
-			var Edition = new EditionFichierSignatureCFonb(currentApplicationFolder, null, null, null, null, null, null, null, null, System.Drawing.Color.Transparent, System.Drawing.Color.Transparent);			
+			// Built from the same file, type and colours as the PDF.
+			var Edition = new EditionFichierSignatureCFonb(currentApplicationFolder, banque, service, fileData, typeMDP, title, commonName, imageFiller, imageLogo, colorTitre, colorSubTitle);
 			return Edition.PrintToExcel();
 		}
 
@@ -78,9 +78,9 @@ namespace PluginViewer.Signature
 			return GetEditionPdf(currentApplicationFolder, banque, service, fileData, typeMDP, title, commonName, imageFiller, imageLogo, colorTitre, colorSubTitle);
 		}
 
-		public static Byte[] EditionExcel(string currentApplicationFolder)
+		public static Byte[] EditionExcel(string currentApplicationFolder, string banque, string service, string fileData, string typeMDP, string title, string commonName, string imageFiller, string imageLogo, System.Drawing.Color colorTitre, System.Drawing.Color colorSubTitle)
 		{
-			return GetEditionExcel(currentApplicationFolder);
+			return GetEditionExcel(currentApplicationFolder, banque, service, fileData, typeMDP, title, commonName, imageFiller, imageLogo, colorTitre, colorSubTitle);
 		}
 
 		public static void Print(string currentApplicationFolder, string banque, string service, string fileData, string typeMDP, string title, string commonName, string imageFiller, string imageLogo, System.Drawing.Color colorTitre, System.Drawing.Color colorSubTitle)

@@ -88,13 +88,15 @@ namespace PluginViewer.Signature
             return edition.PrintToPdf();
         }
 
-        private static byte[] GetEditionExcel(string currentApplicationFolder)
+        private static byte[] GetEditionExcel(string currentApplicationFolder, string banque,
+            string service, string fileData, string typeMDP, string title, string commonName,
+             string imageFiller, string imageLogo, System.Drawing.Color colorTitre,
+            System.Drawing.Color colorSubTitle)
         {
-            // The Excel export gets no bank, file or colour data, only the application folder.
+            // Built from the same file, type and colours as the PDF.
             EditionFichierSignatureSepa edition = new EditionFichierSignatureSepa(currentApplicationFolder,
-                 null, null, null, null, null, null, null,
-                 null, System.Drawing.Color.Transparent,
-                 System.Drawing.Color.Transparent);
+                 banque, service, fileData, typeMDP, title, commonName, imageFiller,
+                 imageLogo, colorTitre, colorSubTitle);
             return edition.PrintToExcel();
         }
 
@@ -107,9 +109,13 @@ namespace PluginViewer.Signature
                 commonName, imageFiller, imageLogo, colorTitre, colorSubTitle);
         }
 
-        public static byte[] EditionExcel(string currentApplicationFolder)
+        public static byte[] EditionExcel(string currentApplicationFolder, string banque,
+            string service, string fileData, string typeMDP, string title, string commonName,
+             string imageFiller, string imageLogo, System.Drawing.Color colorTitre,
+            System.Drawing.Color colorSubTitle)
         {
-            return GetEditionExcel(currentApplicationFolder);
+            return GetEditionExcel(currentApplicationFolder, banque, service, fileData, typeMDP, title,
+                commonName, imageFiller, imageLogo, colorTitre, colorSubTitle);
         }
 
         /// <summary>
