@@ -120,7 +120,7 @@ namespace Valdaza.Kernel.Core.Debuger
         //
         private void _initSocket()
         {
-            _listener = new TcpListener(IPAddress.Any, _port);
+            _listener = new TcpListener(IPAddress.Loopback, _port);
             return;
         }
 
