@@ -3,7 +3,11 @@ using System.Windows.Forms;
 using System.Xml;
 using Valdaza.Kernel.Core.Converter;
 using Valdaza.Kernel.Core.Compiler;
+using Valdaza.Kernel.Core.CoreElements;
+using Valdaza.Kernel.Core.CoreEnums;
 using Valdaza.Kernel.Core.Server;
+using Valdera.Kernel.Core;
+using Valdera.Kernel.Meta;
 using Valdera.Desktop.Forms;
 using Valdera.Kernel.Expressions;
 using Xunit;
@@ -61,6 +65,36 @@ namespace Backend.Tests.Engine
 
             Assert.Equal("red", first.GetAttribute("color"));
             Assert.Equal("2", second.GetAttribute("width"));
+        }
+
+        /// <summary>A page element whose title has a getter but no string setter.</summary>
+        public sealed class TitledElement : VallaraSerializableObject
+        {
+            public sealed class Factory : VallaraSerializableObject.Factory
+            {
+                public readonly VallaraValdazaProperty TitleProperty;
+
+                public Factory() : base("PageEngineTestsTitledElement", typeof(TitledElement))
+                {
+                    TitleProperty = new VallaraValdazaProperty(this, "title", "title", VallaraString.DefaultDomain, ValdazaExpressionModeEnum.Maybe);
+                }
+
+                public override VallaraSerializableObject CreateObject(object parent) { return new TitledElement(this); }
+            }
+
+            private TitledElement(Factory factory) : base(factory, null) { }
+
+            public string Title { get { return "t"; } }
+        }
+
+        [Fact]
+        public void AnExpressionPropertyWithoutItsStringSetterFailsOnEverySet()
+        {
+            TitledElement.Factory factory = new TitledElement.Factory();
+            VallaraSerializableObject element = factory.CreateObject(null);
+
+            Assert.Throws<VallaraException>(() => factory.TitleProperty.SetInstanceValue(element, "=a"));
+            Assert.Throws<VallaraException>(() => factory.TitleProperty.SetInstanceValue(element, "=b"));
         }
 
         private static string _closeFirstFormWhileShowing(Action show)

@@ -52,7 +52,7 @@ namespace Valdaza.Kernel.Core.CoreElements {
         }
 
         public override bool IsAlreadyInit() {
-            return (_getSourceMethod != null || base.IsAlreadyInit());
+            return ((_setSourceMethod != null && _getSourceMethod != null) || base.IsAlreadyInit());
         }
 
         /// <summary>
