@@ -1,10 +1,13 @@
 using System;
+using System.Collections.Specialized;
 using System.Windows.Forms;
 using System.Xml;
+using Valdaza.Kernel.Core.Connector;
 using Valdaza.Kernel.Core.Converter;
 using Valdaza.Kernel.Core.Compiler;
 using Valdaza.Kernel.Core.CoreElements;
 using Valdaza.Kernel.Core.CoreEnums;
+using Valdaza.Kernel.Core.Resource;
 using Valdaza.Kernel.Core.Server;
 using Valdera.Kernel.Core;
 using Valdera.Kernel.Meta;
@@ -65,6 +68,28 @@ namespace Backend.Tests.Engine
 
             Assert.Equal("red", first.GetAttribute("color"));
             Assert.Equal("2", second.GetAttribute("width"));
+        }
+
+        [Fact]
+        public void AServiceParameterWithAQuoteStaysOneStringInTheProgDataSource()
+        {
+            ValdazaServer server = ValdazaServer.Server;
+            ValdazaSite site = new ValdazaSite(server, "demo") { ProgCompileContext = new ProgCompileContext(server, server.GetResourceManager("demo"), "demo") };
+            ValdazaSession session = server.GetSession("k3", site);
+            ValdazaResource prog = new ValdazaResource(ValdazaResource.FACTORY, null) { ResourceType = "prog", Name = "orders", SiteName = session.CompileContext.SiteName };
+            session.CompileContext.ResourceManager.AddResourceToCache(prog);
+            ValdazaInternalHttpConnector request = new ValdazaInternalHttpConnector("demo", "demo");
+            request.QueryStringValues = new NameValueCollection { { "__valdaza_service", "orders.find" }, { "page", "1" }, { "city", "l'Haÿ" } };
+            try
+            {
+                new ValdazaSubSessionJSONContext().DispatchRequestAction(session, request);
+                Assert.Equal("=orders.find('l''Haÿ')", prog.DataSource);
+            }
+            finally
+            {
+                session.CompileContext.ResourceManager.RemoveResourceFromCache(prog);
+                server.RemoveSession("k3");
+            }
         }
 
         /// <summary>A page element whose title has a getter but no string setter.</summary>

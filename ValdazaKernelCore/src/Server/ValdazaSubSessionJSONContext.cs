@@ -57,7 +57,7 @@ namespace Valdaza.Kernel.Core.Server
             }
 
             _r = session.GetResource(ValdazaResourceStrings.PROG_RESOURCE , _progName);
-            _r.DataSource = "valdaza-prog:" + _actionDatasource + "('" + req.QueryStringValues[2] + "')";
+            _r.DataSource = "valdaza-prog:" + _actionDatasource + "(" + VallaraString.Quote(req.QueryStringValues[2] ?? "") + ")";
         }
 
         public override void BeginRender(RenderingContext ctx)
