@@ -76,7 +76,11 @@ namespace Backend.Tests.Engine
             ValdazaServer server = ValdazaServer.Server;
             ValdazaSite site = new ValdazaSite(server, "demo") { ProgCompileContext = new ProgCompileContext(server, server.GetResourceManager("demo"), "demo") };
             ValdazaSession session = server.GetSession("k3", site);
-            ValdazaResource prog = new ValdazaResource(ValdazaResource.FACTORY, null) { ResourceType = "prog", Name = "orders", SiteName = session.CompileContext.SiteName };
+            // Names kept as they are: under Mono the HTML encoder's web configuration empties the appSettings of the tests after.
+            server.NoEncode = true;
+            // The resource's type is first touched once the server is up (made in a lambda: Mono initializes a method's types when it compiles it).
+            Func<ValdazaResource> newProg = () => new ValdazaResource(ValdazaResource.FACTORY, null) { ResourceType = "prog", Name = "orders", SiteName = session.CompileContext.SiteName };
+            ValdazaResource prog = newProg();
             session.CompileContext.ResourceManager.AddResourceToCache(prog);
             ValdazaInternalHttpConnector request = new ValdazaInternalHttpConnector("demo", "demo");
             request.QueryStringValues = new NameValueCollection { { "__valdaza_service", "orders.find" }, { "page", "1" }, { "city", "l'Haÿ" } };
@@ -89,6 +93,7 @@ namespace Backend.Tests.Engine
             {
                 session.CompileContext.ResourceManager.RemoveResourceFromCache(prog);
                 server.RemoveSession("k3");
+                server.NoEncode = false;
             }
         }
 
