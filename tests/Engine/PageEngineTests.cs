@@ -1,5 +1,7 @@
 using System;
 using System.Collections.Specialized;
+using System.IO;
+using System.Linq;
 using System.Windows.Forms;
 using System.Xml;
 using Valdaza.Kernel.Core.Connector;
@@ -95,6 +97,23 @@ namespace Backend.Tests.Engine
                 server.RemoveSession("k3");
                 server.NoEncode = false;
             }
+        }
+
+        [Fact]
+        public void TheFakeConnectorKeepsMainAndSubRenderOutputInTwoFilesAndClosesBoth()
+        {
+            string dir = Path.Combine(Path.GetTempPath(), "fake-connector-" + Guid.NewGuid());
+            Directory.CreateDirectory(dir);
+            bool debugMode = Valdaza.Kernel.Core.FileManager.FileManager.IsDebugMode;
+            ValdazaFakeHttpConnector connector = new ValdazaFakeHttpConnector("v", "demo") { LocalSitePath = dir };
+            Valdaza.Kernel.Core.FileManager.FileManager.IsDebugMode = debugMode;
+            connector.Write("main");
+            connector.SubRenderMode = true;
+            connector.Write("sub");
+            connector.Close();
+
+            Assert.Equal(new[] { "main", "sub" }, Directory.GetFiles(dir).Select(File.ReadAllText).OrderBy(text => text));
+            Directory.Delete(dir, true);
         }
 
         /// <summary>A page element whose title has a getter but no string setter.</summary>

@@ -95,9 +95,12 @@ namespace Valdaza.Kernel.Core.Connector {
 
 		/// <summary>
 		/// SubRenderMode picks which writer is used, so switching it between writes sends output to
-		/// the other file. Both share one output name once it is set.
+		/// the other file. A writer opened while the other one is open gets an output name of its own.
 		/// </summary>
 		private void _initStream() {
+			if((SubRenderMode ? _subWriter : _mainWriter) == null && (_subWriter != null || _mainWriter != null)){
+				OutputFileName = null;
+			}
 			InitOutputFileName();
 			if(SubRenderMode){
 				if(_subWriter == null){
@@ -122,12 +125,15 @@ namespace Valdaza.Kernel.Core.Connector {
 			_writer.BaseStream.Write(data,0,data.Length);
 		}
 		/// <summary>
-		/// Only the current writer is closed, and the cached writers are dropped, so a later
+		/// Both writers are closed, and the cached writers are dropped, so a later
 		/// render opens a new writer.
 		/// </summary>
 		override public void Close() {
-			if (_writer != null) {
-				_writer.Close();
+			if (_mainWriter != null) {
+				_mainWriter.Close();
+			}
+			if (_subWriter != null) {
+				_subWriter.Close();
 			}
 			_writer=null;
 			_mainWriter=null;

@@ -169,6 +169,11 @@ namespace Valdaza.Kernel.Core.Debuger
         //
         private void _initStream()
         {
+            // A writer opened while the other one is open gets an output name of its own.
+            if ((SubRenderMode ? _subWriter : _mainWriter) == null && (_subWriter != null || _mainWriter != null))
+            {
+                OutputFileName = null;
+            }
             InitOutputFileName();
             if (SubRenderMode)
             {
@@ -221,6 +226,10 @@ namespace Valdaza.Kernel.Core.Debuger
                 {
                     _subWriter = null;
                 }
+            }
+            if (_mainWriter != null)
+            {
+                _mainWriter.Close();
             }
 
             _writer     = null;
