@@ -85,9 +85,12 @@ namespace Backend.Tests.Engine
             ValdazaResource prog = newProg();
             session.CompileContext.ResourceManager.AddResourceToCache(prog);
             ValdazaInternalHttpConnector request = new ValdazaInternalHttpConnector("demo", "demo");
-            request.QueryStringValues = new NameValueCollection { { "__valdaza_service", "orders.find" }, { "page", "1" }, { "city", "l'Haÿ" } };
+            request.QueryStringValues = new NameValueCollection { { "__valdaza_service", "orders.find" }, { "city", "l'Haÿ" } };
             try
             {
+                new ValdazaSubSessionJSONContext().DispatchRequestAction(session, request);
+                Assert.Equal("=orders.find('l''Haÿ')", prog.DataSource);
+                request.QueryStringValues.Add("page", "1");
                 new ValdazaSubSessionJSONContext().DispatchRequestAction(session, request);
                 Assert.Equal("=orders.find('l''Haÿ')", prog.DataSource);
             }

@@ -51,13 +51,16 @@ namespace Valdaza.Kernel.Core.Server
             }
 
             _actionParams.Clear();
+            String argument = null;
             foreach (String key in req.QueryStringValues.AllKeys)
             {
                 _actionParams.Add(key, req.QueryStringValues[key]);
+                // The service's argument is the first parameter that isn't one of the engine's own.
+                if (argument == null && !key.StartsWith("__valdaza_")) argument = req.QueryStringValues[key];
             }
 
             _r = session.GetResource(ValdazaResourceStrings.PROG_RESOURCE , _progName);
-            _r.DataSource = "valdaza-prog:" + _actionDatasource + "(" + VallaraString.Quote(req.QueryStringValues[2] ?? "") + ")";
+            _r.DataSource = "valdaza-prog:" + _actionDatasource + "(" + VallaraString.Quote(argument ?? "") + ")";
         }
 
         public override void BeginRender(RenderingContext ctx)
