@@ -1054,11 +1054,11 @@ namespace Valdaza.Kernel.Core.Server
                     jsonCtx = new ValdazaSubSessionJSONContext();
                     this._currentOpenContext = jsonCtx;
                 }
+            }
 
-                if ( jsonCtx != null )
-                {
-                    _isAsync = RenderingContext.AsyncMode.JSONAsync;
-                }
+            if ( jsonCtx != null )
+            {
+                _isAsync = RenderingContext.AsyncMode.JSONAsync;
             }
 
 			if ( _isAsync == RenderingContext.AsyncMode.None )
