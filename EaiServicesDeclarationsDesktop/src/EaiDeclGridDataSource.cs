@@ -61,8 +61,8 @@ namespace Eai.Services.Declarations.Desktop
 		}
 
 		/// <summary>
-		/// Shared with the purge grids, so a change here changes their icons too; checks run top to
-		/// bottom and the first match wins.
+		/// Shared with the purge grids, whose XML rows hold no declaration and take icon 0 without
+		/// it; checks run top to bottom and the first match wins.
 		/// </summary>
 		public static int ComputeImageIndex(EdiDeclaration declaration)
 		{

@@ -62,9 +62,9 @@ namespace Eai.Services.Declarations.Desktop
 		private object GetIconIndex(EaiGridRow row, string name)
 		{
 			// With XML-backed rows the data may not be an EdiDeclaration, so decl can be null
-			// here.
+			// here; such a row takes the plain icon (0).
 			EdiDeclaration decl = row.Data as EdiDeclaration;
-			return EaiDeclGridDataSource.ComputeImageIndex(decl);
+			return decl == null ? 0 : EaiDeclGridDataSource.ComputeImageIndex(decl);
 		}
 
 		protected override EaiGridRow CreateRow(object[] key)

@@ -515,5 +515,17 @@ namespace Backend.Tests.Declarations
 
             Assert.Equal(new[] { "Received", "Accepted" }, statuses.List.Cast<EaiGridRow>().Select(r => ((XmlElement)r.UnderlyingObject).GetAttribute("Status")));
         }
+
+        /// <summary>The icon column of a purge file's declaration row and of its status row.</summary>
+        [Fact]
+        public void PurgeFileRowsGiveTheirIconColumn()
+        {
+            XmlDocument doc = new XmlDocument();
+            doc.LoadXml("<DECLARATIONS><DECLARATION SBMId='D1'><STATUS DeclarationID='D1' StatusId='S1' /></DECLARATION></DECLARATIONS>");
+            EaiPurgeGridDataSource purge = new EaiPurgeGridDataSource(null, doc);
+
+            Assert.Equal(0, ((EaiGridRow)purge.List[0]).GetField("IconIndex"));
+            Assert.Equal(0, ((EaiGridRow)new EaiPurgeStatusGridDataSource(null, purge, new[] { "D1" }).List[0]).GetField("IconIndex"));
+        }
     }
 }
