@@ -126,6 +126,23 @@ namespace Backend.Tests.Client
                 Assert.Equal(File.ReadAllText(file), reader.ReadToEnd());
         }
 
+        /// <summary>The client wrapper's RIB to IBAN post and result, where the program's agent fails each call.</summary>
+        [Fact]
+        public void RibToIbanCallsThatFailInTheAdaptorGiveTheErrorCode()
+        {
+            using (new AgentServer().Serve(new ShellAgent(), IEaiShellAdaptorAgentRegistration.Uri).Serve(new FormTvaTests.DeclarationAgent(), IDeclarationAdaptorAgentRegistration.Uri))
+            {
+                Type type = typeof(DeclarationClient.DeclarationClientForm).Assembly.GetType("Eai.Sage.Wrapper.Command.WelviRixWrapper");
+                object wrapper = Activator.CreateInstance(type, true);
+                Assert.True((bool)type.GetMethod("ConnectCOMObjectDeclaratif").Invoke(wrapper, new object[] { "12345678900011", "Société" }));
+                object[] post = { type.GetProperty("DeclarationInfo").GetValue(wrapper), type.GetProperty("TaxDebtorInfo").GetValue(wrapper), "RIB", 0 }, result = { "RIB1", 0 };
+                type.GetMethod("PostRibToIban", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(wrapper, post);
+                type.GetMethod("GetResultRibToIban", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(wrapper, result);
+
+                Assert.Equal(new object[] { 3, 3 }, new[] { post[3], result[1] });
+            }
+        }
+
         /// <summary>The invoice tab's auto-increment, for an invoice file whose number has no dash, sent twice.</summary>
         [Fact]
         public void InvoiceNumberWithoutADashCountsUpAtEachSendOfTheSameFile()

@@ -1198,8 +1198,8 @@ namespace Eai.Sage.Wrapper
             /// <summary>
             /// Posts an account-number conversion through the declaration adaptor. It goes through
             /// Invoke with four arguments: the declaration info, the tax debtor, the payload string
-            /// and the current error code. Any exception from the call is swallowed, so a failure
-            /// gives the caller no signal from this method.
+            /// and the current error code. An exception from the call is swallowed and reported as
+            /// the program's error code for a failed conversion.
             /// </summary>
             internal void PostRibToIban(object declarationInfo, object taxDebtorInfo, string strDecl, ref int errorCode)
             {
@@ -1216,6 +1216,8 @@ namespace Eai.Sage.Wrapper
                 }
                 catch (Exception)
                 {
+                    // RibToIbanErrorCodeEnum.ErrorProcessRibToIban, as the program gives it.
+                    errorCode = 3;
                 }
             }
 
@@ -1223,7 +1225,7 @@ namespace Eai.Sage.Wrapper
             /// Reads the result of a conversion posted earlier. The error code travels in slot 1 of
             /// the argument array, and Invoke writes by-reference results back into that array. The
             /// value is then copied into the caller's ref parameter. If the call throws, errorCode
-            /// keeps the value it came in with.
+            /// is the program's error code for a failed conversion.
             /// </summary>
             internal void GetResultRibToIban(string strDecl, ref int errorCode)
             {
@@ -1240,6 +1242,8 @@ namespace Eai.Sage.Wrapper
                 }
                 catch (Exception)
                 {
+                    // RibToIbanErrorCodeEnum.ErrorProcessRibToIban, as the program gives it.
+                    errorCode = 3;
                 }
             }
             #endregion
