@@ -15,6 +15,8 @@ namespace AlteTra.CalculsDADSU.Cahier
 		public S40_G10_05_012_006(SxxGroupe parent, XmlElement element)
 			: base(parent, element)
 		{
+			// Contrôle Contextuel
+			Controles.Add(new CCH11(this));
 		}
 		
 

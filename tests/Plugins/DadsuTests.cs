@@ -213,6 +213,17 @@ namespace Backend.Tests.Plugins
             Assert.Empty(_inError(new Declaration(values) { Rules = rules }));
         }
 
+        [Fact]
+        public void ChecksReportAFundFieldGivenWithoutItsFundCode()
+        {
+            Dictionary<string, string> values = _values();
+            values["S40.G10.05.012.006"] = "1";
+            string[] rules = { "S40.G10.05.012.001", "S40.G10.05.012.006" };
+            Assert.Equal(new[] { "S40.G10.05.012.006" }, _inError(new Declaration(values) { Rules = rules }));
+            values["S40.G10.05.012.001"] = "02";
+            Assert.Empty(_inError(new Declaration(values) { Rules = rules }));
+        }
+
         [Theory]
         [InlineData("180012A004123", "15011980", true)]
         [InlineData("180012B004123", "15011980", true)]
