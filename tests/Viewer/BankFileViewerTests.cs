@@ -1,7 +1,9 @@
 using System;
+using System.Collections.Generic;
 using System.Drawing;
 using System.Globalization;
 using System.IO;
+using System.Linq;
 using System.Text;
 using System.Threading;
 using Eai.Services.BankEbics.PluginViewer;
@@ -56,6 +58,18 @@ namespace Backend.Tests.Viewer
         {
             string text = _view(_copy("sepa-pain.001.001.03.xml", ".xml", "DUPONT JEAN", "DUPONT HÉLÈNE"), "VIRSEPA", "SEPA");
             Assert.Contains("Champ1=DUPONT HÉLÈNE", text);
+        }
+
+        [Fact]
+        public void CfonbTransferLinesOfALongBodyKeepDistinctIds()
+        {
+            string line = File.ReadAllLines(Path.Combine(_folder, "TestData", "cfonb160.txt"))[1];
+            string file = _copy("cfonb160.txt", ".txt", line, string.Join("\r\n", Enumerable.Repeat(line, 17)));
+            BkECServiceType type = EditionCFonbHelper.GetServiceType(Path.Combine(_folder, "rdlc"), "VIR");
+            BkECFonbLoader loader = new BkECFonbLoader("BNP", "VIR", type.Longueur);
+            loader.LoadModele(type.FileName);
+            List<int> ids = loader.LoadFile(file, "T", "VIR").GetLines().ConvertAll(l => l.Id);
+            Assert.Equal(20, ids.Distinct().Count());
         }
 
         [Fact]

@@ -65,7 +65,7 @@ namespace PluginViewer.CFONB
 
         /// <summary>
         /// Top-level lines encode group and position. Example: group 2, position 3 gives
-        /// (2&lt;&lt;14)+(3&lt;&lt;10) = 35840. A subline adds its index plus one to its parent's Id.
+        /// (2&lt;&lt;28)+(3&lt;&lt;10) = 536873984. A subline adds its index plus one to its parent's Id.
         /// </summary>
         public int Id
         {
@@ -73,7 +73,7 @@ namespace PluginViewer.CFONB
             {
                 if (_parentLine != null)
                     return _parentLine.Id + _posInParentLine + 1;
-                return (_parentGroup.Id << 14) + (PositionInParentGroup << 10);
+                return (_parentGroup.Id << 28) + (PositionInParentGroup << 10);
             }
         }
 
