@@ -331,14 +331,19 @@ namespace Eai.Services.Facturage.AnalyseInvoiceAll
             // as the first child of the first child of the document element's last child, which
             // is the same path _getInvoiceType uses for wrapped documents. All XPath lookups below
             // are relative to this element.
-            XmlElement root = doc.DocumentElement.Name == "Invoice" ? doc.DocumentElement : (XmlElement)doc.DocumentElement.LastChild.FirstChild.FirstChild;
+            XmlElement root = doc.DocumentElement.Name == "Invoice" ? doc.DocumentElement : doc.DocumentElement.LastChild?.FirstChild?.FirstChild as XmlElement;
 
             string idFacture = "";
             string dateFacture = "";
 
-            // invType is used below without a null check. A document that fails to deserialize
-            // therefore stops the analysis with an exception instead of logging errors.
+            // A document that fails to deserialize, or has no invoice at that path, is reported
+            // as unreadable and checked no further.
             InvoiceType invType = _getInvoiceType(doc);
+            if (invType == null)
+            {
+                _logError("Erreur", labelType + ": pièce illisible.", "InvoiceUnreadable");
+                return list;
+            }
 
             // Controle de base Num. Facture et Date Facture
             bool isFSet = false;

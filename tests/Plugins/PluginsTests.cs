@@ -108,6 +108,18 @@ namespace Backend.Tests.Plugins
         }
 
         [Fact]
+        public void InvoiceCheckReportsAnInvoiceItCannotRead()
+        {
+            XmlDocument doc = _invoiceAlone();
+            XmlNamespaceManager m = _invoiceNamespaces(doc);
+            doc.DocumentElement.SelectSingleNode("cbc:IssueDate", m).InnerText = "30/11/2026";
+            IPlugInInvoiceAnalyze analyze = (IPlugInInvoiceAnalyze)new EaiPluginsLoader(InstallFolder).GetPlugin(typeof(IPlugInInvoiceAnalyze));
+            Assert.Equal(new object[] { "InvoiceUnreadable" }, analyze.AnalyzeInvoiceMandatory(doc, m, "Facture ").LogEnumError.ToArray());
+            doc.LoadXml("<Envelope><Body /></Envelope>");
+            Assert.Equal(new object[] { "InvoiceUnreadable", "InvoiceUnreadable" }, analyze.AnalyzeInvoiceMandatory(doc, m, "Facture ").LogEnumError.ToArray());
+        }
+
+        [Fact]
         public void InvoiceReportOfASecondInvoiceWithoutTotalsShowsNoneOfTheFirstOnesTotals()
         {
             IPlugInInvoiceBuildRdlc build = (IPlugInInvoiceBuildRdlc)new EaiPluginsLoader(InstallFolder).GetPlugin(typeof(IPlugInInvoiceBuildRdlc));
