@@ -512,22 +512,21 @@ namespace Eai.Services.Facturage.AnalyseInvoiceAll
 						if (unitName.IndexOf("item", StringComparison.InvariantCultureIgnoreCase) == 0)
 						{
 							unitName =  unitName.Substring(4);
-						    // Convert.ToInt32 rounds to the nearest integer, with halves going to
-						    // even. For example, 2.5 gives 2 and 3.5 gives 4, so fractional
-						    // quantities are not shown.
-						    linEnCours.QuantiteFact = Convert.ToInt32(invoiceType.InvoiceLine[i].InvoicedQuantity.Value).ToString() + " " + _getUnitName(unitName);
+						    // Trailing zeros are dropped, not decimals: 2.50 gives 2.5 and 3.000
+						    // gives 3, in the current culture.
+						    linEnCours.QuantiteFact = invoiceType.InvoiceLine[i].InvoicedQuantity.Value.ToString("0.##########") + " " + _getUnitName(unitName);
 						}
 					}
 					else
 
-					linEnCours.QuantiteFact = Convert.ToInt32(invoiceType.InvoiceLine[i].InvoicedQuantity.Value).ToString() + " " + _getUnitName(invoiceType.InvoiceLine[i].InvoicedQuantity.unitCode.ToString());
+					linEnCours.QuantiteFact = invoiceType.InvoiceLine[i].InvoicedQuantity.Value.ToString("0.##########") + " " + _getUnitName(invoiceType.InvoiceLine[i].InvoicedQuantity.unitCode.ToString());
 				}
 				try
 				{
 					// The pricing quantity is the invoiced quantity multiplied by the orderable
 					// unit factor, which defaults to 1. For example, 3 × 2 gives "6".
 					decimal tempQuan = (null == invoiceType.InvoiceLine[i].Price.OrderableUnitFactorRate) ? new decimal(1) : invoiceType.InvoiceLine[i].Price.OrderableUnitFactorRate.Value;
-					linEnCours.QuantiteTarif = Convert.ToInt32(invoiceType.InvoiceLine[i].InvoicedQuantity.Value * tempQuan).ToString();
+					linEnCours.QuantiteTarif = (invoiceType.InvoiceLine[i].InvoicedQuantity.Value * tempQuan).ToString("0.##########");
 				}
 				catch
 				{

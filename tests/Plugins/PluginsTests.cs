@@ -120,6 +120,17 @@ namespace Backend.Tests.Plugins
         }
 
         [Fact]
+        public void InvoiceReportShowsAFractionalQuantityUnrounded()
+        {
+            XmlDocument doc = _invoiceAlone();
+            doc.DocumentElement.SelectSingleNode("cac:InvoiceLine/cbc:InvoicedQuantity", _invoiceNamespaces(doc)).InnerText = "2.50";
+            IPlugInInvoiceBuildRdlc build = (IPlugInInvoiceBuildRdlc)new EaiPluginsLoader(InstallFolder).GetPlugin(typeof(IPlugInInvoiceBuildRdlc));
+            string report = Encoding.GetEncoding("ISO-8859-1").GetString((byte[])build.BuildRapport(doc, true, "Facture.rdlc", Path.Combine(InstallFolder, "rdlc")));
+            Assert.Contains("QuantiteFact=" + 2.5m + " ", report);
+            Assert.Contains("QuantiteTarif=" + 2.5m + ";", report);
+        }
+
+        [Fact]
         public void InvoiceReportOfASecondInvoiceWithoutTotalsShowsNoneOfTheFirstOnesTotals()
         {
             IPlugInInvoiceBuildRdlc build = (IPlugInInvoiceBuildRdlc)new EaiPluginsLoader(InstallFolder).GetPlugin(typeof(IPlugInInvoiceBuildRdlc));
