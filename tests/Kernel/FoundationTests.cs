@@ -113,6 +113,17 @@ namespace Backend.Tests.Kernel
             Assert.Equal("text", File.ReadAllText(Path.Combine(dir, "out", "sub", "a.txt")));
         }
 
+        [Fact]
+        public void TolerantMoveKeepsTheSourceWhenAFileIsNotCopied()
+        {
+            string dir = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString());
+            Directory.CreateDirectory(Path.Combine(dir, "src"));
+            File.WriteAllText(Path.Combine(dir, "src", "a.txt"), "text");
+            using (new FileStream(Path.Combine(dir, "src", "a.txt"), FileMode.Open, FileAccess.Read, FileShare.None))
+                Assert.False(VallaraDirectory.Move(Path.Combine(dir, "src"), Path.Combine(dir, "dst"), true));
+            Assert.Equal("text", File.ReadAllText(Path.Combine(dir, "src", "a.txt")));
+        }
+
         private sealed class Bindable : VallaraBindable
         {
             public object BindingKey { get; set; }

@@ -35,14 +35,14 @@ namespace Valdera.Kernel.IO
 
 		/// <summary>
 		/// Copies then deletes the source tree. With tolerance, failed file copies are only logged,
-		/// yet the source is still deleted, so those files are lost; a failed delete returns false
-		/// instead of throwing.
+		/// and the source is then kept and false returned, so no file is lost; a failed delete
+		/// also returns false instead of throwing.
 		/// </summary>
 		public static bool Move(string srcName, string dstName, bool toleranceToFailures)
 		{
 			bool moveSucceed = true;
 			
-			Copy(srcName, dstName, toleranceToFailures);
+			if (!Copy(srcName, dstName, toleranceToFailures)) return false;
 			
 			if (toleranceToFailures)
 			{
@@ -73,11 +73,11 @@ namespace Valdera.Kernel.IO
 			Copy(srcName, dstName, false);
 		}
 		
-		public static void Copy(string srcName, string dstName, bool toleranceToFailures)
+		public static bool Copy(string srcName, string dstName, bool toleranceToFailures)
 		{
 			DirectoryInfo srcDir = new DirectoryInfo (srcName);
 			DirectoryInfo dstDir = new DirectoryInfo (dstName);
-			Copy (srcDir, dstDir, toleranceToFailures);
+			return Copy (srcDir, dstDir, toleranceToFailures);
 		}
 		
 		public static void Copy (DirectoryInfo srcDir, DirectoryInfo dstDir)
@@ -85,8 +85,9 @@ namespace Valdera.Kernel.IO
 			Copy (srcDir, dstDir, false);
 		}
 		
-		public static void Copy (DirectoryInfo srcDir, DirectoryInfo dstDir, bool toleranceToFailures)
+		public static bool Copy (DirectoryInfo srcDir, DirectoryInfo dstDir, bool toleranceToFailures)
 		{
+			bool copied = true;
 			// Create succeeds when the folder already exists, so copying into an existing tree
 			// merges with it and overwrites same-named files.
 			dstDir.Create();
@@ -96,7 +97,7 @@ namespace Valdera.Kernel.IO
 			{
 				DirectoryInfo subDirectory = subDirectories[i];
 				DirectoryInfo dstSubDir = dstDir.CreateSubdirectory(subDirectory.Name);
-				Copy (subDirectory, dstSubDir, toleranceToFailures);
+				copied &= Copy (subDirectory, dstSubDir, toleranceToFailures);
 			}
 
 			FileInfo[] files = srcDir.GetFiles();
@@ -115,6 +116,7 @@ namespace Valdera.Kernel.IO
 					if (toleranceToFailures)
 					{
 						VallaraLog.Info("Copy " + file.Name, "Error while copying '" + srcPath + "' to '" + dstPath + "' : " + problem.Message);
+						copied = false;
 					}
 					else
 					{
@@ -123,6 +125,7 @@ namespace Valdera.Kernel.IO
 					}
 				}
 			}
+			return copied;
 		}
 
 		/// <summary>
