@@ -98,7 +98,7 @@ namespace Backend.Tests.Kernel
         }
 
         [Fact]
-        public void ZipFileInASubfolderWithoutItsFolderEntryIsExtracted()
+        public void ZipFileInASubfolderWithoutItsFolderEntryIsExtractedAndAFileNotWrittenFails()
         {
             string dir = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString());
             Directory.CreateDirectory(dir);
@@ -111,6 +111,9 @@ namespace Backend.Tests.Kernel
             }
             VallaraIO.ExtractZipFile(zip, Path.Combine(dir, "out"));
             Assert.Equal("text", File.ReadAllText(Path.Combine(dir, "out", "sub", "a.txt")));
+            File.Delete(Path.Combine(dir, "out", "sub", "a.txt"));
+            Directory.CreateDirectory(Path.Combine(dir, "out", "sub", "a.txt"));
+            Assert.Throws<VallaraException>(() => VallaraIO.ExtractZipFile(zip, Path.Combine(dir, "out")));
         }
 
         [Fact]

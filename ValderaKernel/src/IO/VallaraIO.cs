@@ -74,7 +74,7 @@ namespace Valdera.Kernel.IO
             }
             catch(Exception e1) 
             {
-              VallaraLog.Exception(new VallaraException(e1,"fail to decompress file : "+ze.Name));
+              throw new VallaraException(e1,"fail to decompress file : "+ze.Name);
             }
             finally {
               if ( zipStream != null )     zipStream.Dispose();
