@@ -4,6 +4,7 @@ using System.Runtime.Serialization.Formatters.Binary;
 using Valdera.Kernel;
 using Valdera.Kernel.Collections;
 using Valdera.Kernel.Core;
+using Valdera.Kernel.DataBinding;
 using Valdera.Kernel.IO;
 using Valdera.Kernel.Meta;
 using Valdera.Kernel.Util;
@@ -125,6 +126,25 @@ namespace Backend.Tests.Kernel
             using (new FileStream(Path.Combine(dir, "src", "a.txt"), FileMode.Open, FileAccess.Read, FileShare.None))
                 Assert.False(VallaraDirectory.Move(Path.Combine(dir, "src"), Path.Combine(dir, "dst"), true));
             Assert.Equal("text", File.ReadAllText(Path.Combine(dir, "src", "a.txt")));
+        }
+
+        private sealed class GuidForm : VallaraDataBindingObject
+        {
+            public Guid Key { get; set; }
+            public override VallaraTransactable SelectObject(System.Collections.IDictionary keys) { return null; }
+            public override VallaraTransactable CreateObject() { return null; }
+            public override VallaraMainManager MainManager { get { return null; } }
+            public override VallaraBaseWorld World { get { return null; } }
+            public override VallaraDataSourceFieldSchema GetPropertyDescriptor(string name)
+            {
+                return new VallaraDataSourceFieldSchema(null, new OrderWorld().OrderFactory.CodeProperty, null);
+            }
+        }
+
+        [Fact]
+        public void FillingAGuidPropertyWithAnEmptyValueThrows()
+        {
+            Assert.Throws<VallaraException>(() => new GuidForm().FillBusinessObject(new System.Collections.Hashtable { { "Key", "" } }));
         }
 
         private sealed class Bindable : VallaraBindable

@@ -479,7 +479,8 @@ namespace Valdera.Kernel.DataBinding
 
             /// <summary>
             /// Keys must be strings. Unknown or read-only properties are skipped without notice.
-            /// Without a domain, the posted value is assigned unconverted.
+            /// Without a domain, the posted value is assigned unconverted. Conversion errors are
+            /// thrown at the end as one VallaraException.
             /// </summary>
             internal static void FillBusinessObject(IDictionary values, object obj)
             {
@@ -519,6 +520,7 @@ namespace Valdera.Kernel.DataBinding
                         }
                     }
                 }
+                if (errContainer.ErrorCount > 0) throw new VallaraException(errContainer);
             }
             public virtual bool IsPrimaryKeyInValues(IDictionary values)
             {
