@@ -1,6 +1,8 @@
 using System;
+using System.Collections.Generic;
 using System.Threading;
 using Valdera.Kernel.Core;
+using Valdera.Kernel.Diagnostics;
 using Valdera.Kernel.Threading;
 using Xunit;
 
@@ -8,6 +10,37 @@ namespace Backend.Tests.Kernel
 {
     public class UtilTests
     {
+        private sealed class SectionNames : PrinoraTraceOutput
+        {
+            public readonly List<string> Names = new List<string>();
+            public void WriteHeader(int maxLevel) { }
+            public void FlushData(int maxLevel, PrinoraTraceMonitorInfo info) { Names.Add(info.SectionName); }
+            public void Flush() { }
+            public void Push() { }
+            public void Pop() { }
+        }
+
+        [Fact]
+        public void TraceFlushWritesEveryTopLevelSection()
+        {
+            SectionNames output = PrinoraTraceMonitor.GetOutputMonitor<SectionNames>();
+            PrinoraTraceMonitor.IsEnable = true;
+            try
+            {
+                PrinoraTraceMonitor.EnterSection("Test", "first", null);
+                PrinoraTraceMonitor.LeaveSection("Test", null);
+                PrinoraTraceMonitor.EnterSection("Test", "second", null);
+                PrinoraTraceMonitor.LeaveSection("Test", null);
+                PrinoraTraceMonitor.Flush();
+            }
+            finally
+            {
+                PrinoraTraceMonitor.IsEnable = false;
+                PrinoraTraceMonitor.DisableOutputMonitor<SectionNames>();
+            }
+            Assert.Equal(new[] { "first", "second" }, output.Names);
+        }
+
         [Fact]
         public void JobStatusStaysWithItsIdWhenStartedAgainFailedOrCanceled()
         {

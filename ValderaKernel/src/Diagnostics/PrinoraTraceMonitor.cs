@@ -61,9 +61,9 @@ namespace Valdera.Kernel.Diagnostics
         private PrinoraTraceMonitorInfo _traceCurrentNode = null;
 
         /// <summary>
-        /// Le node root de la section.
+        /// Les nodes root des sections, un par section de premier niveau.
         /// </summary>
-        private PrinoraTraceMonitorInfo _traceRootNode = null;
+        private List<PrinoraTraceMonitorInfo> _traceRootNodes = new List<PrinoraTraceMonitorInfo>();
 
         /// <summary>
         /// Noeuds courants des sections appelantes, restaurés à chaque sortie de section.
@@ -132,18 +132,17 @@ namespace Valdera.Kernel.Diagnostics
 
                 node.ParentNode = monitor._traceCurrentNode ;
 
-                // A section entered with no current node has no parent and is only reached by
-                // flushing if it is the first root.
+                // A section entered with no current node has no parent and is flushed as one of
+                // the roots.
                 if (node.ParentNode != null) node.ParentNode.AddChild(node);
             }
 
             node.IncrementCallCount();
             monitor._callerStack.Push(monitor._traceCurrentNode);
             monitor._traceCurrentNode = node;
-            // Only the first top-level section becomes the root; later top-level sections are not
-            // flushed.
-            if (monitor._traceRootNode == null)
-                monitor._traceRootNode = node;
+            // Every top-level section becomes a root on its first call; Flush writes them in turn.
+            if (node.ParentNode == null && node.NbCall == 1)
+                monitor._traceRootNodes.Add(node);
 
 
             // Memory is only sampled on entry when asked, while LeaveSection always records end
@@ -188,7 +187,7 @@ namespace Valdera.Kernel.Diagnostics
             monitor._traceMonitorInfo.Clear();
             monitor._callerStack.Clear();
             monitor._traceCurrentNode = null;
-            monitor._traceRootNode = null;
+            monitor._traceRootNodes.Clear();
             // The current level is not reset, so flushing inside an open section leaves it
             // nonzero.
             monitor._maxLevel = 0;
@@ -201,9 +200,8 @@ namespace Valdera.Kernel.Diagnostics
             foreach (PrinoraTraceOutput output in _output.Values)
             {             
                 output.WriteHeader(_maxLevel);
-                // A null root reaches the recursive call unchecked when no section was entered
-                // since the last flush.
-                _flush(_traceRootNode, _maxLevel, output);
+                foreach (PrinoraTraceMonitorInfo root in _traceRootNodes)
+                    _flush(root, _maxLevel, output);
                 output.Flush();
             }                  
         }
