@@ -1,4 +1,5 @@
 using Valdera.Kernel.Quantities;
+using Valdera.Kernel.Security;
 using Xunit;
 
 namespace Backend.Tests.Kernel
@@ -14,6 +15,16 @@ namespace Backend.Tests.Kernel
             Assert.False(none != null);
             Assert.False(none == some);
             Assert.True(some != none);
+        }
+
+        [Fact]
+        public void UnrestrictedMinusAPermissionKeepsEveryOtherOne()
+        {
+            VallaraPermission read = VallaraPermission.Make("QuantitiesTests.read");
+            VallaraPermission write = VallaraPermission.Make("QuantitiesTests.write");
+            VallaraPermission rest = VallaraPermission.Unrestricted.Minus(read);
+            Assert.False(read.IsSubsetOf(rest));
+            Assert.True(write.IsSubsetOf(rest));
         }
     }
 }

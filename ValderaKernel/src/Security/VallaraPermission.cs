@@ -16,7 +16,7 @@ namespace Valdera.Kernel.Security
 		private VallaraLineRegion<ushort> _bits;
 
 		public static readonly VallaraPermission None = new VallaraPermission("None", VallaraLineRegion<ushort>.Empty);
-		public static readonly VallaraPermission Unrestricted = new VallaraPermission("Unrestricted", null);
+		public static readonly VallaraPermission Unrestricted = new VallaraPermission("Unrestricted", VallaraLineRegion<ushort>.Full);
 
 		// PRIVATE CONSTRUCTOR
 		private VallaraPermission(object obj, VallaraPermissionOperation operation, int index)
