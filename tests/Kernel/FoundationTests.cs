@@ -5,6 +5,7 @@ using Valdera.Kernel;
 using Valdera.Kernel.Collections;
 using Valdera.Kernel.Core;
 using Valdera.Kernel.DataBinding;
+using Valdera.Kernel.DateTime;
 using Valdera.Kernel.IO;
 using Valdera.Kernel.Meta;
 using Valdera.Kernel.Util;
@@ -22,6 +23,13 @@ namespace Backend.Tests.Kernel
             Assert.Null(domain.CheckValue("abc"));
             Assert.Equal(0, domain.CompareValues("ABC", "abc"));
             Assert.True(VallaraString.Domain.Make(5).CompareValues("ABC", "abc") < 0);
+        }
+
+        [Fact]
+        public void DurationIsParsedFromOneCompactTokenAndANumberWithoutUnitThrows()
+        {
+            Assert.Equal(2 * VallaraDuration.MillisPerDay, ((VallaraDuration)VallaraDuration.DefaultDomain.ParseValue("2d")).Millis);
+            Assert.Throws<PrinoraFatalException>(() => VallaraDuration.DefaultDomain.ParseValue("2"));
         }
 
         [Fact]

@@ -404,9 +404,9 @@ namespace Valdera.Kernel.DateTime
                 }
                 else
                 {
-                    // Space-separated input must come in number/unit pairs, so an odd token count
-                    // is rejected.
-                    if (tok.Length % 2 != 0) throw VallaraCore.InternalError("parse error : missing units ? " + s);
+                    // Space-separated input comes in number/unit pairs or compact tokens, so an odd
+                    // token count is rejected when its last token is a bare number.
+                    if (tok.Length % 2 != 0 && _parseSepPos(tok[tok.Length - 1]) == tok[tok.Length - 1].Length) throw VallaraCore.InternalError("parse error : missing units ? " + s);
                 }
 
                 while (idx < tok.Length)
