@@ -26,10 +26,11 @@ namespace Backend.Tests.Kernel
         }
 
         [Fact]
-        public void DurationIsParsedFromOneCompactTokenAndANumberWithoutUnitThrows()
+        public void DurationIsParsedFromOneCompactTokenOrMonthsAndANumberWithoutUnitThrows()
         {
             Assert.Equal(2 * VallaraDuration.MillisPerDay, ((VallaraDuration)VallaraDuration.DefaultDomain.ParseValue("2d")).Millis);
             Assert.Throws<PrinoraFatalException>(() => VallaraDuration.DefaultDomain.ParseValue("2"));
+            Assert.Equal(2 * VallaraDuration.MillisPerMonth, ((VallaraDuration)VallaraDuration.DefaultDomain.ParseValue("2 months")).Millis);
         }
 
         [Fact]

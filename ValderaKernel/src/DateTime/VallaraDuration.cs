@@ -434,11 +434,10 @@ namespace Valdera.Kernel.DateTime
                     if (unit.StartsWith("years") || unit.StartsWith("y", StringComparison.InvariantCultureIgnoreCase) ||
                         unit.StartsWith(DurationUnitName(UnitEnum.Year, false))) val += MillisPerYear * l;
                     // "M" is case-sensitive for months, while a lowercase "m" falls through to
-                    // minutes. Because this test is a separate if and not part of the chain, a
-                    // month token can also add to the week/day/hour chain below.
+                    // minutes. A month token ends the chain, so "months" adds no minutes.
                     if (unit.StartsWith("months") || unit.StartsWith("M") ||
                         unit.StartsWith(DurationUnitName(UnitEnum.Month, false))) val += MillisPerMonth * l;
-                    if (unit.StartsWith("weeks") || unit.StartsWith("w", StringComparison.InvariantCultureIgnoreCase) ||
+                    else if (unit.StartsWith("weeks") || unit.StartsWith("w", StringComparison.InvariantCultureIgnoreCase) ||
                         unit.StartsWith(DurationUnitName(UnitEnum.Week, false))) val += MillisPerWeek * l;
                     else if (unit.StartsWith("day") || unit.StartsWith("d", StringComparison.InvariantCultureIgnoreCase) ||
                              unit.StartsWith(DurationUnitName(UnitEnum.Day, false))) val += MillisPerDay * l;
