@@ -8,7 +8,7 @@ using Xunit;
 
 namespace Backend.Tests.Kernel
 {
-    /// <summary>A world of one class, Item (Id, Name), cached in the MariaDB database that the settings name.</summary>
+    /// <summary>A world of one class, Item (Id, Name, Id from a sequence when left 0), cached in the MariaDB database that the settings name.</summary>
     public sealed class TestWorld : VallaraBaseWorld
     {
         public static readonly TestWorld Instance = new TestWorld();
@@ -19,6 +19,7 @@ namespace Backend.Tests.Kernel
         {
             _root = new Manager.Factory(this);
             ItemFactory = new Item.Factory(this);
+            CreateSequenceManagerFactory();
             EndWorldDefinition();
         }
 
@@ -51,6 +52,7 @@ namespace Backend.Tests.Kernel
                 IdProperty = new VallaraProperty(this, "Id", VallaraInteger.Int32Domain, VallaraProperty.Flags.Mandatory);
                 NameProperty = new VallaraProperty(this, "Name", VallaraString.Domain.Make(50));
                 MakePrimaryKey("IdxPrimaryKey", IdProperty);
+                AddSequence("ItemId", IdProperty);
             }
 
             public override VallaraBaseObject NewInstance(VallaraMainManager mainMng) { return new Item(this, mainMng); }

@@ -1,6 +1,8 @@
 using System.Collections.Generic;
+using System.IO;
 using Tools.DbReplication;
 using Valdera.Kernel.Core;
+using Valdera.Kernel.DateTime;
 using Valdera.Kernel.Meta;
 using Valdera.Kernel.Sql;
 using Xunit;
@@ -15,6 +17,13 @@ namespace Backend.Tests.Kernel
             {
                 if (property.Name == "Label" && val != null) val = ((string)val).ToUpperInvariant();
             }
+        }
+
+        private class Launcher : PrinoraReplicationLauncher
+        {
+            public int ProcessedCount { get; private set; }
+            public bool IsKilled { get { return false; } }
+            public void IncrementProcessedCount() { ProcessedCount++; }
         }
 
         private static PrinoraSqlConnectionInfo _database(string name)
@@ -51,6 +60,28 @@ namespace Backend.Tests.Kernel
                 while (rs.MoveNext())
                     rows.Add(rs.GetInt(0) + " " + (rs.IsNull(1) ? "null" : rs.GetString(1)) + " " + rs.GetInt(2) + " " + (rs.IsNull(3) ? "null" : rs.GetDateTime(3).ToString("yyyy-MM-dd HH:mm")));
             Assert.Equal(new[] { "1 CAT 4 2020-05-17 10:30", "2 null 2 null" }, rows);
+        }
+
+        [Fact]
+        public void SequenceValueTakenBeforeAReplicationResetIsStillWritten()
+        {
+            PrinoraBaseMainManager mm = PersistenceTests.MainManager;
+            Item.Factory f = TestWorld.Instance.ItemFactory;
+            using (VallaraTransactionScope scope = new VallaraTransactionScope(mm))
+            {
+                Item item = (Item)f.NewInstance(mm);
+                item.Init(mm.Cache, scope.Builder);
+                scope.Builder.Add(item);
+                new VallaraTransaction(mm.Cache, new Launcher(), f, new bool[1], "items.txt", new StringReader("<301><reset>"),
+                    true, VallaraTimestamp.UtcNow, false).Execute();
+                Assert.True(scope.Commit(new VallaraErrorContainer(), false));
+                using (VallaraSqlConnection cnx = mm.Cache.AllocDbConnection())
+                using (VallaraSqlResultSet rs = cnx.ExecuteQuery("SELECT Value FROM VallaraSequence WHERE Name = 'ItemId'"))
+                {
+                    Assert.True(rs.MoveNext());
+                    Assert.Equal(item.Id, rs.GetLong(0));
+                }
+            }
         }
     }
 }

@@ -454,9 +454,9 @@ public sealed class VallaraTransaction : VallaraObjectBuilder,VallaraLockOwner {
  //----------------------------------------------------------
  private bool _commit (VallaraArrayList syncList, int index, out bool performAfterCommits,
                        VallaraArrayList modifiedSequences) {
-  // In auto-commit mode every statement was already committed as it was issued, so there is
-  // nothing left to do and no after-commit hooks run.
-  if (_autoCommit) { performAfterCommits = false; return true; }
+  // In auto-commit mode every statement was already committed as it was issued and no object was
+  // tracked, so no after-commit hooks run; the popped sequences go back to be written by a later commit.
+  if (_autoCommit) { if (modifiedSequences != null) _cache.SequenceManager.PushModifiedSequences(modifiedSequences); performAfterCommits = false; return true; }
   if (index < syncList.Count) { 
    VallaraClassMap cm = (VallaraClassMap) syncList[index];
    // Recursion takes one lock per class map, in list order, and holds them all while _dbSyncCommit
