@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using Valdera.Kernel.Collections;
 using Valdera.Kernel.Core;
 using Valdera.Kernel.Expressions;
 using Valdera.Kernel.Meta;
@@ -13,12 +14,14 @@ namespace Backend.Tests.Kernel
     {
         public static readonly TestWorld Instance = new TestWorld();
         public readonly Item.Factory ItemFactory;
+        public readonly Catalog.Factory CatalogFactory;
         private readonly Manager.Factory _root;
 
         private TestWorld() : base("Test", "1.0")
         {
             _root = new Manager.Factory(this);
             ItemFactory = new Item.Factory(this);
+            CatalogFactory = new Catalog.Factory(this);
             CreateSequenceManagerFactory();
             EndWorldDefinition();
         }
@@ -63,6 +66,31 @@ namespace Backend.Tests.Kernel
 
         public int Id { get { return IntPropertyValue(_f.IdProperty); } set { SetIntPropertyValue(_f.IdProperty, value); } }
         public string Name { get { return StringPropertyValue(_f.NameProperty); } set { SetStringPropertyValue(_f.NameProperty, value); } }
+    }
+
+    /// <summary>The manager of the items, with their collection sorted by Id.</summary>
+    [Serializable]
+    public sealed class Catalog : VallaraManagerObject
+    {
+        [Serializable]
+        public sealed class Factory : VallaraManagerObject.Factory
+        {
+            public readonly VallaraProperty ItemsProperty;
+
+            internal Factory(VallaraBaseWorld world) : base(world, typeof(Catalog), "Catalog")
+            {
+                ItemsProperty = new VallaraProperty(this, "items", VallaraCollection.DefaultDomain, "Item.IdxPrimaryKey(*)");
+            }
+
+            public override VallaraBaseObject NewInstance(VallaraMainManager mainMng) { return new Catalog(this, mainMng); }
+        }
+
+        private Catalog(Factory factory, VallaraMainManager mainMng) : base(factory, mainMng) { }
+
+        public VallaraCollection Items(int maximumRows, int startRowIndex)
+        {
+            return GetAllInstances(((Factory)GetFactory()).ItemsProperty, null, null, "Id", maximumRows, startRowIndex);
+        }
     }
 
     /// <summary>The cache of the test world, opened as the program opens its own (settings Cache.*).</summary>
@@ -150,6 +178,28 @@ namespace Backend.Tests.Kernel
             Assert.Empty(query().SetStartResultPos(50).SetMaxResultCount(5).Query());
             Assert.Empty(query().SetStartResultPos(50).Query());
             mm.Cache.TryToInvalidate();
+        }
+
+        [Fact]
+        public void CollectionQueryReturnsTheRequestedPage()
+        {
+            PrinoraBaseMainManager mm = MainManager;
+            Item.Factory f = TestWorld.Instance.ItemFactory;
+            _commit(scope =>
+            {
+                foreach (int id in new[] { 111, 112, 113 })
+                    if (f.PrimaryKey.EvalObject(mm, id) == null)
+                    {
+                        Item item = (Item)f.NewInstance(mm);
+                        item.Init(mm.Cache, scope.Builder);
+                        scope.Builder.Add(item);
+                        item.Id = id;
+                    }
+            });
+            Catalog catalog = (Catalog)TestWorld.Instance.CatalogFactory.NewInstance(mm);
+            VallaraCollection all = catalog.Items(-1, -1), page = catalog.Items(2, 1);
+            Assert.Equal(2, page.Count);
+            Assert.Equal(((Item)all[1]).Id, ((Item)page[0]).Id);
         }
 
         [Fact]

@@ -853,7 +853,9 @@ namespace Valdera.Kernel.Meta
 					SetValuesForIndex(values).
 					SetWhereExpression(suchThat).
 					SetDistinctOnExpression(distinctOn).
-					SetOrderByExpression(sortedBy);
+					SetOrderByExpression(sortedBy).
+					SetMaxResultCount(maximumRows).
+					SetStartResultPos(startRowIndex);
 				return context.QueryContext.Query();
 			}
 
