@@ -211,6 +211,17 @@ namespace Backend.Tests.Kernel
         }
 
         [Fact]
+        public void BytesGoIntoAnOracleParameterAsTheyAre()
+        {
+            // The Oracle driver plug-in is not here: the dialect is taken without its constructor's check for it.
+            VallaraOracleDialect dialect = (VallaraOracleDialect)System.Runtime.Serialization.FormatterServices.GetUninitializedObject(typeof(VallaraOracleDialect));
+            System.Data.IDbDataParameter parameter = new System.Data.SqlClient.SqlParameter();
+            dialect.FillBytesParameter(parameter);
+            dialect.PutBytes(new byte[] { 1, 0xAB }, parameter);
+            Assert.Equal(new byte[] { 1, 0xAB }, parameter.Value as byte[]);
+        }
+
+        [Fact]
         public void ConcatenationTranslatedToSqlJoinsTheTextsInTheDatabase()
         {
             PrinoraQueryContext query = MainManager.CreateQueryContext().SetMainFactory(TestWorld.Instance.ItemFactory);

@@ -263,14 +263,14 @@ namespace Valdera.Kernel.Sql
         }
 
         /// <summary>
-        /// The parameter value is the FormatBytes text, not the raw array.
+        /// The parameter value is the raw array, which the Binary parameter takes as it is.
         /// </summary>
         public override void PutBytes(byte[] val, IDbDataParameter parameter)
         {
             if (val == null)
                 parameter.Value = DBNull.Value;
             else
-                parameter.Value = FormatBytes(val);
+                parameter.Value = val;
         }
         #endregion
 
