@@ -245,7 +245,7 @@ namespace Valdera.Kernel.Sql
 
         /// <summary>
         /// null becomes the literal NULL, an empty array becomes '', and anything else becomes hex
-        /// text from VallaraByteArray.AsHex.
+        /// text from VallaraByteArray.AsHex in quotes, which Oracle reads as a RAW value.
         /// </summary>
         public override string FormatBytes(byte[] bytes)
         {
@@ -254,7 +254,7 @@ namespace Valdera.Kernel.Sql
             else if (bytes.Length == 0)
                 return "''";
             else
-                return VallaraByteArray.AsHex(bytes);
+                return "'" + VallaraByteArray.AsHex(bytes) + "'";
         }
 
         public override void FillBytesParameter(IDbDataParameter parameter)
