@@ -240,7 +240,8 @@ namespace Valdera.Kernel.Sql
           keyValuePair[0] = keyValuePair[0].Substring(headerIndex + 1);
         }
 
-        if (keyValuePair[0].Trim().Equals("Data Source", StringComparison.InvariantCultureIgnoreCase))
+        if (keyValuePair[0].Trim().Equals("Data Source", StringComparison.InvariantCultureIgnoreCase)
+         || keyValuePair[0].Trim().Equals("DataSource", StringComparison.InvariantCultureIgnoreCase))
         {
           connectionInfo.DbName = keyValuePair[1].Trim();
           break;
